@@ -1,0 +1,70 @@
+using System.Runtime.CompilerServices;
+using System;
+using Common;
+using ZenreVex.ParseAndProcess;
+
+namespace ZenreVex.Common
+{
+	/// <summary>
+	/// Base for data errors; LoadingBaseStatsException derives from it, so a catch of this type
+	/// also catches base-stats load failures.
+	/// </summary>
+	public class DataFatalException : Exception
+	{
+        [MethodImpl(MethodImplOptions.NoInlining)] public DataFatalException() { }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public DataFatalException(string message) : base(message) { }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public DataFatalException(string message, Exception inner) : base(message, inner) { }
+    }
+
+	public partial class HandHandlingException : Exception
+	{
+        public Hand Hand;
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public HandHandlingException(Hand hand, Exception inner) : this("Exception in hand handling", hand, inner) { }
+
+        /// <summary>
+        /// Reads Hand.HH without a null check, so a null Hand throws from ToString itself.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] public override string ToString() => $"{Message}\r\nHh\r\n{Hand.HH}\r\n\r\nStack\r\n{StackTrace}\r\n\r\nInner\r\n{InnerException}";
+    }
+
+	public partial class HandParsingException : Exception
+	{
+        public string Hh { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public HandParsingException(string hh, Exception inner) : this("Hand parsing exception", hh, inner) { }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public override string ToString() => $"{Message}\nHh\n{Hh}\n\nStackTrace\n{StackTrace}\n\nInnerStackTrace\n{InnerException}";
+    }
+
+	public class HandProcessingException : Exception
+	{
+        public string Hh { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
+
+        public Hand Hand;
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public HandProcessingException() { }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public HandProcessingException(string message) : base(message) { }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public HandProcessingException(string message, Exception inner) : base(message, inner) { }
+
+        /// <summary>
+        /// Prefers the raw text and falls back to the hand's message as JSON; if both are null the
+        /// section is empty.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] public override string ToString() => $"{Message}\r\nHh\r\n{Hh ?? Hand?.DynamicMessage?.ToJson()}\r\n\r\nStackTrace\r\n{StackTrace}\r\n\r\nInner\r\n{InnerException}";
+    }
+
+	public class LoadingBaseStatsException : DataFatalException
+	{
+        [MethodImpl(MethodImplOptions.NoInlining)] public LoadingBaseStatsException() { }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public LoadingBaseStatsException(string message) : base(message) { }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public LoadingBaseStatsException(string message, Exception inner) : base(message, inner) { }
+
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows;
+using Common.ControlsWpf;
+using ZenreVex.Config;
+using MaterialDalronexDesign.Controls;
+using ZenreVex.Database;
+
+namespace ZenreVex.Common
+{
+  public partial class MultiEntityDialogService : IMultiEntityDialogService
+  {
+  }
+}

@@ -1,0 +1,9 @@
+using System.Windows.Controls;
+
+namespace ZenreVex.Common
+{
+    public partial class ThemeSwitcherView : UserControl
+    {
+      
+    }
+}

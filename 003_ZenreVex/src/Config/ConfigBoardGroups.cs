@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Common;
+using ProtoBuf;
+
+namespace ZenreVex.Config
+{
+    [Serializable]
+    [ProtoContract]
+    [ConfigAttribute()]
+    [ViewModelAttribute(typeof(ConfigBoardGroupsViewModel))]
+    public class ConfigBoardGroups : SingleFileObject<ConfigBoardGroups>
+    {
+        private static ConfigBoardGroups instance;
+
+        [ProtoMember(1)]
+        public List<int> FlopGroups;
+
+        [ProtoMember(2)]
+        public List<int> TurnGroups;
+
+        [ProtoMember(3)]
+        public List<int> RiverGroups;
+
+        public static ConfigBoardGroups I
+        {
+            get
+            {
+                return instance ?? (instance = new ConfigBoardGroups().Load());
+            }
+        }
+
+        public IEnumerable<int> GetAllBoardGroupsIds()
+        {
+            // Union removes duplicates, so an id used on several streets appears once; all three
+            // lists must be non-null or this throws.
+            return FlopGroups.Union(TurnGroups).Union(RiverGroups);
+        }
+    }
+}

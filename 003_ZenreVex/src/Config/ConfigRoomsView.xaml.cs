@@ -1,0 +1,14 @@
+using System.Windows;
+using System.Windows.Controls;
+using Common;
+
+namespace ZenreVex.Config
+{
+    /// <summary>
+    /// Interaction logic for ConfigRoomsView.xaml
+    /// </summary>
+    public partial class ConfigRoomsView : UserControl
+    {
+    }
+
+}

@@ -1,0 +1,43 @@
+using Common;
+using ZenreVex.Model;
+
+namespace ZenreVex.DataModel
+{
+    public class GameTypeStatDataCache : KeyValueCache<int, GameTypeStatData>
+    {
+        private readonly bool _loadOnlyHeroGametypes;
+
+        public PlayersStatisticsData Psd { get; set; }
+
+        private GameTypeStatData GetUncachedValue(int key)
+        {
+            return fillGameTypeStatData(null, ConfigGameTypes.I.GetGameType(key));
+        }
+
+        /// <summary>
+        /// Merges the stats for the option into the given accumulator and then recurses into its
+        /// subtypes, so one key yields the combined data of the whole subtype tree. A null option
+        /// gives an empty result, not null.
+        /// </summary>
+        private GameTypeStatData fillGameTypeStatData(GameTypeStatData gameTypeStatData, GameTypeOption gameTypeOption)
+        {
+            gameTypeStatData = gameTypeStatData ?? new GameTypeStatData();
+            if (gameTypeOption == null)
+                return gameTypeStatData;
+
+            // Psd must be set before the first uncached lookup, because it is dereferenced here
+            // with no null check.
+            GameTypeStatData tempGameTypeStatData = _loadOnlyHeroGametypes ?
+               Psd.GetHerosGameTypeData(gameTypeOption.Id)
+               : Psd.GetGameTypeData(gameTypeOption.Id);
+
+            if (tempGameTypeStatData != null)
+                gameTypeStatData.CombineWith(tempGameTypeStatData);
+
+            foreach (var subtype in ConfigGameTypes.I.GetSubtypes(gameTypeOption))
+                fillGameTypeStatData(gameTypeStatData, subtype);
+
+            return gameTypeStatData;
+        }
+    }
+}

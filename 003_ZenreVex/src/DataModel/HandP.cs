@@ -1,0 +1,13 @@
+namespace ZenreVex.DataModel
+{
+    using ZenreVex.Poker;
+    using Common.Log;
+    using Common;
+
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class HandP
+    {
+    }
+}

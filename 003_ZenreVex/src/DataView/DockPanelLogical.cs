@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Runtime.CompilerServices;
+
+namespace ZenreVex.DataView
+{
+    /// <summary>
+    /// Logical element whose view is a DockPanel; children are added in order, so their dock order
+    /// follows.
+    /// </summary>
+    public class DockPanelLogical : FrameworkElementLogical
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override FrameworkElement GetRootView()
+        {
+            return new DockPanel();
+        }
+
+        /// <summary>
+        /// Assumes rootView is a DockPanel; any other type throws a NullReferenceException.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void AddChild(FrameworkElement rootView, FrameworkElement child)
+        {
+            (rootView as DockPanel).Children.Add(child);
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using ZenreVex.DataModel;
+using System.Collections.Generic;
+using ZenreVex.Config;
+using System;
+using ZenreVex.Common.Logging;
+using System.Threading;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace ZenreVex.DataView
+{
+    public class GraphReportViewModel : ReportViewModel
+    {
+        #region Properties
+
+        private WinGraphReportViewModel _winGraph;
+        public WinGraphReportViewModel WinGraph
+        {
+            get { return _winGraph; }
+            set { _winGraph = value; RaisePropertyChanged("WinGraph"); }
+        }
+
+        #endregion Properties
+
+        public GraphReportViewModel(bool isTourney, PlayersStatisticsData psd = null)
+            : base(ReportTypes.Graphs, isTourney, psd)
+        {
+        }
+
+        /// <summary>
+        /// Rebuilds the win graph off the UI thread; async void, so callers cannot await it and
+        /// exceptions are not returned to them.
+        /// </summary>
+        public async override void Update()
+        {
+            // Without report data there is nothing to draw and the updating flags stay as they
+            // were.
+            if (Psd?.ReportData == null)
+                return;
+
+            IsUpdated = false;
+            IsUpdating = true;
+            CancellationTokenSource = new CancellationTokenSource();
+            ReportFilter filter = ConfigReports.I.GetReportFilter(Type, IsTourney);
+            // When the filter matches every hand, no helper is built and the per-hand filter test
+            // is skipped.
+            bool isFilterHitsAllHands = IsTourney ? filter.HitsAllHands() : filter.ReportHandDataFilter.HitsAllHands();
+            ReportFilterHelper reportFilterHelper = isFilterHitsAllHands ? null : new ReportFilterHelper(filter, IsTourney, Psd);
+            // Captured on the calling thread so the background task reads a fixed date range.
+            ReportDateRange dateRange = DateRangeDialog.GetModel();
+
+            WinGraphReportViewModel t = await Task.Factory.StartNew(() =>
+            {
+                PlayersStatisticsData psd = Psd;
+                // Locks the statistics object so the hand lists are not read while other code
+                // holding the same lock changes them.
+                lock (psd)
+                {
+                    List<ReportHandData> data = (IsTourney ? Psd.ReportData.TourneysDatas : Psd.ReportData.CashDatas).Where(x => ((isFilterHitsAllHands || reportFilterHelper.ProcessReportHandData(x)) && dateRange.Hits(x.Date))).ToList();
+                    WinGraphReportViewModel winGraph = new WinGraphReportViewModel(data);
+                    winGraph.Load();
+                    return winGraph;
+                }
+            });
+
+            // Runs after the await, back on the calling context, so the bound property and flags
+            // change where the view observes them.
+            WinGraph = t;
+            IsUpdating = false;
+            IsUpdated = true;
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using ZenreVex.Common;
+using ZenreVex.DataModel;
+using ZenreVex.Import;
+using ZenreVex.Model;
+using ZenreVex.Poker;
+
+namespace ZenreVex.DataView
+{
+    public class HandsCounterManualView : Border
+    {
+        private readonly HandsCounterCellContent _counterCellContent;
+        private readonly NicknameRoom _nicknameRoom;
+        private readonly HandsCounterDataProvider _handsCountersDataProvider;
+        private TextBlock _handsCountTextBlock;
+        private DateTime _beginChangeDate;
+
+        /// <summary>
+        /// Counter events carry no target, so each view ignores changes for any other player or
+        /// filter. The update is marshalled through DispatcherHelper because the text block belongs
+        /// to the UI thread.
+        /// </summary>
+        private void OnCounterValueChanged(HandsCounterValueChangedArgs args)
+        {
+            if (args.Player.Equals(_nicknameRoom) && args.CounterFilterId == _counterCellContent.FilterId)
+            {
+                DispatcherHelper.Invoke(() => SetCounterValue(args.NewHandsCount));
+            }
+        }
+
+        private void BeginCounterChange()
+        {
+            _beginChangeDate = DateTime.Now;
+        }
+
+        /// <summary>
+        /// Only a change lasting more than 500 ms counts as checking the counter; shorter ones
+        /// report nothing.
+        /// </summary>
+        private void EndCounterChange()
+        {
+            var duration = DateTime.Now - _beginChangeDate;
+
+            if (duration.TotalMilliseconds > 500)
+            {
+                _handsCountersDataProvider.OnCounterChecked(_counterCellContent.FilterId, _nicknameRoom);
+            }
+        }
+
+        /// <summary>
+        /// Zero clears the text but leaves visibility unchanged, while any other count makes the
+        /// view visible.
+        /// </summary>
+        private void SetCounterValue(int count)
+        {
+            if (count == 0)
+            {
+                _handsCountTextBlock.Text = null;
+            }
+            else
+            {
+                _handsCountTextBlock.Text = count.ToString();
+                Visibility = Visibility.Visible;
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using ZenreVex.Common;
+using ZenreVex.Poker;
+
+namespace ZenreVex.DataView
+{
+    public class PostflopActionRowViewModel
+    {
+        public PostflopActionRows Row { get; set; }
+
+        public int GridRow { get; set; }
+
+        public int GridColumn { get; set; }
+
+        public override string ToString()
+        {
+            return Row.ToString().ActionStampToFullActionsString();
+        }
+
+        public bool IsSelected { get; set; }
+    }
+}

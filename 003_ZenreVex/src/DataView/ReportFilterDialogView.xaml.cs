@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace ZenreVex.DataView
+{
+    /// <summary>
+    /// Interaction logic for ReportFilterDialogView.xaml
+    /// </summary>
+    public partial class ReportFilterDialogView : UserControl
+    {
+    }
+}

@@ -1,0 +1,90 @@
+using ZenreVex.DataModel;
+using System.Windows;
+using ZenreVex.Common;
+using ZenreVex.Database;
+
+namespace ZenreVex.DataView
+{
+    public class ReportFilterHelper
+    {
+        public ReportFilter ReportFilter
+        {
+            get => _reportFilter;
+            set => _reportFilter = value;
+        }
+
+        /// <summary>
+        /// Session duration is updated before any filtering, so rejected hands still extend or
+        /// reset the session. This relies on hands arriving in date order.
+        /// </summary>
+        public bool ProcessReportHandData(ReportHandData data)
+        {
+            if (!_hasGuess)
+            {
+                // A gap longer than MaxInactiveIntervalInSession starts a new session from zero.
+                // Example: hands 10 and 25 minutes apart within the limit give 35 minutes.
+                if (data.Date - _currentSessionEnd > SessionsHelper.MaxInactiveIntervalInSession)
+                {
+                    _currentSessionDuration = default(System.TimeSpan);
+                }
+                else
+                {
+                    _currentSessionDuration += data.Date - _currentSessionEnd;
+                }
+                _currentSessionEnd = data.Date;
+            }
+
+            if (_isTourney)
+            {
+                if (!_hasRebuys)
+                {
+                    var range = ReportFilter.RebuysRange;
+                    var summary = _playerStatistics.TournamentSummaries.GetSummary(data.TournamentId);
+                    // A tournament with no summary is treated as having zero rebuys.
+                    int rebuysCount = summary?.RebuysCount ?? 0;
+                    return range.Contains(rebuysCount, 0);
+                }
+                // In tourney mode this path returns before ReportHandDataFilter and the
+                // session-length check are reached.
+                if (!_hasSessions)
+                {
+                    var tournamentInfo = _tournamentInfoRepository.Get(data.TournamentId);
+                    // A missing tournament info rejects the hand.
+                    return tournamentInfo != null && ReportFilter.TournamentInfoFilter.Hits(tournamentInfo);
+                }
+            }
+
+            if (!ReportFilter.ReportHandDataFilter.Hits(data))
+            {
+                return false;
+            }
+
+            // When _hasGuess is set, session tracking was skipped above, so the session-length
+            // check is bypassed.
+            if (_hasGuess)
+            {
+                return true;
+            }
+
+            return ReportFilter.ReportHandDataFilter.CurrentSessionLengthMinutes.Contains(_currentSessionDuration.TotalMinutes, 0);
+        }
+
+        private readonly bool _isTourney;
+
+        private readonly PlayersStatisticsData _playerStatistics;
+
+        private ReportFilter _reportFilter;
+
+        private bool _hasGuess;
+
+        private bool _hasSessions;
+
+        private bool _hasRebuys;
+
+        private TournamentInfoRepository _tournamentInfoRepository;
+
+        private System.TimeSpan _currentSessionDuration;
+
+        private System.DateTime _currentSessionEnd;
+    }
+}

@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using ZenreVex.Config;
+using ZenreVex.DataModel;
+using ZenreVex.Database;
+using ZenreVex.Poker;
+
+namespace ZenreVex.DataView
+{
+    /// <summary>
+    /// Report view model that draws tournament winnings as a graph, rebuilt off the UI thread
+    /// whenever Update runs.
+    /// </summary>
+    public class TournamentsGraphReportViewModel : ReportViewModel
+    {
+        private readonly Currencies currency;
+        private TournamentInfoRepository tir;
+        private TournamentsWinGraphReportViewModel graph;
+
+        public TournamentsWinGraphReportViewModel Graph
+        {
+            get { return graph; }
+            set
+            {
+                graph = value;
+                RaisePropertyChanged("Graph");
+            }
+        }
+
+        public override async void Update()
+        {
+            // Without loaded tournament summaries there is nothing to graph, so the previous graph
+            // and flags are left untouched.
+            if (Psd?.TournamentSummaries == null) return;
+
+            IsUpdated = false;
+            IsUpdating = true;
+            // A new token source is created on every update, but this method never passes it to
+            // the background task or checks it.
+            CancellationTokenSource = new CancellationTokenSource();
+
+            // Filter and date range are read on the UI thread before the task starts, so the
+            // lambda only captures plain values.
+            ReportFilter reportFilter = ConfigReports.I.GetReportFilter(Type, IsTourney);
+            bool isFilterHitsAllHands = reportFilter.HitsAllTournaments();
+            ReportDateRange dataRange = DateRangeDialog.GetModel();
+            bool isAllTime = dataRange.AllTime;
+
+            TournamentsWinGraphReportViewModel results = await Task.Factory.StartNew(() =>
+            {
+                List<PlayerTournamentSummary> sessionData;
+                // Holds the lock on Psd while summaries are enumerated and filtered on the worker
+                // thread. The branch order skips the per-summary filter call when the filter hits
+                // all tournaments, and skips date filtering when the range is all time.
+                lock (Psd)
+                    if (!isFilterHitsAllHands)
+                        sessionData = 
+                            Psd.TournamentSummaries.GetAllSummaries().Where(x => (isAllTime || dataRange.Intersects(x.DateStart, x.DateEnd)) 
+                            && reportFilter.HitsTournament(x, tir.Get(x.TournamentId))).ToList();
+                    else if (!isAllTime)
+                        sessionData = 
+                            Psd.TournamentSummaries.GetAllSummaries().Where(x => dataRange.Intersects(x.DateStart, x.DateEnd)).ToList();
+                    else
+                        sessionData = Psd.TournamentSummaries.GetAllSummaries();
+
+                var obj = new TournamentsWinGraphReportViewModel(sessionData, currency);
+                obj.Load();
+
+                return obj;
+            });
+
+            // Runs back on the UI thread after the await, so the property change notification is
+            // raised there.
+            Graph = results;
+            IsUpdating = false;
+            IsUpdated = true;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using MaterialDalronexDesign;
+
+namespace ZenreVex.FilterEditor {
+	public partial class TestFilterWindow : MaterialWindow {
+
+	}
+}

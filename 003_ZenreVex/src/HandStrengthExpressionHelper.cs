@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using NCalc;
+
+namespace ZenreVex
+{
+  public class HandStrengthExpressionHelper
+  {
+    public static Dictionary<string, bool> ShortCache = new Dictionary<string, bool>();
+    public static Dictionary<string, bool> LongCache = new Dictionary<string, bool>();
+
+    public static bool Evaluate(string expression)
+    {
+      bool cache;
+      // Formulas of exactly 4 or 5 characters are answered at once, without parsing or caching: 4
+      // gives true and 5 gives false.
+      if (expression.Length == 4)
+        return true;
+      if (expression.Length == 5)
+        return false;
+      bool flag;
+      // Formulas longer than 25 characters go to a separate cache, so each dictionary has its own
+      // lock.
+      if (expression.Length > 25)
+      {
+        // Double-checked lookup: the lock is only taken on a miss, and the key is checked again
+        // inside it.
+        if (LongCache.TryGetValue(expression, out cache))
+          return cache;
+        lock (LongCache)
+        {
+          if (!LongCache.TryGetValue(expression, out cache))
+          {
+            // The cache is keyed on the original text but evaluated lowercased, so case variants
+            // get separate entries.
+            cache = Convert.ToBoolean(new Expression(expression.ToLower(), EvaluateOptions.NoCache).Evaluate());
+            LongCache.Add(expression, cache);
+          }
+          flag = cache;
+        }
+      }
+      else
+      {
+        if (ShortCache.TryGetValue(expression, out cache))
+          return cache;
+        lock (ShortCache)
+        {
+          if (!ShortCache.TryGetValue(expression, out cache))
+          {
+            cache = Convert.ToBoolean(new Expression(expression.ToLower(), EvaluateOptions.NoCache).Evaluate());
+            ShortCache.Add(expression, cache);
+          }
+          flag = cache;
+        }
+      }
+      return flag;
+    }
+  }
+}

@@ -1,0 +1,67 @@
+using ZenreVex.Database;
+using ZenreVex.Common;
+using System;
+using Gurock.SmartInspect;
+using ZenreVex.Properties;
+using ZenreVex.Poker;
+
+namespace ZenreVex.Hud
+{
+    /// <summary>Factory for creation TableTitleData</summary>
+    public class TableTitleDataHelperFactory
+    {
+        /// <summary>Get table title parser for specified room</summary>
+        /// <param name="room">Poker room</param>
+        public static ITableTitleDataHelper GeTableTitleDataHelper(Rooms room)
+        {
+            // Rooms without a case throw NotSupportedException, so callers must only pass rooms
+            // listed here.
+            switch (room)
+            {
+                case Rooms.Pacific:
+                    return tableTitlePac;
+
+                case Rooms.IPoker:
+                    return ttipok;
+
+                case Rooms.Winamax:
+                    return ttdwnmx;
+
+                case Rooms.WinningPokerNetwork:
+                    return tthWpn;
+
+                // PokerStars gets a new helper on every call, unlike the other rooms, which share
+                // one instance built in the static constructor.
+                case Rooms.PokerStars:
+                    return new RemoteTitleHelperPSSingle();
+                    
+                case Rooms.Microgaming:
+                    return tthMpn;
+                    
+                default:
+                    throw new NotSupportedException();
+            }
+        }
+
+        private static readonly TableTitleDataHelperPAC tableTitlePac;
+        private static readonly TableTitleParserIPoker ttipok;
+        private static readonly TableTitleDataParserWinamax ttdwnmx;
+        private static readonly TableTitleDataHelperWPN tthWpn;
+        private static readonly TableTitleDataHelperMPN tthMpn;
+
+        /// <summary>
+        /// The shared helpers are built once, before the first call, so each room's instance is
+        /// used by all tables and threads at once.
+        /// </summary>
+        static TableTitleDataHelperFactory()
+        {
+            tableTitlePac = new TableTitleDataHelperPAC();
+
+            ttipok = new TableTitleParserIPoker();
+
+            ttdwnmx = new TableTitleDataParserWinamax();
+            tthWpn = new TableTitleDataHelperWPN();
+            tthMpn = new TableTitleDataHelperMPN();
+        }
+    }
+}

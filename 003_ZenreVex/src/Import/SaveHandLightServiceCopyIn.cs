@@ -1,0 +1,30 @@
+using Common;
+using ZenreVex.ParseAndProcess;
+using NpgsqlTypes;
+
+// для дебажных целей
+#pragma warning disable 168
+
+namespace ZenreVex.Import
+{
+	/// <summary>
+	/// Writes each hand as one binary COPY row.
+	/// </summary>
+	public class SaveHandLightServiceCopyIn : global::Common.PgCopyIn<HandLightParseResult>
+	{
+		private readonly string importNmbStr;
+		static private readonly string zeroStr = '\x09'.ToString();
+		
+		protected override void WriteIntoStream(HandLightParseResult hand, Npgsql.NpgsqlBinaryImporter writer)
+		{
+			// The write order must match the column order of the COPY target.
+			writer.Write(hand.DatePlayed, NpgsqlDbType.Timestamp);
+			writer.Write((short)hand.Room, NpgsqlDbType.Smallint);
+			writer.Write(hand.GameNumber, NpgsqlDbType.Bigint);
+			// Line breaks are changed to \n, and tab and NUL characters are removed from the text.
+			writer.Write(hand.HH.ToString().Replace("\r\n","\n").Remove(zeroStr).Remove("\0"), NpgsqlDbType.Text);
+			writer.Write(importNmbStr, NpgsqlDbType.Integer);
+		}
+
+	}
+}

@@ -1,0 +1,8 @@
+using MaterialDalronexDesign;
+
+namespace ZenreVex.MarkedHands
+{
+    public partial class MarkedHandsWindow : MaterialWindow
+    {
+    }
+}

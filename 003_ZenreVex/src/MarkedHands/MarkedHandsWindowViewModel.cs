@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Input;
+using System.Windows.Threading;
+using Common;
+using ZenreVex.Common;
+using ZenreVex.Database;
+using ZenreVex.ParseAndProcess;
+
+namespace ZenreVex.MarkedHands
+{
+    public class MarkedHandsWindowViewModel : ObservableObject
+    {
+        private IMarkedHandsProvider markedHandsProvider;
+        private List<Hand> undoMarkedHands;
+
+        private ObservableCollection<Hand> markedHands;
+        public ObservableCollection<Hand> MarkedHands
+        {
+            get { return markedHands; }
+            set
+            {
+                markedHands = value;
+                RaisePropertyChanged(nameof(MarkedHands));
+            }
+        }
+
+        public ICommand UndoCommand => new RelayCommand(InvokeUndo, IsEnabledUndo);
+
+        private void LoadMarkedHands()
+        {
+            markedHandsProvider.GetMarkedHands().ForEach(hand => LoadHand(hand));
+        }
+
+        private void LoadHand(Hand x)
+        {
+            DispatcherHelper.Invoke(() => MarkedHands.Add(x), DispatcherPriority.Background);
+        }
+
+        private void OnHandUnmarked(Hand hand)
+        {
+            undoMarkedHands.Add(hand);
+            MarkedHands.RemoveAll(x => x.GameNumber == hand.GameNumber && x.Room == hand.Room);
+        }
+
+        private void OnHandMarked(Hand hand)
+        {
+            if (IsEnabledUndo())
+                undoMarkedHands.RemoveAll(x => x.GameNumber == hand.GameNumber && x.Room == hand.Room);
+
+            MarkedHands.Insert(0, hand);
+        }
+
+        private void InvokeUndo()
+        {
+            markedHandsProvider.Mark(undoMarkedHands.Last());
+        }
+
+        private bool IsEnabledUndo()
+        {
+            return undoMarkedHands.Count > 0;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace ZenreVex.PopupHudEditor
+{
+    /// <summary>
+    /// Interaction logic for EditorFontDialogView.xaml
+    /// </summary>
+    public partial class EditorFontDialogView : UserControl
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using ZenreVex.Common;
+using ZenreVex.Model;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ZenreVex.PopupHudEditor
+{
+    /// <summary>
+    /// Interaction logic for FilterCellPropertiesView.xaml
+    /// </summary>
+    public partial class FilterCellPropertiesView : UserControl
+    {
+        /// <summary>
+        /// Builds the controls declared in the markup; no other logic lives here.
+        /// </summary>
+        public FilterCellPropertiesView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using ZenreVex.Common;
+using ZenreVex.Common.UndoRedo.Zenmenia;
+using ZenreVex.Config;
+using ZenreVex.DataView;
+
+namespace ZenreVex.PopupHudEditor
+{
+    public class PreflopDiagramPageItemViewModel : StatPageItemViewModel
+    {
+        private readonly PreflopDiagramViewModel viewModel;
+        private readonly UndoRedoManager undoRedoManager;
+
+        /// <summary>
+        /// Snaps the diagram to the allowed size nearest the dragged width; the model changes only
+        /// when that nearest size differs, so small drags inside one step leave it alone.
+        /// </summary>
+        public override void Shift(DeltaSize delta)
+        {
+            base.Shift(delta);
+            var size = PreflopDiagramAllowedSizes.GetNearestSize(Bounds.Width);
+            if (size.Id != viewModel.SizeId)
+            {
+                viewModel.SetSize(size);
+            }
+        }
+    }
+}

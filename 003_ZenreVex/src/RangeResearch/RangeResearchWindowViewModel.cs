@@ -1,0 +1,72 @@
+using Common;
+using System.Windows;
+using ZenreVex.Common;
+
+namespace ZenreVex.RangeResearch
+{
+    /// <summary>
+    /// Binds the reports tree, navigation menu and view-model pool, raising change notifications by
+    /// literal property names.
+    /// </summary>
+    public class RangeResearchWindowViewModel : ObservableObject
+    {
+        private Common.MultiEntityRootFolder<RangeReport> reportsTree;
+        private Common.NavigationMenuViewModel navigationMenu;
+        private Common.ViewModelsPool<RangeReport, RangeReportViewModel> entitiesPool;
+
+        public Common.MultiEntityRootFolder<RangeReport> ReportsTree
+        {
+            get => this.reportsTree;
+            set
+            {
+                this.reportsTree = value;
+                this.RaisePropertyChanged("ReportsTree");
+            }
+        }
+        public Common.NavigationMenuViewModel NavigationMenu
+        {
+            get => this.navigationMenu;
+            set
+            {
+                this.navigationMenu = value;
+                this.RaisePropertyChanged("NavigationMenu");
+            }
+        }
+        public Common.ViewModelsPool<RangeReport, RangeReportViewModel> EntitiesPool
+        {
+            get => this.entitiesPool;
+            set
+            {
+                this.entitiesPool = value;
+                this.RaisePropertyChanged("EntitiesPool");
+            }
+        }
+
+        private void Reports_OnSelectionChanged(RangeReport e)
+        {
+            // Skips reselecting when the pool already shows this model, and ignores a null
+            // selection so the current item stays selected.
+            if (EntitiesPool.SelectedItem?.Model != e)
+            {
+                if (e != null)
+                {
+                    this.EntitiesPool.SelectModel(e);
+                }
+            }
+        }
+
+        private void Reports_OnNameChangeStarted(MultiEntityTreeItem<RangeReport> model)
+        {
+            // Assumes a selected item exists; with nothing selected this throws. The model
+            // argument is unused, so the selected item is edited.
+            EntitiesPool.SelectedItem.IsNameInEditMode = true;
+        }
+
+        private void Reports_OnNameEditCalled(MultiEntityTreeItem<RangeReport> model)
+        {
+            // Same as the rename start: acts on the pool's selected item, not the passed tree
+            // item, and needs a selection.
+            EntitiesPool.SelectedItem.IsNameInEditMode = true;
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Common
+{
+   /// <summary>
+   /// Helper to observe gaining focus or a mouse click on an item.
+   /// </summary>
+   public class ListBoxItemHelper
+   {
+      /// <summary>
+      /// Attaching handlers happens on every change of this property, so setting it twice adds a
+      /// second GotFocus handler and the observer is called twice per focus.
+      /// </summary>
+      public static readonly DependencyProperty ItemFocusedObserverProperty =
+         DependencyProperty.RegisterAttached(
+            "ItemFocusedObserver",
+            typeof(IItemFocusedObserver),
+            typeof(ListBoxItemHelper),
+            new PropertyMetadata(
+               null,
+               handleItemFocusedObserver
+            )
+         );
+
+      public static IItemFocusedObserver GetItemFocusedObserver(DependencyObject obj) => (IItemFocusedObserver)obj.GetValue(ItemFocusedObserverProperty);
+
+      public static void SetItemFocusedObserver(DependencyObject obj, IItemFocusedObserver value) => obj.SetValue(ItemFocusedObserverProperty, value);
+
+
+      // ##################################################################################################
+      // ##################################################################################################
+
+
+      public static readonly DependencyProperty MouseClickOnItemObserverProperty =
+         DependencyProperty.RegisterAttached(
+            "MouseClickOnItemObserver",
+            typeof(IMouseClickOnItemObserver),
+            typeof(ListBoxItemHelper),
+            new PropertyMetadata(
+               null,
+               handleMouseClickOnItemObserver
+            )
+         );
+
+      public static IMouseClickOnItemObserver GetMouseClickOnItemObserver(DependencyObject obj) => (IMouseClickOnItemObserver)obj.GetValue(MouseClickOnItemObserverProperty);
+
+      public static void SetMouseClickOnItemObserver(DependencyObject obj, IMouseClickOnItemObserver value) => obj.SetValue(MouseClickOnItemObserverProperty, value);
+
+
+      // ##################################################################################################
+      // ##################################################################################################
+
+
+      private static void handleItemFocusedObserver(DependencyObject d, DependencyPropertyChangedEventArgs e)
+      {
+         var el = (FrameworkElement)d;
+         // The observer is read at event time, so a later replacement is honoured; after it is set
+         // back to null the old handler still runs and calls a null observer.
+         el.GotFocus += (s, e1) => GetItemFocusedObserver(el).OnItemFocused(el.DataContext);
+      }
+
+      /// <summary>
+      /// Uses the preview (tunnelling) event so the click is seen before child controls can mark it
+      /// handled.
+      /// </summary>
+      private static void handleMouseClickOnItemObserver(DependencyObject d, DependencyPropertyChangedEventArgs e)
+      {
+         var el = (FrameworkElement)d;
+         // Reports the item's DataContext, so the observer gets the bound data object, not the
+         // visual element.
+         el.PreviewMouseLeftButtonDown += (s, e1) => GetMouseClickOnItemObserver(el).OnMouseClickOnItem(el.DataContext);
+      }
+   }
+}
