@@ -20,7 +20,7 @@ using System;
 			base.OnRender(dc);
 		}
 
-		private RectangleGeometry _pClippingRectangle;
+		private RectangleGeometry _pClippingRectangle = new RectangleGeometry();
 		private object _oldClip;
 		public override UIElement Child
 		{

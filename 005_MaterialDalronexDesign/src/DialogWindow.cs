@@ -5,6 +5,11 @@ using System.Windows.Controls;
 using System;
 public class DialogWindow : Window
 	{
+		static DialogWindow()
+		{
+			DefaultStyleKeyProperty.OverrideMetadata(typeof(DialogWindow), new FrameworkPropertyMetadata(typeof(DialogWindow)));
+		}
+
 		/// <summary>
 		/// Header is an object so it can take any content. Message is plain text.
 		/// </summary>

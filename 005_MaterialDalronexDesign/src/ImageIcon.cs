@@ -6,6 +6,11 @@ using System.Windows.Media;
 
 public class ImageIcon : Button
     {
+		static ImageIcon()
+		{
+			DefaultStyleKeyProperty.OverrideMetadata(typeof(ImageIcon), new FrameworkPropertyMetadata(typeof(ImageIcon)));
+		}
+
 		public static readonly DependencyProperty SourceProperty
 				= DependencyProperty.Register("Source", typeof(ImageSource), typeof(ImageIcon), new PropertyMetadata(null, SourceChanged));
 		public static readonly DependencyProperty OpacityBrushProperty

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using MaterialDalronexDesign.Extensions;
+using Common;
 
 namespace MaterialDalronexDesign
 {

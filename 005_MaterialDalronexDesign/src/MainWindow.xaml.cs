@@ -250,6 +250,11 @@ namespace MaterialDalronexDesign
         #endregion
 
 
+        static MaterialWindow()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MaterialWindow), new FrameworkPropertyMetadata(typeof(MaterialWindow)));
+        }
+
         #region Functions - Private
 
         /// <summary>
@@ -298,6 +303,11 @@ namespace MaterialDalronexDesign
 
             if (PART_MinimizeButton != null)
                 PART_MinimizeButton.Click += MinimizeButton_Click;
+
+            if (mNavigationDrawerPart != null && mNavigationToggleButton != null)
+                PreviewMouseLeftButtonUp += MaterialWindow_PreviewMouseLeftButtonUp;
+
+            PreviewMouseMove += OnPreviewMouseMove;
 
             // CanMove is read only here, so changing it after the template is applied has no
             // effect.

@@ -1,4 +1,5 @@
 using MaterialDalronexDesign;
+using Common;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -45,6 +46,18 @@ namespace MaterialDalronexDesign
         public static readonly DependencyProperty ArrowDockProperty =
             DependencyProperty.Register(nameof(ArrowDock), typeof(Dock), typeof(MaterialExpander),
             new PropertyMetadata(Dock.Right));
+
+        static MaterialExpander()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MaterialExpander), new FrameworkPropertyMetadata(typeof(MaterialExpander)));
+        }
+
+        public MaterialExpander()
+        {
+            Expanded += ExpanderClockwiseOnClick;
+            Collapsed += ExpanderCounterClockwiseOnClick;
+            Loaded += loaded;
+        }
 
         public Brush ExpanderArrowBrush
         {

@@ -1,4 +1,5 @@
 using MaterialDalronexDesign;
+using Common;
 
 using System;
 using System.Windows;
@@ -19,6 +20,7 @@ namespace MaterialDalronexDesign
         protected override void OnInitialized(EventArgs e)
         {
             base.OnInitialized(e);
+            Opened += opened;
 
             // The translate field is null until Show runs, so this only clears the child's
             // transform at initialization.

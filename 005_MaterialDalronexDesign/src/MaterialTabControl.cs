@@ -6,6 +6,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
+using Common;
 
 namespace MaterialDalronexDesign
 {
@@ -96,6 +97,7 @@ namespace MaterialDalronexDesign
         #region Init
         static MaterialTabControl()
         {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MaterialTabControl), new FrameworkPropertyMetadata(typeof(MaterialTabControl)));
         }
 
         protected override void OnInitialized(EventArgs e)
@@ -435,7 +437,7 @@ namespace MaterialDalronexDesign
         public void MoveItem(int fromIndex, int toIndex, Rect finalSlotBounds)
         {
             isMovingItem = true;
-            this.MoveItem(fromIndex, toIndex, finalSlotBounds);
+            ItemsControlExentensions.MoveItem(this, fromIndex, toIndex, finalSlotBounds);
             isMovingItem = false;
         }
         #endregion

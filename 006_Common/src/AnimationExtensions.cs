@@ -4,7 +4,7 @@ using System.Windows.Media.Animation;
 
 namespace Common
 {
-  public static class AnimationExtensions
+  public static partial class AnimationExtensions
   {
     /// <summary>
     /// Each call adds one more Completed handler; reusing the same timeline object runs every
@@ -48,19 +48,28 @@ namespace Common
     /// No From value, so opacity animates from whatever it currently is.
     /// </summary>
     public static void AnimateOpacity(this UIElement el, double to, int durationMs,
-      IEasingFunction easingFunction = null,
+      IEasingFunction EaseMode = null,
       FillBehavior fillBehavior = FillBehavior.HoldEnd,
-      Action onCompleted = null,
+      Action OnCompleted = null,
       int delayMs = 0)
     {
       // HoldEnd keeps the final opacity after completion; Stop reverts to the base value.
       Animate(el, UIElement.OpacityProperty,
         new DoubleAnimation(to, TimeSpan.FromMilliseconds(durationMs), fillBehavior)
         {
-          EasingFunction = easingFunction,
+          EasingFunction = EaseMode,
           BeginTime = TimeSpan.FromMilliseconds(delayMs)
         },
-        onCompleted);
+        OnCompleted);
+    }
+
+    /// <summary>Fades from one opacity to another and returns the element, so it can be assigned at once.</summary>
+    public static T AnimateOpacity<T>(this T el, int durationMs, double from, double to,
+      IEasingFunction easingFunction = null,
+      FillBehavior fillBehavior = FillBehavior.HoldEnd) where T : UIElement
+    {
+      el.AnimateDouble(UIElement.OpacityProperty, from, to, durationMs, null, easingFunction, fillBehavior);
+      return el;
     }
   }
 }

@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Ookii.Dialogs.Wpf;
 namespace Common {
     /// <summary>
     /// Fluent helpers for layout properties; most return the same element so calls can be chained

@@ -141,7 +141,7 @@ namespace Common
                el.Opacity = 0;
                el.Visibility = Visibility.Visible;
                el.AnimateOpacity(1, GetAnimationDurationMs(d), new ExponentialEase { EasingMode = EasingMode.EaseOut }, FillBehavior.HoldEnd,
-                  onEndAction: () =>
+                  OnCompleted: () =>
                   {
                      // Ensure the visibility is set properly afterwards
                      if (GetVisibility(el) == Visibility.Visible)
@@ -167,7 +167,7 @@ namespace Common
                el.Visibility = (Visibility)e.NewValue;
             else
                el.AnimateOpacity(0, GetAnimationDurationMs(d), new ExponentialEase { EasingMode = EasingMode.EaseIn }, FillBehavior.HoldEnd,
-                  onEndAction: () =>
+                  OnCompleted: () =>
                   {
                      // Ensure the visibility is set properly afterwards
                      if (GetVisibility(el) == (Visibility)e.NewValue)

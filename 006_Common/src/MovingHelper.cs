@@ -175,7 +175,15 @@ namespace Common
         {
             Grid,
             Canvas,
-            Desktop
+            Desktop,
+            Popup,
+            Regular
+        }
+
+        public enum MarginRestrictionTypes
+        {
+            None,
+            LeftTop
         }
 
         /// <summary>

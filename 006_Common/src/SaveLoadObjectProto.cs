@@ -19,6 +19,15 @@ namespace Common
         }
         object lockLoad = new object();
 
+        public SaveLoadObjectProto()
+        {
+        }
+
+        public SaveLoadObjectProto(RuntimeTypeModel model)
+        {
+            this.model = model;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override T LoadObject<T>(string path) {
             // Loads and saves on one instance share this lock, so a read never overlaps a write

@@ -1,4 +1,3 @@
-using Ionic.Zip;
 using Npgsql;
 using ProtoBuf;
 using System;

@@ -1,4 +1,3 @@
-using ObjectStructExceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

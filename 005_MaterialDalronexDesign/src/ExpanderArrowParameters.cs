@@ -1,0 +1,11 @@
+namespace MaterialDalronexDesign
+{
+    /// <summary>
+    /// Arrow angles of MaterialExpander in degrees.
+    /// </summary>
+    public enum ExpanderArrowParameters
+    {
+        Expanded = -180,
+        Collapsed = 0
+    }
+}
