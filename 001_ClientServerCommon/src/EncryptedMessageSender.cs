@@ -24,6 +24,15 @@ namespace ClientServerCommon
         public RSACryptoServiceProvider Decryptor => decryptor;
         public RSACryptoServiceProvider Encryptor => encryptor;
 
+        public EncryptedMessageSender(MessageSenderClient msgSender, Session session, ClientPacketHeader header, TelemetryClient telemetryClient)
+        {
+            this.msgSender = msgSender;
+            this.session = session;
+            Header = header;
+            this.telemetryClient = telemetryClient;
+            symmetricKey = SymmetricCryptHelper.CreateKey();
+        }
+
         public async Task RequestKeyUntilConnectedAsync(IConnectionObserver observer)
         {
             var keyRequestResult = await RequestKeyAsync();

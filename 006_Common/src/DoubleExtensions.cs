@@ -9,6 +9,12 @@ namespace Common
             return value.Equals(other) || Math.Abs(value - other) < deviation;
         }
 
+        /// <summary>Both null, or both set and almost equal.</summary>
+        public static bool IsAlmostEqual(this double? value, double? other, double deviation = 1E-05)
+        {
+            return value.HasValue && other.HasValue ? value.Value.IsAlmostEqual(other.Value, deviation) : value == other;
+        }
+
         public static bool IsAlmostZero(this double value, double deviation = 1E-05)
         {
             return Math.Abs(value) < deviation;

@@ -150,6 +150,8 @@ namespace Common
     {
         public static IEnumerable<T> NotNull<T>(this IEnumerable<T> source) => source.Where(x => x != null);
 
+        public static HashSet<T> ToHashSet<T>(IEnumerable<T> source) => new HashSet<T>(source);
+
         public static IEnumerable<T> NotEqual<T>(this IEnumerable<T> source, T value) => source.Where(x => !Equals(x, value));
 
         /// <summary>The distinct keys of the items (not the items).</summary>
@@ -262,6 +264,14 @@ namespace Common
             if (item == null)
                 list.Add(item = (T)Activator.CreateInstance(typeof(T), args));
             return item;
+        }
+
+        /// <summary>Moves every item shift places on, in a circle: the item at i goes to (i + shift) mod Count.</summary>
+        public static void Shift<T>(this List<T> list, int shift)
+        {
+            var items = list.ToArray();
+            for (var i = 0; i < items.Length; i++)
+                list[((i + shift) % items.Length + items.Length) % items.Length] = items[i];
         }
 
         /// <summary>Sorts the list in place (stable) and returns it.</summary>

@@ -9,6 +9,11 @@ namespace Common
     public class NullableContainer : IEquatable<NullableContainer>
     {
         public readonly object Value;
+
+        public NullableContainer(object value)
+        {
+            Value = value;
+        }
         
         public bool IsNull
         { [MethodImpl(MethodImplOptions.NoInlining)] get { return Value == null; } }

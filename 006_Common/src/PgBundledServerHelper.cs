@@ -15,9 +15,9 @@ namespace Common
       /// directory, so that directory must be the application folder when this class is first used.
       /// </summary>
       public static readonly string PgsqlBinDirectory =
-         Environment.Is64BitOperatingSystem
-            ? Environment.CurrentDirectory + @"\pgsql\bin"
-            : Environment.CurrentDirectory + @"\pgsql x86\bin";
+         System.Environment.Is64BitOperatingSystem
+            ? System.Environment.CurrentDirectory + @"\pgsql\bin"
+            : System.Environment.CurrentDirectory + @"\pgsql x86\bin";
 
       public static async Task<bool> IsServerActiveAsync(string dataDirectoty, Session log = null)
       {

@@ -10,10 +10,11 @@ namespace Common
 {
     public class RoundedDoubleJsonConverter : JsonConverter
     {
-        /// <summary>
-        /// Never assigned, so it stays 0 and values round to whole numbers.
-        /// </summary>
         private readonly int numDigitsRound;
+
+        public RoundedDoubleJsonConverter(int numDigitsRound) {
+            this.numDigitsRound = numDigitsRound;
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {

@@ -11,11 +11,11 @@ namespace Common
 {
     public class RoundedPointJsonConverter : JsonConverter
     {
-        /// <summary>
-        /// Never assigned, so it stays 0 and coordinates round to whole numbers, e.g. (1.6, 2.5) is
-        /// written as "2,2".
-        /// </summary>
         private readonly int numDigitsRound;
+
+        public RoundedPointJsonConverter(int numDigitsRound) {
+            this.numDigitsRound = numDigitsRound;
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {

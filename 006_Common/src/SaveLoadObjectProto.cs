@@ -51,7 +51,7 @@ namespace Common
                 // not save.
                 if (Model != null) throw new NotImplementedException("SaveObject by custom RuntimeTypeModel is not implemented");
                 try {
-                    Logger.Main.LogMessage("SAVE OBJECT : " + path + "\n" + Environment.StackTrace);
+                    Logger.Main.LogMessage("SAVE OBJECT : " + path + "\n" + System.Environment.StackTrace);
                     if (File.Exists(path))
                         File.Delete(path);
                     DirectoryHelper.CreateIfNotExists(DirectoryHelper.GetDirectoryAbsolutePath(path));

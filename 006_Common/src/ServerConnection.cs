@@ -18,7 +18,7 @@ namespace Common
     [ProtoMember(4)] public string Password;
     public string Timeout;
     public string CommandTimeout;
-    public int PoolSize;
+    public int PoolSize = 100;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool Equals(ServerConnection other)

@@ -34,6 +34,9 @@ namespace Common
             return loaded ?? ((this as IHasDefault<T>)?.Default() ?? new T());
         }
 
+        /// <summary>Writes this object to its file and publishes SingletonChanged&lt;T&gt;.</summary>
+        public void Save() => SingleFileObjectManager.Save((T)this);
+
         /// <summary>A deep copy made the way the object is stored.</summary>
         public virtual T Clone()
         {
@@ -51,7 +54,7 @@ namespace Common
 
     public static class SingleFileObjectManager
     {
-        public static string GetPath(Type type) => Path.Combine(Environment.CurrentDirectory, "Config", type.Name + ".cg");
+        public static string GetPath(Type type) => Path.Combine(System.Environment.CurrentDirectory, "Config", type.Name + ".cg");
 
         internal static SaveLoadObjectBase GetService(Type type) =>
             Attribute.IsDefined(type, typeof(ProtoContractAttribute), false) ? (SaveLoadObjectBase)new SaveLoadObjectProto() : new SaveLoadObjectXML();

@@ -17,6 +17,9 @@ namespace Common
 
         public abstract object GetModelBase();
 
+        /// <summary>The nearest parent of type T, or null.</summary>
+        public T FindParent<T>() where T : class => ViewModelTreeHelper.FindParent<T>(this);
+
         /// <summary>Parents from the nearest up to the root.</summary>
         public IEnumerable<object> GetAllParents()
         {
@@ -28,7 +31,8 @@ namespace Common
         public IEnumerable<ViewModelBase> GetAllChildren()
         {
             foreach (var property in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                         .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && p.Name != nameof(Parent)))
+                         .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && p.Name != nameof(Parent)
+                             && (typeof(ViewModelBase).IsAssignableFrom(p.PropertyType) || (typeof(IEnumerable).IsAssignableFrom(p.PropertyType) && p.PropertyType != typeof(string)))))
             {
                 var value = property.GetValue(this);
                 IEnumerable items = value is ViewModelBase ? new[] { value } : value as IEnumerable ?? new object[0];

@@ -31,6 +31,8 @@ namespace Common
         public void Initialize(IEventAggregator eventAggregator = null)
         {
             Workflow.EventAggregator = eventAggregator ?? Workflow.EventAggregator ?? new EventAggregator();
+            Workflow.RegisterInstance<IMessageDialogService>(new MessageDialogService());
+            Workflow.RegisterInstance<IFileDialogs>(new FileDialogs());
         }
     }
 }

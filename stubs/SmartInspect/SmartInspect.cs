@@ -78,7 +78,7 @@ namespace Gurock.SmartInspect
         public bool Active { get; set; } = true;
         public Level Level { get; set; } = Level.Debug;
 
-        bool IsOn(Level level) => Active && level >= Level && Parent != null && Parent.Enabled;
+        public bool IsOn(Level level = Level.Debug) => Active && level >= Level && Parent != null && Parent.Enabled;
 
         protected void Send(Level level, LogEntryType type, string title, string data = null)
         {
@@ -109,12 +109,14 @@ namespace Gurock.SmartInspect
         public void LogObject(Level level, string title, object instance) => Send(level, LogEntryType.Object, title, instance?.ToString());
         public void LogObjectValue(string name, object value) => Send(Level.Message, LogEntryType.Message, name + " = " + value);
 
-        public void LogDictionary(string title, IDictionary dictionary)
+        public void LogDictionary(string title, IDictionary dictionary) => LogDictionary(Level.Message, title, dictionary);
+
+        public void LogDictionary(Level level, string title, IDictionary dictionary)
         {
             var sb = new StringBuilder();
             if (dictionary != null)
                 foreach (DictionaryEntry e in dictionary) sb.Append(e.Key).Append('=').Append(e.Value).AppendLine();
-            Send(Level.Message, LogEntryType.Text, title, sb.ToString());
+            Send(level, LogEntryType.Text, title, sb.ToString());
         }
 
         public void LogStackTrace(string title, StackTrace trace) => Send(Level.Debug, LogEntryType.Text, title, trace?.ToString());
