@@ -1,6 +1,7 @@
 using ZenreVex.Common;
 using ZenreVex.Model;
 using ZenreVex.Poker;
+using Range = ZenreVex.Common.Range;
 using ZenreVex.ParseAndProcess;
 using System;
 using System.Runtime.CompilerServices;

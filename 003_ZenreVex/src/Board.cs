@@ -68,6 +68,99 @@ namespace ZenreVex
 		public bool IsRiverBoardInARowWith1Gap;
 		public bool IsFlopXXX;
 
+		public Board(string boardStr) : this(string.IsNullOrEmpty(boardStr) ? new List<Card>() : boardStr.GetCards())
+		{
+		}
+
+		/// <summary>
+		/// Describes the board dealt so far: 0, 3, 4 or 5 cards in dealing order.
+		/// </summary>
+		public Board(List<Card> cards)
+		{
+			Cards = cards;
+			BoardStr = string.Concat(cards.Select(x => x.Abbreviation));
+			IsEmpty = cards.Count < 3;
+			LastStreet = IsEmpty ? Streets.Preflop : (Streets)cards.Count;
+			if (IsEmpty)
+				return;
+
+			FlopCards = cards.GetRange(0, 3);
+			var flopRanks = Ranks(FlopCards);
+			FlopHighCard = HighCard(FlopCards, 0);
+			FlopSecondCard = HighCard(FlopCards, 1);
+			FlopThirdCard = HighCard(FlopCards, 2);
+			GapFlop1 = flopRanks[0] - flopRanks[1];
+			GapFlop2 = flopRanks[1] - flopRanks[2];
+			IsFlopXXX = GapFlop1 == 0 && GapFlop2 == 0;
+			IsFlop3f = MaxSuitCount(FlopCards) == 3;
+			IsFlop2f = MaxSuitCount(FlopCards) == 2;
+			if (cards.Count < 4)
+				return;
+
+			TurnCard = cards[3];
+			TurnBoardCards = cards.GetRange(0, 4);
+			TurnHighCard = HighCard(TurnBoardCards, 0);
+			TurnSecondCard = HighCard(TurnBoardCards, 1);
+			var turnDistinct = Ranks(TurnBoardCards).Distinct().ToList();
+			TurnGaps = turnDistinct.Skip(1).Select((x, i) => turnDistinct[i] - x).ToList();
+			MinNonZeroGapTurn = TurnGaps.Count == 0 ? 0 : TurnGaps.Min();
+			MaxGapTurn = TurnGaps.Count == 0 ? 0 : TurnGaps.Max();
+			var turnSuits = MaxSuitCount(TurnBoardCards);
+			IsTurn2f = turnSuits == 2;
+			IsTurnBoard3f = turnSuits == 3;
+			IsTurnBoard4f = turnSuits == 4;
+			IsTurnBoardRainbow = TurnBoardCards.Select(x => x.Suit).Distinct().Count() == 4;
+			IsTurnBoard4s = turnDistinct.Count == 4 && (turnDistinct[0] - turnDistinct[3] == 3 || IsWheelRun(turnDistinct, 4));
+			IsTurnBoardInARowWith1Gap = turnDistinct.Count == 4 && turnDistinct[0] - turnDistinct[3] == 4;
+			var turnGroups = GroupSizes(TurnBoardCards);
+			IsTurnXXYZ = turnGroups == "211";
+			IsTurnXXYY = turnGroups == "22";
+			IsTurnXXXY = turnGroups == "31";
+			IsTurnXXXX = turnGroups == "4";
+			IsTurnOverCard = FlopCards.All(x => x.Rank < TurnCard.Rank);
+			if (cards.Count < 5)
+				return;
+
+			RiverCard = cards[4];
+			RiverBoardCards = cards.GetRange(0, 5);
+			RiverHighCard = HighCard(RiverBoardCards, 0);
+			RiverSecondCard = HighCard(RiverBoardCards, 1);
+			var riverSuits = MaxSuitCount(RiverBoardCards);
+			IsRiverBoard3f = riverSuits == 3;
+			IsRiverBoard4f = riverSuits == 4;
+			IsRiverBoard5f = riverSuits == 5;
+			var riverDistinct = Ranks(RiverBoardCards).Distinct().ToList();
+			IsRiver5s = riverDistinct.Count == 5 && (riverDistinct[0] - riverDistinct[4] == 4 || IsWheelRun(riverDistinct, 5));
+			IsRiverBoard4s = !IsRiver5s && Enumerable.Range(0, riverDistinct.Count - 3).Any(i => riverDistinct[i] - riverDistinct[i + 3] == 3);
+			IsRiverBoardInARowWith1Gap = IsRiverAscending(RiverBoardCards.SelectDistictCards().OrderByDescending(x => x.Rank).ToList());
+			var riverGroups = GroupSizes(RiverBoardCards);
+			IsRiverXXYYZ = riverGroups == "221";
+			IsRiverXXXYZ = riverGroups == "311";
+			IsRiverXXXYY = riverGroups == "32";
+			IsRiverXXXXY = riverGroups == "41";
+			IsRiverOvercard = TurnBoardCards.All(x => x.Rank < RiverCard.Rank);
+		}
+
+		private static List<int> Ranks(List<Card> cards) => cards.Select(x => x.Rank).OrderByDescending(x => x).ToList();
+
+		/// <summary>
+		/// The card with the index-th highest distinct rank, or null when there are fewer ranks.
+		/// </summary>
+		private static Card HighCard(List<Card> cards, int index) => cards.SelectDistictCards().OrderByDescending(x => x.Rank).ElementAtOrDefault(index);
+
+		private static int MaxSuitCount(List<Card> cards) => cards.GroupBy(x => x.Suit).Max(x => x.Count());
+
+		/// <summary>
+		/// Rank group sizes from the largest, e.g. "211" for a paired four-card board.
+		/// </summary>
+		private static string GroupSizes(List<Card> cards) => string.Concat(cards.GroupBy(x => x.Rank).Select(x => x.Count()).OrderByDescending(x => x));
+
+		/// <summary>
+		/// The ace plays low: A-5-4-3(-2) make a run of count ranks.
+		/// </summary>
+		private static bool IsWheelRun(List<int> distinctRanks, int count) =>
+			distinctRanks[0] == 14 && distinctRanks.Skip(1).All(x => x <= count) && distinctRanks.Count == count;
+
 		/// <summary>
 		/// Only the distinct river ranks are passed in. The concatenated rank differences look for
 		/// four ranks spanning five with one gap: with descending input, 9,8,7,5 gives "112". Under

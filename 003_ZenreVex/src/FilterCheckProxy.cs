@@ -1,3 +1,4 @@
+using System.Linq;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 using System.Collections;
@@ -48,4 +49,94 @@ namespace ZenreVex
 		public bool UsesPlayersIds;
 
 	}
+}
+
+namespace ZenreVex
+{
+    public class FilterCheckProxyConverter
+    {
+        public FilterCheckProxy Convert(Filter filter)
+        {
+            var lastActionStreet = filter.GetLastActionsStreet();
+            var hs = filter.HandStregth;
+            var proxy = new FilterCheckProxy
+            {
+                BaseFilter = filter,
+                LastActionStreet = lastActionStreet,
+                LastHandSrengthStreet = hs.Card?.LastStreet(),
+                LastStreet = hs.Card != null ? filter.GetLastStreet() : lastActionStreet,
+                LastHerosActionTypeInFilter = filter.GetLastHerosActionInFilter(),
+                PlayersPosition = filter.HandOptions.TryGetValue(HandOptionParameters.PlayersPosition, out var pos) ? (Positions)(int)pos : Positions.None,
+                VsHeroFilter = filter.IsVsHeroFilter(),
+                UsesPlayersIds = filter.GetAllActions().Any(x => x.PlayerId > 0),
+                HandStregthInFilter = hs,
+                IsFullPreflopRange = hs.IsFullPreflopRange,
+                IsJustFullPreflopRange = hs.IsFullPreflopRange && (hs.Card == null || hs.Card.IsEmpty),
+                IsEmptyPreflopRange = hs.PreflopRange.All(x => !x),
+                PreflopRangeMask = new BitArray(hs.PreflopRange),
+                HasHandStrengthConditions = hs.Card != null && !hs.Card.IsEmpty,
+                FilterGroupsShortIds = new List<ushort>(),
+                BoardGroupsShortIds = new List<ushort>(),
+                StreetActions = filter.StreetsSorted().Where(x => !x.IsDefault()).Select(x => new StreetInFilter
+                {
+                    Street = x.Street,
+                    IsLastStreet = x.Street == lastActionStreet,
+                    HasAction = x.HasAction(),
+                    StreetDetails = x.StreetDetails,
+                    ActionsCase = x.ActionRows.Where(r => r.Actions.Count > 0)
+                        .Select(r => new ActionInFilterRow { Actions = r.Actions, LastPlayersActionIndex = r.Actions.FindLastIndex(a => a.IsPlayersAction) }).ToList()
+                }).ToList()
+            };
+            if (proxy.HasHandStrengthConditions)
+            {
+                proxy.HandStrengthProxy = ToProxy(hs.Card);
+                proxy.RequireKnownHand = proxy.HandStrengthProxy.RequiresKnowCards;
+            }
+            proxy.RequireKnownHand |= !hs.IsFullPreflopRange;
+            return proxy;
+        }
+
+        /// <summary>The card as an expression over cell keys ("K0K"...) with &&, ||, ! operators.</summary>
+        public static HandStrengthProxy ToProxy(HandStrengthCard card)
+        {
+            var proxy = new HandStrengthProxy { Cells = new Dictionary<string, HandStrengthCardCell>() };
+            proxy.Exression = ToExpression(card, proxy.Cells);
+            proxy.IsSingleCellExpression = proxy.Cells.Count == 1 && proxy.Exression == proxy.Cells.Keys.First();
+            return proxy;
+        }
+
+        private static string ToExpression(HandStrengthCard card, Dictionary<string, HandStrengthCardCell> cells)
+        {
+            var parts = new List<string>();
+            var operandBefore = false;
+            foreach (var item in card.Items)
+            {
+                if (item is HandStrengthCardOperator op)
+                {
+                    parts.Add(op.Operator switch
+                    {
+                        HandStrengthOperators.And => "&&",
+                        HandStrengthOperators.Or => "||",
+                        HandStrengthOperators.AndNot => "&& !",
+                        HandStrengthOperators.OrNot => "|| !",
+                        _ => operandBefore ? "&& !" : "!"
+                    });
+                    operandBefore = false;
+                    continue;
+                }
+                if (operandBefore)
+                    parts.Add("||");
+                if (item is HandStrengthCard inner)
+                    parts.Add("(" + ToExpression(inner, cells) + ")");
+                else
+                {
+                    var key = "K" + cells.Count + "K";
+                    cells[key] = (HandStrengthCardCell)item;
+                    parts.Add(key);
+                }
+                operandBefore = true;
+            }
+            return string.Join(" ", parts).Replace("! ", "!");
+        }
+    }
 }

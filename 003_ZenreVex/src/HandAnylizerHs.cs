@@ -16,6 +16,29 @@ namespace ZenreVex
 	    private readonly Dictionary<string, HandHsMask> _handMasks = new Dictionary<string, HandHsMask>();
 
 		/// <summary>
+		/// Stores every player's masks for the board the hand reached.
+		/// </summary>
+		public HandAnylizerHs(Hand hand)
+		{
+			var board = new Board(hand.Board);
+			var flopBoard = BoardToMaskConverter.GetFlopMask(board);
+			var turnBoard = BoardToMaskConverter.GetTurnMask(board);
+			var riverBoard = BoardToMaskConverter.GetRiverMask(board);
+			foreach (var player in hand.Players)
+			{
+				_handMasks[player.Nickname] = new HandHsMask
+				{
+					FlopHandValueMask = GetHandValues(Streets.Flop, player, board),
+					TurnHandValueMask = GetHandValues(Streets.Turn, player, board),
+					RiverHandValueMask = GetHandValues(Streets.River, player, board),
+					FlopBoardMask = flopBoard,
+					TurnBoardMask = turnBoard,
+					RiverBoardMask = riverBoard
+				};
+			}
+		}
+
+		/// <summary>
 		/// The indexer throws KeyNotFoundException when the nickname has no stored mask, unlike
 		/// HitsCase.
 		/// </summary>

@@ -33,7 +33,7 @@ namespace ZenreVex
           {
             // The cache is keyed on the original text but evaluated lowercased, so case variants
             // get separate entries.
-            cache = Convert.ToBoolean(new Expression(expression.ToLower(), EvaluateOptions.NoCache).Evaluate());
+            cache = Convert.ToBoolean(new Expression(expression.ToLower(), ExpressionOptions.NoCache).Evaluate());
             LongCache.Add(expression, cache);
           }
           flag = cache;
@@ -47,7 +47,7 @@ namespace ZenreVex
         {
           if (!ShortCache.TryGetValue(expression, out cache))
           {
-            cache = Convert.ToBoolean(new Expression(expression.ToLower(), EvaluateOptions.NoCache).Evaluate());
+            cache = Convert.ToBoolean(new Expression(expression.ToLower(), ExpressionOptions.NoCache).Evaluate());
             ShortCache.Add(expression, cache);
           }
           flag = cache;

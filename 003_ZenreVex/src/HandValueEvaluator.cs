@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using Common;
 using ZenreVex.Model;
 using ZenreVex.Poker;
+using HandEvaluator;
 
 namespace ZenreVex {
     public class HandValueEvaluator {

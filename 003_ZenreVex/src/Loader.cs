@@ -165,7 +165,7 @@ namespace ZenreVex
 			LogSessions.Enable();
 			LogSessions.OnStart();
 
-			new CommonModule().Initialize();
+			new global::Common.CommonModule().Initialize();
 
 			// The bundled server is started only when no instance is active on its data directory.
 			if (!PgBundledServerHelper.IsServerActive(ConfigDbServer.I.DataDirectory, LogSessions.Database))

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Common;
 using ZenreVex.Poker;
+using HandEvaluator;
 
 namespace ZenreVex {
     public class PairEvaluate : IPairEvaluate {

@@ -12,6 +12,8 @@ namespace ZenreVex
   {
     private bool _contentLoaded;
 
+    public RegistrationDialogView() => this.InitializeComponent();
+
     [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
     [DebuggerNonUserCode]
     public void InitializeComponent()

@@ -99,11 +99,15 @@ namespace ZenreVex
       // but Yes leaves the app running with the key already saved.
       SerialKeyProvider.SetSerialKey(guid);
       this._registered?.Invoke(guid);
-      if (Workflow.Get<IMessageDialogService>().ShowYesNoCancelDialog(ZenreVex.Properties.MainWindow.RegistrationSuccessMsg, false) != MessageBoxResult.Yes)
+      if (!IsRestartConfirmed())
         return;
       Process.Start("restartapp.exe");
       Common.ApplicationHelper.ShutDown();
     }
+
+    // Outside Register's state machine, so the refused path runs without loading WPF's MessageBoxResult.
+    private static bool IsRestartConfirmed() =>
+      Workflow.Get<IMessageDialogService>().ShowYesNoCancelDialog(ZenreVex.Properties.MainWindow.RegistrationSuccessMsg, false) == MessageBoxResult.Yes;
 
     private bool CheckIfRegisterButtonEnabled()
     {

@@ -31,5 +31,13 @@ public class SelectionInitiatedArgs
     public bool Handled;
 
     #endregion
+
+    public SelectionInitiatedArgs(ISelectable source, bool isControlPressed, bool isShiftPressed, bool isRightButtonPressed)
+    {
+        Source = source;
+        IsControlPressed = isControlPressed;
+        IsShiftPressed = isShiftPressed;
+        IsRightButtonPressed = isRightButtonPressed;
+    }
 }
 }

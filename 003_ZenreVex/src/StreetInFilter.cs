@@ -20,3 +20,13 @@ namespace ZenreVex
 		public bool CheckOppsIsNotRequired;
 	}
 }
+
+namespace ZenreVex
+{
+    /// <summary>One action row of a street in a FilterCheckProxy; rows of a street are alternatives.</summary>
+    public class ActionInFilterRow
+    {
+        public List<ActionInFilter> Actions;
+        public int LastPlayersActionIndex;
+    }
+}

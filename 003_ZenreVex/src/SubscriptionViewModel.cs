@@ -183,6 +183,15 @@ namespace ZenreVex
 			}
 		}
 
+		/// <summary>Shows the licence state Loader received; a trial counts as ending DaysLeft days from now.</summary>
+		public SubscriptionViewModel()
+		{
+			InitCommands();
+			var trial = LicenseProvider.TrialInfoAnswer?.TrialInfo(LicenseProvider.Decryptor);
+			UpdateSubscriptionInfo(LicenseProvider.LicenseInfoAnswer?.SubscriptionInfo(LicenseProvider.Decryptor),
+				trial != null && trial.IsActive ? DateTime.Now.AddDays(trial.DaysLeft) : DateTime.MinValue);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		void UpdateSubscriptionInfo(SubscriptionInfo subscriptionInfo, DateTime trialEndDate)
 		{
@@ -261,7 +270,7 @@ namespace ZenreVex
 		{
 			try
 			{
-				Process.Start("explorer.exe", LicenseInfoAnswer.ChangeSubscriptionPlanUrl);
+				Process.Start("explorer.exe", LicenseProvider.LicenseInfoAnswer.ChangeSubscriptionPlanUrl);
 			}
 			catch (Exception ex)
 			{
@@ -274,7 +283,7 @@ namespace ZenreVex
 		{
 			try
 			{
-				Process.Start("explorer.exe", LicenseInfoAnswer.ExtendSubscriptionUrl);
+				Process.Start("explorer.exe", LicenseProvider.LicenseInfoAnswer.ExtendSubscriptionUrl);
 			}
 			catch (Exception ex)
 			{
@@ -287,7 +296,7 @@ namespace ZenreVex
 		{
 			try
 			{
-				Process.Start("explorer.exe", TrialInfoAnswer.PurchaseUrl);
+				Process.Start("explorer.exe", LicenseProvider.TrialInfoAnswer.PurchaseUrl);
 			}
 			catch (Exception ex)
 			{

@@ -40,12 +40,12 @@ namespace ZenreVex
             new ReplayerModule().Initialize();
             new ImportModule().Initialize();
             new DataViewModule().Initialize();
+            PacksProvider.CheckUserPacksIds();
             new LicenseModule().Initialize();
 
             Workflow.RegisterInstance(new HudBaseController());
             new HudModule().Initialize();
 
-            PacksProvider.CheckUserPacksIds();
             new RangeResearchModule().Init();
 
             Workflow.RegisterInstance<IMarkedHandsProvider>(

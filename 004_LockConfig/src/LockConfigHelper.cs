@@ -55,9 +55,9 @@ namespace LockConfig
                 // A limit is added only when it is set. The dialog passes null when its box is
                 // unchecked or the value is zero or below.
                 if (options.MaxBb != null)
-                    filterProfile.HandOptions.Add(HandOptionParameters.Max_Big_Blind_Size, options.MaxBb.Value);
+                    filterProfile.HandOptions[HandOptionParameters.Max_Big_Blind_Size] = options.MaxBb.Value;
                 if (options.MaxBuyIn != null)
-                    filterProfile.HandOptions.Add(HandOptionParameters.Max_Blind_Size, options.MaxBuyIn.Value);
+                    filterProfile.HandOptions[HandOptionParameters.Max_Blind_Size] = options.MaxBuyIn.Value;
                 if (options.HideAutoDescriptions)
                     filterProfile.IsAutoDescriptionHidden = true;
 

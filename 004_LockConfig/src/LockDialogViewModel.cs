@@ -29,6 +29,8 @@ namespace LockConfig
 
         private bool _removeIfNotPurchased;
 
+        private bool _hideExpressionStatsInEditor;
+
         public string PackId
         {
             get => _packId;
@@ -109,6 +111,8 @@ namespace LockConfig
 
         public bool RemoveIfNotPurchased { get => _removeIfNotPurchased; set => _removeIfNotPurchased = value; }
 
+        public bool HideExpressionStatsInEditor { get => _hideExpressionStatsInEditor; set => _hideExpressionStatsInEditor = value; }
+
         public ICommand LockCommand => new RelayCommand(Rising, Passing);
 
         private bool Passing()
@@ -133,7 +137,8 @@ namespace LockConfig
                 HideHudsPopupsInEditor = HideHudsPopupsInEditor,
                 HideFiltersInEditor = HideFiltersInEditor,
                 HideAutoDescriptions = HideAutoDescriptions,
-                RemoveIfNotPurchased = RemoveIfNotPurchased
+                RemoveIfNotPurchased = RemoveIfNotPurchased,
+                HideExpressionStatsInEditor = HideExpressionStatsInEditor
             };
 
             try

@@ -20,6 +20,8 @@ namespace Common
             return Math.Abs(value) < deviation;
         }
 
+        public static double Abs(this double value) => Math.Abs(value);
+
         public static double Rounded(this double value, int digits = 0)
         {
             return Math.Round(value, digits);

@@ -43,6 +43,18 @@ namespace Common
 
         public static Brush ToBrush(this string str) => BrushCache.Default.GetBrush(str);
 
+        /// <summary>The brush the string names, with the given opacity (a frozen copy).</summary>
+        public static Brush ToBrush(this string str, double opacity)
+        {
+            var brush = str.ToBrush()?.Clone();
+            if (brush == null) return null;
+            brush.Opacity = opacity;
+            brush.Freeze();
+            return brush;
+        }
+
+        public static string ToJson(this object obj) => Newtonsoft.Json.JsonConvert.SerializeObject(obj);
+
         public static bool IsValidGuid(this string str) => Guid.TryParse(str, out _);
 
         /// <summary>The string with every occurrence of value removed.</summary>
@@ -224,7 +236,48 @@ namespace Common
             return removed.Count;
         }
 
+        /// <summary>Removes the first item that matches; false when none does.</summary>
+        public static bool Remove<T>(this ICollection<T> collection, Func<T, bool> predicate)
+        {
+            foreach (var item in collection)
+                if (predicate(item))
+                    return collection.Remove(item);
+            return false;
+        }
+
         public static void RemoveLast<T>(this IList<T> list) => list.RemoveAt(list.Count - 1);
+
+        public static List<TResult> ToList<T, TResult>(this IEnumerable<T> source, Func<T, TResult> selector) => source.Select(selector).ToList();
+
+        /// <summary>Index of the first item that matches; -1 when none does.</summary>
+        public static int IndexOf<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            var i = 0;
+            foreach (var item in source)
+            {
+                if (predicate(item)) return i;
+                i++;
+            }
+            return -1;
+        }
+
+        public static int IndexOf<T>(this IEnumerable<T> source, T value) => source.IndexOf(x => EqualityComparer<T>.Default.Equals(x, value));
+
+        public static bool Contains<T>(this IEnumerable<T> source, Func<T, bool> predicate) => source.Any(predicate);
+
+        /// <summary>Distinct by the key, hashed by hash.</summary>
+        public static IEnumerable<T> DistinctBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> key, Func<T, int> hash) => source.Distinct(new ComparerLamda<T>(x => key(x), hash));
+
+        /// <summary>The single-bit values of the enum that are set in flags.</summary>
+        public static IEnumerable<T> GetFlags<T>(this T flags) where T : struct, Enum
+        {
+            foreach (T value in Enum.GetValues(typeof(T)))
+            {
+                var bits = Convert.ToUInt64(value);
+                if (bits != 0 && (bits & (bits - 1)) == 0 && flags.HasFlag(value))
+                    yield return value;
+            }
+        }
 
         /// <summary>The last but one item.</summary>
         public static T PrevLast<T>(this IList<T> list) => list[list.Count - 2];

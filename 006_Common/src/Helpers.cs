@@ -11,7 +11,7 @@ namespace Common
 {
     public static class ProtoHelper
     {
-        public static byte[] SerializeToBytes<T>(T obj)
+        public static byte[] SerializeToBytes<T>(this T obj)
         {
             using (var stream = new MemoryStream())
             {
@@ -20,7 +20,7 @@ namespace Common
             }
         }
 
-        public static T Deserialize<T>(byte[] bytes)
+        public static T Deserialize<T>(this byte[] bytes)
         {
             using (var stream = new MemoryStream(bytes))
                 return ProtoBuf.Serializer.Deserialize<T>(stream);

@@ -50,6 +50,26 @@ namespace Common
     {
         void OnMouseClickOnItem(object item);
     }
+
+    public interface IParentPopupClosedObserver
+    {
+        void OnParentPopupClosed();
+    }
+
+    public interface IVerticalScrollingObserver
+    {
+        void OnVerticalScroll(double extentHeight, double verticalOffset, double viewportHeight);
+    }
+
+    public interface IHasId
+    {
+        int Id { get; }
+    }
+
+    public interface ICopyable<T>
+    {
+        void CopyFrom(T obj);
+    }
 }
 
 namespace Common.ObjectCopier

@@ -1,6 +1,7 @@
 using ConvertFrom2_0Lib.Old;
 using Common;
 using ZenreVex;
+using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Model;
 using ZenreVex.Poker;

@@ -3,6 +3,7 @@ using Common;
 using ZenreVex;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
+using ZenreVex.DataView;
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;

@@ -9,5 +9,10 @@ namespace ZenreVex.Common
   public class AbbreviationAttribute : Attribute
   {
     public string Value { get; private set; }
+
+    public AbbreviationAttribute(string value)
+    {
+      Value = value;
+    }
   }
 }

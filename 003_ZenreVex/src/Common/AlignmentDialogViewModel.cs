@@ -19,6 +19,16 @@ namespace ZenreVex.Common
         /// Preview alignment changed event
         /// </summary>
 		public event EventHandler PreviewAlignmentChanged;
+
+		public AlignmentDialogViewModel()
+		{
+			PropertyChanged += OnPropertyChanged;
+		}
+
+		public AlignmentDialogViewModel(VerticalAlignment vertical, HorizontalAlignment horizontal) : this()
+		{
+			SetAlignment(vertical, horizontal);
+		}
 		
 		/// <summary>
         /// Property changed handler 

@@ -9,6 +9,12 @@ namespace ZenreVex.Common
 {
     public partial class BadgePreviewView : UserControl
     {
+        public BadgePreviewView()
+        {
+            InitializeComponent();
+            DataContextChanged += ViewSizeChanged;
+        }
+
         private BadgeViewModel viewModel => DataContext.Cast<BadgeViewModel>();
 
         /// <summary>

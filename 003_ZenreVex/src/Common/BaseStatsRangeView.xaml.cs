@@ -3,9 +3,14 @@ namespace ZenreVex.Common
     using System.Windows.Controls;
 
     /// <summary>
-    /// Base class for the range view, with no members of its own.
+    /// Edits the five ranges of a BaseStatsRangeViewModel.
     /// </summary>
-    public class BaseStatsRangeView : UserControl
+    public partial class BaseStatsRangeView : UserControl
     {
+        public BaseStatsRangeView()
+        {
+            InitializeComponent();
+        }
+
     }
 }

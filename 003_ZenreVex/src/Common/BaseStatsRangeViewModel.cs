@@ -1,7 +1,7 @@
 namespace ZenreVex.Common
 {
     using System;
-    using Annotations;
+    using JetBrains.Annotations;
     using global::Common;
     using RangeResearch;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
+using Common;
 using MaterialDalronexDesign;
 
 namespace ZenreVex.Common

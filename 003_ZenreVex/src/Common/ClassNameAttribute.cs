@@ -9,5 +9,10 @@ namespace ZenreVex.Common
   public class ClassNameAttribute : Attribute
   {
     public string Value { get; private set; }
+
+    public ClassNameAttribute(string value)
+    {
+      Value = value;
+    }
   }
 }

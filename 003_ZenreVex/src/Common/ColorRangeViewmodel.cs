@@ -1,6 +1,5 @@
 using System;
 using Common;
-using ZenreVex.View;
 using System.Windows.Media;
 using System.Runtime.CompilerServices;
 using ZenreVex.Model;

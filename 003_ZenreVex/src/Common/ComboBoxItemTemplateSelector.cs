@@ -14,7 +14,7 @@ namespace ZenreVex.Common
 		{
 			// Compares by reference, so an item equal to but not the same object as SelectedItem
 			// gets ItemTemplate.
-			var comboBox = UIElementExtensions.FindParent<ComboBox>(container);
+			var comboBox = global::Common.UIElementExtensions.FindParent<ComboBox>(container);
 			// Without an enclosing ComboBox the item is treated as unselected.
 			if (comboBox != null && comboBox.SelectedItem == item)
 				return SelectedItemTemplate;

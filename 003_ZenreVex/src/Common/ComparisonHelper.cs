@@ -12,6 +12,10 @@ namespace ZenreVex.Common
     /// </summary>
     public static class ComparisonHelper
     {
+        public static double Max(params double[] values) => System.Linq.Enumerable.Max(values);
+
+        public static double Min(params double[] values) => System.Linq.Enumerable.Min(values);
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool EqualsByReflection<T>(this T obj1, T obj2)
         {

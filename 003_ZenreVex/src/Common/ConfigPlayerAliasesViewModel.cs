@@ -1,5 +1,5 @@
 using Common;
-using Common.Workflow;
+using static Common.Workflow;
 using ZenreVex.Config;
 using ZenreVex.Model;
 using System.Collections.ObjectModel;
@@ -24,6 +24,13 @@ namespace ZenreVex.Common
 		private ObservableCollection<PlayerAliasViewModel> aliases;
 
 		private PlayerAliasViewModel selectedAlias;
+
+		public ConfigPlayerAliasesViewModel()
+		{
+			aliasRepository = Workflow.Get<Repository<PlayerAlias>>();
+			Aliases = aliasRepository.ListObjects.Select(x => new PlayerAliasViewModel(x)).ToObservableCollection();
+			Aliases.CollectionChanged += Aliases_CollectionChanged;
+		}
 
 		public ObservableCollection<PlayerAliasViewModel> Aliases
 		{

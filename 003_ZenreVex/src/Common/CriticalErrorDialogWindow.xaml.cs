@@ -4,5 +4,10 @@ namespace ZenreVex.Common
 {
 	public partial class CriticalErrorDialogWindow : MaterialWindow
 	{
+	    public CriticalErrorDialogWindow()
+	    {
+	        InitializeComponent();
+	    }
+
 	}
 }

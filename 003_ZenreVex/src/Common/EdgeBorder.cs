@@ -1,6 +1,5 @@
 using Common;
 using ZenreVex.Config;
-using ZenreVex.ServiceContainer;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -44,7 +43,7 @@ namespace ZenreVex.Common
 		{
 			// English users get the English page, every other language gets the other localized
 			// page.
-			WebBrowserHelper.OpenUrl(ConfigLanguage.I.Language == ZenreVex.Config.Language.ENG ? "http://www.vendor.example/processing?id=4" : "http://www.vendor.example/ru/processing?id=4", LogSessions.Main);
+			WebBrowserHelper.OpenUrl(ConfigLanguage.I.Language == Languages.English ? "http://www.vendor.example/processing?id=4" : "http://www.vendor.example/ru/processing?id=4", LogSessions.Main);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -18,6 +18,23 @@ namespace ZenreVex.Common
         string textBoxText;
 
         /// <summary>
+        /// A text box over the block, bound to its Text; the text is written back on Return and
+        /// put back on Escape.
+        /// </summary>
+        public EditableTextBlockAdorner(EditableTextBlock adornedElement) : base(adornedElement)
+        {
+            _bindedTextBlock = adornedElement;
+            textBoxText = adornedElement.Text;
+            borderBrush = adornedElement.Foreground;
+            _textBox = new TextBox { AcceptsReturn = true, FontSize = adornedElement.FontSize };
+            _textBox.SetBinding(TextBox.TextProperty, new Binding(nameof(TextBlock.Text))
+                { Source = adornedElement, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.Explicit });
+            _textBox.KeyUp += TextBox_KeyUp;
+            _textBox.Loaded += TextBox_Loaded;
+            _visuals = new VisualCollection(this) { _textBox };
+        }
+
+        /// <summary>
         /// Enter strips line breaks and pushes the text to the source. Escape restores the text
         /// saved in textBoxText and pushes that instead. Both steps only take effect when the
         /// TextBox.Text is bound.

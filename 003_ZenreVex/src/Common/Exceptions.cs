@@ -22,6 +22,8 @@ namespace ZenreVex.Common
 	{
         public Hand Hand;
 
+        [MethodImpl(MethodImplOptions.NoInlining)] public HandHandlingException(string message, Hand hand, Exception inner) : base(message, inner) { Hand = hand; }
+
         [MethodImpl(MethodImplOptions.NoInlining)] public HandHandlingException(Hand hand, Exception inner) : this("Exception in hand handling", hand, inner) { }
 
         /// <summary>
@@ -33,6 +35,8 @@ namespace ZenreVex.Common
 	public partial class HandParsingException : Exception
 	{
         public string Hh { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public HandParsingException(string message, string hh, Exception inner = null) : base(message, inner) { Hh = hh; }
 
         [MethodImpl(MethodImplOptions.NoInlining)] public HandParsingException(string hh, Exception inner) : this("Hand parsing exception", hh, inner) { }
 
@@ -50,6 +54,8 @@ namespace ZenreVex.Common
         [MethodImpl(MethodImplOptions.NoInlining)] public HandProcessingException(string message) : base(message) { }
 
         [MethodImpl(MethodImplOptions.NoInlining)] public HandProcessingException(string message, Exception inner) : base(message, inner) { }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] public HandProcessingException(Hand hand, Exception inner) : base("Hand processing exception", inner) { Hand = hand; }
 
         /// <summary>
         /// Prefers the raw text and falls back to the hand's message as JSON; if both are null the

@@ -23,6 +23,16 @@ namespace ZenreVex.Common
 		/// <summary>
 		///     Список сущностей в папке
 		/// </summary>
+		public FolderTreeItem(string folderName, FolderTreeItem parentFolder, UndoRedoManager undoRedoManager, ITreeObserver observer)
+		{
+			UndoRedoManager = undoRedoManager;
+			ParentFolder = parentFolder;
+			Observer = observer;
+			Children = new ObservableCollection<ITreeItem>();
+			FolderName = folderName;
+			InitCommands();
+		}
+
 		public ObservableCollection<ITreeItem> Children { get; set; }
 
 		/// <summary>

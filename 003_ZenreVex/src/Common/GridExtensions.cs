@@ -35,6 +35,14 @@ namespace ZenreVex.Common
             return grid;
         }
 
+        /// <summary>Columns added here keep WPF defaults, which is star width with no minimum.</summary>
+        public static Grid AddColumns(this Grid grid, int count)
+        {
+            for (var index = 0; index < count; index++)
+                grid.ColumnDefinitions.Add(new ColumnDefinition());
+            return grid;
+        }
+
         /// <summary>
         /// Rows added here keep WPF defaults, which is star height with no minimum.
         /// </summary>
@@ -92,6 +100,10 @@ namespace ZenreVex.Common
             grid.Add(el, column, row, margin, columnSpan, rowSpan);
             return el;
         }
+
+        /// <summary>Places el at index along the grid's line: the row when the grid has more rows than columns, else the column.</summary>
+        public static T AddChild<T>(this Grid grid, T el, int index) where T : UIElement =>
+            grid.RowDefinitions.Count > grid.ColumnDefinitions.Count ? grid.AddChild(el, 0, index) : grid.AddChild(el, index, 0);
 
         public static StackPanel AddHorizontalStackPanel(this Grid grid, int column, int row, int columnSpan = 1)
         {

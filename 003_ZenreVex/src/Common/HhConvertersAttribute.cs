@@ -11,5 +11,10 @@ namespace ZenreVex.Common
   public class HhConvertersAttribute : Attribute
   {
     public readonly List<HhConverters> Converters;
+
+    public HhConvertersAttribute(params HhConverters[] converters)
+    {
+      Converters = new List<HhConverters>(converters);
+    }
   }
 }

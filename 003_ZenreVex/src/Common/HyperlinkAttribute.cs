@@ -9,5 +9,10 @@ namespace ZenreVex.Common
   public class HyperlinkAttribute : Attribute
   {
     public string Value { get; private set; }
+
+    public HyperlinkAttribute(string value)
+    {
+      Value = value;
+    }
   }
 }

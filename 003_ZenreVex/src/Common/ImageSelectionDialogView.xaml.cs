@@ -8,6 +8,11 @@ namespace ZenreVex.Common
 {
     public partial class ImageSelectionDialogView : UserControl
     {
+        public ImageSelectionDialogView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Registered under the name "ImageFileName" while the wrapper property is ImagePath, so
         /// bindings must use the registered name.

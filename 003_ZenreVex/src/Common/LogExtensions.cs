@@ -41,23 +41,30 @@ namespace ZenreVex.Common
                 foreach (var property in typeof(T).GetProperties())
                 {
                     // A null predicate logs every public instance member of T.
-                    if (toLogProperty == null || (toLogProperty(property)))
+                    if (!property.IsDefined(typeof(LogIgnoreAttribute)) && (toLogProperty == null || (toLogProperty(property))))
                     {
-                        vc.AppendKeyValue(property.Name, property.GetValue(obj));
+                        vc.AppendKeyValue(property.Name, ToLogValue(property, property.GetValue(obj)));
                     }
                 }
 
                 // Members come from the static type T, not the runtime type of obj.
                 foreach (var field in typeof(T).GetFields())
                 {
-                    if (toLogField == null || (toLogField(field)))
+                    if (!field.IsDefined(typeof(LogIgnoreAttribute)) && (toLogField == null || (toLogField(field))))
                     {
-                        vc.AppendKeyValue(field.Name, field.GetValue(obj));
+                        vc.AppendKeyValue(field.Name, ToLogValue(field, field.GetValue(obj)));
                     }
                 }
 
                 ses.LogCustomContext(title, LogEntryType.Object, vc);
             }
+        }
+
+        /// <summary>The value as its [Converter] turns it into text; as is without one.</summary>
+        private static object ToLogValue(MemberInfo member, object value)
+        {
+            var type = member.GetCustomAttribute<ConverterAttribute>()?.ConverterType;
+            return type == null ? value : ((IConverter<object, string>)Activator.CreateInstance(type)).Convert(value);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Reflection;
 using Common;
 using Common.CompositeEvents;
-using Common.Workflow;
+using static Common.Workflow;
 using Gurock.SmartInspect;
 using ZenreVex.Poker;
 using ZenreVex.Telemetry;
@@ -220,6 +220,15 @@ namespace ZenreVex.Common
     /// The table-name cache is searched first. The player-table cache is searched only when nothing
     /// was removed from the first.
     /// </summary>
+    /// <summary>
+    /// Logs an exception caught where nothing else can be done with it.
+    /// </summary>
+    public static void HandleException(Exception exc)
+    {
+      Main.LogException("Unhandled exception", exc);
+      Telemetric.Main?.TrackException(exc);
+    }
+
     public static void RemoveSession(Session ses)
     {
       lock (dictioanryLockObj)

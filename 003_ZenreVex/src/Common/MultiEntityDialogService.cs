@@ -1,5 +1,4 @@
 using System.Windows;
-using Common.ControlsWpf;
 using ZenreVex.Config;
 using MaterialDalronexDesign.Controls;
 using ZenreVex.Database;

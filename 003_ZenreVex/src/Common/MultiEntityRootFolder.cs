@@ -8,8 +8,17 @@ using ZenreVex.Model;
 
 namespace ZenreVex.Common
 {
-	public partial class MultiEntityRootFolder<T> : RootFolder where T : MultiEntity
+	public partial class MultiEntityRootFolder<T> : RootFolder where T : MultiEntity, new()
 	{
+        public MultiEntityRootFolder(string folderName, UndoRedo.Zenmenia.UndoRedoManager undoRedoManager, ITreeObserver observer)
+            : base(folderName, undoRedoManager, observer)
+        {
+            Observer = observer;
+            InitializeCommands();
+            SelectedItemChanged += SelectedItem_SelectedItemChanged;
+            SelectedEntityChanged += RaiseSelectedEntityChanged;
+        }
+
         [CompareIgnore] public ITreeObserver Observer { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
 
         public event Action<MultiEntityRootFolder<T>> Closed;
@@ -70,7 +79,7 @@ namespace ZenreVex.Common
             // The new item is moved only when the target is a subfolder; an item for the root
             // stays where it is.
             if (targetFolder != this)
-                targetFolder.MoveItem(treeItem, runInTransaction: true, useRealTreeItemPosition: true);
+                targetFolder.MoveItem(treeItem, true, true);
             SelectedItem = treeItem;
 
             if (EditEntityInSeparateEditor)

@@ -11,7 +11,7 @@ namespace ZenreVex.Common
     /// <summary>
     /// MultiEntityTreeItem
     /// </summary>
-    public class MultiEntityTreeItem<T> : ObservableObject, ITreeItem, ISelectable, IHasParent, IDragSource, SearchDialog.ISearchableItem where T : MultiEntity
+    public class MultiEntityTreeItem<T> : ObservableObject, ITreeItem, ISelectable, IHasParent, IDragSource, SearchDialog.ISearchableItem where T : MultiEntity, new()
     {
 		#region Fields
 

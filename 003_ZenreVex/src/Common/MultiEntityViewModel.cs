@@ -1,5 +1,4 @@
 using Common;
-using ZenreVex.View;
 using ZenreVex.Properties;
 using ZenreVex.Model;
 using System.Runtime.CompilerServices;

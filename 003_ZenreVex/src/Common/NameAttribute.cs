@@ -9,5 +9,10 @@ namespace ZenreVex.Common
   public class NameAttribute : Attribute
   {
     public string Value { get; private set; }
+
+    public NameAttribute(string value)
+    {
+      Value = value;
+    }
   }
 }

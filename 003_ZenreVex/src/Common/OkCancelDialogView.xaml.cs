@@ -5,8 +5,16 @@ namespace ZenreVex.Common
     /// <summary>
     /// Ok cancel dialog view interaction logic
     /// </summary>
-    public class OkCancelDialogView : DialogView
+    public partial class OkCancelDialogView : DialogView
     {
+        public OkCancelDialogView()
+        {
+            InitializeComponent();
+        }
 
+        public OkCancelDialogView(FrameworkElement content) : this()
+        {
+            Content = content;
+        }
     }
 }

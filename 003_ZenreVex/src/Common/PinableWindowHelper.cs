@@ -175,8 +175,11 @@ namespace ZenreVex.Common
         /// <summary>
         /// Add a property to a window to make it pinable when it has been moved
         /// </summary>
-        public static T ToPinOnMoved<T>(this T wnd, bool value = true) where T : Window
+        /// <param name="needCloseOnEscape">the Escape key closes the window too</param>
+        public static T ToPinOnMoved<T>(this T wnd, bool value = true, bool needCloseOnEscape = false) where T : Window
         {
+            if (needCloseOnEscape)
+                wnd.PreviewKeyDown += (s, e) => { if (e.Key == Key.Escape) wnd.Close(); };
             if (value)
                 MovingHelper.AddMovedHandler(wnd, OnMoved);
             else 

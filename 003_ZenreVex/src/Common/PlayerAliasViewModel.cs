@@ -22,6 +22,13 @@ namespace ZenreVex.Common
 
 		private bool isNameInEditMode;
 
+		public PlayerAliasViewModel(PlayerAlias model) : base(model)
+		{
+			Title = ToString();
+			PropertyChanged += PlayerAliasViewModel_PropertyChanged;
+			Players.CollectionChanged += Players_CollectionChangedSetDirty;
+		}
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override void SetModel(PlayerAlias model)
 		{

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Common;
+using Common.CompositeEvents;
 using ZenreVex.Common.SearchDialog;
 using ZenreVex.Config;
 using ZenreVex.Database;
@@ -24,6 +25,20 @@ namespace ZenreVex.Common
         private object selectedObject;
         private bool isOpened;
         private ImportStateProvider importStateProvider;
+
+        public PlayerDialogViewModel(IPlayerDialogObserver observer)
+        {
+            this.observer = observer;
+            playersRepository = PlayersRepository.I;
+            importStateProvider = Workflow.Get<ImportStateProvider>();
+            Aliases = Workflow.Get<Repository<PlayerAlias>>().ListObjects.Select(x => new PlayerAliasViewModel(x)).ToObservableCollection();
+            UpdateLastSelectedPlayers();
+            Workflow.EventAggregator.GetEvent<MultiEntityCreated<PlayerAlias>>().Subscribe(OnAliasAdded);
+            Workflow.EventAggregator.GetEvent<MultiEntitySaved<PlayerAlias>>().Subscribe(OnAliasChanged);
+            Workflow.EventAggregator.GetEvent<MultiEntityDeleted<PlayerAlias>>().Subscribe(OnAliasDeleted);
+            Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigPlayerDialog>>().Subscribe(OnConfigCompleted);
+            Workflow.EventAggregator.GetEvent<ManualImportStopped>().Subscribe(OnImportCompleted);
+        }
 
         public ObservableCollection<PlayerAliasViewModel> Aliases
         {

@@ -10,6 +10,7 @@ namespace ZenreVex.Common
     using ZenreVex.Model;
     using System.Runtime.CompilerServices;
     using System.Windows.Controls.Primitives;
+    using Popup = System.Windows.Controls.Primitives.Popup;
 
     /// <summary>
     /// Attached properties that let popups close on click and let controls inside a popup react

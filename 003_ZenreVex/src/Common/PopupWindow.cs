@@ -26,6 +26,17 @@ namespace ZenreVex.Common
 
         #endregion
 
+        /// <summary>A borderless top-most window sized to its content that opens beside the mouse, offset by (dx, dy) and kept on the monitor.</summary>
+        public PopupWindow(double dx, double dy)
+        {
+            WindowStyle = WindowStyle.None;
+            ResizeMode = ResizeMode.NoResize;
+            ShowInTaskbar = false;
+            Topmost = true;
+            SizeToContent = SizeToContent.WidthAndHeight;
+            this.SetOpenToFitWorkingArea(dx, dy);
+        }
+
         /// <summary>
         /// The template may lack a close button; the window then has no built-in way to close from
         /// its chrome.

@@ -1,4 +1,3 @@
-using ZenreVex.Common.Resources;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -9,5 +8,10 @@ namespace ZenreVex.Common
     /// </summary>
     public partial class ProgressView : System.Windows.Controls.UserControl
     {
+        public ProgressView()
+        {
+            InitializeComponent();
+        }
+
     }
 }

@@ -1,5 +1,4 @@
 using Common;
-using ZenreVex.Common.Resources;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -13,6 +12,18 @@ namespace ZenreVex.Common
     /// </summary>
     public class ProgressViewModel : ObservableObject
     {
+        /// <summary>
+        /// Reads the provider every update interval from now on.
+        /// </summary>
+        public ProgressViewModel(IProgressProvider progressProvider)
+        {
+            IProgressProvider = progressProvider;
+            _progressUpdateTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(_updatesRate) };
+            _progressUpdateTimer.Tick += (s, e) => HandleProgress();
+            HandleProgress();
+            StartProgress();
+        }
+
         public IProgressProvider IProgressProvider
         {
             get { return _progressProvider; }

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using Common;
-using ZenreVex.Common.ParseAndProcess;
 using ProtoBuf;
 
 
@@ -29,6 +28,12 @@ namespace ZenreVex.Common
 
 		public Range()
 		{
+		}
+
+		public Range(double left, double right)
+		{
+			Left = left;
+			Right = right;
 		}
 
 		public double Width => Right - Left;

@@ -23,6 +23,27 @@ namespace ZenreVex.Common
         private bool isLeftInfinityPossible;
         private bool isDefault;
 
+        public RangeViewModel(Range model, IRangeChangedObserver rangeChangedObserver) : this(model, null, rangeChangedObserver)
+        {
+        }
+
+        /// <summary>
+        /// Without a default value, the range it starts with counts as the default.
+        /// </summary>
+        public RangeViewModel(Range model, Range defaultValue = null, IRangeChangedObserver rangeChangedObserver = null,
+            object parent = null, UndoRedoManager undoRedoManager = null) : base(model, true, parent)
+        {
+            this.rangeChangedObserver = rangeChangedObserver;
+            this.undoRedoManager = undoRedoManager;
+            this.defaultValue = defaultValue ?? model.Clone();
+            isLeftInfinityPossible = true;
+            isRightInfinityPossible = true;
+            SetRightInfinityCommand = new RelayCommand(SetRightToInfinity, CanSetRightToInfinity);
+            SetLeftInfinityCommand = new RelayCommand(SetLeftToInfinity, CanSetLeftToInfinity);
+            isDefault = Equals(this.defaultValue);
+            PropertyChanged += RangeChanged;
+        }
+
         /// <summary>
         /// Writes the fields directly, so loading a model pushes no undo step and raises no change
         /// notification.

@@ -15,7 +15,7 @@ namespace ZenreVex.Common
     public class RepositoryLoadHelper
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Repository<T> LoadRepositoryFromRootFolder<T>(MultiEntityRootFolder<T> rootFolder) where T : MultiEntity
+        public static Repository<T> LoadRepositoryFromRootFolder<T>(MultiEntityRootFolder<T> rootFolder) where T : MultiEntity, new()
         {
             var rep = new Repository<T>(new SaveLoadObjectProto(), rootFolder.GetFullPath(),
                 PathsProvider.GetExtension<T>(), PathsProvider.BinDirectory);

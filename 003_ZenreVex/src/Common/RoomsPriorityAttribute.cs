@@ -10,5 +10,10 @@ namespace ZenreVex.Common
   public class RoomsPriorityAttribute : Attribute
   {
     public RoomsPriority Value { get; private set; }
+
+    public RoomsPriorityAttribute(RoomsPriority value)
+    {
+      Value = value;
+    }
   }
 }

@@ -23,6 +23,15 @@ namespace ZenreVex.Common
         /// <summary>
         /// ability to undo statistics folder actions
         /// </summary>
+        public RootFolder(string folderName, UndoRedoManager undoRedoManager, ITreeObserver observer)
+            : base(folderName, null, undoRedoManager, observer)
+        {
+            UndoRedoManager = undoRedoManager;
+            Observer = observer;
+            SearchBox = new SearchBoxViewModel(new SearchController(this, new SearchHitPolicyWordByWord(), this, 300));
+            InitCommands();
+        }
+
         [CompareIgnore]
         public UndoRedoManager UndoRedoManager { get; set; }
 

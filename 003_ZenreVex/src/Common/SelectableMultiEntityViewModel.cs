@@ -12,8 +12,12 @@ namespace ZenreVex.Common
     {
         public event Action<T> SelectionEntityChanged = a => { };
 
-        public SelectableMultiEntityViewModel(T model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        /// <summary>With canBeNull, setting a null model clears the chosen entity.</summary>
+        public bool CanBeNull { get; }
+
+        public SelectableMultiEntityViewModel(T model, bool setModel = true, object parent = null, bool canBeNull = false) : base(model, setModel, parent)
         {
+            CanBeNull = canBeNull;
             ChangeCommand = new RelayCommand(() =>
             {
                 var selectedEntity = SearchMultiEntityDialogService.ShowSearchDialog<T>();
@@ -29,9 +33,11 @@ namespace ZenreVex.Common
 
         public override void SetModel(T model)
         {
-            // A null model is ignored, so the previous entity stays.
+            // A null model is ignored unless CanBeNull, so the previous entity stays.
             if (model != null)
                 Entity = new MultiEntityViewModel<T>(model);
+            else if (CanBeNull)
+                Entity = null;
         }
 
         public override T GetModel(T model)

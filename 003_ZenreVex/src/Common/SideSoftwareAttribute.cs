@@ -10,5 +10,10 @@ namespace ZenreVex.Common
   public class SideSoftwareAttribute : Attribute
   {
     public readonly List<SideSoftware> SideSoftwares;
+
+    public SideSoftwareAttribute(params SideSoftware[] sideSoftwares)
+    {
+      SideSoftwares = new List<SideSoftware>(sideSoftwares);
+    }
   }
 }

@@ -161,7 +161,7 @@ namespace ZenreVex.Common
         
         private static void OpenHelp()
         {
-            System.Diagnostics.Process.Start("explorer.exe", ZenreVex.Config.ConfigLanguage.I.Language == LanguageType.English ? "http://help.example/Help/Index/ExpressionSyntax" : "http://help.example/Help/Index/ExpressionSyntax");
+            System.Diagnostics.Process.Start("explorer.exe", ZenreVex.Config.ConfigLanguage.I.Language == Languages.English ? "http://help.example/Help/Index/ExpressionSyntax" : "http://help.example/Help/Index/ExpressionSyntax");
         }
         
 

@@ -21,7 +21,7 @@ namespace ZenreVex.Common
     /// the earlier value.
     /// </summary>
     [ProtoBuf.ProtoMember(1)]
-    public SerializableDictionary<string, string> Placements;
+    public SerializableDictionary<string, string> Placements = new SerializableDictionary<string, string>();
 
     public string GetPlacement(string wndTitle)
     {

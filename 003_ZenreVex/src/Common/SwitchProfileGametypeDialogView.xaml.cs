@@ -4,5 +4,10 @@ namespace ZenreVex.Common
 {
     public partial class SwitchProfileGametypeDialogView : UserControl
     {
+        public SwitchProfileGametypeDialogView()
+        {
+            InitializeComponent();
+        }
+
     }
 }

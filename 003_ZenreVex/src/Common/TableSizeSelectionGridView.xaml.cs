@@ -4,5 +4,10 @@ namespace ZenreVex.Common
 {
     public partial class TableSizeSelectionGridView : UserControl
     {
+        public TableSizeSelectionGridView()
+        {
+            InitializeComponent();
+        }
+
     }
 }

@@ -4,6 +4,11 @@ namespace ZenreVex.Common
 {
     public partial class ThemeSwitcherView : UserControl
     {
+        public ThemeSwitcherView()
+        {
+            InitializeComponent();
+        }
+
       
     }
 }

@@ -54,7 +54,7 @@ namespace ZenreVex.Common
             {
                 // The undo entry swaps source and destination and passes toPushUndo as true, so
                 // undoing a move pushes a new entry that redoes it.
-                undoRedoManager.Push(x => MoveFile(item, destinationDirectory, sourceDirectory, undoRedoManager), null, "MoveFile");
+                undoRedoManager.Push<ITreeItem>(x => MoveFile(item, destinationDirectory, sourceDirectory, undoRedoManager), null, "MoveFile");
             }
 
             if (!Directory.Exists(destinationDirectory))
@@ -100,7 +100,7 @@ namespace ZenreVex.Common
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static MultiEntityRootFolder<T> CloneMultiEntityTree<T>(MultiEntityRootFolder<T> treeToClone = null, ITreeObserver observer = null) where T : MultiEntity
+        public static MultiEntityRootFolder<T> CloneMultiEntityTree<T>(MultiEntityRootFolder<T> treeToClone = null, ITreeObserver observer = null) where T : MultiEntity, new()
         {
             var baseTree = treeToClone ?? Workflow.Get<MultiEntityRootFolder<T>>();
 
@@ -133,7 +133,7 @@ namespace ZenreVex.Common
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static MultiEntityRootFolder<T> LoadTree<T>(MultiEntityRootFolder<T> tree) where T : MultiEntity
+        public static MultiEntityRootFolder<T> LoadTree<T>(MultiEntityRootFolder<T> tree) where T : MultiEntity, new()
         {
             var ser = new SaveLoadObjectProto();
 
@@ -172,7 +172,7 @@ namespace ZenreVex.Common
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static FolderTreeItem LoadDirectory<T>(string dirName, string dirAbsolutePath, FolderTreeItem parentFolder, HashSet<int> addedEntitiesDuringLoad) where T : MultiEntity
+        public static FolderTreeItem LoadDirectory<T>(string dirName, string dirAbsolutePath, FolderTreeItem parentFolder, HashSet<int> addedEntitiesDuringLoad) where T : MultiEntity, new()
         {
             var folder = new FolderTreeItem(dirName, parentFolder, parentFolder.UndoRedoManager, parentFolder.Observer);
             // The parent is assigned again here even though it was already passed to the

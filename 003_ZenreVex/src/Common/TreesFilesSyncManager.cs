@@ -9,7 +9,7 @@ namespace ZenreVex.Common
     /// Mirrors tree edits onto the disk under each item's absolute path, so a tree change must be
     /// raised after the tree item already sits at its new place.
     /// </summary>
-    public class TreesFilesSyncManager<T> : ITreeObserver where T : MultiEntity
+    public class TreesFilesSyncManager<T> : ITreeObserver where T : MultiEntity, new()
     {
         public string RootDirectory;
 

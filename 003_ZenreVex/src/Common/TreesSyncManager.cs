@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Common;
-using ZenreVex.Common.Modal;
 
 namespace ZenreVex.Common
 {
@@ -11,7 +10,7 @@ namespace ZenreVex.Common
     /// Replays a change made in one tree onto every other open tree of the same entity type; the
     /// tree that raised the change is skipped.
     /// </summary>
-    public class TreesSyncManager<T> : ITreeObserver where T : MultiEntity
+    public class TreesSyncManager<T> : ITreeObserver where T : MultiEntity, new()
     {
         public List<MultiEntityRootFolder<T>> Trees;
 

@@ -1,11 +1,9 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Input;
 using Common;
-using ZenreVex.Hud.Model;
 using Newtonsoft.Json;
 using ZenreVex.Database;
-using ZenreVex.StatsBuilding;
-using ZenreVex.Stats.PostFlop;
 
 namespace ZenreVex.Config
 {
@@ -31,6 +29,11 @@ namespace ZenreVex.Config
 		FoldersListViewModel : ZenreVex.Common.
 		ListViewModel<FolderModel, FolderViewModel>
 	{
+		public FoldersListViewModel( List<FolderModel> model, ZenreVex.Common.UndoRedo.Zenmenia.UndoRedoManager undoRedoManager )
+			: base( model, undoRedoManager, x => new FolderViewModel( x ) )
+		{
+		}
+
 		/// <summary>
 		/// Adds a folder only when the user picks a directory; a null result from the chooser adds
 		/// nothing.

@@ -4,6 +4,7 @@ using ZenreVex.FilterEditor;
 using ZenreVex.Model;
 using Common;
 using Common.ObjectCopier;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace ZenreVex.Config
@@ -60,11 +61,16 @@ namespace ZenreVex.Config
 
     public class BetSizingListViewModel : Common.ListViewModel<BetSizingOption, BetSizingOptionViewModel>
     {
+        public BetSizingListViewModel(List<BetSizingOption> model, ZenreVex.Common.UndoRedo.Zenmenia.UndoRedoManager undoRedoManager)
+            : base(model, undoRedoManager, x => new BetSizingOptionViewModel(x))
+        {
+        }
+
         public override BetSizingOption CreateNewTemModel()
         {
             BetSizingOption option = new BetSizingOption
             {
-                IdShort = IdHelper.GenerateUniqueShortId(Items.Select(x => x.Model.IdShort).ToList())
+                IdShort = IdHelper.GenerateUniqueShortId(Items.Select(x => (short)x.Model.IdShort).ToList())
             };
 
             return option;
@@ -90,7 +96,7 @@ namespace ZenreVex.Config
                 {
                     // Pasted copies get fresh short ids, checked against the current items
                     // including ones already inserted, so duplicates never arise within the list.
-                    item.IdShort = IdHelper.GenerateUniqueShortId(this.Items.Select(x => x.Model.IdShort).ToList());
+                    item.IdShort = IdHelper.GenerateUniqueShortId(this.Items.Select(x => (short)x.Model.IdShort).ToList());
 
                     insertIndex++;
 

@@ -9,15 +9,19 @@ namespace ZenreVex.Config
 {
     public class ConfigBoardGroupsViewModel : ConfigViewModelBase<ConfigBoardGroups>
     {
+        public ConfigBoardGroupsViewModel(ConfigBoardGroups model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
+
         #region Dependencies
 
         public override void SetModel(ConfigBoardGroups model)
         {
             // Each street gets its own selection list and its own undo/redo history, so undoing a
             // flop edit never touches turn or river; null entries are dropped before wrapping.
-            FlopGroups = new SelectedFilterGroupsViewModel(model.FlopGroups.GetEntities().NotNull().ToList(), new UndoRedoManager(), x=>new FilterGroupViewModel(x)); 
-            TurnGroups = new SelectedFilterGroupsViewModel(model.TurnGroups.GetEntities().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
-            RiverGroups = new SelectedFilterGroupsViewModel(model.RiverGroups.GetEntities().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
+            FlopGroups = new SelectedFilterGroupsViewModel(model.FlopGroups.GetEntities<FilterGroup>().NotNull().ToList(), new UndoRedoManager(), x=>new FilterGroupViewModel(x)); 
+            TurnGroups = new SelectedFilterGroupsViewModel(model.TurnGroups.GetEntities<FilterGroup>().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
+            RiverGroups = new SelectedFilterGroupsViewModel(model.RiverGroups.GetEntities<FilterGroup>().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using HudBase;
 using ZenreVex.Common;
 using ProtoBuf;
 

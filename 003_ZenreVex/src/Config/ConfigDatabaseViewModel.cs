@@ -34,12 +34,12 @@ namespace ZenreVex.Config
             return new RelayCommand(() =>
             {
                 // A null response means the dialog was cancelled, so nothing changes.
-                var response = Workflow.Get<IDatabaseDialogService>().ShowDialog(ConfigDatabaseConnection.I.ServerConnection, DatabaseTypes.H2N3, DatabaseName);
+                var response = Workflow.Get<IDatabaseDialogService>().ShowDialog(ConfigDbServer.I.ServerConnection, DatabaseTypes.H2N3, DatabaseName);
                 if (response != null)
                 {
                     // Only the name, host or port count as a change; a new user or password alone
                     // does not restart.
-                    if(response.DatabaseName != DatabaseName || response.ServerConnection.Host != ConfigDatabaseConnection.I.ServerConnection.Host || response.ServerConnection.Port != ConfigDatabaseConnection.I.ServerConnection.Port)
+                    if(response.DatabaseName != DatabaseName || response.ServerConnection.Host != ConfigDbServer.I.ServerConnection.Host || response.ServerConnection.Port != ConfigDbServer.I.ServerConnection.Port)
                     {                         
                         // Each value is quoted on its own so spaces or quotes cannot split or
                         // merge the five positional arguments.

@@ -22,6 +22,17 @@ namespace ZenreVex.Config
     /// </summary>
     public class ConfigDatabasesViewModel : ObservableObject
     {
+        public ConfigDatabasesViewModel()
+        {
+            RemoveDatabaseCommand = new RelayCommand<DatabaseViewModel>(RemoveDatabaseExecute, x => x != null);
+            ActivateDatabaseCommand = new RelayCommand<DatabaseViewModel>(ActivateDatabaseExecute, x => x != null);
+            CreateDatabaseCommand = new RelayCommand(CreateDatabaseExecute);
+            ConnectToCustomServerCommand = new RelayCommand(ConnectToCustomServerExecute);
+            OpenPgAdminCommand = new RelayCommand(OpenPgAdminExecute);
+            ChangeDatabaseClusterCommand = new RelayCommand(ChangeDatabaseClusterExecute);
+            OpenDatabaseClusterFolderCommand = new RelayCommand(OpenDatabaseClusterFolderExecute);
+        }
+
         private bool _isEditCustomServer;
         private DatabaseViewModel _selectedDatabase;
         private bool _isCustomPgServer;

@@ -14,6 +14,10 @@ namespace ZenreVex.Config
 
   public class ConfigHandViewViewModel : ConfigViewModelBase<ConfigHandView>
   {
+    public ConfigHandViewViewModel(ConfigHandView model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+    {
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void SetModel(ConfigHandView model)
     {

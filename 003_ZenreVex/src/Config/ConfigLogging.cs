@@ -8,7 +8,7 @@ namespace ZenreVex.Config
     /// The logging switches are saved with protobuf-net; the three fields default to off.
     /// </summary>
     [Serializable]
-    [ViewModel(typeof(ConfigViewModel))]
+    [ViewModel(typeof(ConfigLogginViewModel))]
     [Config]
     [ProtoContract]
     [AutoView]

@@ -1,7 +1,6 @@
 using System.Security.Cryptography;
 using Common;
 using ZenreVex.Hud;
-using ZenreVex.Hud.Model;
 using Microsoft.Practices.Prism.Commands;
 
 namespace ZenreVex.Config

@@ -12,6 +12,10 @@ namespace ZenreVex.Config
     /// </summary>
     public class ConfigNotesViewModel : ConfigViewModelBase<ConfigNotes>
     {
+        public ConfigNotesViewModel(ConfigNotes model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
+
         #region private members
 
         private double notesFontSize;

@@ -1,5 +1,4 @@
 using Common;
-using HudBase;
 
 namespace ZenreVex.Config
 {

@@ -6,6 +6,12 @@ namespace ZenreVex.Config
 {
     public class DatabaseViewModel : ObservableObject
     {
+        public DatabaseViewModel(string name, string sizeString = null)
+        {
+            this.name = name;
+            this.sizeString = sizeString;
+        }
+
         string name;
         bool isInEditMode;
         string sizeString;

@@ -13,6 +13,7 @@ namespace ZenreVex.Config
 		public ConfigView()
 		{
 			InitializeComponent();
+			ConfigPages.AddTo(Tabs);
 		}
 	}
 }

@@ -14,6 +14,11 @@ namespace ZenreVex.Config
 {
     public class FiltersMaintainaceViewModel : ObservableObject, ILoadedObserver
     {
+        public FiltersMaintainaceViewModel()
+        {
+            deleteUnusedFilters = new RelayCommand(DeleteUnusedFiltersExecute, CanDeleteUnusedFilters);
+        }
+
         private int totalFilters;
         private int filtersInPopups;
         private int filtersInHuds;

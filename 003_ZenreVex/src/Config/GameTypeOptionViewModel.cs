@@ -12,6 +12,10 @@ namespace ZenreVex.Config
     /// </summary>
     public class GameTypeOptionViewModel : ViewModelBase<GameTypeOption>
     {
+        public GameTypeOptionViewModel(GameTypeOption model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
+
         private GameTypeViewModel gameType;
         private string name;
         private PopupProfile popupProfile;

@@ -1,5 +1,6 @@
 using Common;
 using ZenreVex.Common;
+using ZenreVex.Model;
 using ZenreVex.Poker;
 
 namespace ZenreVex.Config

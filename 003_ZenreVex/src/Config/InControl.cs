@@ -13,6 +13,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Common;
+using Common.CompositeEvents;
 
 namespace ZenreVex.Config
 {
@@ -26,7 +27,7 @@ namespace ZenreVex.Config
         public double PountToUsdRatio { get; set; }
 
         [ProtoMember(3)]
-        public Currencies MainCurrency { get; set; }
+        public Currencies MainCurrency { get; set; } = Currencies.Dollar;
 
         public static AmountUnits MainUnits;
 
@@ -67,6 +68,10 @@ namespace ZenreVex.Config
     /// </summary>
     public class BadgeViewModel : MultiEntityViewModel<Badge>
     {
+        public BadgeViewModel(Badge model) : base(model)
+        {
+        }
+
         public override void SetModel(Badge model)
         {
             base.SetModel(model);
@@ -248,10 +253,10 @@ namespace ZenreVex.Config
     {
         /// <summary>
         /// Root is the process working directory at the time the type is first used, not
-        /// necessarily the executable's folder.
+        /// necessarily the executable's folder; it ends with a separator, as callers prefix paths with it.
         /// </summary>
-        public static string Root = Environment.CurrentDirectory;
-        public static string Config => Root + @"\Config";
+        public static string Root = Environment.CurrentDirectory + @"\";
+        public static string Config => Root + "Config";
         public static string Images => Config + @"\Images";
     }
 
@@ -277,6 +282,16 @@ namespace ZenreVex.Config
 
         [ProtoMember(2)]
         public int PreferedSeat;
+
+        public PreferedSeatOption()
+        {
+        }
+
+        public PreferedSeatOption(int tableSize, int preferedSeat)
+        {
+            TableSize = tableSize;
+            PreferedSeat = preferedSeat;
+        }
     }
 
     [ProtoContract]

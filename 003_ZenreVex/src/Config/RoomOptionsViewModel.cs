@@ -15,6 +15,10 @@ namespace ZenreVex.Config
     /// </summary>
     public class RoomOptionsViewModel : ViewModelBase<RoomOptions>
     {
+        public RoomOptionsViewModel(RoomOptions model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
+
 
         #region Properties
 

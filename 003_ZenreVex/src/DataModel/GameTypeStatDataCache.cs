@@ -9,6 +9,13 @@ namespace ZenreVex.DataModel
 
         public PlayersStatisticsData Psd { get; set; }
 
+        public GameTypeStatDataCache(bool loadOnlyHeroGametypes)
+        {
+            _loadOnlyHeroGametypes = loadOnlyHeroGametypes;
+        }
+
+        public override GameTypeStatData LoadItem(int key) => GetUncachedValue(key);
+
         private GameTypeStatData GetUncachedValue(int key)
         {
             return fillGameTypeStatData(null, ConfigGameTypes.I.GetGameType(key));

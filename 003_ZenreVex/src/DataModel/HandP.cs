@@ -1,7 +1,6 @@
 namespace ZenreVex.DataModel
 {
     using ZenreVex.Poker;
-    using Common.Log;
     using Common;
 
     /// <summary>

@@ -1,9 +1,6 @@
 using System;
 using ZenreVex.Poker;
-using ZenreVex.DataModel.CashHandHistory;
-using ZenreVex.Common.Math;
 using ZenreVex.Common;
-using ZenreVex.DataModel.Stats;
 using ZenreVex.DataView;
 using System.Runtime.CompilerServices;
 using ProtoBuf;

@@ -63,6 +63,12 @@ namespace ZenreVex.DataModel
 
         private Lazy<double> lazyVpip;
 
+        public RegDefineStats()
+        {
+            lazyVpip = new Lazy<double>(CalcVpip);
+            lazyPfr = new Lazy<double>(CalcPfr);
+        }
+
         /// <summary>
         /// With no hands this returns 100 rather than dividing by zero. Otherwise the ratio is
         /// rounded to two decimals before scaling, so the result is a whole percent: 1 of 3 hands

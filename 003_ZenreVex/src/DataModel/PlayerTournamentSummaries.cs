@@ -19,6 +19,11 @@ namespace ZenreVex.DataModel{
 
 
         private readonly object m_root = new object();
+
+        public PlayerTournamentSummaries()
+        {
+            Summaries = new Dictionary<int, PlayerTournamentSummary>();
+        }
         
         public PlayerTournamentSummary GetSummary(int tournamentId){
             lock (m_root)

@@ -160,6 +160,12 @@ namespace ZenreVex.DataModel
 
         private TournamentsWinData tournamentsWinData;
 
+        public PlayerWinningsSummary()
+        {
+            cashWinData = new PlayerStatisticsWinData();
+            tournamentsWinData = new TournamentsWinData();
+        }
+
         [ProtoMember(1)]
         public PlayerStatisticsWinData CashWinData
         {

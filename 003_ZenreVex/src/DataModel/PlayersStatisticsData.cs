@@ -5,10 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Common;
-using CalsaLia;
-using CalsaLia.Annotations;
-using ZenreVex.Data;
-using ZenreVex.Managers;
+using JetBrains.Annotations;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 using ProtoBuf;
@@ -67,6 +64,16 @@ namespace ZenreVex.DataModel
         /// AddData read or write without it.
         /// </summary>
         private readonly object _locker = new object();
+
+        public PlayersStatisticsData()
+        {
+            GameTypeDatas = new Dictionary<int, GameTypeStatData>();
+            HerosGameTypeDatas = new Dictionary<int, GameTypeStatData>();
+            WinnningsSummary = new PlayerWinningsSummary();
+            TournamentSummaries = new PlayerTournamentSummaries();
+            GameTypeStatDataCache = new GameTypeStatDataCache(false) { Psd = this };
+            HerosGameTypeStatDataCache = new GameTypeStatDataCache(true) { Psd = this };
+        }
 
 
         #region Methods

@@ -6,12 +6,7 @@ using ZenreVex.Poker;
 using ProtoBuf;
 using Common;
 using ZenreVex.DataView;
-using ZenreVex.Enums.DataView;
-using ZenreVex.Enums.Session;
-using ZenreVex.Enums.Storage;
-using ZenreVex.Enums.SummaryFilter;
 using ZenreVex.Model;
-using ZenreVex.Model.Game;
 using static ZenreVex.DataModel.ActionProfitHandCount;
 
 namespace ZenreVex.DataModel
@@ -118,24 +113,26 @@ namespace ZenreVex.DataModel
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public IEnumerable<int> GetHandsIdsAll(bool raisedAction)
+        public IEnumerable<int> GetHandsIdsAll(bool raisedAction, bool isBigDb)
         {
             if (PreflopCellDatas == null) return new List<int>();
             lock (_lockPreflopCellDatas)
             {
                 // Sorting before Distinct keeps each hand at the position of its newest entry, so
                 // ids come back newest first with no repeats.
-                return PreflopCellDatas.Where(x => x.StoresRaisedHand == raisedAction).ToList().SortBy(x => -x.DatePlayed).Select(x => x.HandId).Distinct();
+                var hands = PreflopCellDatas.Where(x => x.StoresRaisedHand == raisedAction).ToList();
+                return (isBigDb ? hands : hands.SortBy(x => -x.DatePlayed)).Select(x => x.HandId).Distinct();
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public IEnumerable<int> GetHandsIdsAll()
+        public IEnumerable<int> GetHandsIdsAll(bool isBigDb = false)
         {
             if (PreflopCellDatas == null) return new List<int>();
             lock (_lockPreflopCellDatas)
             {
-                return PreflopCellDatas.SortBy(x => -x.DatePlayed).Select(x => x.HandId).Distinct();
+                // A big database (range research) skips the date sort, as GetDataProxy does with toSort false.
+                return (isBigDb ? PreflopCellDatas.ToList() : PreflopCellDatas.SortBy(x => -x.DatePlayed)).Select(x => x.HandId).Distinct();
             }
         }
 

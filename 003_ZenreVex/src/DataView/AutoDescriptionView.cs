@@ -4,7 +4,7 @@ namespace ZenreVex.DataView
     using System.Windows;
     using System.Windows.Controls;
     using Common;
-    using global::Common.Workflow;
+    using static global::Common.Workflow;
     using Model;
 
     /// <summary>
@@ -14,6 +14,11 @@ namespace ZenreVex.DataView
     {
         private readonly Filter viewModel;
         private bool isUpdated;
+
+        public AutoDescriptionView(Filter viewModel)
+        {
+            this.viewModel = viewModel;
+        }
 
         protected override void OnInitialized(EventArgs e)
         {

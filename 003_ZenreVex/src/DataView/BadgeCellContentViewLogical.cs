@@ -18,6 +18,12 @@ namespace ZenreVex.DataView
         /// RequiresUpdate is set only when visibility actually changes, so repeated calls cause no
         /// redraw.
         /// </summary>
+        public BadgeCellContentViewLogical(BadgeCellContent badgeCellContent, Poker.NicknameRoom player, GameTypeOption gameTypeOption, StatisticsViewContext context, StatisticsViewData data)
+        {
+            this.badgeCellContent = badgeCellContent;
+            IsVisible = badgesCache.IsBadgeActive(badgeCellContent.BadgeId, player, gameTypeOption.Id);
+        }
+
         public void OnBadgeDeactivated()
         {
             if (IsVisible)
@@ -40,7 +46,7 @@ namespace ZenreVex.DataView
         {
             if (IsVisible)
             {
-                return new BadgeViewLogical(badgeCellContent.Badge).GetRootView().SetProperties();
+                return SetProperties(new BadgeViewLogical(badgeCellContent.Badge).GetRootView());
             }
 
             // Returns a collapsed element rather than null, so the cell always gets a view.

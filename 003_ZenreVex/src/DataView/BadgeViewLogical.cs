@@ -5,6 +5,7 @@ using System.Windows.Media.Imaging;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Config;
+using ZenreVex.Extensions;
 using ZenreVex.Model;
 
 namespace ZenreVex.DataView
@@ -16,6 +17,11 @@ namespace ZenreVex.DataView
     {
         private readonly Badge badge;
         public static ImageCache ImageCache = Workflow.Get<ImageCache>();
+
+        public BadgeViewLogical(Badge badge)
+        {
+            this.badge = badge;
+        }
 
         public override FrameworkElement GetRootView()
         {

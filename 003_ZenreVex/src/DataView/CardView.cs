@@ -21,6 +21,11 @@ namespace ZenreVex.DataView
     /// </summary>
     public static double HeightToWidthRatio;
 
+    public CardView(Card card)
+    {
+      this.Card = card;
+    }
+
     public Card Card
     {
       get { return (Card)this.GetValue(CardProperty); }

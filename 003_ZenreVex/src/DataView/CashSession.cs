@@ -31,7 +31,15 @@ namespace ZenreVex.DataView
         WinningsData winningsData;
         public WinningsData WinningsData { [ System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining ) ] get { return winningsData ; } [ System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining ) ] set { winningsData = value; } }
 
-        object lockData;
+        object lockData = new object();
+
+        public CashSession( ReportHandData reportHandData )
+        {
+            DateStarts = reportHandData.Date;
+            DateEnds = reportHandData.Date;
+            HandDatas = new List<ReportHandData> { reportHandData };
+            WinningsData = new WinningsData( reportHandData );
+        }
 
 
         [ System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining ) ]

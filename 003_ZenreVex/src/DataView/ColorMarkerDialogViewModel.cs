@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Common;
+using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.Model;
 using ZenreVex.Poker;
@@ -38,6 +39,17 @@ namespace ZenreVex.DataView
         /// Writes only on a real change, so closing without a pick, or re-picking the same marker,
         /// never calls SetMarker.
         /// </summary>
+        public ColorMarkerDialogViewModel(NicknameRoom player, GameTypeOption gameType)
+        {
+            _player = player;
+            _gameType = gameType;
+            _colorMarkersProvider = Workflow.Get<IColorMarkersProvider>();
+            _initialColorMarker = _colorMarkersProvider.GetMarkerSetByUser(player);
+            _colorMarker = _initialColorMarker;
+            _availableColorMarkers = ConfigColorMarkers.I.ColorMarkers;
+            PropertyChanged += _colorMarker_PropertyChanged;
+        }
+
         public void OnParentWindowClosing()
         {
             // With no initial marker, any non-null choice counts as a change.

@@ -30,6 +30,14 @@ namespace ZenreVex.DataView
         /// <summary>
         /// Enter saves and closes. Escape closes without saving. Neither key invokes onClose.
         /// </summary>
+        public CustomNoteWindow(NicknameRoom nicknameRoom, NoteGroup noteGroup, Hand hand, Action onClose) : this(onClose)
+        {
+            this.nicknameRoom = nicknameRoom;
+            this.noteGroup = noteGroup;
+            this.hand = hand;
+            Title = noteGroup.Title;
+        }
+
         private void TbNote_OnKeyDown(object sender, KeyEventArgs e)
         {
             switch (e.Key)

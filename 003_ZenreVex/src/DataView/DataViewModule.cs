@@ -6,10 +6,14 @@ namespace ZenreVex.DataView
     {
         public void Initialize()
         {
-            // Both services are registered as single shared instances, so every later resolve gets
+            // The services are registered as single shared instances, so every later resolve gets
             // these same objects.
+            var playerNotesProvider = new PlayerNotesProvider();
+            Workflow.RegisterInstance(playerNotesProvider);
+            Workflow.RegisterInstance(new QuickNotesService(playerNotesProvider));
             Workflow.RegisterInstance<IUncheckedHandsService>(new UncheckedHandsService());
             Workflow.RegisterInstance(new FiltersDataChangedEventAggregator());
+            Workflow.RegisterInstance(new ImageCache());
         }
     }
 }

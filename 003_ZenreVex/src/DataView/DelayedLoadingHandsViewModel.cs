@@ -162,6 +162,11 @@ namespace ZenreVex.DataView
         public static readonly DependencyProperty UnderlinedNicknameProperty = DependencyProperty.Register("UnderlinedNickname", typeof(string), typeof(HandViewContainer), new PropertyMetadata(null));
         public static readonly DependencyProperty HandProperty = DependencyProperty.Register("Hand", typeof(Hand), typeof(HandViewContainer), new PropertyMetadata(null));
 
+        public HandViewContainer()
+        {
+            Loaded += StatisticsViewDataControl_Loaded;
+        }
+
         public bool DisplayDatePlayed
         {
             get => (bool)GetValue(DisplayDatePlayedProperty);

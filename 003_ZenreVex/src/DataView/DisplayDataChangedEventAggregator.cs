@@ -1,6 +1,5 @@
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
-using ZenreVex.Utils;
 using System;
 
 namespace ZenreVex.DataView

@@ -9,7 +9,6 @@ using ZenreVex.Hud;
 using ZenreVex.Model;
 using Common;
 using ZenreVex.Config;
-using ZenreVex.Extension;
 using Color = System.Windows.Media.Color;
 using System.Globalization;
 using Control = System.Windows.Controls.Control;
@@ -29,6 +28,16 @@ namespace ZenreVex.DataView
         private double? statValue;
         private ExpressionStat activeExpressionStat;
 
+
+        public ExpressionStatCellContentViewLogical(StatCellContent<ExpressionStat> cellContent, StatisticsViewData viewData, StatisticsViewContext viewContext)
+        {
+            this.cellContent = cellContent;
+            this.viewData = viewData;
+            this.viewContext = viewContext;
+            HorizontalAlignment = cellContent.HorizontalAlignment;
+            VerticalAlignment = cellContent.VerticalAlignment;
+            Update();
+        }
 
         public void OnColoraDependancyFilterDataChanged()
         {

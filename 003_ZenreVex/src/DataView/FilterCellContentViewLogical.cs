@@ -54,6 +54,15 @@ namespace ZenreVex.DataView
 			this.filter = filter;
 		}
 
+		public FilterCellContentViewLogical(StatCellContent statCellContent, StatisticsViewData data, StatisticsViewContext context,
+			int colIndex, int rowIndex, int columnSpan, int rowSpan)
+		{
+			this.rowIndex = rowIndex;
+			this.colIndex = colIndex;
+			this.filter = statCellContent.EntityId.GetEntity<Filter>();
+			Update(statCellContent, data.StatData != null ? data : data.Clone().WithStatData(data.GameTypeStatData?.GetStatData(statCellContent.EntityId)), context);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnColoraDependancyFilterDataChanged()
 		{

@@ -12,6 +12,9 @@ using Range = ZenreVex.Common.Range;
 
 namespace ZenreVex.DataView
 {
+    using FilterEditor = ZenreVex.Properties.FilterEditor;
+    using PopupHudEditor = ZenreVex.Properties.PopupHudEditor;
+
     public static class AutoDescriptionHelper
     {
         public static StackPanel GetDescription(Filter filter, DisplayOptions displayOptions)
@@ -132,5 +135,10 @@ namespace ZenreVex.DataView
 
     public class ExpressionStatToDescriptionViewModel : MarkupConverter
     {
+        public override object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // An expression stat is described by its own description text; other values have none.
+            return (value as ExpressionStat)?.Description;
+        }
     }
 }

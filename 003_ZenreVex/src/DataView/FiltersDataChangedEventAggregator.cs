@@ -2,6 +2,11 @@ namespace ZenreVex.DataView
 {
     public class FiltersDataChangedEventAggregator : PlayerDataEventAggregator
     {
+        public FiltersDataChangedEventAggregator()
+        {
+            global::Common.Workflow.EventAggregator.GetEvent<PsdChanged>().Subscribe(OnPsdChanged);
+        }
+
         /// <summary>
         /// Fans one statistics change out into a separate data-changed notification per changed
         /// filter id, all for the same player and game type; an empty id list raises nothing.
@@ -17,7 +22,7 @@ namespace ZenreVex.DataView
     public class PsdChangedEventArgs
     {
         public Poker.NicknameRoom Player;
-        public Poker.GameType GameType;
+        public Model.GameType GameType;
         public Model.GameTypeOption GameTypeOption;
         public System.Collections.Generic.List<int> ChangedFiltersIds;
         public DataModel.PlayersStatisticsData Psd;

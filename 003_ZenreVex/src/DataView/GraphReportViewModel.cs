@@ -2,7 +2,6 @@ using ZenreVex.DataModel;
 using System.Collections.Generic;
 using ZenreVex.Config;
 using System;
-using ZenreVex.Common.Logging;
 using System.Threading;
 using System.Linq;
 using System.Threading.Tasks;

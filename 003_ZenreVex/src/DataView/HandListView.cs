@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Common;
@@ -34,6 +35,11 @@ namespace ZenreVex.DataView
         /// Takes raw hands with one shared hero and group; the other constructor takes per-hand
         /// highlight data.
         /// </summary>
+        public HandListView()
+        {
+            ShownHandsIds = new List<int>();
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public HandListView(IEnumerable<Hand> hands, string heroname, FilterGroup filterGroup, IEnumerable<NoteGroup> noteGroupsForNotes = null, int filterId=0)
         {

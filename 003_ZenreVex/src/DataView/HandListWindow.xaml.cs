@@ -45,5 +45,12 @@ namespace ZenreVex.DataView
         public Hand Hand;
         public FilterGroup Group;
         public string HighlightedPlayer;
+
+        public HandViewData(Hand hand, string highlightedPlayer, FilterGroup group = null)
+        {
+            Hand = hand;
+            HighlightedPlayer = highlightedPlayer;
+            Group = group;
+        }
     }
 }

@@ -47,6 +47,27 @@ namespace ZenreVex.DataView
 		private Grid _bottomGrid;
 		
 		
+		/// <param name="isInteractive">Gives the row its context menu (mark, copy HH), drag of the hand and the mark label.</param>
+		public HandView(Hand hand, string playerName, FilterGroup filterGroup = null, ConfigHandView config = null, bool isInteractive = true, bool displayDatePlayed = true)
+		{
+			Hand = hand;
+			PlayerName = playerName;
+			FilterGroupAbbr = filterGroup?.Abbreviation;
+			_config = config;
+			_showHandDate = _showHandDate && displayDatePlayed;
+			for (int i = 0; i < 3; i++)
+				RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+			if (isInteractive)
+			{
+				_isMarked = MarkedHandsProvider.IsHandMarked(hand);
+				BuildMenu(hand);
+				StartDragEvent.SetEnabled(this, true);
+				StartDragEvent.AddPreviewDragInitiatedHandler(this, OnPreviewDragInitiated);
+			}
+
+			UpdateView();
+		}
+
 		public Hand Hand
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]

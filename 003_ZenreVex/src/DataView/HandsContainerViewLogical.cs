@@ -26,6 +26,17 @@ namespace ZenreVex.DataView
         private bool isVisualizerModule;
         private List<int> addedLaterIds;
 
+        public HandsContainerViewLogical(HandsContainer container, StatisticsViewData data, StatisticsViewContext context)
+        {
+            statisticsViewData = data.StatData != null ? data : data.Clone().WithStatData(data.GameTypeStatData?.GetStatData(container.FilterId));
+            statisticsViewContext = context;
+            filter = container.FilterId.GetEntity<Filter>();
+            isPreflopFilter = filter != null && filter.IsPreflopFilter();
+            isVisualizerModule = context.IsRangeResearchReport;
+            addedLaterIds = new List<int>();
+            handListViewDockedSize = new Size(560, 400);
+        }
+
         public void OnFilterStatDataChanged()
         {
             if (filter == null)
@@ -93,7 +104,7 @@ namespace ZenreVex.DataView
                 {
                     var hands = statisticsViewData.StatData.PreflopDiagramData.GetHandsIdsAll(isBigDb: isVisualizerModule).ToHandsFromDatabase(sort: true, checkFavorite: true /* to bind favorite */);
                     return new HandListView(hands, statisticsViewData.Nickname, 
-                            group: null, 
+                            filterGroup: null, 
                             statisticsViewContext.NoteGroups).PackedIntoDarkScrollViewer().SetProperties(x =>
                     {
                         x.MaxWidth = handListViewDockedSize.Width;

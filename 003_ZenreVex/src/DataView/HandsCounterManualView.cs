@@ -17,6 +17,21 @@ namespace ZenreVex.DataView
         private TextBlock _handsCountTextBlock;
         private DateTime _beginChangeDate;
 
+        /// <summary>Hidden until the counter has hands; a press held over half a second resets it.</summary>
+        public HandsCounterManualView(HandsCounterCellContent counterCellContent, NicknameRoom nicknameRoom)
+        {
+            _counterCellContent = counterCellContent;
+            _nicknameRoom = nicknameRoom;
+            _handsCountersDataProvider = global::Common.Workflow.Get<HandsCounterDataProvider>();
+            Background = System.Windows.Media.Brushes.Transparent;
+            Visibility = Visibility.Collapsed;
+            Child = _handsCountTextBlock = new TextBlock().WithFontOptions(counterCellContent.TemplatableFontOptions?.Value ?? FontOptions.Default);
+            SetCounterValue(_handsCountersDataProvider.GetValue(counterCellContent.FilterId, nicknameRoom));
+            PreviewMouseLeftButtonDown += (s, e) => BeginCounterChange();
+            PreviewMouseLeftButtonUp += (s, e) => EndCounterChange();
+            global::Common.Workflow.EventAggregator.GetEvent<HandsCounterValueChanged>().Subscribe(OnCounterValueChanged);
+        }
+
         /// <summary>
         /// Counter events carry no target, so each view ignores changes for any other player or
         /// filter. The update is marshalled through DispatcherHelper because the text block belongs

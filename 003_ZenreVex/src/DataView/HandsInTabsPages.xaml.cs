@@ -7,6 +7,11 @@ namespace ZenreVex.DataView
 {
 	public partial class HandsDataGrid : UserControl
 	{
+		public HandsDataGrid()
+		{
+			InitializeComponent();
+		}
+
 		private void RootDataGrid_OnTargetUpdated(object sender, DataTransferEventArgs e)
 		{
 			// Subscribes on each binding update, so a source bound more than once gets the handler

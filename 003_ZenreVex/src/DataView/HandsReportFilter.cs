@@ -1,6 +1,7 @@
 using KellermanSoftware.CompareNetObjects;
 using Common;
 using ZenreVex.Common;
+using Range = ZenreVex.Common.Range;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
 using System;
@@ -121,6 +122,18 @@ namespace ZenreVex.DataView
         /// Shared mutable instance; changing its fields changes it for every user.
         /// </summary>
         public static ReportHandDataFilter Default = new ReportHandDataFilter();
+
+        public ReportHandDataFilter()
+        {
+            FishCount = new Range(0, 10);
+            BbAmount = Range.ZeroToInf;
+            PlayersInHand = new Range(2, 10);
+            TableSize = new Range(2, 10);
+            InitialStacksize = Range.ZeroToInf;
+            MaxFishVpip = Range.ZeroTo100;
+            CurrentSessionLengthMinutes = Range.ZeroToInf;
+            ActionFilter = new ReportHandDataActionFilter();
+        }
 
 
         public bool Hits(ReportHandData data)

@@ -1,6 +1,6 @@
 using Common;
 using Common.CompositeEvents;
-using Common.Workflow;
+using static Common.Workflow;
 using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.DataModel;
@@ -234,7 +234,7 @@ namespace ZenreVex.DataView
 
             _datePlayerSortDirection = ListSortDirection.Descending;
 
-            EventAggregator.GetEvent<SingletonChanged<ConfigHandView>>().Subscribe(OnConfigHandViewChanged);
+            Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigHandView>>().Subscribe(OnConfigHandViewChanged);
         }
 
         /// <summary>

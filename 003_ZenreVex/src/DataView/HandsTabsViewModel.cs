@@ -53,6 +53,19 @@ namespace ZenreVex.DataView
             }
         }
 
+        public HandsTabsViewModel(List<ReportHandData> reportHandDatas, IPlayersProvider players, PlayersStatisticsData psd, IBigPotPolicy bigPotPolicy)
+        {
+            _players = players;
+            _bigPotPolicy = bigPotPolicy ?? new BitPotPolicyByPotSize();
+            _cache = Workflow.Get<HandsCache>() ?? new HandsCache();
+            Background = ConfigHandView.I.BackgroundColor;
+            Tabs = CreateTabs(reportHandDatas ?? new List<ReportHandData>());
+            foreach (var tab in Tabs)
+                SubscribeToTab(tab);
+            Tabs[0].IsSelected = true;
+            Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigHandView>>().Subscribe(OnConfigHandViewChanged);
+        }
+
         private ObservableCollection<HandsTabViewModel> CreateTabs(List<ReportHandData> reportHandDatas)
         {
             var allHands = new List<ReportHandData>();

@@ -10,6 +10,10 @@ namespace ZenreVex.DataView
 {
 	public partial class HandsTabsWindow : MaterialDalronexDesign.MaterialWindow
 	{
+		public HandsTabsWindow()
+		{
+			InitializeComponent();
+		}
 	}
 
 	/// <summary>

@@ -9,6 +9,12 @@ namespace ZenreVex.DataView
     {
         private bool _showdownsOnly;
 
+        public LastHandsDialogViewModel()
+        {
+            _showdownsOnly = ConfigNotesIcon.I.ToShowOnlyWithShowdown;
+            PropertyChanged += LastHandsDialogViewModel_PropertyChanged;
+        }
+
         public bool ShowdownsOnly
         {
             get

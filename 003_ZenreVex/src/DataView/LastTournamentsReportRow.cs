@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using ZenreVex.Common;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
 
@@ -16,6 +17,14 @@ namespace ZenreVex.DataView
         private PlayerTournamentSummary summary;
         private TournamentType type;
         private double netWon;
+
+        public LastTournamentsReportRow(PlayerTournamentSummary summary, TournamentInfo info, Currencies currency)
+        {
+            Summary = summary;
+            TournamentInfo = info;
+            Type = TournamentType.FromTournamentInfo(info);
+            NetWon = summary.NetWon(info)?.ConvertCurrencies(info.Currency, currency) ?? 0;
+        }
 
         public TournamentInfo TournamentInfo
         {

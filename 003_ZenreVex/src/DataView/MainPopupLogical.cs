@@ -11,6 +11,13 @@ namespace ZenreVex.DataView
 		private StatisticsViewData _data;
 		private StatisticsViewContext _context;
 
+		public MainPopupLogical(StatisticsViewData data, StatisticsViewContext context, Model.PopupProfile popupProfile)
+			: base(popupProfile.Popup, data, context)
+		{
+			_data = data;
+			_context = context;
+		}
+
 		public StatisticsViewData Data
 		{
 			get => _data;

@@ -14,6 +14,16 @@ namespace ZenreVex.DataView
     /// </summary>
     public class MainPopupViewModel : ObservableObject, ISwitchProfileDialogObserver
     {
+        public MainPopupViewModel(StatisticsViewData data, StatisticsViewContext context)
+        {
+            _data = data;
+            _context = context;
+            Nickname = data.Nickname;
+            HandsString = data.HandsCount.ToStringWithComma();
+            ColorMarkerDialog = new ColorMarkerDialogViewModel(data.Player, data.GameTypeOption);
+            SwitchGametypeProfileDialog = new SwitchGametypeProfileDialogViewModel<PopupProfile>(this, data.GameTypeOption, context.PopupProfile);
+        }
+
         StatisticsViewData _data;
         public StatisticsViewData Data
         {

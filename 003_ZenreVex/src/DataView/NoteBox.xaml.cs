@@ -36,6 +36,16 @@ namespace ZenreVex.DataView
 
         public bool IsDirty;
 
+        public NoteBox()
+        {
+            AllowDrop = true;
+            PreviewKeyDown += NoteBox_OnPreviewKeyDown;
+            KeyDown += NoteBox_OnKeyDown;
+            PreviewDrop += NoteBox_OnDrop;
+            PreviewDragEnter += DropHand_DragEnter;
+            PreviewMouseDown += OnMouseButtonDown;
+        }
+
         public event Action<NoteBox> IsEmptyChanged;
 
         public Paragraph RootPar
@@ -219,6 +229,11 @@ namespace ZenreVex.DataView
     public class NoteDocumentConverter : IConverter<NoteBoxData, FlowDocument>, IConverter<FlowDocument, NoteBoxData>
     {
         readonly string heroname;
+
+        public NoteDocumentConverter(string heroname)
+        {
+            this.heroname = heroname;
+        }
 
         public FlowDocument Convert( NoteBoxData data )
         {

@@ -16,6 +16,24 @@ namespace ZenreVex.DataView
         public static BrushCache NotesBrushCache = new BrushCache();
         #endregion
 
+        public NoteManualView(Note note, NicknameRoom player, double textMaxWidth, double boxMinWidth)
+        {
+            InitializeComponent();
+            Note = note;
+            Player = player;
+            NoteBox.Heroname = player.Nickname;
+            NoteBox.MaxWidth = textMaxWidth;
+            NoteBox.MinWidth = boxMinWidth;
+            NoteBox.FontSize = ConfigNotes.I.NotesFontSize;
+            NoteBox.Foreground = NotesBrushCache.GetBrush(ConfigNotes.I.NotesForeground);
+            NoteBox.SetDocument(new NoteDocumentConverter(player.Nickname).Convert(note.NoteBoxData));
+            Border.Background = NotesBrushCache.GetBrush(ConfigNotes.I.Background);
+            Separator.Background = NotesBrushCache.GetBrush(ConfigNotes.I.SeparatorBrush);
+            TextBlockDate.FontSize = ConfigNotes.I.DateFontSize;
+            TextBlockDate.Foreground = NotesBrushCache.GetBrush(ConfigNotes.I.DateForeground);
+            TextBlockDate.Text = note.DateWritten == default(System.DateTime) ? null : note.DateWritten.ToString("dd.MM.yyyy HH:mm");
+        }
+
         public Note Note { get; set; }
 
         public NicknameRoom Player { get; set; }

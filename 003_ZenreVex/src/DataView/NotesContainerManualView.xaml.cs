@@ -34,6 +34,21 @@ namespace ZenreVex.DataView
         public NicknameRoom Player { get => _player; set => _player = value; }
         #endregion
 
+        public NotesContainerManualView(NicknameRoom player, Guid noteGroupId, string noteGroupTitle, List<Note> initialNotes, double textMaxWidth, double boxMinWidth)
+        {
+            InitializeComponent();
+            _player = player;
+            _noteGroupId = noteGroupId;
+            _noteGroupTitle = noteGroupTitle;
+            _textMaxWidth = textMaxWidth;
+            _boxMinWidth = boxMinWidth;
+            InitialNotes = initialNotes;
+            tbNoteGroup.Text = noteGroupTitle;
+            Loaded += Element_OnLoaded;
+            // Kept alive by the aggregator only weakly, so a closed container stops receiving quick notes.
+            Workflow.EventAggregator.GetEvent<QuickNoteAdded>().Subscribe(AddQuickNote, Microsoft.Practices.Prism.Events.ThreadOption.UIThread, false, x => x.Player.Equals(_player));
+        }
+
         public List<Note> InitialNotes;
         public bool IsLoaded;
 

@@ -2,7 +2,7 @@ using Common;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
 using ZenreVex.Poker;
-using Common.Workflow;
+using static Common.Workflow;
 
 namespace ZenreVex.DataView
 {
@@ -11,8 +11,19 @@ namespace ZenreVex.DataView
     /// </summary>
     public class PlayerNotesProvider
     {
+		public static PlayerNotesProvider I => Workflow.Get<PlayerNotesProvider>();
+
 		private KeyValueCache<NicknameRoom, PlayerNotes> _cache;
 		private object _syncObject = new object();
+
+		public PlayerNotesProvider() : this(new PlayerNotesSaveLoad())
+		{
+		}
+
+		public PlayerNotesProvider(IItemLoader<NicknameRoom, PlayerNotes> loader)
+		{
+			_cache = new KeyValueCache<NicknameRoom, PlayerNotes>(loader);
+		}
 
 		#region Methods
 		

@@ -2,7 +2,7 @@ using System.IO;
 using System.Windows;
 
 using Common;
-using Common.Extensions;
+using ZenreVex.Common;
 using ZenreVex.DataView;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
@@ -55,8 +55,7 @@ namespace ZenreVex.DataView
 
 	    public string GetPath(NicknameRoom player)
 	    {
-			return PathsProvider.GetAbsoluteDir<PlayerNotes>() +
-			       @"\" + GetFileName(player) + PathsProvider.GetExtension<PlayerNotes>();
+			return Path.Combine(PathsProvider.GetAbsoluteDir<PlayerNotes>(), GetFileName(player) + PathsProvider.GetExtension<PlayerNotes>());
 		}
 
 	    public string GetFileName(NicknameRoom player)

@@ -10,7 +10,7 @@ namespace ZenreVex.DataView
     /// <summary>
     /// Контроллер для popup деревьев. Закрывает окна при потере фокуса.
     /// </summary>
-    public class PopupTreeHelper
+    public static class PopupTreeHelper
     {
         public const int BaseClosingPopupsDelaysMs = 300;
 
@@ -55,7 +55,7 @@ namespace ZenreVex.DataView
             return (object)obj.GetValue(ParentDrawnElementProperty);
         }
 
-        public static void SetParentDrawnElement(DependencyObject obj, object value)
+        public static void SetParentDrawnElement(this DependencyObject obj, object value)
         {
             obj.SetValue(ParentDrawnElementProperty, value);
         }
@@ -85,7 +85,7 @@ namespace ZenreVex.DataView
             return (UIElement)obj.GetValue(ParentElementProperty);
         }
 
-        public static void SetParentElement(DependencyObject obj, UIElement value)
+        public static void SetParentElement(this DependencyObject obj, UIElement value)
         {
             obj.SetValue(ParentElementProperty, value);
         }
@@ -95,7 +95,7 @@ namespace ZenreVex.DataView
             return (Window)obj.GetValue(ChildPopupWindowProperty);
         }
 
-        public static void SetChildPopupWindow(DependencyObject obj, Window value)
+        public static void SetChildPopupWindow(this DependencyObject obj, Window value)
         {
             obj.SetValue(ChildPopupWindowProperty, value);
         }
@@ -317,7 +317,7 @@ namespace ZenreVex.DataView
         /// <summary>
         /// Берём Guid родительского окна элемента (или создаём новый, если его нет) и устанавливаем его элементу и popup-окну.
         /// </summary>
-        public static void SetGuid(UIElement rootElement, Window popupWindow)
+        public static void SetGuid(this UIElement rootElement, Window popupWindow)
         {
             var popupParentWindow = global::Common.UIElementExtensions.FindParentWindow(rootElement);
 
@@ -358,7 +358,7 @@ namespace ZenreVex.DataView
         /// for closing root element popup
         /// </summary>
         /// <param name="el"></param>
-        public static void CloseAllChildPopupsOfParentWindow(UIElement el)
+        public static void CloseAllChildPopupsOfParentWindow(this UIElement el)
         {
             var elParentWindow = global::Common.UIElementExtensions.FindParentWindow(el);
             // FindParentWindow may return null; CloseAllChildPopups then does nothing.

@@ -11,6 +11,11 @@ namespace ZenreVex.DataView
 	{
 		public bool PinOnMoved;
 
+		public PopupWindowLogical(FrameworkElementLogical child)
+		{
+			AddLogicalChild(child);
+		}
+
 		public override FrameworkElement GetRootView()
 		{
 			// Borderless transparent window sized to its content, so only the child and its shadow

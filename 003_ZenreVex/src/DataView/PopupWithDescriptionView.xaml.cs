@@ -14,6 +14,14 @@ namespace ZenreVex.DataView
         /// </summary>
         public static readonly DependencyProperty IsDescriptionVisibleProperty = DependencyProperty.Register("IsDescriptionVisible", typeof(bool), typeof(PopupWithDescriptionWindow), new PropertyMetadata(true));
 
+        public PopupWithDescriptionWindow(FrameworkElement popupView, FrameworkElement descriptionView)
+        {
+            InitializeComponent();
+            PopupViewContent.Content = popupView;
+            DescriptionViewContent.Content = descriptionView;
+            IsDescriptionVisible = descriptionView != null && ConfigPopupsOnStats.I.IsDescriptionVisible;
+        }
+
         public bool IsDescriptionVisible
         {
             get { return (bool)GetValue(IsDescriptionVisibleProperty); }

@@ -7,6 +7,12 @@ namespace ZenreVex.DataView
     {
         public PostflopActionRows Row { get; set; }
 
+        public PostflopActionRowViewModel(PostflopActionRows row, bool isSelected)
+        {
+            Row = row;
+            IsSelected = isSelected;
+        }
+
         public int GridRow { get; set; }
 
         public int GridColumn { get; set; }

@@ -36,6 +36,19 @@ namespace ZenreVex.DataView
         /// Rebuilds the cell list from scratch and flags the view for redraw; clearing first keeps
         /// cells from piling up on repeated calls.
         /// </summary>
+        public PostflopDiagramViewLogical(PostflopDiagramCellContent content, StatisticsViewData data, StatisticsViewContext context,
+            bool displaySpotByChosenGametype = false, int selectedBetSizingId = 0, int selectedBoardGroupId = 0)
+        {
+            _content = content;
+            _data = data;
+            _context = context;
+            _displaySpotByChosenGametype = displaySpotByChosenGametype;
+            _selectedBetSizingId = selectedBetSizingId;
+            _selectedBoardGroupId = selectedBoardGroupId;
+            Cells = new List<PostflopDiagramCellRenderData>();
+            _HandleViewChanged();
+        }
+
         void _InitCells()
         {
             Cells.Clear();
@@ -59,7 +72,7 @@ namespace ZenreVex.DataView
 
                 // Personal options on the cell content take precedence over the global postflop
                 // diagram config.
-                ShowWeakHandsPercent = _content.IsOptionsPersonal() ? _content.ShowWeakHandsPercent : ConfigPostflopDiagram.I.ShowWeakHandsPercent;
+                ShowWeakHandsPercent = _content.IsOptionsPersonal ? _content.ShowWeakHandsPercent : ConfigPostflopDiagram.I.ShowWeakHandsPercent;
                 if (ShowWeakHandsPercent)
                 {
                     // Share of all hands that fall in weak groups, rounded to whole percent; e.g.

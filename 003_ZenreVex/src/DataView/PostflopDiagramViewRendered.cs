@@ -18,6 +18,12 @@ namespace ZenreVex.DataView
         private readonly PostflopDiagramViewLogical _diagram;
         private readonly BrushCache _cache;
 
+        public PostflopDiagramViewRendered(PostflopDiagramViewLogical diagram, BrushCache cache)
+        {
+            _diagram = diagram;
+            _cache = cache;
+        }
+
         protected override void OnRender(DrawingContext dc)
         {
             foreach (var cell in _diagram.Cells)

@@ -10,13 +10,24 @@ using ZenreVex.DataModel;
 using ZenreVex.DataView.HandList;
 using ZenreVex.Model;
 using ZenreVex.Poker;
-using ZenreVex.StatControl;
 
 namespace ZenreVex.DataView
 {
 	public class PostflopStatPopupView : StatPopupView
 	{
 		private readonly int maxBigBlind;
+
+		public PostflopStatPopupView(int filterId, StatisticsViewData data, StatisticsViewContext context) : base(filterId, data, context)
+		{
+			maxBigBlind = filterId;
+			if (Data.StatData == null || Filter == null)
+				return;
+
+			AddCommonStats();
+			this.AddChild(GetPostflopDiagramCellView()).WithMargin(top: 8);
+			AddBetSizings();
+			AddBoards();
+		}
 
 		/// <summary>
 		/// The proxy and grid factories are called only once each, before any rows are added.

@@ -10,6 +10,13 @@ namespace ZenreVex.DataView
     public class PreflopActionFacingViewModel
     {
         public PreflopActionFacing Action { get; set; }
+
+        public PreflopActionFacingViewModel(PreflopActionFacing action, bool isSelected)
+        {
+            Action = action;
+            IsSelected = isSelected;
+        }
+
         public bool IsSelected { get; set; }
 
         public int GridRow { get; set; }

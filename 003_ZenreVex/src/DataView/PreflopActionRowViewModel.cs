@@ -6,6 +6,12 @@ namespace ZenreVex.DataView
     {
         public PreflopActionRows Row { get; set; }
 
+        public PreflopActionRowViewModel(PreflopActionRows row, bool isSelected)
+        {
+            Row = row;
+            IsSelected = isSelected;
+        }
+
         public int GridRow { get; set; }
         public int GridColumn { get; set; }
         public bool IsSelected { get; set; }

@@ -19,6 +19,33 @@ namespace ZenreVex.DataView
     public class PreflopDiagramBackgroundView : System.Windows.Controls.Grid
     {
         private Brush sitBack;
+
+        /// <summary>
+        /// 13×13 cells coloured as suited (above the diagonal), pairs and offsuit.
+        /// </summary>
+        public PreflopDiagramBackgroundView(PreflopDiagramSize size)
+        {
+            double margin = size.MarginBetwwenCells ? size.Edge / 13 * 0.04 : 0;
+            for (int i = 0; i < 13; i++)
+            {
+                RowDefinitions.Add(new System.Windows.Controls.RowDefinition());
+                ColumnDefinitions.Add(new System.Windows.Controls.ColumnDefinition());
+            }
+
+            for (int row = 0; row < 13; row++)
+                for (int column = 0; column < 13; column++)
+                {
+                    var cell = new System.Windows.Controls.Border
+                    {
+                        Background = ChooseColor(column, row),
+                        CornerRadius = new CornerRadius(size.CornerRadius),
+                        Margin = new Thickness(margin),
+                    };
+                    SetRow(cell, row);
+                    SetColumn(cell, column);
+                    Children.Add(cell);
+                }
+        }
         private Brush offBack;
         private Brush suitBack;
 

@@ -9,6 +9,12 @@ namespace ZenreVex.DataView
     {
         private Brush _textBrush;
 
+        public PreflopDiagramCardsMarkers(UIElement adornedElement) : base(adornedElement)
+        {
+            IsHitTestVisible = false;
+            _textBrush = Brushes.White;
+        }
+
         protected override void OnRender(DrawingContext drawingContext)
         {
             // Each of the 13 columns is one cell wide, so labels line up with the chart cells.

@@ -53,7 +53,44 @@ namespace ZenreVex.DataView
 
         #endregion
 
+        /// <summary>
+        /// A cell of the 13×13 diagram; a range with hands is drawn in a colour whose opacity grows with how often
+        /// the cell is played compared with the average cell (frequency = hands / cell weight).
+        /// </summary>
+        /// <param name="color">Fixed colour of both ranges instead of the frequency colours.</param>
+        public PreflopDiagramCellRenderData(byte cellNmb, List<int> raiseHands, List<int> callHands, double callFrequencyAverage, double raiseFrequencyAverage,
+            bool isLastActionRaise, NicknameRoom player, bool isDoubleCell, PreflopDiagramSize size, string color)
+        {
+            RaiseHands = raiseHands;
+            CallHands = callHands;
+            Player = player;
+            Size = size;
+            CellEdge = size.Edge / 13;
+            Column = PreflopDiagramHelper.GetColumn(cellNmb);
+            Row = PreflopDiagramHelper.GetRow(cellNmb);
+            IsDoubleCell = isDoubleCell && raiseHands.Count > 0 && callHands.Count > 0;
+            IsRaiseOnlyCell = !IsDoubleCell && raiseHands.Count > 0 && (isLastActionRaise || callHands.Count == 0);
+            IsCallOnlyCell = !IsDoubleCell && !IsRaiseOnlyCell && callHands.Count > 0;
+            int weight = PreflopDiagramHelper.GetCellWeight(cellNmb);
+            RaiseColor = color ?? GetColor("e53e74", raiseHands.Count, weight, raiseFrequencyAverage);
+            CallColor = color ?? GetColor("11bb73", callHands.Count, weight, callFrequencyAverage);
+            RaiseHandsCountFontSize = CallHandsCountFontSize = size.HandsCountFontSizeReduced > 0 ? size.HandsCountFontSizeReduced : size.CellAbbrFontSize;
+            RaiseHandsCountBrush = RAISE_HANDS_COLOR;
+            CallHandsCountBrush = CALL_HANDS_COLOR;
+            if (size.ShowHandsCounts)
+            {
+                RaiseHandsCountString = raiseHands.Count > 0 ? GetHandsCountString(raiseHands.Count) : null;
+                CallHandsCountString = callHands.Count > 0 ? GetHandsCountString(callHands.Count) : null;
+            }
+        }
+
         #region Private Methods
+
+        private static string GetColor(string rgb, int handsCount, int weight, double frequencyAverage)
+        {
+            double ratio = frequencyAverage > 0 ? (double)handsCount / weight / frequencyAverage : 1;
+            return "#" + ((int)(255 * System.Math.Min(1, 0.3 + 0.35 * ratio))).ToString("x2") + rgb;
+        }
 
         /// <summary>
         /// Counts of 1000 or more show as "∞", so at most three digits appear, e.g. 999 stays "999"

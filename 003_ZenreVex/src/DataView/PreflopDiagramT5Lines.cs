@@ -6,6 +6,10 @@ namespace ZenreVex.DataView
 {
     public partial class PreflopDiagramT5Lines : Adorner
     {
+        public PreflopDiagramT5Lines(UIElement adornedElement) : base(adornedElement)
+        {
+            IsHitTestVisible = false;
+        }
 
         protected override void OnRender(DrawingContext drawingContext)
         {

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Model;
-using ZenreVex.Stats.HistoryStat.View;
-using ZenreVex.Stats.PreflopDiagram;
 using ClientServerCommon;
 using ZenreVex.Hud;
 using System.Runtime.CompilerServices;
@@ -35,6 +34,23 @@ namespace ZenreVex.DataView
 
         //locate as static
         public static BrushCache PreflopDiagramBrushCache = new BrushCache();
+
+        /// <param name="isRaiseDiagram">Raise (true) or call (false) range only; null takes it from the filter's last action. alternativeOption is its other name.</param>
+        /// <param name="showRake">Kept for callers; the diagram shows no rake.</param>
+        public PreflopDiagramViewLogical(PreflopDiagramOptions renderOptions, StatisticsViewData statViewData, StatisticsViewContext statViewContext,
+            bool vsHero = false, int betSizingId = 0, bool? isRaiseDiagram = null, bool[] preflopRange = null, bool showRake = true, bool? alternativeOption = null)
+        {
+            this.renderOptions = renderOptions;
+            this.statViewData = statViewData;
+            this.statViewContext = statViewContext;
+            needAreaBorders = vsHero;
+            additionalRaiseTypeN = betSizingId;
+            displayCallRaiseHundsType = preflopRange;
+            IsLastPlayerAction = isRaiseDiagram ?? alternativeOption;
+            diagramSize = PreflopDiagramAllowedSizes.GetPreflopDiagramSize(renderOptions.SizeId) ?? PreflopDiagramAllowedSizes.GetMinSize();
+            Cells = new List<PreflopDiagramCellRenderData>();
+            LoadCellData();
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         void CheckForUpdateData()

@@ -11,6 +11,16 @@ namespace ZenreVex.DataView
 {
     public class PreflopStatPopupView : StatPopupView
     {
+        public PreflopStatPopupView(int filterId, StatisticsViewData data, StatisticsViewContext context) : base(filterId, data, context)
+        {
+            if (Data.StatData == null || Filter == null)
+                return;
+
+            AddCommonStats();
+            AddPreflopDiagram();
+            AddBetSizing();
+        }
+
         private void AddPreflopDiagram()
         {
             // Options are built before the config check, so they are computed even when the method

@@ -75,6 +75,11 @@ namespace ZenreVex.DataView
             set { m_rootItem = value; }
         }
 
+        /// <summary>The menu builds itself in OnInitialized.</summary>
+        public QuickNoteMenu()
+        {
+        }
+
         public QuickNoteMenu(IEnumerable<NoteGroup> noteGroups, NicknameRoom player, Hand hand): this()
         {
             Player = player;

@@ -1,6 +1,6 @@
 using System;
 using Common;
-using Common.Workflow;
+using static Common.Workflow;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
@@ -21,35 +21,22 @@ namespace ZenreVex.DataView
     public class QuickNotesService
     {
 		private PlayerNotesProvider _playerNotesProvider;
+
+		public QuickNotesService(PlayerNotesProvider playerNotesProvider)
+		{
+			_playerNotesProvider = playerNotesProvider;
+		}
 		
 		#region Methods
 
 	    public void AddQuickNote(NicknameRoom player, NoteGroup noteGroup, string text, Hand hand)
         {
-			FlowDocument flowDocument = new FlowDocument();
-			Paragraph paragraph = new Paragraph();
-			flowDocument.Blocks.Add(paragraph);
-			// Whitespace-only text adds no run, so a note may hold only the hand view.
-			if (!string.IsNullOrWhiteSpace(text))
-				paragraph.Inlines.Add(new Run(text));
-
-			if (hand != null)
-            {
-				// The line break separates text from the hand view and is added only when both are
-				// present.
-				if (!string.IsNullOrWhiteSpace(text))
-					paragraph.Inlines.Add(new LineBreak());
-
-	            HandView handView = new HandView(hand, player.Nickname, null, null, true, true);
-	            paragraph.Inlines.Add(new InlineUIContainer(handView));
-            }
-
 			Note note = new Note
 			{
 				DateWritten = DateTime.Now,
 				NoteGroupId = noteGroup.Id,
 				NoteGroupName = noteGroup.Title,
-				NoteBoxData = new NoteDocumentConverter(player.Nickname).Convert(flowDocument)
+				NoteBoxData = NotesHelper.CreateNoteBoxData(text, hand, player.Nickname)
 			};
 
 			// GetNotes creates and caches an empty entry for a player without notes, so this is
@@ -71,4 +58,32 @@ namespace ZenreVex.DataView
 
 		#endregion
 	}
+
+    /// <summary>
+    /// Builds the stored note box data from note text and an optional hand.
+    /// </summary>
+    public static class NotesHelper
+    {
+        public static NoteBoxData CreateNoteBoxData(string text, Hand hand, string heroname)
+        {
+			FlowDocument flowDocument = new FlowDocument();
+			Paragraph paragraph = new Paragraph();
+			flowDocument.Blocks.Add(paragraph);
+			// Whitespace-only text adds no run, so a note may hold only the hand view.
+			if (!string.IsNullOrWhiteSpace(text))
+				paragraph.Inlines.Add(new Run(text));
+
+			if (hand != null)
+            {
+				// The line break separates text from the hand view and is added only when both are
+				// present.
+				if (!string.IsNullOrWhiteSpace(text))
+					paragraph.Inlines.Add(new LineBreak());
+
+	            HandView handView = new HandView(hand, heroname, null, null, true, true);
+	            paragraph.Inlines.Add(new InlineUIContainer(handView));
+            }
+			return new NoteDocumentConverter(heroname).Convert(flowDocument);
+        }
+    }
 }

@@ -13,6 +13,11 @@ namespace ZenreVex.DataView
     {
         public static readonly DependencyProperty NoteGroupNameProperty = DependencyProperty.Register("NoteGroupName", typeof(string), typeof(QuickNotesSettingsWindow), new PropertyMetadata(null));
 
+        public QuickNotesSettingsWindow()
+        {
+            InitializeComponent();
+        }
+
         public string NoteGroupName
         {
             get => (string)GetValue(NoteGroupNameProperty);

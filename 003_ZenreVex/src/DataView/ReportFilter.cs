@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using ZenreVex.Common;
+using Range = ZenreVex.Common.Range;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
 using ProtoBuf;
@@ -25,6 +26,13 @@ namespace ZenreVex.DataView
         /// <summary>
         /// Counts as default when the rebuy range overlaps zero to infinity under the 0 argument.
         /// </summary>
+        public ReportFilter()
+        {
+            ReportHandDataFilter = new ReportHandDataFilter();
+            TournamentInfoFilter = new TournamentInfoFilter();
+            RebuysRange = Range.ZeroToInf;
+        }
+
         public bool IsRebuysRangeDefault => RebuysRange.Overlaps(Range.ZeroToInf, 0);
 
         public bool HitsAllHands()

@@ -6,6 +6,11 @@ namespace ZenreVex.DataView
 {
     public partial class ReportFilterDialogAddButtonView : UserControl
     {
+        public ReportFilterDialogAddButtonView()
+        {
+            InitializeComponent();
+        }
+
         void AddClick(object sender, RoutedEventArgs e)
         {
             // Each click toggles the pop-up, so a second click closes it.

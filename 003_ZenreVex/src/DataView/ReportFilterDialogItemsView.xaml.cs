@@ -4,5 +4,9 @@ namespace ZenreVex.DataView
 {
     public partial class ReportFilterDialogItemsView : UserControl
     {
+        public ReportFilterDialogItemsView()
+        {
+            InitializeComponent();
+        }
     }
 }

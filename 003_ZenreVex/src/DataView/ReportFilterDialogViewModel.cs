@@ -10,6 +10,8 @@ using ZenreVex.Properties;
 
 namespace ZenreVex.DataView
 {
+    using PopupHudEditor = ZenreVex.Properties.PopupHudEditor;
+
 	using Poker = ZenreVex.Properties.Poker;
 
 	/// <summary>
@@ -26,6 +28,15 @@ namespace ZenreVex.DataView
 		private ReportFilterViewModel reportFilter;
 		private ObservableCollection<ReportFilterCellViewModel> filterCells;
 		private bool isPopupOpened;
+
+		public ReportFilterDialogViewModel(ReportFilter filter, IReportFilterChangedObserver notifier, bool isTourney)
+		{
+			this.notifier = notifier;
+			this.ReportFilter = new ReportFilterViewModel(filter, null, isTourney);
+			this.filterCached = filter.CloneByProto();
+			this.FilterCells = new ObservableCollection<ReportFilterCellViewModel>(this.GetFilterCells(filter));
+			this.RemoveFilterCellCommand = new RelayCommand<ReportFilterCellViewModel>(this.RemoveFilterCell);
+		}
 
 		public ReportFilterViewModel ReportFilter
 		{

@@ -7,6 +7,20 @@ namespace ZenreVex.DataView
 {
     public class ReportFilterHelper
     {
+        /// <summary>
+        /// Each flag is set when its part of the filter is left at the default, so that part is skipped.
+        /// </summary>
+        public ReportFilterHelper(ReportFilter reportFilter, bool isTourney, PlayersStatisticsData playerStatistics)
+        {
+            _reportFilter = reportFilter;
+            _isTourney = isTourney;
+            _playerStatistics = playerStatistics;
+            _hasGuess = reportFilter.ReportHandDataFilter.CurrentSessionLengthMinutes.Overlaps(Range.ZeroToInf);
+            _hasRebuys = reportFilter.IsRebuysRangeDefault;
+            _hasSessions = reportFilter.TournamentInfoFilter.HitsAllHands();
+            _tournamentInfoRepository = global::Common.Workflow.Get<TournamentInfoRepository>();
+        }
+
         public ReportFilter ReportFilter
         {
             get => _reportFilter;

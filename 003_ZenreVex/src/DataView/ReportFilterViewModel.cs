@@ -6,6 +6,13 @@ namespace ZenreVex.DataView
     /// </summary>
     public class ReportFilterViewModel : global::Common.ViewModelBase<ReportFilter>, IReportHandDataFilterChangedObserver, ITournamentFilterChangedObserver, Common.IRangeChangedObserver
     {
+        public ReportFilterViewModel(ReportFilter model, IReportFilterChangedObserver reportFilterChangedObserver, bool isTourney) : base(model)
+        {
+            ReportFilterChangedObserver = reportFilterChangedObserver;
+            IsTournamentInfoFilterVisible = isTourney;
+            IsReportHandDataFilterVisibble = true;
+        }
+
         public override void SetModel(ReportFilter model)
         {
             // Raised while the sub-filters are rebuilt so that changes they report during

@@ -39,6 +39,15 @@ namespace ZenreVex.DataView
         public PlayersCountOnFlop? PlayersCountOnFlop; 
         #endregion
 
+        public ReportHandDataActionFilter()
+        {
+            PreflopActionRows = new List<PreflopActionRows>();
+            FlopActionRows = new List<PostflopActionRows>();
+            TurnActionRows = new List<PostflopActionRows>();
+            RiverActionRows = new List<PostflopActionRows>();
+            PreflopActionFacing = new List<PreflopActionFacing>();
+        }
+
         #region Methods
 
         /// <summary>

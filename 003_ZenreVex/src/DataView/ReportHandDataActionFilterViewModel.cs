@@ -8,6 +8,8 @@ namespace ZenreVex.DataView
 {
 	public class ReportHandDataActionFilterViewModel : ViewModelBase<ReportHandDataActionFilter>
 	{
+		public ReportHandDataActionFilterViewModel(ReportHandDataActionFilter model) : base(model) { }
+
 		public override void SetModel(ReportHandDataActionFilter model)
 		{
 			// Each option is marked selected when the model already holds it; options missing from
@@ -108,7 +110,7 @@ namespace ZenreVex.DataView
 			}
 		}
 
-		private List<PostflopActionRowViewModel> flopActionRows;
+		private List<PostflopActionRowViewModel> flopActionRows = new List<PostflopActionRowViewModel>();
 		public List<PostflopActionRowViewModel> FlopActionRows
 		{
 			get => flopActionRows;
@@ -119,7 +121,7 @@ namespace ZenreVex.DataView
 			}
 		}
 
-		private List<PostflopActionRowViewModel> turnActionRows;
+		private List<PostflopActionRowViewModel> turnActionRows = new List<PostflopActionRowViewModel>();
 		public List<PostflopActionRowViewModel> TurnActionRows
 		{
 			get => turnActionRows;
@@ -130,7 +132,7 @@ namespace ZenreVex.DataView
 			}
 		}
 
-		private List<PostflopActionRowViewModel> riverActionRows;
+		private List<PostflopActionRowViewModel> riverActionRows = new List<PostflopActionRowViewModel>();
 		public List<PostflopActionRowViewModel> RiverActionRows
 		{
 			get => riverActionRows;

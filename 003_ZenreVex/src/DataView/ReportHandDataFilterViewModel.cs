@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using ZenreVex.Common;
+using Range = ZenreVex.Common.Range;
 using ZenreVex.FilterEditor;
 using ZenreVex.Poker;
 using ZenreVex.PopupHudEditor;
@@ -44,6 +45,13 @@ namespace ZenreVex.DataView
         private bool isInPositionFlop;
         private bool isOutOfPositionFlop;
 
+        public ReportHandDataFilterViewModel(ReportHandDataFilter model, IReportHandDataFilterChangedObserver changedObserver) : base(model)
+        {
+            this.changedObserver = changedObserver;
+            AvailableRooms = new List<Rooms?> { null }.Concat(Enum.GetValues(typeof(Rooms)).Cast<Rooms>().Where(x => x != Rooms.AllRooms).Select(x => (Rooms?)x)).ToList();
+            PropertyChanged += filterPropertyChanged;
+        }
+
         public override void SetModel(ReportHandDataFilter model)
         {
             // Keeps filterPropertyChanged quiet while every property is reassigned below, so
@@ -75,7 +83,7 @@ namespace ZenreVex.DataView
             WonHand = model.WonHand;
             // A missing stored range becomes 169 unselected entries, so the dialog always has a
             // full grid to bind to.
-            PreflopRange = new PreflopRangeDialogViewModel(model.PreflopRange ?? new bool[169]);
+            PreflopRange = new PreflopRangeDialogViewModel(model.PreflopRange ?? new bool[169], this);
             SomeonePostedBlindsOutOfQueue = model.SomeonePostedBlindsOutOfQueue;
             // Nested view models are rebuilt from the model on every load, not updated in place,
             // so bindings see a new instance through the property-changed events.

@@ -4,6 +4,8 @@ using ZenreVex.Properties;
 
 namespace ZenreVex.DataView
 {
+    using Poker = ZenreVex.Properties.Poker;
+
     /// <summary>
     /// Maps each report kind to its localized display name and the header of its first column.
     /// </summary>

@@ -12,6 +12,19 @@ namespace ZenreVex.DataView
     /// </summary>
     public abstract class ReportViewModel : ObservableObject, IReportFilterChangedObserver
     {
+        protected ReportViewModel(ReportTypes type, bool isTourney, PlayersStatisticsData psd)
+        {
+            Type = type;
+            IsTourney = isTourney;
+            Psd = psd;
+            Name = type.GetName();
+            DateRangeDialog = new ReportDateRangeViewModel();
+            DateRangeDialog.SetModel(ConfigReports.I.GetDateRange(type, isTourney));
+            DateRangeDialog.LastAppliedDateRange = DateRangeDialog.GetModel();
+            DateRangeDialog.DateRangeChanged += DateRangeDialogOnCloseClicked;
+            FilterDialog = new ReportFilterDialogViewModel(ConfigReports.I.GetReportFilter(type, isTourney), this, isTourney);
+        }
+
         public abstract void Update();
 
         public ReportTypes Type { get; set; }

@@ -32,6 +32,47 @@ namespace ZenreVex.DataView
 		private PlayerReportData _playerReportData;
 		private ICommand _refreshCommand;
 
+		public ReportsWindowViewModel()
+		{
+			_tournamentInfoRepository = Workflow.Get<TournamentInfoRepository>();
+			_playersRepository = Workflow.Get<PlayersRepository>();
+			_playerDialog = new PlayerDialogViewModel(this);
+			_refreshCommand = new RelayCommand(() => OnRefreshCommand(null), IsRefreshCommand);
+			var cashStacksizes = new DataView.Reports.Policies.StackSizesReportPolicy(DataView.Reports.Policies.StackSizesReportPolicy.CashReportStacksizes);
+			var tourneyStacksizes = new DataView.Reports.Policies.StackSizesReportPolicy(DataView.Reports.Policies.StackSizesReportPolicy.TourneysReportStacksizes);
+			CashReports = new ObservableCollection<ReportViewModel>
+			{
+				new WinningsReportViewModel(ReportTypes.Positions, new PositionsReportPolicy(), new PositionsReportSorter(), false, null, null, null),
+				new WinningsReportViewModel(ReportTypes.PositionsFullRing, new PositionsFullRingReportPolicy(), new PositionsReportSorter(), false, null, null, null),
+				new MultiTableReportViewModel(false, null),
+				new WinningsReportViewModel(ReportTypes.Rooms, new RoomsReportPolicy(), null, false, null, null, null),
+				new WinningsReportViewModel(ReportTypes.Results, new ResultsReportPolicy(), new ResultsReportSorter(), false, null, null, null),
+				new WinningsReportViewModel(ReportTypes.FishCount, new FishCountReportPolicy(), new FishCountReportSorter(), false, null, null, null),
+				new WinningsReportViewModel(ReportTypes.StackSizes, cashStacksizes, new StacksizeReportSorter(), false, null, new StacksizeReportRowTitleConverter(), null),
+				new WinningsReportViewModel(ReportTypes.BbAmount, new BbAmountReportPolicy(), null, false, null, null, null),
+				new GraphReportViewModel(false),
+			};
+			TournamentReports = new ObservableCollection<ReportViewModel>
+			{
+				new TournamentWinningsReportViewModel(ReportTypes.TournamentsResults, new TournamentTypeReportGroupPolicy(), new TournamentTypeSorter(), null),
+				new TournamentWinningsReportViewModel(ReportTypes.BuyIns, new BuyInGroupPolicy(), new BuyinReportSorter(), new BuyinsReportRowTitleConverter()),
+				new TournamentWinningsReportViewModel(ReportTypes.Rooms, new RoomsTournamentsReportGroupPolicy(), null, null),
+				new WinningsReportViewModel(ReportTypes.Positions, new PositionsReportPolicy(), new PositionsReportSorter(), true, null, null, null),
+				new WinningsReportViewModel(ReportTypes.StackSizes, tourneyStacksizes, new StacksizeReportSorter(), true, null, new StacksizeReportRowTitleConverter(), null),
+				new MultiTableReportViewModel(true, null),
+				new TournamentsGraphReportViewModel(),
+			};
+			_selectedCashReport = CashReports[0];
+			_selectedTournamentReport = TournamentReports[0];
+			_isCashReportsSelected = ConfigReports.I.IsCashReportsSelected;
+			_selectedReport = _isCashReportsSelected ? _selectedCashReport : _selectedTournamentReport;
+			if (ConfigReports.I.LastSelectedPlayer is NicknameRoom player)
+			{
+				_playerDialog.SelectedObject = player;
+				OnSelectedPlayersChanged(player.GetPlayers());
+			}
+		}
+
 		public PlayerDialogViewModel PlayerDialog
 		{
 			get { return _playerDialog; }
@@ -222,6 +263,10 @@ namespace ZenreVex.DataView
 				// reload when they are selected.
 				reportViewModel.IsUpdated = false;
 				reportViewModel.Psd = psd;
+				if (reportViewModel is WinningsReportViewModel winningsReport)
+					winningsReport.Players = PlayerDialog.SelectedPlayersProvider;
+				if (reportViewModel is TournamentWinningsReportViewModel tournamentReport)
+					tournamentReport.Players = PlayerDialog.SelectedPlayersProvider;
 			}
 
 			IsLoading = false;

@@ -6,6 +6,13 @@ namespace ZenreVex.DataView
 {
     public partial class SessionWindow : MaterialWindow
     {
+        public SessionWindow()
+        {
+            InitializeComponent();
+            if ( ConfigSessions.I.LeftPanelWidth > 0 )
+                FirstColumn.MaxWidth = ConfigSessions.I.LeftPanelWidth;
+        }
+
         /// <summary>
         /// This is the handler for the size grip drag delta event.
         /// </summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using Common;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
-using Currency = ZenreVex.Poker.Currency;
+using Currency = ZenreVex.Poker.Currencies;
 
 namespace ZenreVex.DataView
 {
@@ -40,6 +40,7 @@ namespace ZenreVex.DataView
             summary =new SessionsSummary()
             {
                 DateStarts = session.DateStarts,
+                WinningsData = new WinningsData( prevHandData.IsTourney ),
             };
 
             foreach ( var reportHandData in reportHandDatas.Skip( 1 ) )
@@ -88,13 +89,14 @@ namespace ZenreVex.DataView
             }
 
             var tourSessions   = new List<TournamentSession>();
-            totalSummary = new TournamentSessionsSummary();
-            // The first tournament seeds the session and the loop visits it again, so it is passed
-            // to Add once more.
+            totalSummary = new TournamentSessionsSummary { WinData = new TournamentsWinData() };
+            // The first tournament seeds the session, so the loop starts from the second one; every
+            // tournament still counts toward the total summary.
             var session      = new TournamentSession( datas.First().Item1, datas.First().Item2, Currency.Dollar );
             tourSessions.Add( session );
+            totalSummary.Add( datas.First().Item1, datas.First().Item2, Currency.Dollar );
 
-            foreach ( var data in datas )
+            foreach ( var data in datas.Skip( 1 ) )
             {
                 var psum = data.Item1;
                 var tourinf = data.Item2;

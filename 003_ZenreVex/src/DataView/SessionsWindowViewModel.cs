@@ -18,6 +18,25 @@ namespace ZenreVex.DataView
         private PlayersRepository repository = new PlayersRepository(ClientHelper.ServerConnection);
 
         private ReportDateRangeViewModel dateRange;
+
+        public SessionsWindowViewModel()
+        {
+            var range = ConfigSessions.I.DateRange ?? new ReportDateRange { AllTime = true };
+            DateRange = new ReportDateRangeViewModel();
+            DateRange.SetModel(range);
+            DateRange.LastAppliedDateRange = DateRange.GetModel();
+            DateRange.DateRangeChanged += UpdateDateRangeAsync;
+            CashSessions = new CashSessionsViewModel { ReportDateRange = range };
+            TournamentSessions = new TournamentSessionsViewModel { ReportDateRange = range };
+            PlayerDialog = new PlayerDialogViewModel(this);
+            NavigationMenu = new NavigationMenuViewModel(Properties.Common.Sessions);
+            isTourneysMode = ConfigSessions.I.IsTourniesSessionsSelected;
+            if (ConfigSessions.I.LastSelectedPlayer is NicknameRoom player)
+            {
+                PlayerDialog.SelectedObject = player;
+                LoadPlayersData(player);
+            }
+        }
         public ReportDateRangeViewModel DateRange
         {
             get { return dateRange; }

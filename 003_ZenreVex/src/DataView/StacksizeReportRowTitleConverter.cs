@@ -1,4 +1,5 @@
 using ZenreVex.Common;
+using Range = ZenreVex.Common.Range;
 using System;
 
 namespace ZenreVex.DataView

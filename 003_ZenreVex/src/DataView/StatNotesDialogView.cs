@@ -25,6 +25,13 @@ namespace ZenreVex.DataView
         /// </summary>
         private const int SourceHandsCount = 50;
 
+        public StatNotesDialogView(StatisticsViewData sourceData, StatisticsViewContext statisticsViewContext, int filterId)
+        {
+            _sourceData = sourceData;
+            _statisticsViewContext = statisticsViewContext;
+            FilterId = filterId;
+        }
+
         public StatNotesListView StatNotesList
         {
             get => (StatNotesListView) GetValue(StatNotesListProperty);

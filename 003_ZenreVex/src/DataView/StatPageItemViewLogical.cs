@@ -34,6 +34,36 @@ namespace ZenreVex.DataView
 		public NicknameRoom Player { get => _player; set => _player = value; }
 
 
+		public StatPageItemViewLogical(StatPageItem statPageItem, StatisticsViewData data, StatisticsViewContext context, HudDeltaParams hudDeltaParams)
+			: base(GetContentLogicalView(statPageItem.Content, data, context))
+		{
+			_statPageItem = statPageItem;
+			_data = data;
+			_context = context;
+			_hudDeltaParams = hudDeltaParams;
+			_player = data.Player;
+			if (context.IsHud)
+				Workflow.EventAggregator.GetEvent<StatPageItemMovedInHud>().Subscribe(OnHudMovedByOtherHud, Microsoft.Practices.Prism.Events.ThreadOption.UIThread);
+		}
+
+		/// <summary>
+		/// The logical view of a stat page item's content; content without a view gives an empty grid.
+		/// </summary>
+		public static FrameworkElementLogical GetContentLogicalView(Model.ProtoObject content, StatisticsViewData data, StatisticsViewContext context)
+		{
+			switch (content)
+			{
+				case StatsTable statsTable:
+					return new StatsTableViewLogical(statsTable, data, context);
+				case PreflopDiagramOptions preflopDiagramOptions:
+					return new PreflopDiagramViewLogical(preflopDiagramOptions, data.Clone().WithStatData(data.GameTypeStatData?.GetStatData(preflopDiagramOptions.FilterId)), context);
+				case HandsContainer handsContainer:
+					return new HandsContainerViewLogical(handsContainer, data, context);
+				default:
+					return new GridLogical();
+			}
+		}
+
 		public override FrameworkElement GetRootView()
 		{
 			var statForm = base.GetRootView();
@@ -158,7 +188,7 @@ namespace ZenreVex.DataView
 			{
 				// show statistics popup
 				string nickname = Player.Nickname;
-				Room room = Player.Room;
+				Rooms room = Player.Room;
 				StatisticsPopupService.ShowMainPopup(nickname, room, Data.GameTypeOption,
 				 new StatisticsViewContext { IsRestrictionsApllied = _context.IsRestrictionsApllied});
 			}

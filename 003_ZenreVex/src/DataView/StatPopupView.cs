@@ -34,6 +34,35 @@ namespace ZenreVex.DataView
 
         protected readonly StatisticsViewData Data;
         protected readonly StatisticsViewContext Context;
+        /// <summary>
+        /// Details of one filter's stat; data without the filter's StatData gets a copy that holds it.
+        /// </summary>
+        public StatPopupView(int filterId, StatisticsViewData data, StatisticsViewContext context)
+        {
+            FilterId = filterId;
+            Filter = filterId.GetEntity<Filter>();
+            Data = data.StatData != null ? data : data.Clone().WithStatData(data.GameTypeStatData?.GetStatData(filterId));
+            Context = context;
+            StatValueFontOptions = new FontOptions { FontSize = 12, Foreground = "#ffffff" };
+            StatTitleFontOptions = new FontOptions { FontSize = 12, Foreground = "#9e9e9e" };
+            AmountWonPositiveFontOptions = new FontOptions { FontSize = 12, Foreground = "#11bb73" };
+            AmountWonNegativeFontOptions = new FontOptions { FontSize = 12, Foreground = "#e53e74" };
+            HeaderFontOptions = new FontOptions { FontSize = 13, Foreground = "#ffffff", IsBold = true };
+            if (Filter != null)
+                this.AddChild(GetHeaderTextBlock(Filter.Name));
+        }
+
+        /// <summary>
+        /// The sections common to both stat popups: results, next actions and frequency.
+        /// </summary>
+        protected void AddCommonStats()
+        {
+            AddFinalStats().WithMargin(top: 8);
+            AddNextActionStats().WithMargin(top: 8);
+            AddNextVillActionData();
+            AddFrequency();
+        }
+
         public int FilterId
         {
             get { return filterId; }

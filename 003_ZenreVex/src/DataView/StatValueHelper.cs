@@ -10,10 +10,10 @@ namespace ZenreVex.DataView
     /// <summary>
     /// Turns a cases and opportunities count into a percentage with its display text.
     /// </summary>
-    public class StatValueHelper
+    public static class StatValueHelper
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static StatValue GetStatValue(int cases, int opps)
+        public static StatValue GetStatValue(this int cases, int opps)
         {
             StatValue statValue;
             double? value = null;

@@ -67,7 +67,7 @@ namespace ZenreVex.DataView
         /// other unpinned main popups and opens a new one, or returns null when it cannot.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static System.Windows.Window ShowMainPopup(string nickname, ZenreVex.Poker.Rooms room, GameTypeOption gameType, StatisticsViewContext context,
+        public static System.Windows.Window ShowMainPopup(string nickname, ZenreVex.Poker.Rooms room, GameTypeOption gameType = null, StatisticsViewContext context = null,
             ZenreVex.ParseAndProcess.Hand currentHand = null, ZenreVex.DataModel.PlayersStatisticsData psd = null)
         {
             if (string.IsNullOrWhiteSpace(nickname))

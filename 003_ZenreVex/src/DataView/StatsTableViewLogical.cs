@@ -30,6 +30,34 @@ namespace ZenreVex.DataView
 			get { return statTable; }
 			set { statTable = value; }
 		}
+		/// <summary>
+		/// In a HUD with a current hand, cells whose display options miss the hand wait in NotShownCells
+		/// until the player's dynamic display data brings them back.
+		/// </summary>
+		public StatsTableViewLogical(StatsTable statTable, StatisticsViewData data, StatisticsViewContext context)
+		{
+			this.statTable = statTable;
+			this.data = data;
+			this.context = context;
+			ShownCells = new Dictionary<StatsTableCell, FrameworkElementLogical>();
+			NotShownCells = new List<StatsTableCell>();
+			for (int i = 0; i < statTable.ColumnCount; i++)
+				Columns.Add(new ColumnDefinitionLogical { Width = 1, GridUnitType = GridUnitType.Auto });
+			for (int i = 0; i < statTable.RowCount; i++)
+				Rows.Add(new RowDefinitionLogical { Height = 1, GridUnitType = GridUnitType.Auto });
+			bool checkOptions = context.IsHud && data.CurrentHand != null && data.PlayerInHand != null;
+			ProcessCellsToShow(statTable.Cells, statTable, cell =>
+			{
+				if (!checkOptions || cell.DisplayOptions == null || DisplayOptionsHelper.HitsInitialOptions(data.CurrentHand, data.PlayerInHand, data.CurrentHand.HeroPlayer,
+					    cell.DisplayOptions, data.HandsCount, data.PlayerInHand.IsReg == false, data.GameTypeStatData, cell.ContentFilterId ?? 0))
+					AddCellLogicalView(cell);
+				else
+					NotShownCells.Add(cell);
+			}, cell => NotShownCells.Add(cell));
+			if (context.IsHud)
+				context.DisplayDataEventAggregator?.Subscribe(data.Player, CleanCellsForPlayerFolded);
+		}
+
 		public Dictionary<StatsTableCell, FrameworkElementLogical> ShownCells;
 		public List<StatsTableCell> NotShownCells;
 

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Common;
+using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Hud;
 using ZenreVex.Model;
@@ -17,6 +18,19 @@ namespace ZenreVex.DataView
 		/// Uses the cell's own stat data first and falls back to the stat named by
 		/// ColorRangesDependancyId. With neither, the colour is left unchanged.
 		/// </summary>
+		public TextCellContentViewLogical(TextCellContent content, StatisticsViewData data, StatisticsViewContext statisticsViewContext)
+		{
+			_content = content;
+			_data = data;
+			_statisticsViewContext = statisticsViewContext;
+			Text = content.Text;
+			FontOptions = (content.FontOptions ?? FontOptions.Default).Clone();
+			HorizontalAlignment = content.HorizontalAlignment;
+			VerticalAlignment = content.VerticalAlignment;
+			if (content.ColorRanges?.Count > 0)
+				OnColoraDependancyFilterDataChanged();
+		}
+
 		public void OnColoraDependancyFilterDataChanged()
 		{
 			var statData = _data.StatData;

@@ -1,4 +1,5 @@
 using ZenreVex.Common;
+using Range = ZenreVex.Common.Range;
 using ZenreVex.Poker;
 using System;
 
@@ -19,6 +20,14 @@ namespace ZenreVex.DataView
 		public Range TableSize;
 		[ProtoBuf.ProtoMember(6)]
 		public Range TotalPlayers;
+
+		public TournamentInfoFilter()
+		{
+			BuyIn = Range.ZeroToInf;
+			InitialStacksizeInBb = Range.ZeroToInf;
+			TableSize = new Range(2, 10);
+			TotalPlayers = Range.ZeroToInf;
+		}
 
 		public bool HitsAllHands()
 		{

@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Common.Logging;
+using Range = ZenreVex.Common.Range;
 using ZenreVex.Poker;
 
 namespace ZenreVex.DataView
@@ -46,6 +47,13 @@ namespace ZenreVex.DataView
         }
 
         #endregion
+
+        public TournamentInfoFilterViewModel(TournamentInfoFilter model, ITournamentFilterChangedObserver tournamentFilterChangedObserver) : base(model)
+        {
+            _tournamentFilterChangedObserver = tournamentFilterChangedObserver;
+            AvailableRooms = new List<Rooms?> { null }.Concat(Enum.GetValues(typeof(Rooms)).Cast<Rooms>().Where(x => x != Rooms.AllRooms).Select(x => (Rooms?)x)).ToList();
+            PropertyChanged += ViewModelBase_PropertyChanged;
+        }
 
         public List<Rooms?> AvailableRooms
         {

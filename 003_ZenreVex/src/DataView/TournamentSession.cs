@@ -21,6 +21,16 @@ namespace ZenreVex.DataView
 		Currencies currency;
 		int rebuysCount;
 
+		public TournamentSession(PlayerTournamentSummary summary, TournamentInfo info, Currencies currency)
+		{
+			Currency = currency;
+			Tournaments = new List<LastTournamentsReportRow>();
+			WinData = new TournamentsWinData();
+			DateStarts = summary.DateStart;
+			DateEnds = summary.DateEnd;
+			Add(summary, info);
+		}
+
 		public DateTime DateStarts { get => dateStarts; set => dateStarts = value; }
 		public DateTime DateEnds { get => dateEnds; set => dateEnds = value; }
 		public TimeSpan Length { get { return DateEnds - DateStarts; } }

@@ -34,6 +34,12 @@ namespace ZenreVex.DataView
 		bool isRefreshRequired;
 		ICommand refreshCommand;
 
+		public TournamentSessionViewModel(TournamentSession session, PlayersStatisticsData psd, IPlayersProvider players)
+		{
+			Init(session, psd, players);
+			RefreshCommand = new RelayCommand(RefreshAsync, CanRefresh);
+		}
+
 		public TournamentSession Session { get; set; }
 		public PlayersStatisticsData Psd { get; set; }
 		public IPlayersProvider Players { get; set; }

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Config;
-using ZenreVex.Controls;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
@@ -21,6 +20,25 @@ namespace ZenreVex.DataView
     public class TournamentWinningsReportViewModel : ReportViewModel
     {
         private readonly ITournamentSummaryGroupPolicy tournamentSummaryGroupPolicy;
+
+
+        public TournamentWinningsReportViewModel(ReportTypes type, ITournamentSummaryGroupPolicy tournamentSummaryGroupPolicy, ICustomSorter firstColumnSorter,
+            IReportRowTitleConverter reportRowTitleConverter, IPlayersProvider players = null)
+            : base(type, true, null)
+        {
+            this.tournamentSummaryGroupPolicy = tournamentSummaryGroupPolicy;
+            FirstColumnSorter = firstColumnSorter;
+            IReportRowTitleConverter = reportRowTitleConverter;
+            Players = players;
+            FirstColumnHeader = type.GetFirstColumnHeader();
+            tournamentInfoRepository = Workflow.Get<TournamentInfoRepository>();
+            Rows = new ObservableCollection<TournamentWinningsRow>();
+            RowsView = new ListCollectionView(Rows);
+            if (firstColumnSorter != null)
+                RowsView.CustomSort = firstColumnSorter;
+            ShowHandsCommand = new RelayCommand<TournamentWinningsRow>(openHands);
+            ExportHandsFromRowCommand = new RelayCommand<TournamentWinningsRow>(showHands);
+        }
 
         public IPlayersProvider Players { get; set; }
         public IReportRowTitleConverter IReportRowTitleConverter { get; set; }

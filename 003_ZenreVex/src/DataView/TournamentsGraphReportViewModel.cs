@@ -22,6 +22,13 @@ namespace ZenreVex.DataView
         private TournamentInfoRepository tir;
         private TournamentsWinGraphReportViewModel graph;
 
+        public TournamentsGraphReportViewModel(PlayersStatisticsData psd = null)
+            : base(ReportTypes.Graphs, true, psd)
+        {
+            currency = ConfigCurrencies.I.MainCurrency;
+            tir = global::Common.Workflow.Get<TournamentInfoRepository>();
+        }
+
         public TournamentsWinGraphReportViewModel Graph
         {
             get { return graph; }

@@ -25,6 +25,12 @@ namespace ZenreVex.DataView
 
         #endregion
 
+        public WinGraphOptionsViewModel(WinGraphOptions model, bool setModel = true, object parent = null)
+            : base(model, setModel, parent)
+        {
+            PossibleAmountUnits = new List<AmountUnits> { AmountUnits.BigBlind, AmountUnits.USD, AmountUnits.EUR, AmountUnits.GBP };
+        }
+
         #region Properties
 
         public List<AmountUnits> PossibleAmountUnits

@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using System.Windows.Media;
-using GraphData = ZenreVex.EvaluatedHand.WinGraphData;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Properties;
 
 namespace ZenreVex.DataView
 {
+    using Poker = ZenreVex.Properties.Poker;
+
     public class WinGraphViewModel : ObservableObject
     {
         private readonly Range rangeX;
@@ -19,6 +20,19 @@ namespace ZenreVex.DataView
         private bool isPointsHighlighted;
         private GraphPointsDetailsViewModel graphPointDetails;
         private double highlightedPointsX;
+
+        public WinGraphViewModel(List<WinGraphPoint> points, List<GraphGridLineData> verticalGridLines, List<GraphGridLineData> horizontalGridLines,
+            string unitsX, string unitsY, Range rangeX, Range rangeY, WinGraphOptions options)
+        {
+            this.rangeX = rangeX;
+            this.rangeY = rangeY;
+            UnitsX = unitsX;
+            UnitsY = unitsY;
+            IsEmpty = points == null || points.Count < 2;
+            VerticalGridLines = verticalGridLines;
+            HorizontalGridLines = horizontalGridLines;
+            GraphLines = new WinGraphLinesViewModel(points ?? new List<WinGraphPoint>(), options.IsNetWonShown, options.IsAllinEvShown, options.IsWonAtSdShown, options.IsWonWithoutSdShown);
+        }
 
         public string UnitsX { get; set; }
         public string UnitsY { get; set; }

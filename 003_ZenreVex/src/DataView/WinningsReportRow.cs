@@ -34,6 +34,11 @@ namespace ZenreVex.DataView
             AmountUnits = isTourney ? AmountUnits.Chip : ConfigCurrencies.I.MainCurrency.ToAmountUnits();
         }
 
+        public WinningsData(ReportHandData reportHandData) : this(reportHandData.IsTourney)
+        {
+            Add(reportHandData);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public WinningsData Add(ReportHandData reportHandData)
         {

@@ -17,6 +17,10 @@ namespace ZenreVex.Database
 	{
 		private static Repository<Badge> repoBadge;
 
+		public BadgesCache() : base(new BadgesLoader())
+		{
+		}
+
 		private static PlayerBadgeDeactivated eventPlayerBadgeDactivated;
 
 		private static PlayerBadgeActivated eventPlayerBadgeActivated;

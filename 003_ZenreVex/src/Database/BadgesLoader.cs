@@ -7,7 +7,6 @@ using ZenreVex.Model;
 using ZenreVex.Poker;
 using Common;
 using System.Runtime.CompilerServices;
-using ZenreVex.Database.AutoLabeling;
 
 namespace ZenreVex.Database
 {

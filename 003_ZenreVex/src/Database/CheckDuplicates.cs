@@ -16,6 +16,14 @@ namespace ZenreVex.Database
 		private int _maxCashSize;
 		private readonly object _lock;
 
+		public CheckDuplicates()
+		{
+			_gamenumbersDatabase = new GamenumbersDatabaseProvider();
+			_cash = new Dictionary<Rooms, HashNumbers>();
+			_lock = new object();
+			InitCach();
+		}
+
 		/// <summary>
 		/// Makes one empty number set for every integer from the lowest to the highest Rooms value,
 		/// so _cash[room] finds a set for any room.

@@ -4,7 +4,7 @@ namespace ZenreVex.Database
 {
     using System;
     using ZenreVex.PopupHudEditor;
-    using Common;
+    using global::Common;
 
     /// <summary>
     /// Shows the modal database picker and returns the chosen connection, or null when the user

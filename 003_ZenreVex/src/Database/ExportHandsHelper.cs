@@ -51,7 +51,7 @@ namespace ZenreVex.Database
 
 		        // Shows the count returned by SaveHands, which can be fewer than requested when
 		        // cancelled.
-		        Workflow.Get<IMessageDialogService>().ShowOkDialog($"{result} {Poker.HandsExported}!");
+		        Workflow.Get<IMessageDialogService>().ShowOkDialog($"{result} {ZenreVex.Properties.Poker.HandsExported}!");
 	        }
 	        catch (AggregateException)
 	        {

@@ -21,5 +21,7 @@ namespace ZenreVex.Database
         {
             return LoadItem(idInDatase);
         }
+
+        public override Hand LoadItem(int idInDatabase) => HandsFromDatabaseProvider.GetHand(idInDatabase);
     }
 }

@@ -1,4 +1,4 @@
-using ZenreVex.Common.LogSessions;
+using static ZenreVex.Common.LogSessions;
 using Npgsql;
 using System.Collections.Generic;
 using System;

@@ -57,6 +57,15 @@ namespace ZenreVex.Database
             }
         }
 
+        public PlayerInListViewModel(PlayerHandsData handsData, BaseStats baseStats, bool hasNotes)
+        {
+            _nickname = handsData.Player.Nickname;
+            _room = handsData.Player.Room;
+            _handsData = handsData;
+            _baseStats = baseStats;
+            _hasNotes = hasNotes;
+        }
+
         private bool _hasNotes;
         public bool HasNotes
         {

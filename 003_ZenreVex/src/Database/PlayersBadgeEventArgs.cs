@@ -11,5 +11,12 @@ namespace ZenreVex.Database
         public NicknameRoom Player;
         public int BadgeId;
         public GameTypeOption GameTypeOption;
+
+        public PlayersBadgeEventArgs(NicknameRoom player, int badgeId, GameTypeOption gameTypeOption)
+        {
+            Player = player;
+            BadgeId = badgeId;
+            GameTypeOption = gameTypeOption;
+        }
     }
 }

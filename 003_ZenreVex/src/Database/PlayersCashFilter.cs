@@ -1,6 +1,7 @@
 using System;
 using Common;
 using ZenreVex.Common;
+using Range = ZenreVex.Common.Range;
 using ProtoBuf;
 using System.Runtime.CompilerServices;
 
@@ -18,15 +19,15 @@ namespace ZenreVex.Database
         public static ConfigDbServer I => configDbServer ?? (configDbServer = new ConfigDbServer().Load());
 
         [ProtoMember(1)]
-        public string BundledServerDatabaseName;
+        public string BundledServerDatabaseName = "CalsaLia3";
         [ProtoMember(2)]
         public bool IsUsingCustomServer;
         [ProtoMember(3)]
         public ServerConnection CustomServerConnection;
         /// <summary>
-        /// Not a ProtoMember, so the bundled connection is never saved and must be set at run time.
+        /// Not a ProtoMember, so the bundled connection is never saved and always the local server the program starts.
         /// </summary>
-        public ServerConnection BundledServerConnection;
+        public ServerConnection BundledServerConnection = new ServerConnection { Host = "127.0.0.1", Port = 5433, User = "postgres", PoolSize = 100 };
 
         /// <summary>
         /// The active connection follows IsUsingCustomServer; the other connection is kept but not
@@ -86,9 +87,9 @@ namespace ZenreVex.Database
 	    public static ConfigPlayersList I => configPlayersList ?? (configPlayersList = new ConfigPlayersList().Load());
 
 	    [ProtoMember(1)]
-	    public PlayersCashFilter PlayersCashFilter;
+	    public PlayersCashFilter PlayersCashFilter = new PlayersCashFilter();
 	    [ProtoMember(2)]
-	    public PlayersTournametnsFilter PlayersTournamentsFilter;
+	    public PlayersTournametnsFilter PlayersTournamentsFilter = new PlayersTournametnsFilter();
 	    /// <summary>
 	    /// IsRequired makes protobuf-net write false too, so a stored false is kept rather than
 	    /// left out.
@@ -106,21 +107,21 @@ namespace ZenreVex.Database
     public class PlayersCashFilter
     {
         [ProtoMember(1)]
-        public Range HandsRange;
+        public Range HandsRange = new Range(0, double.PositiveInfinity);
         [ProtoMember(2)]
-        public Range VpipRange;
+        public Range VpipRange = new Range(0, 100);
         [ProtoMember(3)]
-        public Range PfrRange;
+        public Range PfrRange = new Range(0, 100);
         [ProtoMember(4)]
-        public Range WonRange;
+        public Range WonRange = new Range(double.NegativeInfinity, double.PositiveInfinity);
         [ProtoMember(5)]
-        public Range WonEvRange;
+        public Range WonEvRange = new Range(double.NegativeInfinity, double.PositiveInfinity);
         [ProtoMember(6)]
-        public Range WinRateRange;
+        public Range WinRateRange = new Range(double.NegativeInfinity, double.PositiveInfinity);
         [ProtoMember(7)]
-        public Range EvWinRateRange;
+        public Range EvWinRateRange = new Range(double.NegativeInfinity, double.PositiveInfinity);
         [ProtoMember(8)]
-        public Range WonFromHeroRange;
+        public Range WonFromHeroRange = new Range(double.NegativeInfinity, double.PositiveInfinity);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsDefault()

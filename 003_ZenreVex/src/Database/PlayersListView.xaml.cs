@@ -7,13 +7,17 @@ namespace ZenreVex.Database
     using System.Windows.Controls;
     using System.Windows.Input;
     using ZenreVex.DataModel;
-    using Common;
+    using global::Common;
     using ZenreVex.Poker;
 
     /// <summary>
     /// Interaction logic for PlayersListView.xaml
     /// </summary>
     public partial class PlayersListView : UserControl {
+        public PlayersListView()
+        {
+            InitializeComponent();
+        }
         /// <summary>
         /// Shared by both grids; the double-clicked row's item opens the main popup for that
         /// player.

@@ -16,12 +16,8 @@ using Gurock.SmartInspect;
 using ZenreVex.Model;
 using ZenreVex.Common;
 using ZenreVex.Poker;
-using ZenreVex.Common.AppInsightsExtension;
-using ZenreVex.Common.AuthenticationHelperNeW;
-using ZenreVex.Common.VisualHelper;
 using System.Windows.Threading;
 using ZenreVex.Common.SearchDialog;
-using ClientServerCommon.DataModels.DataUpdate.PlayersStatistics;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
 
@@ -267,6 +263,7 @@ namespace ZenreVex.Database
 
             SearchBox = new SearchBoxViewModel();
             SearchBox.SearchStarted += OnSearchStarted;
+            SearchBox.SearchTextChanged += OnSearchedTextChanged;
             SearchBox.SearchCompleted += OnSearchCompleted;
 
             ((Session)LogSessions.Main).EnterMethod("PlayerListViewModel.PlayerListViewModel");

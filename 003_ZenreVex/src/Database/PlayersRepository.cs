@@ -2,20 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Common.Annotations;
-using Common.Workflow;
+using static Common.Workflow;
 using ZenreVex.Common;
-using ZenreVex.Database.Announces;
 using ZenreVex.DataModel;
-using ZenreVex.Detectors;
-using ZenreVex.Other;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
-using ZenreVex.Posting;
 using ZenreVex.Telemetry;
 using Gurock.SmartInspect;
 using Common;
-using Common.Interfaces;
 using Npgsql;
 
 namespace ZenreVex.Database
@@ -30,11 +24,15 @@ namespace ZenreVex.Database
 		private List<PlayerHandsData> Players = new List<PlayerHandsData>();
 		private Dictionary<NicknameRoom, PlayerHandsData> Data = new Dictionary<NicknameRoom, PlayerHandsData>();
 		private object _lockObj = new object();
+		private readonly ServerConnection serverConnection;
 		public bool IsLoaded;
 		public int TourneyHandsCount;
 		public int CashHandsCount;
 
 		public event Action<PlayerHandsData> PlayerUpdated = _ => { };
+		public event Action<PlayersRepository> AllPlayersLoadingCompleted = _ => { };
+
+		public static PlayersRepository I => Workflow.Get<PlayersRepository>();
 		#endregion
 
 		#region Methods
@@ -49,6 +47,7 @@ namespace ZenreVex.Database
 		{
 			Reload();
 			IsLoaded = true;
+			AllPlayersLoadingCompleted(this);
 
 			List<PlayerHandsData> topData = GetMostActivePlayers(3).ToList();
 
@@ -60,6 +59,20 @@ namespace ZenreVex.Database
 				Telemetric.Main.TrackMetric(TeleMetrics.SecondActivePlayerHandsCount, topData.Count > 1 ? topData[1].HandsCount : 0);
 				Telemetric.Main.TrackMetric(TeleMetrics.ThirdActivePlayerHandsCount, topData.Count > 2 ? topData[2].HandsCount : 0);
 			}
+		}
+
+		public PlayersRepository()
+		{
+			EventAggregator.GetEvent<StatisticsCleared>().Subscribe(OnStatisticsCleared, true);
+			EventAggregator.GetEvent<ZenreVex.Import.HandAutoImported>().Subscribe(OnNewHand, true);
+		}
+
+		/// <summary>
+		/// Reads from the current database on the given server instead of the program's default one.
+		/// </summary>
+		public PlayersRepository(ServerConnection serverConnection) : this()
+		{
+			this.serverConnection = serverConnection;
 		}
 
 		private void OnReloadRequested(object state)
@@ -88,7 +101,7 @@ namespace ZenreVex.Database
 					{
 						Player = dr[1].ToString().ToNicknameRoom((Rooms)dr[0].ToInt()),
 						WinningsSummary = ProtoHelper.Deserialize<PlayerWinningsSummary>((byte[])dr[2]),
-					}))
+					}, serverConnection?.Open(ConnectionProvider.IConnectionProvider.DatabaseName)))
 				{
 					PlayerHandsData data = null;
 					// Several rows for one nickname and room are merged into the first entry, so

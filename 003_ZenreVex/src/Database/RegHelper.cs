@@ -27,6 +27,14 @@ namespace ZenreVex.Database
         public object _lockObject;
         #endregion
 
+        public RegHelper()
+        {
+            _cache = new Dictionary<NicknameRoom, bool>();
+            _lockObject = new object();
+            _pbsr = Workflow.Get<PlayersBaseStatsRepository>();
+            Workflow.EventAggregator.GetEvent<ColorMarkerChanged>().Subscribe(x => RemoveFromCache(x.Player), true);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsReg(string nickname, Rooms room, GameTypeOption gameTypeOption)
         {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using ZenreVex.Import;
-using ZenreVex.Common.LogSessions;
+using static ZenreVex.Common.LogSessions;
 using Common;
 
 namespace ZenreVex.Database

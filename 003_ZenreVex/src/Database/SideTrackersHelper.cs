@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using Common;
 using Gurock.SmartInspect;
-using ZenreVex.Common.LogSessions;
+using static ZenreVex.Common.LogSessions;
 using Npgsql;
 
 namespace ZenreVex.Database

@@ -1,5 +1,6 @@
-using Common.Workflow;
+using static Common.Workflow;
 using System;
+using Range = ZenreVex.Common.Range;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Common;
@@ -56,6 +57,10 @@ namespace ZenreVex.FilterEditor
         private RangeViewModel potBeforeActionRange;
         private int playerId;
         private List<int> availablePlayerIds;
+
+        public ActionInFilterViewModel(ActionInFilter model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void SetModel(ActionInFilter model)

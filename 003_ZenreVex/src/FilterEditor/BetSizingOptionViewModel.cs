@@ -45,7 +45,12 @@ namespace ZenreVex.FilterEditor
         /// models.
         /// </summary>
         public BetSizingOptionViewModel()
-            : base(null)
+            : base(null, false)
+        {
+        }
+
+        public BetSizingOptionViewModel(BetSizingOption model)
+            : base(model)
         {
         }
 

@@ -21,6 +21,12 @@ namespace ZenreVex.FilterEditor
 
         public ZenreVex.Common.UndoRedo.Zenmenia.UndoRedoManager UndoRedoManager { get; set; }
 
+        public BetSizingTabViewModel(Filter model, ZenreVex.Common.UndoRedo.Zenmenia.UndoRedoManager undoRedoManager) : base(model, false)
+        {
+            UndoRedoManager = undoRedoManager;
+            SetModel(model);
+        }
+
         #endregion
 
         #region Field Region

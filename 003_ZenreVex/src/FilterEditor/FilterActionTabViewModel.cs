@@ -29,6 +29,20 @@ namespace ZenreVex.FilterEditor
             }
         }
 
+        public FilterActionTabViewModel(Filter model, UndoRedoManager undoRedoManager, bool setModel = true, object parent = null) : base(model, false, parent)
+        {
+            UndoRedoManager = undoRedoManager;
+            var events = Workflow.EventAggregator;
+            events.GetEvent<ActionInFilterSelected>().Subscribe(OnActionInitiated);
+            events.GetEvent<ActionRowSelected>().Subscribe(OnActionInitiated);
+            events.GetEvent<ActionInFilterUnselected>().Subscribe(OnActionLoosingSelection);
+            events.GetEvent<ActionRowUnselected>().Subscribe(OnActionLoosingSelection);
+            events.GetEvent<ActionAdded>().Subscribe(OnActionAdded);
+            events.GetEvent<ActionRemoved>().Subscribe(OnActionRemoved);
+            if (setModel)
+                SetModel(model);
+        }
+
         #region ISelectable
 
         public event Action<FilterActionTabViewModel> Selected;

@@ -2,6 +2,7 @@ using Common;
 using System;
 using System.Globalization;
 using System.Windows;
+using ZenreVex.Model;
 
 namespace ZenreVex.FilterEditor
 {

@@ -21,6 +21,12 @@ public class FilterEditorViewModel : MultiEntityEditorViewModel<Filter, FilterVi
 
     public ICommand SwitchIsCollapsedFiltersCommand { get; set; }
 
+    public FilterEditorViewModel(Filter filter) : base(new FilterViewModel(filter))
+    {
+        IsFiltersPanelCollapsed = ConfigFilterEditorWindow.I.IsFitersTreeCollapsed;
+        SwitchIsCollapsedFiltersCommand = new RelayCommand(OnSwitchIsCollapsedFilters);
+    }
+
     public ICommand TestCommand => new RelayCommand(OnTestFilter, () => EntitiesPool.SelectedItem != null);
     
     public override bool OnOkCanExecute()

@@ -11,6 +11,12 @@ public partial class FilterEditorWindow
 {
     private const double FILTERS_TREE_MIN_WIDTH = 325d;
 
+    public FilterEditorWindow()
+    {
+        InitializeComponent();
+        FiltersTreeView.MaxWidth = Math.Max(FILTERS_TREE_MIN_WIDTH, ConfigFilterEditorWindow.I.FiltersTreeWidth);
+    }
+
     private void OnResizeForFiltersTree(object sender, DragDeltaEventArgs e)
     {
         // MaxWidth moves with the drag but never below 325, so widening is not capped by the

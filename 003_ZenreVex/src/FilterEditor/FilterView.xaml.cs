@@ -12,7 +12,14 @@ namespace ZenreVex.FilterEditor
     /// </summary>
     public partial class FilterView : UserControl
     {
-        public double SidePanelsDefaultWidth;
+        public double SidePanelsDefaultWidth = 260;
+
+        public FilterView()
+        {
+            InitializeComponent();
+            if (ConfigFilterEditorWindow.I.ActionDetailsPanelWidth > 0)
+                ActionDetailsView.Width = ConfigFilterEditorWindow.I.ActionDetailsPanelWidth;
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ActionDetailsSplitter_DragDelta(object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {

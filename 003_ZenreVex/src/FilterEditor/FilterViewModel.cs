@@ -18,6 +18,11 @@ namespace ZenreVex.FilterEditor
     {
         public UndoRedoManager UndoRedoManager;
 
+        public FilterViewModel(Filter model) : base(model)
+        {
+            InitCommands();
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(Filter model)
         {

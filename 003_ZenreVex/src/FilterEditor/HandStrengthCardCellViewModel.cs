@@ -2,7 +2,7 @@ using Common;
 using System.Collections.Generic;
 using System.Windows.Documents;
 using ZenreVex.Common;
-using Common.Workflow;
+using static Common.Workflow;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using System.Windows.Input;
 using System.Linq;
@@ -35,6 +35,20 @@ namespace ZenreVex.FilterEditor
 		private ICommand removeNotCommand;
 
 		public HandStrengthCardViewModel ParentCard { get { return parentCard; } set { parentCard = value; } }
+
+		public HandStrengthCardCellViewModel(HandStrengthCardCell model, UndoRedoManager undoRedoManager, HandStrengthCardViewModel parentCard) : base(model, false, parentCard)
+		{
+			this.undoRedoManager = undoRedoManager;
+			this.parentCard = parentCard;
+			flopHandValues = new Dictionary<HandValues, HandStrengthFlagViewModel>();
+			turnHandValues = new Dictionary<HandValues, HandStrengthFlagViewModel>();
+			riverHandValues = new Dictionary<HandValues, HandStrengthFlagViewModel>();
+			flopBoardFlags = new Dictionary<FlopBoard, HandStrengthFlagViewModel>();
+			turnBoardFlags = new Dictionary<TurnBoard, HandStrengthFlagViewModel>();
+			riverBoardFlags = new Dictionary<RiverBoard, HandStrengthFlagViewModel>();
+			CreateCommands();
+			SetModel(model);
+		}
 
 		public override void SetModel(HandStrengthCardCell model)
 		{

@@ -17,6 +17,13 @@ public class HandStrengthCardOperatorViewModel : ViewModelBase<HandStrengthCardO
 	List<HandStrengthOperators> mAvailableOperators;
 	bool mIsSelected;
 
+	public HandStrengthCardOperatorViewModel(HandStrengthCardOperator model, UndoRedoManager undoRedoManager, object parent, bool setModel = true) : base(model, false, parent) {
+		this.undoRedoManager = undoRedoManager;
+		AvailableOperators = new List<HandStrengthOperators> { HandStrengthOperators.And, HandStrengthOperators.Or, HandStrengthOperators.AndNot, HandStrengthOperators.OrNot };
+		if (setModel)
+			SetModel(model);
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void SetModel(HandStrengthCardOperator model) {
 		{

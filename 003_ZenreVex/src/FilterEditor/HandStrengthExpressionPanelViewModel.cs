@@ -20,6 +20,25 @@ namespace ZenreVex.FilterEditor
         private HandStrengthCardViewModel selectedCard;
         private bool isDefault;
         private int maxCardsTreeLevel;
+
+        public HandStrengthExpressionPanelViewModel(HandStrengthCard model, UndoRedoManager undoRedoManager, bool setModel = true) : base(model, false)
+        {
+            this.undoRedoManager = undoRedoManager;
+            this.cards = new ObservableCollection<HandStrengthCardViewModel>();
+            this.cards.CollectionChanged += CardsOnCollectionChanged;
+            // Changes inside a root card (items added, removed, cells emptied) update the panel.
+            this.cards.CollectionChanged += (s, e) => e.NewItems?.OfType<HandStrengthCardViewModel>().ForEach(x => x.ItemsChanged += OnCardItemsChanged);
+            Workflow.EventAggregator.GetEvent<HandStrengthCellIsEmptyChanged>().Subscribe(cell => { if (GetRootCard(cell) is HandStrengthCardViewModel root) CardOnCollectionChanged(root); });
+            UpdateCommands();
+            if (setModel)
+                SetModel(model);
+        }
+
+        private void OnCardItemsChanged(HandStrengthCardViewModel card)
+        {
+            CardOnChildCollectionChanged(card);
+            CardOnCollectionChanged(card);
+        }
         
         private ICommand andCommand;
 	    private ICommand orCommand;

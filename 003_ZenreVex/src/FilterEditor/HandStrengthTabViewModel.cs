@@ -6,7 +6,6 @@ using ZenreVex.Model;
 using Common;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
-using static ZenreVex.Stats.MonitorControl;
 namespace ZenreVex.FilterEditor
 {
     /// <summary>
@@ -18,6 +17,13 @@ namespace ZenreVex.FilterEditor
         public UndoRedoManager UndoRedoManager { get; set; }
 
         public event Action<HandStrengthTabViewModel> Selected;
+
+        public HandStrengthTabViewModel(Filter model, UndoRedoManager undoRedoManager, bool setModel = true, object parent = null) : base(model, false, parent)
+        {
+            UndoRedoManager = undoRedoManager;
+            if (setModel)
+                SetModel(model);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(Filter model)

@@ -19,6 +19,13 @@ namespace ZenreVex.FilterEditor
         private ICommand unselectAllCommand;
         private ICommand invertCommand;
 
+        public PreflopRangeDialogViewModel(bool[] model, object parent) : base(model, false, parent)
+        {
+            Cells = new ObservableCollection<PreflopRangeCellViewModel>();
+            InitCommands();
+            SetModel(model);
+        }
+
         public override void SetModel(bool[] model)
         {
             // Exactly 169 cells are built, so the model array needs at least 169 entries. Each

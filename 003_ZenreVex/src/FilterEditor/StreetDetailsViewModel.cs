@@ -1,4 +1,5 @@
 using System;
+using Range = ZenreVex.Common.Range;
 using System.ComponentModel;
 using Common;
 using ZenreVex.Common;
@@ -17,6 +18,13 @@ namespace ZenreVex.FilterEditor
         private bool m_IsDefault;
         private RangeViewModel m_InitialPlayersCountRange;
         private RangeViewModel m_InitialPotRange;
+
+        public StreetDetailsViewModel(StreetDetails model, Streets street, bool setModel = true, object parent = null) : base(model, false, parent)
+        {
+            Street = street;
+            if (setModel)
+                SetModel(model);
+        }
 
         /// <summary>
         /// Custom accessors swap the delegate with a compare-and-swap loop, so concurrent add or

@@ -19,6 +19,16 @@ namespace ZenreVex.FilterEditor
 
         RelayCommand<ActionRowViewModel> _removeActionRowCommand;
 
+        public StreetFilterOptionsViewModel(StreetFilterOptions model, Streets street, UndoRedoManager dbm) : base(model, false)
+        {
+            this.dbm = dbm;
+            Street = street;
+            IsPreflopStreet = street == Streets.Preflop;
+            RemoveActionRowCommand = new RelayCommand<ActionRowViewModel>(RemoveActionRow);
+            _actionRows.CollectionChanged += ActionRows_CollectionChanged;
+            SetModel(model);
+        }
+
         public override void SetModel(StreetFilterOptions model)
         {
             StreetDetails = new StreetDetailsViewModel(model.StreetDetails ?? new StreetDetails(), Street, true, null);

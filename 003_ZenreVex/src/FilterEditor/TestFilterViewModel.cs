@@ -45,6 +45,16 @@ namespace ZenreVex.FilterEditor {
 		#endregion
 
 		#region Properties
+		public TestFilterViewModel(Filter filter) {
+			Filter = filter;
+			_lockObject = new object();
+			Cases = new ObservableCollection<HandHitedTest>();
+			Opportunities = new ObservableCollection<HandHitedTest>();
+			_progressUpdateTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(500) };
+			_progressUpdateTimer.Tick += HandleProgressUpdateTimerTick;
+			_progressUpdateTimer.Start();
+		}
+
 		public Filter Filter {
 			get { return _filter; }
 			set { _filter = value; }

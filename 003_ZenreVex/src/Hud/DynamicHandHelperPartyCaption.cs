@@ -20,6 +20,11 @@ namespace ZenreVex.Hud
     {
         readonly IHeronameProvider heronameProvider;
 
+        public DynamicHandHelperPartyCaption(IHeronameProvider heronameProvider)
+        {
+            this.heronameProvider = heronameProvider;
+        }
+
         /// <summary>
         /// Serialises calls so the set of seen game numbers and the parse run as one unit per
         /// message.

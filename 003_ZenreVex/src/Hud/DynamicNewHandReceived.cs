@@ -17,6 +17,14 @@ namespace ZenreVex.Hud
     {
         private SideSoftware _sideSoftware;
 
+        public DynamicHandData(long gameNumber, Poker.Rooms room, IntPtr tableHwnd, SideSoftware sideSoftware)
+        {
+            GameNumber = gameNumber;
+            Room = room;
+            TableHwnd = tableHwnd;
+            _sideSoftware = sideSoftware;
+        }
+
         public long GameNumber;
 
         public SideSoftware SideSoftware

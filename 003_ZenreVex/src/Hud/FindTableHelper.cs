@@ -2,6 +2,7 @@ using System.Runtime.CompilerServices;
 using System;
 using Common;
 using ZenreVex.Config;
+using ZenreVex.Import;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 

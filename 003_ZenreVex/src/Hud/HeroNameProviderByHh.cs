@@ -10,6 +10,12 @@ public class  HeroNameProviderByHh : IHeronameProvider
     private readonly Rooms eRoom;
     private string heroName;
 
+    public HeroNameProviderByHh(Rooms room)
+    {
+        eRoom = room;
+        global::Common.Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(ImportHandler_OnHandImported, true);
+    }
+
     void ImportHandler_OnHandImported(Hand hand)
     {
         // Names are learned only from this room's hands while auto import runs.

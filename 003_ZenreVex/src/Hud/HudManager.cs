@@ -1,10 +1,10 @@
 using ClientServerCommon;
 using Common;
-using Common.Workflow;
+using static Common.Workflow;
+using HudBase;
 using Gurock.SmartInspect;
 using ZenreVex.Common;
 using ZenreVex.Database;
-using ZenreVex.Hud.Models;
 using ZenreVex.Import;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
@@ -14,9 +14,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
-using static ZenreVex.Hud.HudMenuLogical;
-using static ZenreVex.Hud.HudMenuLogical.MenuItemBase;
-using static ZenreVex.Hud.StatPageItemViewLogical;
 
 namespace ZenreVex.Hud
 {
@@ -55,6 +52,17 @@ namespace ZenreVex.Hud
         /// published or handed off at most once.
         /// </summary>
         private readonly HashSet<long> gamesImported = new HashSet<long>();
+
+        public HudManager(IFindTable findTable)
+        {
+            this.findTable = findTable;
+            regHelper = Workflow.Get<IRegHelper>();
+
+            EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHandAutoImported, true);
+            EventAggregator.GetEvent<StatPageItemMovedInHud>().Subscribe(menuItemView_StatPageItemMovedInHud, true);
+            EventAggregator.GetEvent<HudMenuMoved>().Subscribe(point_MenuMoved, true);
+            Workflow.Get<HudBaseController>().WindowClosed += OnTableClosed;
+        }
 
         /// <summary>Dispatcher for messages received from the program or from HUD controller</summary>
         public void OnDynamicMessagesReceived(DynamicMessagesSequence msg)
@@ -236,7 +244,10 @@ namespace ZenreVex.Hud
 
                 TableHudManager tableHudManager;
                 if (!TableHudManagers.TryGetValue(tableHwnd, out tableHudManager))
+                {
                     TableHudManagers.Add(tableHwnd, tableHudManager = new TableHudManager(tableHwnd, room, false));
+                    HudTelemetry.OnTablesCountChanged(TableHudManagers.Count);
+                }
 
                 return tableHudManager;
             }

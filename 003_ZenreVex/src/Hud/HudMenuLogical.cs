@@ -28,6 +28,12 @@ namespace ZenreVex.Hud
 
         public bool IsReplayer { get; set; }
 
+        public HudMenuLogical()
+        {
+            // Menus of other tables with the same HudDeltaParams follow this one's moves.
+            Workflow.EventAggregator.GetEvent<HudMenuMoved>().Subscribe(HandleMenuMoved, Microsoft.Practices.Prism.Events.ThreadOption.UIThread);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override FrameworkElement GetRootView()
         {
@@ -106,7 +112,11 @@ namespace ZenreVex.Hud
         }
     }
 
-    public class HudMenuView : UserControl
+    public partial class HudMenuView : UserControl
     {
+        public HudMenuView()
+        {
+            InitializeComponent();
+        }
     }
 }

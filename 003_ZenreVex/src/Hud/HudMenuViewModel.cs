@@ -9,6 +9,7 @@ using ZenreVex.DataView;
 using ZenreVex.Import;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
+using ZenreVex.Poker;
 
 namespace ZenreVex.Hud
 {
@@ -17,6 +18,14 @@ namespace ZenreVex.Hud
         private bool _isPopupsDisabled;
         private bool _isHudLocked;
         private SwitchGametypeProfileDialogViewModel<HudProfile> _switchDialog;
+
+        public HudMenuViewModel(GameTypeOption gameType, int hudProfileId, ISwitchProfileDialogObserver switchProfileDialogObserver, IntPtr tableHwnd)
+        {
+            TableHwnd = tableHwnd;
+            _isHudLocked = ConfigHudGeneral.I.IsHudLocked;
+            _isPopupsDisabled = HudManager.IsPopupsDisabled;
+            _switchDialog = new SwitchGametypeProfileDialogViewModel<HudProfile>(switchProfileDialogObserver, gameType, MultyEntityExtensions.GetEntity<HudProfile>(hudProfileId));
+        }
 
         public IntPtr TableHwnd
         {
@@ -113,7 +122,7 @@ namespace ZenreVex.Hud
                     return true;
                 }
 
-                if (action.Type == ActionType.Fold)
+                if (action.Type == ActionTypes.Fold)
                 {
                     continue;
                 }

@@ -1,5 +1,6 @@
 using ZenreVex.Import;
 using Common;
+using ZenreVex.Common;
 
 namespace ZenreVex.Hud
 {
@@ -17,8 +18,15 @@ namespace ZenreVex.Hud
             Workflow.RegisterInstance<ZoomTablesProvider>(new ZoomTablesProvider());
 
 
-            Workflow.RegisterInstance<HudManager>(new HudManager(findTable));
+            var hudManager = new HudManager(findTable);
+            Workflow.RegisterInstance<HudManager>(hudManager);
 
+            Workflow.EventAggregator.GetEvent<DynamicNewHandReceived>().Subscribe(findTable.OnDynamicMessagesSequenceProcessed, true);
+
+            var receiver = new DynamicMessagesReceiver(hudManager);
+            // The receiving window belongs on the UI thread; modules initialize on a worker.
+            DispatcherHelper.Invoke(receiver.Start);
+            Workflow.RegisterInstance(receiver);
         }
     }
 }

@@ -1,9 +1,7 @@
 using System.Windows;
-using ClassLibraries.Common;
 using Common;
 using ZenreVex.Config;
 using ZenreVex.Poker;
-using PokerDesigner;
 
 namespace ZenreVex.Hud;
 

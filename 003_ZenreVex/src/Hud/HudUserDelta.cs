@@ -1,3 +1,4 @@
+using ZenreVex.Model;
 using ZenreVex.Config;
 using ZenreVex.Poker;
 using System;

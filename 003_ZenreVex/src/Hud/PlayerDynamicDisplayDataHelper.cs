@@ -1,8 +1,7 @@
+using Common;
 using System.Collections.Generic;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
-using ZenreVex.DataModel.BaseStat;
-using ZenreVex.DataModel.Shared;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 using LinqExtensions = Common.LinqExtensions;

@@ -5,6 +5,11 @@ namespace ZenreVex.Hud;
 
 public class RemoteTableTitleDataConnectionLostObserver : IConnectionObserver
 {
+    public RemoteTableTitleDataConnectionLostObserver(string tableTitle)
+    {
+        this.tableTitle = tableTitle;
+    }
+
     /// <summary>
     /// Logs only; retrying is left to the sender.
     /// </summary>

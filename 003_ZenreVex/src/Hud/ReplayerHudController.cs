@@ -6,7 +6,6 @@ using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
-using ZenreVex.ParseAndProcess.Converter;
 using ZenreVex.Poker;
 using ZenreVex.Replayer;
 
@@ -38,6 +37,22 @@ namespace ZenreVex.Hud
         public object _lockObject = new object();
 
         public bool IsEditorsPreview;
+
+        public ReplayerHudController(IntPtr windowHandle, ReplayerViewModel replayerViewModel, HudProfile hudProfile)
+        {
+            _windowHandle = windowHandle;
+            _replayerViewModel = replayerViewModel;
+            HudProfile = hudProfile;
+            Name = "Replayer";
+            _tableHudManager = new TableHudManager(windowHandle, replayerViewModel.CurrentHand?.Hand?.Room ?? Rooms.Unrecognized, true);
+            _sessionAdvanced = _tableHudManager.Log;
+
+            // The first hand is started by the caller; later hands come with CurrentHandChanged.
+            _currentReplayerHandViewModel = replayerViewModel.CurrentHand;
+            if (_currentReplayerHandViewModel != null)
+                _currentReplayerHandViewModel.HandStateChanged += OnHandStateChanged;
+            replayerViewModel.CurrentHandChanged += OnReplayerHandChanged;
+        }
 
         public void OnHandStarted(Hand hand, string nicknameOnPrefferedSeat)
         {
@@ -200,6 +215,9 @@ namespace ZenreVex.Hud
 
         public void Dispose()
         {
+            _replayerViewModel.CurrentHandChanged -= OnReplayerHandChanged;
+            if (_currentReplayerHandViewModel != null)
+                _currentReplayerHandViewModel.HandStateChanged -= OnHandStateChanged;
             _tableHudManager?.Dispose();
         }
 

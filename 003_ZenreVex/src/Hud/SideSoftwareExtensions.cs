@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using ZenreVex.Common;
-using ZenreVex.Common.Exceptions;
 using ZenreVex.Common.Providers;
 using ZenreVex.Poker;
 

@@ -50,6 +50,17 @@ namespace ZenreVex.Hud
 
         public SessionAdvanced Log;
 
+        public TableHudManager(IntPtr tableHwnd, Rooms room, bool isReplayer)
+        {
+            TableHwnd = tableHwnd;
+            Room = room;
+            IsReplayer = isReplayer;
+            _regHelper = Workflow.Get<IRegHelper>();
+            _dynamicHandsFlow = new TableDynamicHandsFlow();
+            _handFromMessageProviders = new Dictionary<SideSoftware, HandFromMessageManager>();
+            Log = LogSessions.GetTableSession(tableHwnd);
+        }
+
         /// <summary>
         /// Обрабатывает любой динамический message. Дожидается полного прихода сообщения для сдачи и из него уже создает хэнд
         /// </summary>

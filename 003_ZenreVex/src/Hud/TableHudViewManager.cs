@@ -51,7 +51,7 @@ namespace ZenreVex.Hud
         // to handle window resizing:
         private Grid hudViewAreaWrapper;
 
-        public HudBaseController HudBaseController;
+        public HudBaseController HudBaseController = Workflow.Get<HudBaseController>();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Create(HudViewLogical hudViewLogical, HudData hudData, SessionAdvanced log)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Common;
+using ZenreVex.Import;
 using ZenreVex.ParseAndProcess;
 
 namespace ZenreVex.Hud;
@@ -8,6 +9,13 @@ public class ZoomTablesProvider
 {
     private Dictionary<nint, bool> table_hwnds_dictionary;
     private IFindTable FindTable;
+
+    public ZoomTablesProvider()
+    {
+        table_hwnds_dictionary = new Dictionary<nint, bool>();
+        FindTable = Workflow.Get<IFindTable>();
+        Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(ImportHandler_OnHandImported, true);
+    }
 
 
     void ImportHandler_OnHandImported(Hand hand)

@@ -31,6 +31,11 @@ namespace ZenreVex.Import
 
         #endregion
 
+        public HandsOnTableProvider()
+        {
+            Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnLastHand, true);
+        }
+
         #region Private methods
 
         /// <summary>

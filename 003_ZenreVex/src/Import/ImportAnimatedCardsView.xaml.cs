@@ -14,6 +14,7 @@ namespace ZenreVex.Import
 
         public ImportAnimatedCardsView()
         {
+            InitializeComponent();
             duration = 1750;
 
             Loaded += OnLoaded;

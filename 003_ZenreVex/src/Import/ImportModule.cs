@@ -19,6 +19,11 @@ namespace ZenreVex.Import
             Workflow.RegisterInstance(new HandsCounterDataProvider());
             Workflow.RegisterInstance(new AutoImportWorker());
             ConfigHeronames.I.SubscribeToAutoImport();
+
+            // Auto import runs off the UI thread, from the start, as soon as it has folders or a tracker database to read.
+            if (ConfigAutoImport.I.AutoImportFolders.Count > 0 || ConfigAutoImport.I.EnableImportFromSideTracker)
+                System.Threading.Tasks.Task.Run(() => Workflow.Get<AutoImportWorker>().Start())
+                    .ContinueWith(t => ZenreVex.Common.LogSessions.AutoImport.LogException("in AutoImportWorker.Start", t.Exception), System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
         }
     }
 }

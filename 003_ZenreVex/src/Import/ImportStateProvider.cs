@@ -1,4 +1,3 @@
-using ZenreVex.AppEvents;
 
 namespace ZenreVex.Import
 {
@@ -9,6 +8,12 @@ namespace ZenreVex.Import
         /// during a manual import.
         /// </summary>
         public bool IsManualImportRunning { get; set; }
+
+        public ImportStateProvider()
+        {
+            global::Common.Workflow.EventAggregator.GetEvent<ManualImportStarted>().Subscribe(OnImportStarted, true);
+            global::Common.Workflow.EventAggregator.GetEvent<ManualImportStopped>().Subscribe(OnImportFinished, true);
+        }
 
         void OnImportStarted(object obj)
         {

@@ -5,6 +5,10 @@ namespace ZenreVex.Import
 {
     public partial class ImportView : System.Windows.Controls.UserControl
     {
+        public ImportView()
+        {
+            InitializeComponent();
+        }
         /// <summary>
         /// Toggles the import submenu, so a second click closes an open menu.
         /// </summary>

@@ -258,6 +258,20 @@ namespace ZenreVex.Import
 
         public ICommand StopCommand { get; set; }
 
+		/// <summary>
+		/// The position of a period in AvailableImportPeriods is its number of months, 0 meaning every hand.
+		/// </summary>
+		public ImportViewModel()
+		{
+			_isInstantiating = true;
+			AvailableImportPeriods = new[] { "All" }.Concat(Enumerable.Range(1, 12).Select(x => x == 1 ? "Last month" : $"Last {x} months")).ToList();
+			ImportPeriod = AvailableImportPeriods[Math.Min(ConfigImport.I.LastMonthsToImport, 12)];
+			AllowStopCommand = true;
+			CreateCommands();
+			UpdateStatuses();
+			_isInstantiating = false;
+		}
+
 		private void CreateCommands()
 		{
 			ImportFromDirectoryCommand = new RelayCommand(ImportFromDirectoryExecute);

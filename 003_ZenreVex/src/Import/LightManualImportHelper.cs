@@ -33,6 +33,22 @@ namespace ZenreVex.Import
 		private readonly int importNmb;
 
 		private SaveHandLightServiceCopyIn handsSaver;
+
+		public LightManualImportHelper(LightImportObserver observer, CancellationToken cancellationToken, DateTime minDatePlayedForImport)
+		{
+			this.observer = observer;
+			CancellationToken = cancellationToken;
+			this.minDatePlayedForImport = minDatePlayedForImport;
+			MinDatePlayedOfImportedHands = DateTime.MaxValue;
+			MaxDatePlayedOfImportedHands = DateTime.MinValue;
+			playersBaseStatsRepository = Workflow.Get<PlayersBaseStatsRepository>();
+			checkDuplicates = new CheckDuplicates();
+			DatabaseService.IncrementValue(LastImportNmbKey, 1);
+			importNmb = (int)DatabaseService.GetValue(LastImportNmbKey);
+			PrepareForImport();
+		}
+
+		private const string LastImportNmbKey = "last_import_nmb";
 		/// <summary>
 		/// Marks the hand history as inconsistent until ResultCalculation sets the flag back, so an
 		/// interrupted import leaves it false.

@@ -12,8 +12,14 @@ namespace ZenreVex.Import
 	/// </summary>
 	public class SaveHandLightServiceCopyIn : global::Common.PgCopyIn<HandLightParseResult>
 	{
-		private readonly string importNmbStr;
+		private readonly int importNmbStr;
 		static private readonly string zeroStr = '\x09'.ToString();
+
+		public SaveHandLightServiceCopyIn(int importNmb)
+			: base("COPY handhistory (date_played, room_id, gamenumber, hh, last_import_nmb) FROM STDIN (FORMAT BINARY)")
+		{
+			importNmbStr = importNmb;
+		}
 		
 		protected override void WriteIntoStream(HandLightParseResult hand, Npgsql.NpgsqlBinaryImporter writer)
 		{

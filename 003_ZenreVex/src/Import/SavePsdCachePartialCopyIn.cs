@@ -7,6 +7,11 @@ namespace ZenreVex.Import
 {
     public class SavePsdCachePartialCopyIn : PgCopyIn<PlayersStatisticsData>
     {
+        public SavePsdCachePartialCopyIn()
+            : base("COPY player_pdi (nickname, room_id, psd, pdi_map, winnings_summary, hands_count) FROM STDIN (FORMAT BINARY)")
+        {
+        }
+
         /// <summary>
         /// The write order must match the column order of the copy command: nickname, room, full
         /// data, stat map, winnings summary, hand count.

@@ -3,8 +3,7 @@ using System;
 namespace ZenreVex.Import
 {
     /// <summary>
-    /// Base for start and stop handling; LockObject must be assigned before Start or Stop is
-    /// called.
+    /// Base for start and stop handling; Start and Stop are serialised on LockObject.
     /// </summary>
     public abstract class Worker
     {
@@ -20,7 +19,7 @@ namespace ZenreVex.Import
         protected bool StopRequested { get; set; }
         public bool IsStopping;
 
-        protected object LockObject;
+        protected object LockObject = new object();
 
         public virtual void Start()
         {

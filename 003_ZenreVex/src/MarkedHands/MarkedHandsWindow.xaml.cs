@@ -4,5 +4,9 @@ namespace ZenreVex.MarkedHands
 {
     public partial class MarkedHandsWindow : MaterialWindow
     {
+        public MarkedHandsWindow()
+        {
+            InitializeComponent();
+        }
     }
 }

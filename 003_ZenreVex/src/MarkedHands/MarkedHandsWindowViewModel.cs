@@ -15,6 +15,16 @@ namespace ZenreVex.MarkedHands
         private IMarkedHandsProvider markedHandsProvider;
         private List<Hand> undoMarkedHands;
 
+        public MarkedHandsWindowViewModel()
+        {
+            markedHandsProvider = Workflow.Get<IMarkedHandsProvider>();
+            undoMarkedHands = new List<Hand>();
+            MarkedHands = new ObservableCollection<Hand>();
+            Workflow.EventAggregator.GetEvent<HandMarked>().Subscribe(OnHandMarked);
+            Workflow.EventAggregator.GetEvent<HandUnmarked>().Subscribe(OnHandUnmarked);
+            System.Threading.Tasks.Task.Run(LoadMarkedHands);
+        }
+
         private ObservableCollection<Hand> markedHands;
         public ObservableCollection<Hand> MarkedHands
         {

@@ -1,4 +1,5 @@
 using System;
+using Range = ZenreVex.Common.Range;
 using System.Runtime.CompilerServices;
 using ProtoBuf;
 using ZenreVex.Common;

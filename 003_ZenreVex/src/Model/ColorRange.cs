@@ -1,4 +1,5 @@
 using System;
+using Range = ZenreVex.Common.Range;
 using ZenreVex.Common;
 using ProtoBuf;
 

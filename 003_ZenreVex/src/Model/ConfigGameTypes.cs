@@ -1,4 +1,5 @@
 using System;
+using Range = ZenreVex.Common.Range;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -143,6 +144,18 @@ namespace ZenreVex.Model
                     new GameTypeOption(8, "Limit HU", new GameType { IsNoLimitOrPotLimit = false, IsLimit = true, PlayersInHandRange = new Range(2, 2) }, "Simple HUD", "Simple Popup", new FishRegOption())
                 }
             };
+        }
+
+        /// <summary>Keeps RequiresProfilesDialog in step with the profiles created, cloned and deleted.</summary>
+        public void SubscribeToProfileEvents()
+        {
+            var events = Workflow.EventAggregator;
+            events.GetEvent<MultiEntityDeleted<PopupProfile>>().Subscribe(PopupProfileDeleted);
+            events.GetEvent<MultiEntityCreated<PopupProfile>>().Subscribe(PopupProfileCloned);
+            events.GetEvent<MultiEntityCloned<PopupProfile>>().Subscribe(PopupProfileCloned);
+            events.GetEvent<MultiEntityDeleted<HudProfile>>().Subscribe(HudProfileDeleted);
+            events.GetEvent<MultiEntityCreated<HudProfile>>().Subscribe(HudProfileCloned);
+            events.GetEvent<MultiEntityCloned<HudProfile>>().Subscribe(HudProfileCloned);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

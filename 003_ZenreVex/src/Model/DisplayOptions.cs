@@ -2,6 +2,7 @@ using ZenreVex.Common;
 using ZenreVex.Model.Interfaces;
 using ProtoBuf;
 using System;
+using Range = ZenreVex.Common.Range;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -221,6 +222,21 @@ namespace ZenreVex.Model
         /// default everywhere.
         /// </summary>
         public static DisplayOptions Default = new DisplayOptions();
+
+        /// <summary>Neutral options: every range open, every position, shown on every street.</summary>
+        public DisplayOptions()
+        {
+            foreach (var field in typeof(DisplayOptions).GetFields().Where(x => x.FieldType == typeof(Range)))
+                field.SetValue(this, Range.ZeroToInf);
+            InitialPlayersRange = new Range(2, 10);
+            PlayersLeftRange = new Range(2, 10);
+            Position = HerosPosition = Positions.UTG | Positions.UTG1 | Positions.UTG2 | Positions.MP | Positions.MP1 | Positions.MP2 | Positions.CO | Positions.BTN | Positions.SB | Positions.BB;
+            ShowOnPreflop = ShowOnFlop = ShowOnTurn = ShowOnRiver = true;
+            IsExcludingFiltersOR = true;
+            IsEffStackOnFirstActionInBB = IsEffStackOnFirstActionAmongVpipedInBB = true;
+            FiltersToHit = new List<int>();
+            ExcludingFilters = new List<int>();
+        }
 
         #region Visible methods
 
@@ -495,6 +511,19 @@ namespace ZenreVex.Model
                 CompareStaticFields = false,
                 MembersToIgnore = new List<string> { "IsIncludingFiltersOR", "IsExcludingFiltersOR" }
             }).Compare(this, anotherOptions).AreEqual;
+        }
+
+        /// <summary>Every field equal, list fields compared by their items (a null list equals an empty one).</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool CollectionPropertiesEquals(DisplayOptions anotherOptions)
+        {
+            return typeof(DisplayOptions).GetFields(BindingFlags.Public | BindingFlags.Instance).All(f =>
+            {
+                object a = f.GetValue(this), b = f.GetValue(anotherOptions);
+                return a is System.Collections.IList || b is System.Collections.IList
+                    ? (a as System.Collections.IEnumerable ?? new object[0]).Cast<object>().SequenceEqual((b as System.Collections.IEnumerable ?? new object[0]).Cast<object>())
+                    : object.Equals(a, b);
+            });
         }
 
         #endregion

@@ -54,6 +54,17 @@ namespace ZenreVex.Model
         private FilterIdRepository _idRepo;
         private ushort _shortId;
 
+        public Filter()
+        {
+            Streets = new List<StreetFilterOptions>();
+            GroupsIds = new List<int>();
+            BoardGroupsIds = new List<int>();
+            HandStregth = new HandStrengthFilter();
+            HandOptions = new Dictionary<HandOptionParameters, double>();
+            BetSizing = new ConfigBetSizing();
+            _idRepo = Workflow.Get<FilterIdRepository>();
+        }
+
         public ushort ShortId
         {
             get

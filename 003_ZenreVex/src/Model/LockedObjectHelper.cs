@@ -54,7 +54,13 @@ namespace ZenreVex.Model
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static T DecryptAndLoad<T>(string path)
         {
-            return path.EndsWith(PathsProvider.GetExtensionLocked<T>()) ? LoadLockedEntity<T>(path) : new SaveLoadObjectProto().LoadObject<T>(path);
+            if (!path.EndsWith(PathsProvider.GetExtensionLocked<T>()))
+                return new SaveLoadObjectProto().LoadObject<T>(path);
+            // Pack files are written with PackId only: an entity read from one is locked.
+            var entity = LoadLockedEntity<T>(path);
+            if (entity is MultiEntity multiEntity)
+                multiEntity.IsLocked = true;
+            return entity;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -32,6 +32,12 @@ namespace ZenreVex.Model
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadRepositories()
         {
+            // Filters take their short-id repository when created, so it is loaded before them.
+            // Load() is cast back to the concrete type so the instance is registered under
+            // FilterIdRepository rather than under the base type Load returns.
+            Workflow.RegisterInstance(new FilterIdRepository().Load() as FilterIdRepository);
+            Workflow.RegisterInstance(new FilterGroupsIdRepository().Load() as FilterGroupsIdRepository);
+
             // Tree-backed entities load first; the filter factory and the proxy providers further
             // down resolve these repositories from Workflow.
             LoadMultiEntity<Filter>();
@@ -66,10 +72,6 @@ namespace ZenreVex.Model
             // never reads the name argument, so it has no effect on what gets logged.
             LoadTemplatedEntity<Template<BorderOptions>>(PathsProvider.GetRelativeDir<Template<BorderOptions>>(), PathsProvider.GetExtension<Template<BorderOptions>>(), "TemplatedFonts");
             
-            // Load() is cast back to the concrete type so the instance is registered under
-            // FilterIdRepository rather than under the base type Load returns.
-            Workflow.RegisterInstance(new FilterIdRepository().Load() as FilterIdRepository);
-            Workflow.RegisterInstance(new FilterGroupsIdRepository().Load() as FilterGroupsIdRepository);
 
             QuickNotesRepository repo = new QuickNotesRepository();
             repo.LoadAll();
@@ -83,6 +85,7 @@ namespace ZenreVex.Model
             Workflow.RegisterInstance(new FilterCheckProxyProvider());
             Workflow.RegisterInstance(new FilterGroupProxyProvider());
             Workflow.RegisterInstance<IProfileForGametypeProvider>(new ProfilesForGametypeProvider());
+            ConfigGameTypes.I.SubscribeToProfileEvents();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -99,6 +102,16 @@ namespace ZenreVex.Model
             // are serialized, in order, as fields 1..n (X=1, Y=2; Rect adds Width=3, Height=4).
             RuntimeTypeModel.Default.Add(typeof(Point), false).Add("X", "Y");
             RuntimeTypeModel.Default.Add(typeof(Rect), false).Add("X", "Y", "Width", "Height");
+
+            // Entity files hold the subtype with the MultiEntity fields (id, name, pack) as its base.
+            MetaType multiEntity = RuntimeTypeModel.Default[typeof(MultiEntity)];
+            int tag = 100;
+            foreach (Type type in new[] { typeof(Filter), typeof(Badge), typeof(ExpressionStat), typeof(RangeReport), typeof(PopupProfile), typeof(HudProfile),
+                         typeof(FilterGroup), typeof(PlayerAlias), typeof(Template<FontOptions>), typeof(Template<CellBackground>), typeof(Template<BorderOptions>),
+                         typeof(TemplatedBackground), typeof(TemplatedFont), typeof(TemplatedBorder) })
+            {
+                multiEntity.AddSubType(tag++, type);
+            }
             
             IsProtoMetadataLoaded = true;
         }
@@ -112,7 +125,7 @@ namespace ZenreVex.Model
         }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void LoadMultiEntity<T>() where T : MultiEntity
+        private void LoadMultiEntity<T>() where T : MultiEntity, new()
         {
             Stopwatch stopwatch = Stopwatch.StartNew();
             

@@ -27,6 +27,18 @@ namespace ZenreVex.Model
         [ProtoMember(8)]
         public PopupTabsPlacement TabsPlacement { get; set; }
 
+        public Popup()
+        {
+            StatPages = new List<StatPage>();
+            Background = "#FF2D2D30";
+            Id = IdHelper.GenerateUniqueId();
+        }
+
+        public Popup(IEnumerable<StatPage> statPages) : this()
+        {
+            StatPages = statPages.ToList();
+        }
+
         /// <summary>
         /// Runs after protobuf-net fills the fields, so a popup saved with the old vertical flag is
         /// mapped to the newer TabsPlacement on load.

@@ -18,6 +18,14 @@ namespace ZenreVex.Model
       public string FilePath;
       private object locker = new object();
 
+      /// <param name="table">the table holding (long_id, short_id) pairs</param>
+      /// <param name="maxPossibleShort">short ids stay below this value</param>
+      public ShortIdRepository(string table, int maxPossibleShort)
+      {
+         this.table = table;
+         MaxPossibleShort = maxPossibleShort;
+      }
+
       /// <summary>
       /// Requires Load first; an unseen long id gets a fresh short id that is stored in both maps
       /// and inserted into the table while the lock is held.

@@ -24,6 +24,19 @@ namespace ZenreVex.Model
         [ProtoMember(4)]
         public bool DisplayAsTableInHud;
 
+        public StatsTable()
+        {
+            Cells = new List<StatsTableCell>();
+        }
+
+        /// <summary>Without cells given, every position gets an empty text cell.</summary>
+        public StatsTable(int columnCount, int rowCount, IEnumerable<StatsTableCell> cells = null)
+        {
+            ColumnCount = columnCount;
+            RowCount = rowCount;
+            Cells = cells?.ToList() ?? Enumerable.Range(0, columnCount).SelectMany(c => Enumerable.Range(0, rowCount).Select(r => new StatsTableCell(c, r, new TextCellContent()))).ToList();
+        }
+
         public StatsTableCell GetCell(int column, int row)
         {
             return Cells.FirstOrDefault(x => x.Column == column && x.Row == row);

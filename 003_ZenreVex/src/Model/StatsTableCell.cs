@@ -55,6 +55,21 @@ namespace ZenreVex.Model
         /// </summary>
         public static StatsTableCell Default = new StatsTableCell();
 
+        public StatsTableCell()
+        {
+            RowSpan = 1;
+            ColumnSpan = 1;
+            BorderThickness = new SerializableThickness();
+            Padding = new SerializableThickness();
+        }
+
+        public StatsTableCell(int column, int row, ProtoObject content) : this()
+        {
+            Column = column;
+            Row = row;
+            Content = content;
+        }
+
         public int AssignedPopupId
         {
             get
@@ -87,6 +102,20 @@ namespace ZenreVex.Model
 
                 return null;
             }
+        }
+
+        /// <summary>Moves the cell so that (column, row) becomes the origin.</summary>
+        public void SetPositionRelativeTo(int column, int row)
+        {
+            Column -= column;
+            Row -= row;
+        }
+
+        /// <summary>An own background equal to the default colour is dropped, so the cell keeps only colours it really sets.</summary>
+        public void SetDefaultColor()
+        {
+            if (Background != null && Background.TemplateId == 0 && Background.CustomValue?.Background == CellBackground.Default.Background)
+                Background = null;
         }
 
         public bool RequiresBorder()

@@ -1,6 +1,6 @@
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Common.Annotations;
+using JetBrains.Annotations;
 
 namespace ZenreVex.Model
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Common.Annotations;
+using JetBrains.Annotations;
 using ZenreVex.Model.Interfaces;
 
 namespace ZenreVex.Model
@@ -35,6 +35,17 @@ namespace ZenreVex.Model
       public int AssignedPopupId { get; set; }
       [ProtoBuf.ProtoMember(8)]
       public bool IsPopupAssigned { get; set; }
+
+      public TextCellContent()
+      {
+         HorizontalAlignment = HorizontalAlignment.Center;
+         VerticalAlignment = VerticalAlignment.Center;
+      }
+
+      public TextCellContent(string text) : this()
+      {
+         Text = text;
+      }
       /// <summary>
       /// This is a view over TemplatableFontOptions and is not serialized itself; setting it
       /// replaces any template with a custom value.

@@ -11,6 +11,13 @@ namespace ZenreVex.ParseAndProcess
 
         public StringReader Reader => _reader;
 
+        public ActionStrokeReader(PlayerParsedData player, StringReader reader)
+        {
+            Player = player;
+            _reader = reader;
+            Action = new ActionParsedData { Nickname = player.Nickname };
+        }
+
         /// <summary>
         /// Reads one word and maps singular or plural verb forms to an action type; any other word
         /// leaves Action.Type unchanged.

@@ -26,7 +26,7 @@ namespace ZenreVex.ParseAndProcess
 
             foreach (AllinEvPlayerData playerData in playerDatas)
             {
-                playerData.CardsNum = Hand.ParseHand(playerData.Cards.AbbreviationAhJs);
+                playerData.CardsNum = HoldemHand.Hand.ParseHand(playerData.Cards.AbbreviationAhJs);
                 allCardsHand |= playerData.CardsNum;
             }
 
@@ -34,7 +34,7 @@ namespace ZenreVex.ParseAndProcess
             // through the general side-pot loop below.
             if (playerDatas.Count == 2 && potDatas.Count == 1)
             {
-                long boardHand = potDatas[0].Board != null ? (long) Hand.ParseHand(potDatas[0].Board) : 0;
+                long boardHand = potDatas[0].Board != null ? (long) HoldemHand.Hand.ParseHand(potDatas[0].Board) : 0;
                 AllinEvPlayerData firstPlayer = playerDatas[0];
                 AllinEvPlayerData secondPlayer = playerDatas[1];
 
@@ -44,10 +44,10 @@ namespace ZenreVex.ParseAndProcess
                 double secondPlayerTied = 0;
 
                 // Each sample keeps the known board cards and fills the rest up to five cards.
-                foreach (ulong randomHand in Hand.RandomHands((ulong) boardHand, allCardsHand, 5, handsToCalculate))
+                foreach (ulong randomHand in HoldemHand.Hand.RandomHands((ulong) boardHand, allCardsHand, 5, handsToCalculate))
                 {
-                    uint firstHandValue = Hand.Evaluate(firstPlayer.CardsNum | randomHand);
-                    uint secondHandValue = Hand.Evaluate(secondPlayer.CardsNum | randomHand);
+                    uint firstHandValue = HoldemHand.Hand.Evaluate(firstPlayer.CardsNum | randomHand);
+                    uint secondHandValue = HoldemHand.Hand.Evaluate(secondPlayer.CardsNum | randomHand);
 
                     if (firstHandValue > secondHandValue)
                         firstPlayerWon++;
@@ -87,16 +87,16 @@ namespace ZenreVex.ParseAndProcess
                 }
                 else
                 {
-                    long boardHand = potData.Board != null ? (long) Hand.ParseHand(potData.Board) : 0;
+                    long boardHand = potData.Board != null ? (long) HoldemHand.Hand.ParseHand(potData.Board) : 0;
                     // Every pretender nickname must match some player's Nickname, otherwise First
                     // throws.
                     List<AllinEvPlayerData> pretenders = potData.Pretenders.Select(x => playerDatas.First(y => y.Nickname == x)).ToList();
                     double[] handsWon = new double[pretenders.Count];
                     double[] handsTied = new double[pretenders.Count];
 
-                    foreach (ulong randomHand in Hand.RandomHands((ulong) boardHand, allCardsHand, 5, handsToCalculate))
+                    foreach (ulong randomHand in HoldemHand.Hand.RandomHands((ulong) boardHand, allCardsHand, 5, handsToCalculate))
                     {
-                        List<uint> allHandValues = pretenders.Select(x => Hand.Evaluate(x.CardsNum | randomHand)).ToList();
+                        List<uint> allHandValues = pretenders.Select(x => HoldemHand.Hand.Evaluate(x.CardsNum | randomHand)).ToList();
                         var maxHandValue = allHandValues.Max();
                         int tied = allHandValues.Count(x => x == maxHandValue);
 

@@ -9,6 +9,7 @@ using ZenreVex.Database;
 using ZenreVex.Hud;
 using ZenreVex.Model;
 using ZenreVex.Poker;
+using Range = ZenreVex.Common.Range;
 
 namespace ZenreVex.ParseAndProcess
 {
@@ -1695,7 +1696,7 @@ namespace ZenreVex.ParseAndProcess
 
 		public Hand CloneByParsingHh()
 		{
-			return FromHandHistory(HH, StringExtensions.GetStrokes(HH), room: HhFormatRoom);
+			return FromHandHistory(HH, HH.GetStrokes(), room: HhFormatRoom);
 		}
 
 		public void RemoveActionUntil(ActionInHand lastAction)

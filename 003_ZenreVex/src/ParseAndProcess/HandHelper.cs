@@ -67,6 +67,6 @@ public class HandHelper
 
     static HandHelper()
     {
-        regHelper = Common.Workflow.Get<IRegHelper>();
+        regHelper = global::Common.Workflow.Get<IRegHelper>();
     }
 }

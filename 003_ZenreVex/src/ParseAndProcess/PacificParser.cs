@@ -31,7 +31,7 @@ namespace ZenreVex.ParseAndProcess
             var strokes = new PacificStrokesReader(ss, result);
 
             result.IsZoom = strokes.Current.ContainsNext("Snap", 40);
-            result.GameNumber = strokes.Current.SkipAfter("for Game ").ReadIntFromCurrent(true).Value;
+            result.GameNumber = strokes.Current.SkipAfter("for Game ").ReadLongFromCurrent(true).Value;
 
             //#Hand 1
             strokes.Next();

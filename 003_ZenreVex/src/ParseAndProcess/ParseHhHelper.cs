@@ -98,8 +98,8 @@ namespace ZenreVex.ParseAndProcess
 		}
 
 		/// <summary>
-		/// Reads the action from its first letter and skips the word plus its trailing space; "c"
-		/// followed by "a" is call, any other "c" is check.
+		/// Reads the action from its first letter and skips the word plus its trailing space; "call"
+		/// and "check" are told apart by their start, so other "c" words (cashed out) are no action.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static ActionTypes? ReadActionTypeByChars(StringReader reader)
@@ -116,13 +116,13 @@ namespace ZenreVex.ParseAndProcess
 				return ActionTypes.Raise;
 			}
 
-			if (reader.Current == 'c' && reader.NextChar == 'a')
+			if (reader.Next("call"))
 			{
 				reader.Skip(5);
 				return ActionTypes.Call;
 			}
 
-			if (reader.Current == 'c' && reader.NextChar != 'a')
+			if (reader.Next("check"))
 			{
 				reader.Skip(6);
 				return ActionTypes.Check;

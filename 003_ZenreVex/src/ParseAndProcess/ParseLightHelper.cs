@@ -9,7 +9,7 @@ using ZenreVex.Poker;
 
 namespace ZenreVex.ParseAndProcess
 {
-    public class ParseLightHelper
+    public static class ParseLightHelper
     {
         /// <summary>
         /// Static, so the remembered parser is shared by every caller of the light parse.
@@ -26,13 +26,13 @@ namespace ZenreVex.ParseAndProcess
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static HandLightParseResult ParseLightOrCatch(string hh, Rooms room, List<string> strokes = null)
+        public static HandLightParseResult ParseLightOrCatch(this string hh, Rooms room, List<string> strokes = null)
         {
             return ParseLightOrCatch(new StringBuilder(hh), room, strokes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static HandLightParseResult ParseLightOrCatch(StringBuilder hh, Rooms room, List<string> strokes = null)
+        public static HandLightParseResult ParseLightOrCatch(this StringBuilder hh, Rooms room, List<string> strokes = null)
         {
             try
             {
@@ -49,13 +49,13 @@ namespace ZenreVex.ParseAndProcess
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static HandLightParseResult ParseLightOrCatch(string hh, List<string> strokes = null, Rooms? room = null)
+        public static HandLightParseResult ParseLightOrCatch(this string hh, List<string> strokes = null, Rooms? room = null)
         {
             return ParseLightOrCatch(new StringBuilder(hh), strokes, room);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static HandLightParseResult ParseLightOrCatch(StringBuilder hh, List<string> strokes = null, Rooms? room = null)
+        public static HandLightParseResult ParseLightOrCatch(this StringBuilder hh, List<string> strokes = null, Rooms? room = null)
         {
             try
             {

@@ -17,6 +17,11 @@ namespace ZenreVex.ParseAndProcess
 
 		private bool isDynamic;
 
+		public PartyPokerParser(bool isDynamic)
+		{
+			this.isDynamic = isDynamic;
+		}
+
 		public bool IsDynamic
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -333,7 +338,7 @@ namespace ZenreVex.ParseAndProcess
 
 			var actions = strokes
 					.SkipAfter(r => r.StartsWith("** Dealing"))
-					.ActionStrokesUntil(r => r.Next("*** "))
+					.ActionStrokesUntil(r => r.Next("** "))
 					.Select(x => ReadAction(x, false))
 					.NotNull()
 					.ToList();

@@ -15,6 +15,14 @@ namespace ZenreVex.ParseAndProcess
 
         public StringReader Reader => reader;
 
+        public PlayerStrokeReader(PlayerParsedData player, StringReader reader)
+        {
+            Player = player;
+            this.reader = reader;
+        }
+
+        public PlayerStrokeReader Skip() => Skip(1);
+
         public PlayerStrokeReader Skip(int count)
         {
             reader.Skip(count);

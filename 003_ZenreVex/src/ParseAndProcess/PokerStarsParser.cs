@@ -60,10 +60,10 @@ namespace ZenreVex.ParseAndProcess
 				result.TournamentInfo = new TournamentInfoParsed();
 				result.TournamentInfo.TournamentId = (int)strokes.Current.Skip(12).ReadIntFromCurrent();
 				result.TournamentInfo.Currency = strokes.Current.Skip(2).ReadCurrencyFromStart();
-				result.TournamentInfo.BuyIn = strokes.Current.ReadDouble();
-				
 				if(strokes.Current.Current == 'F')//Freeroll
 					result.TournamentInfo.Currency = Currencies.Points;
+				else
+					result.TournamentInfo.BuyIn = strokes.Current.ReadDouble();
 
 				// Buy-in forms: "X+Y" gives Y as rake; "X+Y+Z" gives Y as bounty and Z as rake.
 				if (strokes.Current.SkipSpaces().Current == '+')
@@ -118,7 +118,7 @@ namespace ZenreVex.ParseAndProcess
 
 			// Seats are read before the stack flag is known for tournaments; a tournament has no
 			// Currency, so stacks are read without currency.
-			result.PlayersParseData = strokes.NextStartedWith("Seat ").ToList(x => ReadPlayerOnSeat(x, result.Currency.HasValue));
+			result.PlayersParseData = strokes.NextStartedWith("Seat ").ToList(x => ReadPlayerOnSeat(x, result.Currency.HasValue && result.Currency != Currencies.PlayMoney));
 			strokes.BindPlayers(result.PlayersParseData);
 
 			// When any seat nickname contains "folded", summary lines containing "folded" are

@@ -172,8 +172,8 @@ namespace ZenreVex.ParseAndProcess
 					reader.Action.Amount = reader.Reader.Skip(1).ReadDouble();
 			}
 
-			// The all-in flag comes from the " and is" text after the amount.
-			reader.Action.IsAllin = reader.Reader.Next(" and is");
+			// The all-in flag comes from the " and is" text after the amount and its currency sign.
+			reader.Action.IsAllin = reader.Reader.ContainsNext(" and is");
 
 			return reader.Action;
 		}

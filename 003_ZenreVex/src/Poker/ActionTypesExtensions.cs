@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using CalsaLia.Dawn;
 using JetBrains.Annotations;
 
 // ReSharper disable once CheckNamespace

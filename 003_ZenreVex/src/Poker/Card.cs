@@ -2,7 +2,7 @@ namespace ZenreVex.Poker
 {
     using System;
 
-    using Common;
+    using global::Common;
 
     public partial class Card : IEquatable<Card>
     {

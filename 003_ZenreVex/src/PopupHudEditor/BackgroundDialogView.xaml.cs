@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using Common;
-using CalsaLia;
 using ZenreVex.Common;
 using Clipboard = System.Windows.Clipboard;
 

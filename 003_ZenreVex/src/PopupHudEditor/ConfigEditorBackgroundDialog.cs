@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Common;
 using ZenreVex.Common;
-using ZenreVex.CustomControls.MaterialDalronexDesign;
 using ZenreVex.Model;
 using ZenreVex.Properties;
 using ProtoBuf;

@@ -4,11 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Common.Serializers;
-using ZenreVex.CustomControls.MaterialDalronexDesign;
 using ZenreVex.Model;
 using ZenreVex.Properties;
-using ZenreVex.Serializers;
 using ProtoBuf;
 
 namespace ZenreVex.PopupHudEditor

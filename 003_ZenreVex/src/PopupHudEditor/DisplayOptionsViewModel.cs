@@ -9,6 +9,7 @@ using ZenreVex.Common.RoomsDialog;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 
+using Range = ZenreVex.Common.Range;
 namespace ZenreVex.PopupHudEditor {
     /// <summary>
     /// Edits the display options of a popup statistics panel. SetModel loads a DisplayOptions into
@@ -25,6 +26,10 @@ namespace ZenreVex.PopupHudEditor {
         public bool IsSettingModel;
 
         public event Action Changed;
+
+        public DisplayOptionsViewModel(DisplayOptions model) : base(model)
+        {
+        }
 
         /// <summary>
         /// Cache for AllRoomsList. It is filled on first read and shared by every instance.
@@ -755,7 +760,7 @@ namespace ZenreVex.PopupHudEditor {
             // Cleared before ModelUpdated, so handlers of that event see the loaded state as
             // final.
             IsSettingModel = false;
-            ModelUpdated();
+            ModelUpdated?.Invoke();
             // Subscriptions are made on the child objects just created. Events from child objects
             // created by an earlier SetModel call are not tied to these handlers.
             PlayersInHandRange.PropertyChanged += ConfigurePropertyChanged;
@@ -941,7 +946,7 @@ namespace ZenreVex.PopupHudEditor {
         /// </summary>
         private void ConfigurePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            Changed();
+            Changed?.Invoke();
         }
 
         /// <summary>
@@ -967,7 +972,7 @@ namespace ZenreVex.PopupHudEditor {
         /// </summary>
         private void OnIncludingFiltersCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            Changed();
+            Changed?.Invoke();
         }
 
         /// <summary>
@@ -976,7 +981,7 @@ namespace ZenreVex.PopupHudEditor {
         /// </summary>
         private void OnExcludingFiltersCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            Changed();
+            Changed?.Invoke();
         }
     }
 }

@@ -11,7 +11,6 @@ using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Database;
 using ZenreVex.Model;
 using ZenreVex.PopupHudEditor.AddItemsToolbar;
-using ZenreVex.PopupHudEditor.PreviewBlocks;
 using Microsoft.Practices.Prism.PubSubEvents;
 #endregion
 

@@ -13,6 +13,8 @@ namespace ZenreVex.PopupHudEditor
     {
         private const double kPropertiesWidgetMinWidth = 325;
 
+        private readonly System.Collections.Generic.Dictionary<BorderEnum, FrameworkElement> hidableBorders = new System.Collections.Generic.Dictionary<BorderEnum, FrameworkElement>();
+
         public EditorWindow()
         {
             InitializeComponent();

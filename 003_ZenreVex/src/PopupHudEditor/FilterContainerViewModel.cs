@@ -1,10 +1,10 @@
 using System.Windows;
 using Common;
-using Common.Workflow;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
 
+using static global::Common.Workflow;
 namespace ZenreVex.PopupHudEditor
 {
     public class FilterContainerViewModel<T> : ViewModelBase<T>, IDropReceiver<Filter>, IFilterContainer

@@ -17,6 +17,12 @@ namespace ZenreVex.PopupHudEditor
         {
         }
 
+        public HandsCounterCellContentViewModel(HandsCounterCellContent model, UndoRedoManager undoRedoManager, object parent) : base(model, false, parent)
+        {
+            UndoRedoManager = undoRedoManager;
+            SetModel(model);
+        }
+
 
         public UndoRedoManager UndoRedoManager { get; set; }
 
@@ -27,7 +33,7 @@ namespace ZenreVex.PopupHudEditor
             HorizontalAlignment = model.HorizontalAlignment;
             // UndoRedoManager is passed here, so it must be set before SetModel or the font
             // options view model gets whatever value it holds at that moment.
-            FontOptions = new TemplatableViewModel<FontOptions, FontOptionsViewModel>(model.TemplatableFontOptions ?? new Templatable<FontOptions>(FontOptions.Default), x => new FontOptionsViewModel(x), UndoRedoManager);
+            FontOptions = new TemplatableViewModel<FontOptions, FontOptionsViewModel>(model.TemplatableFontOptions ?? new Templatable<FontOptions>(ZenreVex.Common.FontOptions.Default), x => new FontOptionsViewModel(x), UndoRedoManager);
             
             
             // A filter id that no longer resolves still loads; the cell shows "not found" but

@@ -15,6 +15,10 @@ namespace ZenreVex.PopupHudEditor
     {
         private bool TestConfirm;
 
+        public HudEditorViewModel(HudProfile hudProfile) : base(hudProfile)
+        {
+        }
+
         /// <summary>
         /// Preview needs a root popup to show and stays disabled while TestConfirm is set.
         /// </summary>

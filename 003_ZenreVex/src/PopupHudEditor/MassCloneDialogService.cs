@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Common;
-using Common.Dialogs;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Xceed.Wpf.Toolkit;
 
 namespace ZenreVex.PopupHudEditor
 {
@@ -8,6 +7,10 @@ namespace ZenreVex.PopupHudEditor
 	/// </summary>
 	public partial class MassCloneDialogView : UserControl
 	{
+		public MassCloneDialogView()
+		{
+			InitializeComponent();
+		}
 
 	}
 }

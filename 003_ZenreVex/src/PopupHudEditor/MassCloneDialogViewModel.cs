@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Model;
-using ZenreVex.Model.DataAccess;
 using ZenreVex.Poker;
 using ZenreVex.Properties;
 

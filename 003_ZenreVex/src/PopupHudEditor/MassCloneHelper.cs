@@ -7,6 +7,7 @@ using ZenreVex.Common;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 
+using Range = ZenreVex.Common.Range;
 namespace ZenreVex.PopupHudEditor
 {
     public class MassCloneHelper

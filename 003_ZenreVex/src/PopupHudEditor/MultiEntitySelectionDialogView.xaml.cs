@@ -5,12 +5,10 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Common;
-using Common.PopupDialog;
 using ZenreVex.Common;
 using Clipboard = System.Windows.Clipboard;
 using Keyboard = System.Windows.Input.Keyboard;
 using Point = System.Windows.Point;
-using PopupControl = Common.PopupDialog.PopupControl;
 
 namespace ZenreVex.PopupHudEditor {
 	/// <summary>

@@ -15,6 +15,12 @@ namespace ZenreVex.PopupHudEditor {
 
 		public event Action<T> SelectedItemChanged;
 
+		public MultiEntitySelectionDialogViewModel(FactoryWithDialogs<T> factory, ObservableCollection<T> availableItems) {
+			this.factory = factory;
+			AvailableItems = availableItems;
+			InitializeCommands();
+		}
+
 		/// <summary>
 		/// SelectedItemChanged fires only on a real change and throws if no handler is attached;
 		/// the property notification always fires.

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Common.Infrastructure.UI.Helpers.MVVMHelper;
 using ZenreVex.DataView;
 using ZenreVex.Model;
 using ZenreVex.Telemetry;

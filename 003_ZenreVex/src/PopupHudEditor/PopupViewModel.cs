@@ -17,6 +17,24 @@ namespace ZenreVex.PopupHudEditor
 
         public UndoRedoManager TabsUndoRedoManager;
 
+        public PopupViewModel(Popup model, object parent) : this(model, new UndoRedoManager(), parent)
+        {
+        }
+
+        public PopupViewModel(Popup model, UndoRedoManager tabsUndoRedoManager, object parent = null) : base(model, false, parent)
+        {
+            TabsUndoRedoManager = tabsUndoRedoManager;
+            BackgroundColorPicker = new ColorPickerViewModel(model.Background);
+            BackgroundColorPicker.SelectedColorChanged += Background_BackgroundChanged;
+            InitCommands();
+            SetModel(model);
+            StatPages.ForEach(x =>
+            {
+                x.Selected += StatPage_Selected;
+                x.Unselected += StatPage_Unselected;
+            });
+        }
+
         public bool IsRootPopup
         {
             get => _isRootPopup;
@@ -28,7 +46,7 @@ namespace ZenreVex.PopupHudEditor
             // Raised for the whole load so that selecting the first page below does not start a
             // garbage collection.
             _isValuesChanging = true;
-            StatPages = model.StatPages.ToObservableCollection(BuildStatPageViewModelFromStatPage);
+            StatPages = model.StatPages.Select(BuildStatPageViewModelFromStatPage).ToObservableCollection();
             SelectedStatPage = StatPages.FirstOrDefault();
             Background = model.Background;
             BackgroundColorPicker.SelectedColor = model.Background;

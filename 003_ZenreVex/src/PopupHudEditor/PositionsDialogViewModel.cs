@@ -20,6 +20,12 @@ namespace ZenreVex.PopupHudEditor
             this.PropertyChanged += PositionsDialogViewModel_PropertyChanged;
         }
 
+        public PositionsDialogViewModel(Positions model) : this()
+        {
+            Model = model;
+            SetModel(model);
+        }
+
         /// <summary>
         /// Each seat flag is tested on its own, so a model with only BTN and SB set ticks just
         /// those two boxes and clears the rest.

@@ -33,6 +33,17 @@ namespace ZenreVex.PopupHudEditor
 
 		private string m_filterName;
 
+		public PostflopDiagramCellContentViewModel(PostflopDiagramCellContent model, StatsTableCellViewModel parentCell, UndoRedoManager undoRedoManager, bool setModel) : base(model, setModel, parentCell)
+		{
+			m_parentCell = parentCell;
+			m_undoRedoManager = undoRedoManager;
+			m_dragObserver = new ResizableCellContentController { CellContent = this };
+			m_resizingContainerBounds = new RectViewModel(Rect.Empty);
+			m_highlightingRectBounds = new RectViewModel(Rect.Empty);
+			if (!setModel)
+				SetModel(model);
+		}
+
 		public StatsTableCellViewModel ParentCell
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)] get => m_parentCell;

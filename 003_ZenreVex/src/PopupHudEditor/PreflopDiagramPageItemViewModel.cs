@@ -3,12 +3,20 @@ using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Config;
 using ZenreVex.DataView;
 
+using ZenreVex.Model;
+
 namespace ZenreVex.PopupHudEditor
 {
     public class PreflopDiagramPageItemViewModel : StatPageItemViewModel
     {
         private readonly PreflopDiagramViewModel viewModel;
         private readonly UndoRedoManager undoRedoManager;
+
+        public PreflopDiagramPageItemViewModel(StatPageItem model, PreflopDiagramViewModel viewModel, UndoRedoManager undoRedoManager, object parent = null) : base(model, viewModel, undoRedoManager, parent)
+        {
+            this.viewModel = viewModel;
+            this.undoRedoManager = undoRedoManager;
+        }
 
         /// <summary>
         /// Snaps the diagram to the allowed size nearest the dragged width; the model changes only

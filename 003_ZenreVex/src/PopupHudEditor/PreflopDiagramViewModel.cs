@@ -1,11 +1,11 @@
 using System.Windows.Input;
-using Common.Workflow;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.DataView;
 using ZenreVex.Model;
 using ZenreVex.Config;
 
+using static global::Common.Workflow;
 namespace ZenreVex.PopupHudEditor
 {
     public class PreflopDiagramViewModel : FilterContainerViewModel<PreflopDiagramOptions>
@@ -15,6 +15,15 @@ namespace ZenreVex.PopupHudEditor
         private double edge;
         private ICommand incrementSizeCommand;
         private ICommand decrementSizeCommand;
+
+        public PreflopDiagramViewModel(PreflopDiagramOptions model, object parent, UndoRedoManager undoRedoManager) : base(model, undoRedoManager, parent)
+        {
+            this.undoRedoManager = undoRedoManager;
+        }
+
+        public PreflopDiagramViewModel(PreflopDiagramOptions model, UndoRedoManager undoRedoManager) : this(model, null, undoRedoManager)
+        {
+        }
 
         public override PreflopDiagramOptions GetModel(PreflopDiagramOptions model)
         {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using Common;
 using ZenreVex.Common;
+using ZenreVex.Model;
 
 namespace ZenreVex.PopupHudEditor
 {
@@ -22,7 +23,7 @@ namespace ZenreVex.PopupHudEditor
         private StatsTableViewModel ParentTable => CellContent.ParentCell.ParentTable;
         private StatsTableCellViewModel ParentCell => CellContent.ParentCell;
         private Rect initialCellBounds;
-        private List<StatsTableCellViewModel> cellsToHightlight;
+        private List<StatsTableCellViewModel> cellsToHightlight = new List<StatsTableCellViewModel>();
 
         /// <summary>
         /// Expects OnDragStarted and at least one OnDragDelta first, since both initialCellBounds

@@ -19,6 +19,11 @@ namespace ZenreVex.PopupHudEditor
     {
         private readonly StatPageItemViewModel item;
 
+        public StatPageItemDragObserver(StatPageItemViewModel item)
+        {
+            this.item = item;
+        }
+
         /// <summary>
         /// Every descendant of the dragged item, gathered at drag start so a popup nested inside
         /// the item can never be picked as its own target.

@@ -6,6 +6,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
+using Common;
 using ZenreVex.Common;
 
 namespace ZenreVex.PopupHudEditor

@@ -60,8 +60,21 @@ namespace ZenreVex.PopupHudEditor
         /// <summary>
         /// The size is rounded on load and on save, so models keep whole values.
         /// </summary>
+        public StatPageItemViewModel(StatPageItem model, ViewModelBase content, UndoRedoManager undoRedoManager, object parent = null) : base(model, false, parent)
+        {
+            UndoRedoManager = undoRedoManager;
+            idInPage = Guid.NewGuid();
+            SetModel(model);
+            Content = content;
+            if (content != null)
+                content.Parent = this;
+        }
+
         public override void SetModel(StatPageItem model)
         {
+            // A saved item keeps its id, so HUD deltas stored under it still apply.
+            if (model.IdInPage != Guid.Empty)
+                idInPage = model.IdInPage;
             Bounds = new RectViewModel(model.Bounds.Rounded());
 
             DisplayOptions = new DisplayOptionsViewModel(model.DisplayOptions ?? new DisplayOptions());
@@ -86,6 +99,7 @@ namespace ZenreVex.PopupHudEditor
 
         private StatPageItem SaveAs(StatPageItem item)
         {
+            item.IdInPage = idInPage;
             item.Bounds = Bounds.GetModel().Rounded();
 
             item.DisplayOptions = DisplayOptions.GetModel();
@@ -605,7 +619,7 @@ namespace ZenreVex.PopupHudEditor
             }
             else
             {
-                clonedContentViewModel = EditorFactory.GetViewModel(this.Content.GetModelBase().CloneByProto(), null, this.UndoRedoManager);
+                clonedContentViewModel = EditorFactory.GetViewModel(this.Content.GetModelBase().CloneByProto(), this.UndoRedoManager, null);
             }
 
             // SaveAs drops default display options to null, so the clone may need

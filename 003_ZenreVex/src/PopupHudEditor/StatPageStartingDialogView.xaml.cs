@@ -5,8 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Common;
-using HudBase.Commands;
-using HudBase.PopupHudEditor.UIAdorners.UIElements;
 
 
 namespace ZenreVex.PopupHudEditor

@@ -59,6 +59,18 @@ namespace ZenreVex.PopupHudEditor
 
         #endregion Event Handlers
 
+        public StatPageViewModel(StatPage model, UndoRedoManager undoRedoManager, object parent = null) : base(model, false, parent)
+        {
+            this.undoRedoManager = undoRedoManager;
+            StatPageItems = new ObservableCollection<StatPageItemViewModel>();
+            StatPageItems.CollectionChanged += OnStatPageItemsCollectionChanged;
+            selectedItems = new ObservableCollection<ISelectable>();
+            selectedItems.CollectionChanged += OnSelectedItemsCollectionChanged;
+            IsItemsCollectionEmpty = true;
+            InitializeCommands();
+            SetModel(model);
+        }
+
         #region Properties
 
         public UndoRedoManager UndoRedoManager

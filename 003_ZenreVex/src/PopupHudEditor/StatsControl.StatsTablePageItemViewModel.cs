@@ -1,8 +1,10 @@
 using System.Linq;
 using System.Windows;
 using ZenreVex.Common;
-using ZenreVex.Common.UndoRedo.Sujan;
+using ZenreVex.Common.UndoRedo.Zenmenia;
 using Common;
+
+using ZenreVex.Model;
 
 namespace ZenreVex.PopupHudEditor
 {
@@ -16,6 +18,12 @@ namespace ZenreVex.PopupHudEditor
         private readonly UndoRedoManager undoRedo;
 
         private UndoTransaction undoTransaction;
+
+        public StatsTablePageItemViewModel(StatPageItem model, StatsTableViewModel statsTable, UndoRedoManager undoRedo, object parent = null) : base(model, statsTable, undoRedo, parent)
+        {
+            this.statsTable = statsTable;
+            this.undoRedo = undoRedo;
+        }
 
         /// <summary>
         /// Refuses a resize that would turn any non-diagram cell's padding negative; a pure move is

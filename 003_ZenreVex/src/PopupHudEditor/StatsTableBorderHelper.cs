@@ -5,6 +5,7 @@ using Common;
 using ZenreVex.Common;
 using System.Runtime.CompilerServices;
 
+using Range = ZenreVex.Common.Range;
 namespace ZenreVex.PopupHudEditor
 {
 	/// <summary>

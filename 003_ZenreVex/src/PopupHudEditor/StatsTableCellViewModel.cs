@@ -1,6 +1,6 @@
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Common.UndoRedo.Sujan;
+using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
 using System;
 using System.Runtime.CompilerServices;
@@ -159,6 +159,41 @@ namespace ZenreVex.PopupHudEditor
 		}
 
 
+
+		public StatsTableCellViewModel(StatsTableViewModel parentTable, StatsTableCell model, UndoRedoManager undoRedoManager, bool initDialogs = true) : base(model, false, parentTable)
+		{
+			this.parentTable = parentTable;
+			UndoRedoManager = undoRedoManager;
+			SetModel(model);
+			if (initDialogs)
+			{
+				InitAllignmentDialog();
+				InitDisplayOptions();
+			}
+		}
+
+		/// <summary>A model snapshot of the cell (what copy puts in the clipboard).</summary>
+		public StatsTableCell Cell => GetModel(new StatsTableCell());
+
+		public bool IsMerged => ColumnSpan > 1 || RowSpan > 1;
+
+		public bool IsMergedToPrevious => IsMerged;
+
+		public bool IsDefault => IsEmpty();
+
+		public bool IsVisible => ParentTable?.Cells.Contains(this) ?? false;
+
+		public void SetHighlighted(bool value) => IsHighLighted = value;
+
+		public void SetDefaultActualSize()
+		{
+			ActualWidth = MinContentWidth;
+			ActualHeight = MinContentHeight;
+		}
+
+		public StatsTableCellViewModel(StatsTableCell model, StatsTableViewModel parentTable) : this(parentTable, model, parentTable.UndoRedoManager, false)
+		{
+		}
 
 		#region ViewModelBase<StatsTableCell> Members
 
@@ -680,13 +715,13 @@ namespace ZenreVex.PopupHudEditor
 		/// The undo entry applies the opposite delta, so undoing +2 calls IncrementColumnSpan(-2),
 		/// which itself pushes a redo entry.
 		/// </summary>
-		public void IncrementColumnSpan(int delta)
+		public void IncrementColumnSpan(int delta = 1)
 		{
 			UndoRedoManager.Push(new UndoRedoOperation<StatsTableCellViewModel>(x => x.IncrementColumnSpan(-delta)), this);
 			ColumnSpan += delta;
 		}
 
-		public void IncrementRowSpan(int delta)
+		public void IncrementRowSpan(int delta = 1)
 		{
 			UndoRedoManager.Push(new UndoRedoOperation<StatsTableCellViewModel>(x => x.IncrementRowSpan(-delta)), this);
 			RowSpan += delta;

@@ -7,8 +7,7 @@ namespace ZenreVex.PopupHudEditor
     using Common.UndoRedo.Zenmenia;
     using ZenreVex.Model;
 
-    public partial class StatsTableViewModel : ViewModelBase<StatsTable>, IDropReceiver<PostflopDiagramDragInfo>, IActualSizeObserver,
-        IMultipleFiltersContainer, IMassCloneable, IKeyboardScope
+    public partial class StatsTableViewModel
     {
         public RelayCommand<StatsTableCellViewModel> InsertBadgeCommand { get; set; }
         public RelayCommand<StatsTableCellViewModel> InsertExpressionStatCommand { get; set; }
@@ -224,6 +223,30 @@ namespace ZenreVex.PopupHudEditor
             if (newFocusedCell != null)
                 newFocusedCell.IsFocused = true;
         }
+
+        private bool AddPostflopDiagramCanExecute() => FocusedCell != null && ConfigPopupHudEditor.I.LastPostflopDiagramInfo != null;
+
+        private bool CreateFilterCanExecute(StatsTableCellViewModel cell) => cell != null;
+
+        private bool CreateBadgeCanExecute(StatsTableCellViewModel cell) => cell != null;
+
+        private bool CreateExpressionStatCanExecute(StatsTableCellViewModel cell) => cell != null;
+
+        private bool InsertFilterCanExecute(StatsTableCellViewModel cell) => cell != null;
+
+        private bool InsertBadgeCanExecute(StatsTableCellViewModel cell) => cell != null;
+
+        private bool InsertExpressionStatCanExecute(StatsTableCellViewModel cell) => cell != null;
+
+        public void EditExecute(StatsTableCellViewModel cell) => ((IHasEditExecute)cell.Content).EditExecute();
+
+        private bool EditCanExecute(StatsTableCellViewModel cell) => cell?.Content is IHasEditExecute;
+
+        public void CloneExecute(StatsTableCellViewModel cell) => (cell.Content as IHasCloneExecute)?.CloneExecute();
+
+        public void CloneAndReplaceExecute(StatsTableCellViewModel cell) => (cell.Content as IHasCloneAndReplaceExecute)?.CloneAndReplaceExecute();
+
+        public void AddNotesIconCellExecute(StatsTableCellViewModel cell) => cell.SetContent(new NotesIconCellContentViewModel(new NotesIconCellContent(), cell));
 
         public void DeleteRowExecute()
         {

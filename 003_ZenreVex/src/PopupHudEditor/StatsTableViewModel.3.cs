@@ -9,8 +9,7 @@ using ZenreVex.Model;
 
 namespace ZenreVex.PopupHudEditor
 {
-    public partial class StatsTableViewModel : ViewModelBase<StatsTable>, IDropReceiver<PostflopDiagramDragInfo>,
-        IActualSizeObserver, IMultipleFiltersContainer, IMassCloneable, IKeyboardScope
+    public partial class StatsTableViewModel
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void MassCloneExecute()
@@ -171,7 +170,7 @@ namespace ZenreVex.PopupHudEditor
                 // Pushed before the removals so that on undo it runs after the removed cells have
                 // been reinserted.
                 UndoRedoManager.Push<StatsTableViewModel>(
-                    (_this, param) => _this.SecureController.DispatchAction(() => { _this.UncheckRemovedCells(); }), this,
+                    (_this, param) => _this.DispatchAction(() => { _this.UncheckRemovedCells(); }), this,
                     "");
 
                 Cells.Where(c => c.Column == index).ToList().ForEach(RemoveCell);
@@ -258,7 +257,7 @@ namespace ZenreVex.PopupHudEditor
                         .ForEach(c => c.RowSpan -= 1);
 
                 UndoRedoManager.Push<StatsTableViewModel>(
-                    (_this, param) => _this.SecureController.DispatchAction(() => { _this.UncheckRemovedCells(); }),
+                    (_this, param) => _this.DispatchAction(() => { _this.UncheckRemovedCells(); }),
                     this, "");
 
                 Cells.Where(c => c.Row == index).ToList().ForEach(RemoveCell);
@@ -304,7 +303,7 @@ namespace ZenreVex.PopupHudEditor
             // shift runs after the reverse of any later steps in the same transaction.
             UndoRedoManager.Push<StatsTableViewModel>((_this, param) =>
             {
-                _this.SecureController.DispatchAction(() => _this.ShiftCells(args.startColumn, args.startRow, -args.dx, -args.dy));
+                _this.DispatchAction(() => _this.ShiftCells(args.startColumn, args.startRow, -args.dx, -args.dy));
                 _this.OnModified();
             }, this, "");
 
@@ -331,7 +330,7 @@ namespace ZenreVex.PopupHudEditor
             var index = Cells.IndexOf(args.cell);
 
             // Runs before the cell leaves Cells and loses its handlers.
-            fmy.Invoke(args.cell);
+            PreviewCellDeleted?.Invoke(args.cell);
 
             args.cell.IsSelected = false;
 
@@ -346,7 +345,7 @@ namespace ZenreVex.PopupHudEditor
             args.cell.DisplayOptionsChanged -= OnCellDisplayOptionsChanged;
             args.cell.IsHighLightedChanged -= OnIsCellHighlightedChanged;
 
-            fnd.RemoveIfExists(args.cell);
+            cellsBuffer.RemoveIfExists(args.cell);
             HighlightedCells.RemoveIfExists(args.cell);
 
             // The undo entry reinserts the cell at its former index in Cells, so undoing several
@@ -367,7 +366,7 @@ namespace ZenreVex.PopupHudEditor
                 "");
 
             // Runs after the cell is gone and its undo entry has been recorded.
-            fnc.Invoke(args.cell);
+            CellRemoved?.Invoke(args.cell);
         }
     }
 }

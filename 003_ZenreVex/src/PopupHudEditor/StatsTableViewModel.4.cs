@@ -6,16 +6,13 @@ using System.Runtime.CompilerServices;
 using Common;
 using Common.MathAddition;
 using ZenreVex.Common;
-using ZenreVex.Filtering;
 using ZenreVex.Model;
 using ZenreVex.Common.UndoRedo.Zenmenia;
-using ZenreVex.Stats;
-using FilterInfo = ZenreVex.Filtering.FilterInfo;
 
 namespace ZenreVex.PopupHudEditor
 {
-	public partial class StatsTableViewModel : ViewModelBase<StatsTable>, IDropReceiver<PostflopDiagramDragInfo>, IActualSizeObserver, IMultipleFiltersContainer, IMassCloneable, IKeyboardScope
-	{
+	public partial class StatsTableViewModel
+    {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public List<StatsTableCellViewModel> RemoveCellConsiderSpan(StatsTableCellViewModel cellToRemove, int maxRemovingColumn, int maxRemovingRow)
 		{
@@ -58,18 +55,18 @@ namespace ZenreVex.PopupHudEditor
                     state.Cells.Remove(cell);
                 }), this);
 
-            cell.GotFocus				+= this.Cell_GotFocus;
-            cell.LostFocus				+= this.Cell_LostFocus;
-            cell.Selected				+= this.Cell_SelectionChanged;
-            cell.Unselected				+= this.Cell_SelectionChanged;
-            cell.DisplayOptionsChanged	+= this.Cell_DisplayOptionsChanged;
+            cell.GotFocus				+= this.OnGotFocus;
+            cell.LostFocus				+= this.OnLostFocus;
+            cell.Selected				+= this.OnCellSelectChanged;
+            cell.Unselected				+= this.OnCellSelectChanged;
+            cell.DisplayOptionsChanged	+= this.OnCellDisplayOptionsChanged;
 
-            cell.IsHighLightedChanged += this.Cell_IsHighLightedChanged;
+            cell.IsHighLightedChanged += this.OnIsCellHighlightedChanged;
             // The cell is inserted before Parent is set, so the list already holds it when Parent
             // changes.
             this.Cells.Insert(index, cell);
             cell.Parent = this;
-            this.fnc(cell);
+            this.CellAdded?.Invoke(cell);
 		    return cell;
 		}
 
@@ -247,14 +244,14 @@ namespace ZenreVex.PopupHudEditor
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IEnumerable<StatsTableCellViewModel> GetWideCells()
 		{
-			return this.Cells.Where(cell => cell.IsWide);
+			return this.Cells.Where(cell => cell.IsWide());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetColumnsCount(int count)
 		{
 			// The current value is captured before the change so that undo restores it.
-			var buf = this.fng;
+			var buf = this.columnsCount;
 			this.UndoRedoManager.Push(new UndoRedoOperation<StatsTableViewModel>(state =>
 			{
 				state.ColumnsCount = buf;
@@ -265,7 +262,7 @@ namespace ZenreVex.PopupHudEditor
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetRowsCount(int count)
 		{
-			var buf = this.fnf;
+			var buf = this.rowsCount;
 			this.UndoRedoManager.Push(new UndoRedoOperation<StatsTableViewModel>(state =>
 			{
 				state.RowsCount = buf;

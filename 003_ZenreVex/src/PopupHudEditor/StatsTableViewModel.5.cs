@@ -10,7 +10,7 @@ using System.Windows;
 
 namespace ZenreVex.PopupHudEditor
 {
-    public partial class StatsTableViewModel : ViewModelBase<StatsTable>, IDropReceiver<PostflopDiagramDragInfo>, IActualSizeObserver, IMultipleFiltersContainer, IMassCloneable, IKeyboardScope
+    public partial class StatsTableViewModel
     {
         #region Rectangles methods
 
@@ -269,7 +269,7 @@ namespace ZenreVex.PopupHudEditor
         /// selection. The thickness for each cell depends on the full selected set, and explicit
         /// options take precedence over the template value.
         /// </summary>
-        public void SetBorderToSelectedCells(BorderOptions borderOptions, Template<BorderOptions> template)
+        public void SetBorderToSelectedCells(BorderOptions borderOptions, Template<BorderOptions> template = null)
         {
             using (new UndoTransaction(UndoRedoManager, "SetBorderToSelectedCells"))
             {
@@ -282,7 +282,7 @@ namespace ZenreVex.PopupHudEditor
 
         #region HandleCells_SelectedPropertyChanged
 
-        void HandleCells_SelectedPropertyChanged(StatsTableCellViewModel sender)
+        void OnCellSelectChanged(StatsTableCellViewModel sender)
         {
             if (sender.IsSelected)
                 SelectedCells.AddIfNotContains(sender);
@@ -300,7 +300,7 @@ namespace ZenreVex.PopupHudEditor
         #region HandleCells_FocusedPropertyChanged
 
         // After cell focused in one cell slave's is unfocuses
-        void HandleCells_FocusedPropertyChanged(StatsTableCellViewModel sender)
+        void OnGotFocus(StatsTableCellViewModel sender)
         {
             // Only one cell stays focused. The previous one is unfocused before the new one is
             // stored.
@@ -317,7 +317,7 @@ namespace ZenreVex.PopupHudEditor
 
         #region HandleCells_FocusableKeyboardElementDisposed
 
-        void HandleCells_FocusableKeyboardElementDisposed(StatsTableCellViewModel sender)
+        void OnLostFocus(StatsTableCellViewModel sender)
         {
             // Only clears focus when the disposed element is the one currently focused.
             if (sender != FocusedCell)
@@ -377,9 +377,9 @@ namespace ZenreVex.PopupHudEditor
 
             cellsToHighlighted.ForEach(x => x.SetHighlighted(true));
             // Unhighlight
-            fnd.Where(x => !cellsToHighlighted.Contains(x)).ForEach(x => x.SetHighlighted(false));
+            cellsBuffer.Where(x => !cellsToHighlighted.Contains(x)).ForEach(x => x.SetHighlighted(false));
 
-            fnd = cellsToHighlighted;
+            cellsBuffer = cellsToHighlighted;
 
             return true;
         }
@@ -402,14 +402,14 @@ namespace ZenreVex.PopupHudEditor
                     AddColumn(ColumnsCount - 1);
 
                 while (RowsCount < cellsToReceive.Height)
-                    AddColumn(ColumnsCount - 1);
+                    AddRow(RowsCount - 1);
 
                 // The target area is merged into one cell that hosts the diagram.
                 StatsTableCellViewModel cell = MergeCells(GetCells(cellsToReceive).ToList());
 
                 cell.SetContent(new PostflopDiagramCellContentViewModel(dragInfo.Diagram, cell, UndoRedoManager, true));
 
-                fnd.ForEach(x => x.SetHighlighted(false));
+                cellsBuffer.ForEach(x => x.SetHighlighted(false));
                 // The diagram fills the merged cell, with stretch alignment and zero padding.
                 cell.SetAlignment(System.Windows.HorizontalAlignment.Stretch, System.Windows.VerticalAlignment.Stretch);
                 cell.SetPadding(new Thickness());
@@ -461,17 +461,17 @@ namespace ZenreVex.PopupHudEditor
         {
             // Only cells that implement IFilterContainer contribute an id. Duplicates are kept.
             return Cells
-                .Select(x => (ViewModelBase) x)
+                .Select(x => x.Content)
                 .OfType<IFilterContainer>()
-                .Select(x => x.GetFilterId());
+                .Select(x => x.FilterId);
         }
 
         public IEnumerable<int> GetSelectedFilterIds()
         {
             return SelectedCells
-                .Select(x => (ViewModelBase) x)
+                .Select(x => x.Content)
                 .OfType<IFilterContainer>()
-                .Select(x => x.GetFilterId());
+                .Select(x => x.FilterId);
         }
 
         /// <summary>

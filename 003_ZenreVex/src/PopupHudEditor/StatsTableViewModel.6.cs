@@ -9,12 +9,7 @@ using Buffer = ZenreVex.Common.Buffer;
 
 namespace ZenreVex.PopupHudEditor
 {
-    public partial class StatsTableViewModel : ViewModelBase<StatsTable>,
-                             IDropReceiver<PostflopDiagramDragInfo>,
-                             IActualSizeObserver,
-                             IMultipleFiltersContainer,
-                             IMassCloneable,
-                             IKeyboardScope
+    public partial class StatsTableViewModel
     {
         public ViewModelBase MassClone(MassCloneDialogResult dialogResult, object parent,
                                        MassCloneHelper massCloneHelper)
@@ -60,7 +55,7 @@ namespace ZenreVex.PopupHudEditor
         /// <summary>
         /// Keeps HighlightedCells in step with the cell's flag and never adds a cell twice.
         /// </summary>
-        private void processHighlightedCell(StatsTableCellViewModel cell)
+        private void OnIsCellHighlightedChanged(StatsTableCellViewModel cell)
         {
             if (cell.IsHighLighted)
             {
@@ -81,10 +76,10 @@ namespace ZenreVex.PopupHudEditor
         }
 
         /// <summary>
-        /// Handles Delete and Alt+X here. The clipboard shortcuts and arrow keys go through the
-        /// IKeyboardScope implementation below.
+        /// Returns true only when the key was handled. Modifier checks need an exact match, so
+        /// Ctrl+Shift+X does not trigger cut.
         /// </summary>
-        public void OnKeyPressed(KeyEventArgs e)
+        bool IKeyboardScope.OnKeyPressed(KeyEventArgs e)
         {
             switch (e.Key)
             {
@@ -95,17 +90,6 @@ namespace ZenreVex.PopupHudEditor
                     when Keyboard.Modifiers == ModifierKeys.Alt && CloneAndReplaceCommand.CanExecute(FocusedCell):
                     CloneAndReplaceCommand.Execute(FocusedCell);
                     break;
-            }
-        }
-
-        /// <summary>
-        /// Returns true only when the key was handled. Modifier checks need an exact match, so
-        /// Ctrl+Shift+X does not trigger cut.
-        /// </summary>
-        bool IKeyboardScope.OnKeyPressed(KeyEventArgs e)
-        {
-            switch (e.Key)
-            {
                 case Key.X when Keyboard.Modifiers == ModifierKeys.Control && CutCommand.CanExecute(null):
                     CutCommand.Execute(null);
                     break;
@@ -168,7 +152,7 @@ namespace ZenreVex.PopupHudEditor
             AddCell(new StatsTableCellViewModel(this, source, UndoRedoManager, false), false);
         }
 
-        private bool selectionHasFilterContent()
+        private bool MassCloneCanExecute()
         {
             // A cell counts when its content holds filters either as a single container or as a
             // multi-entity filter list.
@@ -179,147 +163,147 @@ namespace ZenreVex.PopupHudEditor
             });
         }
 
-        private void contextAddColumnBefore()
+        private void AddColumnLeftExecute()
         {
             AddColumn(FocusedCell.Column);
         }
 
-        private bool canContextAddColumnBefore()
+        private bool AddColumnLeftCanExecute()
         {
             return FocusedCell != null && FocusedCell.Column <= FocusedCell.ParentTable.ColumnsCount;
         }
 
-        private void contextAddColumnAfter()
+        private void AddColumnRightExecute()
         {
             // Equals Column + ColumnSpan, the first column right of the cell. Column 2 with span 3
             // inserts at 5.
             AddColumn(FocusedCell.Column + 1 + FocusedCell.ColumnSpan - 1);
         }
 
-        private bool canContextAddColumnAfter()
+        private bool AddColumnRightCanExecute()
         {
             return FocusedCell != null && FocusedCell.Column + 1 + FocusedCell.ColumnSpan - 1 <= FocusedCell.ParentTable.ColumnsCount;
         }
 
-        private bool canContextDeleteColumn()
+        private bool DeleteColumnCanExecute()
         {
             return FocusedCell != null && ColumnsCount > 1;
         }
 
-        private void contextDeleteColumn()
+        private void DeleteColumnsExecute()
         {
             // Distinct by column, so a column holding several selected cells is deleted only once.
             DeleteColumns(SelectedCells.Distinct(x => x.Column).ToList());
         }
 
-        private bool canExecuteContextUnionColumns()
+        private bool DeleteColumnsCanExecute()
         {
             return SelectedCells != null && SelectedCells.Count > 1;
         }
 
-        private void contextAddRowBefore()
+        private void AddRowAboveExecute()
         {
             AddRow(FocusedCell.Row);
         }
 
-        private bool canContextAddRowBefore()
+        private bool AddRowAboveCanExecute()
         {
             return FocusedCell != null && FocusedCell.Row <= FocusedCell.ParentTable.RowsCount;
         }
 
-        private void contextAddRowAfter()
+        private void AddRowBelowExecute()
         {
             // Equals Row + RowSpan, the first row below the cell. Row 1 with span 2 inserts at 3.
             AddRow(FocusedCell.Row + 1 + FocusedCell.RowSpan - 1);
         }
 
-        private bool canContextAddRowAfter()
+        private bool AddRowBelowCanExecute()
         {
             return FocusedCell != null && FocusedCell.Row + 1 + FocusedCell.RowSpan - 1 <= FocusedCell.ParentTable.RowsCount;
         }
 
-        private bool canContextDeleteRow()
+        private bool DeleteRowCanExecute()
         {
             return FocusedCell != null && RowsCount > 1;
         }
 
-        private void contextDeleteRow()
+        private void DeleteRowsExecute()
         {
             // Distinct by row, so each affected row is deleted only once.
             DeleteRows(SelectedCells.Distinct(x => x.Row).ToList());
         }
 
-        private bool canExecuteContextUnionRows()
+        private bool DeleteRowsCanExecute()
         {
             return SelectedCells != null && SelectedCells.Count > 1;
         }
 
-        private void contextMergeCells()
+        private void MergeCellsExecute()
         {
             MergeCells(SelectedCells.ToList());
         }
 
-        private bool canContextMergeCells()
+        private bool MergeCellsCanExecute()
         {
             // Merging needs at least two cells whose union forms a rectangle.
             return SelectedCells != null && SelectedCells.Count > 1 && IsCellsMakeRectangle(SelectedCells);
         }
 
-        private void contextUnmergeCells()
+        private void UnmergeCellsExecute()
         {
             UnmergeCells(SelectedCells.ToList());
         }
 
-        private bool canContextUnmergeCells()
+        private bool UnmergeCellsCanExecute()
         {
             // Enabled only when some selected cell spans more than one column or row.
             return !IsSelectionEmpty && SelectedCells.Any(x => x.ColumnSpan > 1 || x.RowSpan > 1);
         }
 
-        private void contextCopy()
+        private void CopyExecute()
         {
             CopyCells(SelectedCells, false);
         }
 
-        private bool canContextCopy()
+        private bool CopyCanExecute()
         {
             return SelectedCells.Count > 0;
         }
 
-        private void contextCut()
+        private void CutExecute()
         {
             CopyCells(SelectedCells, true);
         }
 
-        private bool canContextCut()
+        private bool CutCanExecute()
         {
             return SelectedCells.Count > 0;
         }
 
-        private bool CanPasteFormatting()
+        private bool PasteCanExecute()
         {
             return Buffer.GetData<CopyStatsTableCellsData>() != null
                 && FocusedCell != null;
         }
 
-        private bool CanCopyFormatting()
+        private bool CopyStyleCanExecute()
         {
             return FocusedCell != null
                 && FocusedCell.HasStyle();
         }
 
-        private bool CanPasteDataAsFormat()
+        private bool PasteStyleCanExecute()
         {
             return SelectedCells.Count > 0
                 && Buffer.HasData<CellStyle>();
         }
 
-        private void contextClear()
+        private void ClearExecute()
         {
             ClearCells(SelectedCells);
         }
 
-        private bool canContextClear()
+        private bool ClearCanExecute()
         {
             return SelectedCells.Count > 0;
         }
@@ -329,14 +313,14 @@ namespace ZenreVex.PopupHudEditor
             return FocusedCell != null;
         }
 
-        private void changeCellContentToNickname(StatsTableCellViewModel cell)
+        private void AddNicknameExecute(StatsTableCellViewModel cell)
         {
             cell.Content = new NicknameCellContentViewModel(new NicknameCellContent(), UndoRedoManager, cell, true);
         }
 
         private void changeCellContentToText(StatsTableCellViewModel cell)
         {
-            cell.SetContent(new TextCellContentViewModel(new TextCellContent(), UndoRedoManager, this, true));
+            cell.SetContent(new TextCellContentViewModel(new TextCellContent(), UndoRedoManager, cell, true));
         }
 
         private void contextAddLeftColumn(int column)
@@ -372,7 +356,7 @@ namespace ZenreVex.PopupHudEditor
             ActualWidth += cell.ActualWidth;
         }
 
-        private void alignmentDialog_OkButtonClick(object sender, EventArgs e)
+        private void HandleAlignmentDialog_AlignmentChanged(object sender, EventArgs e)
         {
             // All selected cells change inside one transaction, so a single undo restores every
             // alignment.

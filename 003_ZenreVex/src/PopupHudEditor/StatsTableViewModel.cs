@@ -77,6 +77,32 @@ namespace ZenreVex.PopupHudEditor
         private RelayCommand<StatsTableCellViewModel> cellCommand7;
         private RelayCommand<StatsTableCellViewModel> cellCommand8;
 
+        public StatsTableViewModel(StatsTable model, UndoRedoManager undoRedoManager, object parent = null) : base(model, false, parent)
+        {
+            UndoRedoManager = undoRedoManager;
+            Cells = new ObservableCollection<StatsTableCellViewModel>();
+            SelectedCells = new ObservableCollection<StatsTableCellViewModel>();
+            SelectedCells.CollectionChanged += HandleSelectedCellsCountChanged;
+            cellsBuffer = new List<StatsTableCellViewModel>();
+            HighlightedCells = new List<StatsTableCellViewModel>();
+            CreateCommands();
+            SetModel(model);
+            AddAlignmentDialogEventHandlers();
+        }
+
+        private void DispatchAction(Action action) => Application.Current?.Dispatcher.Invoke(action);
+
+        /// <summary>Drops from the selection the cells no longer in the table.</summary>
+        private void UncheckRemovedCells() => SelectedCells.Where(x => !Cells.Contains(x)).ToList().ForEach(x => SelectedCells.Remove(x));
+
+        public List<StatsTableCellViewModel> UnmergeCells(StatsTableCellViewModel cell) => UnmergeCells(new List<StatsTableCellViewModel> { cell });
+
+        private void OnModified() => RaisePropertyChanged(nameof(Cells));
+
+        private void ResetDisplayOptionsMarkers(IEnumerable<StatsTableCellViewModel> cells) => cells.ForEach(x => x.IsDisplayOptionsMarkerShown = false);
+
+        private void OnCellDisplayOptionsChanged(StatsTableCellViewModel cell) => UpdateDisplayOptionsMarkerOnSelection();
+
         #region Model
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -85,7 +111,7 @@ namespace ZenreVex.PopupHudEditor
             // Cells must already hold a collection before this runs, and new view models are
             // appended to it rather than replacing it, so calling SetModel twice on the same
             // instance doubles the cells. Each cell view model gets this table as its owner.
-            model.Cells.ForEach(x => Cells.Add(new StatsTableCellViewModel(x, this)));
+            model.Cells.ForEach(x => AddCell(new StatsTableCellViewModel(x, this), false));
 
             // Row and column counts are copied as stored; nothing here checks that they agree with
             // the number of cells loaded above.

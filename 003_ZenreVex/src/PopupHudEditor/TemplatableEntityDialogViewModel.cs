@@ -5,6 +5,7 @@ using ZenreVex.Model;
 using ZenreVex.Telemetry;
 using PopupableEntity = ZenreVex.Model.Popup;
 using System;
+using System.Collections.Generic;
 using System.Windows.Input;
 using System.Linq;
 using System.Linq.Expressions;
@@ -100,6 +101,17 @@ namespace ZenreVex.PopupHudEditor
         public ICommand CloseCommand { get; set; }
         public RelayCommand<TemplateViewModel<T, TViewModel>> DeleteTemplateCommand { get; set; }
         public ICommand ApplySelectionCommand { get; set; }
+
+        public TemplatableEntityDialogViewModel(ITemplatedEntityDialogObserver<T> dialogObserver, Func<T, TViewModel> createCustomVm)
+        {
+            DialogObserver = dialogObserver;
+            CreateCustomVmEvent = createCustomVm;
+            Factory = Workflow.Get<Factory<Template<T>>>();
+            Repository = Workflow.Get<Repository<Template<T>>>();
+            Templates = new ListViewModel<Template<T>, TemplateViewModel<T, TViewModel>>(Repository?.ListObjects ?? new List<Template<T>>(), null, x => new TemplateViewModel<T, TViewModel>(x, createCustomVm));
+            Templates.PropertyChanged += (s, e) => { if (e.PropertyName == "SelectedItem" && Templates.SelectedItem != null) OnItemSelected(Templates.SelectedItem); };
+            Init();
+        }
 
         private void Init()
         {

@@ -27,6 +27,13 @@ namespace ZenreVex.PopupHudEditor
         private AssignedPopupDialogViewModel assignedPopupDialog;
         private bool isInEditMode;
 
+        public TextCellContentViewModel(TextCellContent model, UndoRedoManager undoRedoManagerOrNull, object parent, bool isInEditMode) : base(model, false, parent)
+        {
+            this.undoRedoManagerOrNull = undoRedoManagerOrNull;
+            SetModel(model);
+            IsInEditMode = isInEditMode;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(TextCellContent model)
         {

@@ -2,7 +2,6 @@ using System.Linq;
 using ProtoBuf;
 using System;
 using ZenreVex.Common;
-using ZenreVex.BusinessLogic;
 using ZenreVex.DataModel;
 
 namespace ZenreVex.RangeResearch
@@ -11,15 +10,15 @@ namespace ZenreVex.RangeResearch
     public class BaseStatsRange: global::Common.IHasIsDefault
     {
         [ProtoMember(1)]
-        public Common.Range VpipRange;
+        public Common.Range VpipRange = Common.Range.ZeroTo100;
         [ProtoMember(2)]
-        public Common.Range PfrRange;
+        public Common.Range PfrRange = Common.Range.ZeroTo100;
         [ProtoMember(3)]
-        public Common.Range VpipPfrDifference;
+        public Common.Range VpipPfrDifference = Common.Range.ZeroTo100;
         [ProtoMember(4)]
-        public Common.Range LimpRange;
+        public Common.Range LimpRange = Common.Range.ZeroTo100;
         [ProtoMember(5)]
-        public Common.Range HandsRange;
+        public Common.Range HandsRange = Common.Range.ZeroToInf;
 
 
         /// <summary>

@@ -1,7 +1,6 @@
 namespace ZenreVex.RangeResearch
 {
-    using Common;
-    using Common.Environment;
+    using global::Common;
     using ProtoBuf;
     using System.Runtime.CompilerServices;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ZenreVex.BusinessLogic;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
-using ZenreVex.Filters;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 using ProtoBuf;
@@ -25,9 +23,9 @@ namespace ZenreVex.RangeResearch
         [ProtoMember(4)]
         public bool IsReg;
         [ProtoMember(5)]
-        public BaseStatsRange BaseStatsRange;
+        public BaseStatsRange BaseStatsRange = new BaseStatsRange();
         [ProtoMember(6)]
-        public StatisticalExpression Expression;
+        public StatisticalExpression Expression = new StatisticalExpression();
         [ProtoMember(7)]
         public Rooms? Room;
         [ProtoMember(8)]
@@ -46,6 +44,18 @@ namespace ZenreVex.RangeResearch
     [ProtoContract]
     public class RangeReportResultHeader
     {
+        public RangeReportResultHeader()
+        {
+        }
+
+        public RangeReportResultHeader(RangeReport report, int playersFound, int playersProcessed, int playersLoaded)
+        {
+            Report = report;
+            PlayersFound = playersFound;
+            PlayersProcessed = playersProcessed;
+            PlayersLoaded = playersLoaded;
+        }
+
         [ProtoMember(1)]
         public RangeReport Report;
         [ProtoMember(2)]

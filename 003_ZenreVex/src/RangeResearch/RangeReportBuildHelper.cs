@@ -161,7 +161,7 @@ namespace ZenreVex.RangeResearch
                         try
                         {
                             using (var ms = new MemoryStream((byte[])cdr.Dr[2]))
-                                psdMap = ms.ReadMap(report.GameTypeOptionId, filtersIds);
+                                psdMap = PsdStatMapHelper.ReadMap(ms, report.GameTypeOptionId, filtersIds);
                         }
                         catch (Exception e)
                         {

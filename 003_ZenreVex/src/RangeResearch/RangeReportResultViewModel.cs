@@ -15,6 +15,11 @@ namespace ZenreVex.RangeResearch
     {
         public readonly RangeReportResult Result;
 
+        public RangeReportResultViewModel(RangeReportResult result)
+        {
+            Result = result;
+        }
+
         /// <summary>
         /// Displays progress ring or not
         /// </summary>

@@ -25,7 +25,7 @@ namespace ZenreVex.RangeResearch
 	{
 		#region Fields
 
-		private readonly IRangeResearchDbService rangeResearchDbService;
+		private readonly IRangeResearchDbService rangeResearchDbService = Workflow.Get<IRangeResearchDbService>();
 		private bool isNameInEditMode;
 		private BaseStatsRangeViewModel baseStatsRange;
 		private StatisticalExpressionViewModel expression;
@@ -45,6 +45,17 @@ namespace ZenreVex.RangeResearch
 		private CancellationTokenSource cancellationTokenSource;
 
 		#endregion Fields
+
+		public RangeReportViewModel(RangeReport model) : base(model)
+		{
+			AvailableGameTypes = ConfigGameTypes.I.GameTypes;
+			AvailableRooms = Enum.GetValues(typeof(Rooms)).Cast<Rooms>().ToList();
+			FillColorMarkers();
+			FillPopupProfiles();
+			PropertyChanged += RangeReport_PropertyChanged;
+			BaseStatsRange.Changed += BaseStatsRange_ViewModelChanged;
+			Expression.PropertyChanged += Expression_PropertyChanged;
+		}
 
 		#region Overrides
 
@@ -76,6 +87,8 @@ namespace ZenreVex.RangeResearch
 				// Restores the found-players summary of a report saved earlier, for example
 				// "120/5000" followed by the localized suffix.
 				BuildProgressResult = String.Format("{0}/{1} {2}", reportHeader.PlayersLoaded, reportHeader.PlayersProcessed, Properties.RangeResearch.PlayersFound);
+				HasReportResult = true;
+				Result = new RangeReportResultViewModel(new RangeReportResult { Header = reportHeader });
 			}
 		}
 

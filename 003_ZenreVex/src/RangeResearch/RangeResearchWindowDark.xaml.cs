@@ -1,7 +1,4 @@
 using ZenreVex.Common;
-using ZenreVex.Logic.ServerCommunication;
-using ZenreVex.RangeResearch.Processors;
-using ZenreVex.View;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -14,6 +11,17 @@ namespace ZenreVex.RangeResearch
     /// </summary>
     public partial class RangeResearchWindowDark
     {
+        public RangeResearchWindowDark()
+        {
+            InitializeComponent();
+        }
+
+        private void ReportsTreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (e.NewValue is MultiEntityTreeItem<RangeReport> item)
+                ((RangeResearchWindowViewModel)DataContext).ReportsTree.SelectedEntity = item.Entity;
+        }
+
         /// <summary>
         /// Wired to the GridSplitter between the 250-wide panel and content; the splitter itself
         /// resizes columns, these handlers add nothing.

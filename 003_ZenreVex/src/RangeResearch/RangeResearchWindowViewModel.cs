@@ -14,6 +14,15 @@ namespace ZenreVex.RangeResearch
         private Common.NavigationMenuViewModel navigationMenu;
         private Common.ViewModelsPool<RangeReport, RangeReportViewModel> entitiesPool;
 
+        public RangeResearchWindowViewModel()
+        {
+            ReportsTree = Workflow.Get<Common.MultiEntityRootFolder<RangeReport>>();
+            NavigationMenu = new Common.NavigationMenuViewModel("Range research");
+            EntitiesPool = new Common.ViewModelsPool<RangeReport, RangeReportViewModel>(x => new RangeReportViewModel(x));
+            ReportsTree.SelectedEntityChanged += Reports_OnSelectionChanged;
+            Reports_OnSelectionChanged(ReportsTree.SelectedEntity);
+        }
+
         public Common.MultiEntityRootFolder<RangeReport> ReportsTree
         {
             get => this.reportsTree;

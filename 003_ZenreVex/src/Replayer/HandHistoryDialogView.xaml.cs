@@ -7,5 +7,9 @@ namespace ZenreVex.Replayer
     /// </summary>
     public partial class HandHistoryDialogView : UserControl
     {
+        public HandHistoryDialogView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -2,7 +2,7 @@ namespace ZenreVex.Replayer
 {
     using System.Windows;
 
-    using Common;
+    using global::Common;
 
     using ZenreVex.Poker;
 

@@ -622,5 +622,17 @@ namespace ZenreVex.Replayer
         {
             InitializeCommand();
         }
+
+        public ReplayerHandViewModel(Hand hand, string nicknameOnPrefferedSeat) : this()
+        {
+            Hand = hand;
+            NicknameOnPrefferedSeat = nicknameOnPrefferedSeat;
+            TableSize = hand.TableSize;
+            ReplayerProfile = ReplayerProfile.GetProfile(ReplayerProfile.All, hand.Room);
+            if (System.IO.File.Exists(ReplayerProfile.TableImagePath))
+                TableImage = new BitmapImage(new Uri(System.IO.Path.GetFullPath(ReplayerProfile.TableImagePath)));
+            HandStates = ReplayHandStatesHelper.GetStates(hand, nicknameOnPrefferedSeat);
+            SetHandState(HandStates[0], false);
+        }
     }
 }

@@ -17,6 +17,12 @@ namespace ZenreVex.Replayer
     /// </summary>
     public partial class ReplayerSeatView
     {
+        public ReplayerSeatView()
+        {
+            InitializeComponent();
+            Loaded += ReplayerSeatView_Loaded;
+        }
+
         #region Live Update
         public int ChipsAnimationDurationMs = 200;
         public int FoldAnimationDurationMs = 200;

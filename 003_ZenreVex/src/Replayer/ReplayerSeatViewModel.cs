@@ -35,6 +35,15 @@ namespace ZenreVex.Replayer
         public event Action FoldBackAnimated;
         #endregion
 
+        public ReplayerSeatViewModel(ReplayerSeatState state, ReplayerProfile profile, int tableSize, ReplayerHandViewModel parent)
+        {
+            ReplayerProfile = profile;
+            ParentHandViewModel = parent;
+            SetState(state);
+            if (!parent.ReplayerSize.IsEmpty && parent.ReplayerSize.Width > 0)
+                Arrange(parent.ReplayerSize, profile, tableSize);
+        }
+
         public ReplayerHandViewModel ParentHandViewModel { get; set; }
         public ReplayerProfile ReplayerProfile { get; set; }
 

@@ -40,6 +40,21 @@ namespace ZenreVex.Replayer
 
 		public event Action<ReplayerHandViewModel> CurrentHandChanged = delegate { };
 
+		public ReplayerViewModel(List<Hand> hands, Hand hand, string preferedNickname, bool play)
+		{
+			Hands = hands;
+			PreferedNickname = preferedNickname;
+			CurrentHandIndex = hands.IndexOf(hand);
+			showHerosCards = ConfigReplayer.I.ShowHerosCards;
+			showOpponentsCards = ConfigReplayer.I.ShowOpponentsCards;
+			AvailableProfiles = ReplayerProfile.All;
+			CurrentReplayerProfile = ReplayerProfile.GetProfile(AvailableProfiles, hand.Room);
+			CreateCommands();
+			CurrentHand = new ReplayerHandViewModel(hand, preferedNickname);
+			if (play)
+				CurrentHand.PlayCommand.Execute(null);
+		}
+
 		public List<ReplayerProfile> AvailableProfiles
 		{
 			get

@@ -20,6 +20,20 @@ namespace ZenreVex.Replayer
 
 		private double wOffset;
 
+		public ReplayerWindow()
+		{
+			InitializeComponent();
+			DataContextChanged += (s, e) => viewModel = DataContext as ReplayerViewModel;
+			Loaded += ReplayerWindow_Loaded;
+			Closed += ReplayerWindow_Closed;
+		}
+
+		private void ProfilesComboBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+		{
+			if (ProfilesComboBox.SelectedItem is ReplayerProfile profile && viewModel.SwitchProfileCommand.CanExecute(profile))
+				viewModel.SwitchProfileCommand.Execute(profile);
+		}
+
 		private void ReplayerWindow_OnClosed(object sender, EventArgs e)
 		{
 			viewModel?.OnReplayerClosed();

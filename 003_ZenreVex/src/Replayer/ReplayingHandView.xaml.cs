@@ -20,6 +20,10 @@ namespace ZenreVex.Replayer
     /// </summary>
     public partial class ReplayingHandView
     {
+        public ReplayingHandView()
+        {
+            InitializeComponent();
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
@@ -32,6 +36,8 @@ namespace ZenreVex.Replayer
             {
                 ViewModel.StreetCardsAnimated += OnStreetCardsAnimated;
                 ViewModel.StreetCardsBackAnimated += OnStreetCardsBackAnimated;
+                if (ReplayerHandViewRootGrid.ActualWidth > 0)
+                    ViewModel.ReplayerSize = ReplayerHandViewRootGrid.RenderSize;
             }
 
         }
@@ -107,6 +113,8 @@ namespace ZenreVex.Replayer
             // overwritten. The config is saved on every resize event.
             if (ReplayerHandViewRootGrid != null && ReplayerHandViewRootGrid.ActualWidth > 0)
             {
+                if (ViewModel != null)
+                    ViewModel.ReplayerSize = e.NewSize;
                 ConfigReplayer.I.ReplayerWidth = ReplayerHandViewRootGrid.ActualWidth;
                 ConfigReplayer.I.Save();
             }

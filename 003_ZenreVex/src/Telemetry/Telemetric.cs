@@ -5,9 +5,9 @@ namespace ZenreVex.Telemetry
     using System.Globalization;
     using System.Runtime.CompilerServices;
     using System.Windows;
-    using Common.CompositeEvents;
-    using Common.Environment;
-    using Common.Workflow;
+    using global::Common.CompositeEvents;
+    using global::Common.Environment;
+    using static global::Common.Workflow;
     using ZenreVex.Import;
     using ZenreVex.Hud;
     using Microsoft.ApplicationInsights;
@@ -43,7 +43,7 @@ namespace ZenreVex.Telemetry
             Main.Context.Device.Language = CultureInfo.InstalledUICulture.Name;
             Main.Context.Device.OperatingSystem = Environment.OSVersion.VersionString;
             // Written as width then height, e.g. "1920x1080".
-            Main.Context.Device.ScreenResolution = SystemParameters.PrimaryScreenWidth + "x" + SystemParameters.PrimaryScreenHeight;
+            Main.Context.Device.ScreenResolution = ScreenResolution();
 
             SetContextProperty(TeleProperties.FingerPrint, new FingerPrintProvider().GetFingerPrint());
 
@@ -60,6 +60,11 @@ namespace ZenreVex.Telemetry
             // before the constructor gets here.
             TrackedOneTimeEvents = new HashSet<string>();
         }
+
+        // Kept out of the static constructor so that a developer's run, which returns before it,
+        // does not load WPF.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static string ScreenResolution() => SystemParameters.PrimaryScreenWidth + "x" + SystemParameters.PrimaryScreenHeight;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static TelemetryClient SetContextProperty(string property, object value)

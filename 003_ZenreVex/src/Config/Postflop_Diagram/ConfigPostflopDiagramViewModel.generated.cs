@@ -16,6 +16,10 @@ namespace ZenreVex.Config.Postflop_Diagram
     /// </summary>
     public class ConfigPostflopDiagramViewModel : ConfigViewModelBase<ConfigPostflopDiagram>
     {
+        public ConfigPostflopDiagramViewModel(ConfigPostflopDiagram model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
+
         private bool isVertical;
         public bool IsVertical
         {

@@ -8,6 +8,12 @@ namespace ZenreVex.DataView.HandList
     {
         public Hand Hand;
         public Model.FilterGroup Group;
+
+        public HandGrouped(Hand hand, Model.FilterGroup group)
+        {
+            Hand = hand;
+            Group = group;
+        }
     }
 
     public class HandListHelper

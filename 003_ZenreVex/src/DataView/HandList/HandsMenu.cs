@@ -28,6 +28,11 @@ namespace ZenreVex.DataView.HandList
         private Popup Popup => (Popup)GetTemplateChild("PART_Popup");
         private HandListView HandListView => _handListView ?? (_handListView = (HandListView)GetTemplateChild("PART_HandListView"));
 
+        public HandsMenu()
+        {
+            _addedHandsToPopup = new List<long>();
+        }
+
         public Func<IEnumerable<Hand>> GetSourceHands
         {
             get => _getSourceHands;

@@ -102,6 +102,22 @@ namespace ZenreVex.ParseAndProcess.Parsers
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public StringReader(string stroke)
+        {
+            this.Stroke = stroke;
+        }
+
+        public StringReader(string stroke, HandParseResult handParseResult)
+        {
+            this.Stroke = stroke;
+            this.HandParseResult = handParseResult;
+        }
+
+        /// <summary>
+        /// Steps over one character, such as the space after a nickname.
+        /// </summary>
+        public StringReader Skip() => this.Skip(1);
+
         public StringReader ReturnOnStart()
         {
             this.Index = 0;
@@ -445,16 +461,17 @@ namespace ZenreVex.ParseAndProcess.Parsers
             intValue = this.Skip(1).ReadIntFromCurrent(false);
             intValuePart = intValue.Value;
 
-            // A zero part means the fraction began with a zero. One leading zero is counted in
-            // fraction, which adds one decimal place to the divisor below, and the digits after it
-            // are read as the fractional value.
-            if (intValuePart == 0)
+            // A zero part means the fraction began with a zero. Each leading zero is counted in
+            // fraction, which adds one decimal place to the divisor below, and the digits after
+            // them are read as the fractional value.
+            while (intValuePart == 0)
             {
                 fraction++;
-                intValuePart = this.ReadIntFromCurrent(false) ?? 0;
+                intValue = this.HasCurrent && this.Current.IsDigit() ? this.ReadIntFromCurrent(false) : null;
 
-                if (intValuePart == 0)
+                if (intValue == null)
                     return doubleValue;
+                intValuePart = intValue.Value;
             }
 
             // Two worked values: "1.05" reads 1, then the zero-only "0" gives 0, so fraction

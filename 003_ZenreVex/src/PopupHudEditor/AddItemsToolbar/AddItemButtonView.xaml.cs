@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
-using ZenreVex.Common.UI;
 using ZenreVex.Model;
 using ZenreVex.Config;
 using ZenreVex.Poker;
@@ -154,7 +153,7 @@ namespace ZenreVex.PopupHudEditor.AddItemsToolbar
 					new PreflopDiagramOptions
 					{
 						SizeId = ConfigPreflopDiagram.I.LastCreatedDiagramSizeId
-					}, UndoRedoManager.HasRedoOperations), UndoRedoManager);
+					}, UndoRedoManager), UndoRedoManager);
 
             return itemViewModel;
         }
@@ -188,7 +187,7 @@ namespace ZenreVex.PopupHudEditor.AddItemsToolbar
         {
             // Reads from a new config instance rather than the shared one, then hands out a
             // protobuf clone so the dropped item never shares state with the stored template.
-            var lastPostflopDiagramInfo = new ConfigPopupHudEditor().LastPostflopDiagramInfo;
+            var lastPostflopDiagramInfo = ConfigPopupHudEditor.I.LastPostflopDiagramInfo;
             return lastPostflopDiagramInfo.CloneByProto();
         }
         public AddPostflopDiagramButtonViewModel(Func<UndoRedoManager> getUndoRedoManager) : base(getUndoRedoManager)

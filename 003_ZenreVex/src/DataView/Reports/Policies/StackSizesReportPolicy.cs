@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZenreVex.Common;
+using Range = ZenreVex.Common.Range;
 using ZenreVex.DataModel;
 
 namespace ZenreVex.DataView.Reports.Policies

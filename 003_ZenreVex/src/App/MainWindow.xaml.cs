@@ -1,0 +1,12 @@
+using MaterialDalronexDesign;
+
+namespace ZenreVex.App
+{
+    public partial class MainWindow : MaterialWindow
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

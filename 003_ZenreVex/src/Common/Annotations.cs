@@ -1,0 +1,4 @@
+// Code-analysis hints; Model files import this namespace.
+namespace ZenreVex.Common.Annotations
+{
+}

@@ -1,0 +1,9 @@
+namespace ZenreVex.DataView
+{
+    public interface IReportRowTitleConverter
+    {
+        string Convert(object rowTitle);
+
+        bool CanConvert(object rowTitle);
+    }
+}

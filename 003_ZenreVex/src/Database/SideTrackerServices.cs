@@ -1,0 +1,93 @@
+using System;
+using System.Globalization;
+using Common;
+using Npgsql;
+
+namespace ZenreVex.Database
+{
+    public abstract partial class SideTrackerServiceBase
+    {
+        protected SideTrackerServiceBase(string databaseName, ServerConnection serverConnection)
+        {
+            DatabaseName = databaseName;
+            ServerConnection = serverConnection;
+        }
+
+        protected static string ToSqlTimestamp(DateTime date) => date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// A database of one of the trackers that keep one table of hand histories with an id and a date per hand.
+    /// </summary>
+    public abstract class SingleTableSideTrackerService : SideTrackerServiceBase
+    {
+        protected SingleTableSideTrackerService(string databaseName, ServerConnection serverConnection) : base(databaseName, serverConnection)
+        {
+        }
+
+        protected abstract string HandsTable { get; }
+        protected abstract string IdColumn { get; }
+        protected abstract string HhColumn { get; }
+        protected abstract string DateColumn { get; }
+
+        public override int GetLastHandIdInDatabase() => $"select max({IdColumn}) from {HandsTable}".ExecuteInt(GetConnection());
+
+        protected override string GetNewHandsQuery(int lastImportedHandId, int lastHandIdInDatabase) =>
+            $"select {HhColumn} from {HandsTable} where {IdColumn} > {lastImportedHandId} and {IdColumn} <= {lastHandIdInDatabase} order by {IdColumn}";
+
+        protected override string GetAllHandsQuery() => $"select {HhColumn} from {HandsTable} order by {IdColumn}";
+
+        protected override string GetAllHandsQuery(DateTime minDatePlayed) =>
+            $"select {HhColumn} from {HandsTable} where {DateColumn} >= timestamp '{ToSqlTimestamp(minDatePlayed)}' order by {IdColumn}";
+    }
+
+    /// <summary>
+    /// Hold'em Manager 2: hand histories in the handhistories table.
+    /// </summary>
+    public class HM2Service : SingleTableSideTrackerService
+    {
+        public HM2Service(string databaseName, ServerConnection serverConnection) : base(databaseName, serverConnection) { }
+        public override string UniqueTable => "handhistories";
+        protected override string HandsTable => "handhistories";
+        protected override string IdColumn => "pokerhand_id";
+        protected override string HhColumn => "handhistory";
+        protected override string DateColumn => "handtimestamp";
+    }
+
+    /// <summary>
+    /// Hold'em Manager 1: hand histories in the pokerhands table.
+    /// </summary>
+    public class HM1Service : SingleTableSideTrackerService
+    {
+        public HM1Service(string databaseName, ServerConnection serverConnection) : base(databaseName, serverConnection) { }
+        public override string UniqueTable => "pokerhands";
+        protected override string HandsTable => "pokerhands";
+        protected override string IdColumn => "pokerhand_id";
+        protected override string HhColumn => "handhistory";
+        protected override string DateColumn => "handtimestamp";
+    }
+
+    /// <summary>
+    /// This program's current database format.
+    /// </summary>
+    public class H2N3Service : SingleTableSideTrackerService
+    {
+        public H2N3Service(string databaseName, ServerConnection serverConnection) : base(databaseName, serverConnection) { }
+        public override string UniqueTable => "player_pdi";
+        protected override string HandsTable => "handhistory";
+        protected override string IdColumn => "hh_id";
+        protected override string HhColumn => "hh";
+        protected override string DateColumn => "date_played";
+    }
+
+    /// <summary>
+    /// This program's older format: the same handhistory table, without the player_pdi statistics of the current one.
+    /// </summary>
+    public class H2N2Service : H2N3Service, ISideTrackerService
+    {
+        public H2N2Service(string databaseName, ServerConnection serverConnection) : base(databaseName, serverConnection) { }
+        public override string UniqueTable => "handhistory";
+
+        public new bool VerifyDatabaseType(NpgsqlConnection conn) => base.VerifyDatabaseType(conn) && !PgDatabaseHelper.TableExists("player_pdi", conn);
+    }
+}

@@ -1,0 +1,67 @@
+using Common;
+using ZenreVex.DataModel;
+using ZenreVex.Database;
+using ZenreVex.ParseAndProcess;
+using ZenreVex.Poker;
+
+namespace ZenreVex.Import
+{
+    /// <summary>
+    /// Adds hands to the statistics of their players, held in one thread's PsdCache until it is flushed.
+    /// </summary>
+    public class BuildStatsHelper
+    {
+        public PsdCache PsdCache { get; }
+        public IUnbuiltHandsProvider UnbuiltHandsProvider { get; }
+        public int HandsBuiltCount;
+        public int MaxImportedHandId;
+
+        public BuildStatsHelper(PsdCache psdCache, IUnbuiltHandsProvider unbuiltHandsProvider)
+        {
+            PsdCache = psdCache;
+            UnbuiltHandsProvider = unbuiltHandsProvider;
+        }
+
+        /// <param name="isAutoImport">marks the players' statistics as changed by auto import, to be flushed by PsdCache.FlushChangedByAutoImport</param>
+        /// <param name="countHandsCount">also counts the hand in the built-hands key at once (a single hand outside a build)</param>
+        public void HandleHand(Hand hand, bool isAutoImport, bool countHandsCount)
+        {
+            if (hand.IdInDatabase > MaxImportedHandId)
+                MaxImportedHandId = hand.IdInDatabase;
+
+            if (hand.IsTourney)
+                Workflow.Get<TournamentInfoRepository>().AddHand(hand);
+
+            var baseStatsRepository = Workflow.Get<PlayersBaseStatsRepository>();
+            foreach (var player in hand.Players)
+            {
+                var psd = PsdCache.GetItem(player.Nickname.ToNicknameRoom(hand.Room));
+                lock (psd)
+                {
+                    psd.TotalHandsCount++;
+                    psd.GetGameTypeDateOrCreate(hand.GameTypeOption.Id).HandsCount++;
+                    var summary = PlayerWinningsSummary.FromPlayerInHand(player, hand);
+                    if (hand.IsTourney)
+                    {
+                        psd.WinnningsSummary.TournamentsWinData.Add(summary.TournamentsWinData);
+                        psd.TournamentSummaries.UpdateHandsCountAndDates(hand);
+                        var info = player.TournamentInfo;
+                        if (info.RebuysCount > 0)
+                            psd.TournamentSummaries.IncrementRebuys(hand.TournamentInfo.TournamentId, info.RebuysCount);
+                        if (info.LeftTournament)
+                            psd.TournamentSummaries.UpdateSummary(hand.TournamentInfo.TournamentId, info.Prize, info.Place, info.Bounty);
+                    }
+                    else
+                        psd.WinnningsSummary.CashWinData.Add(summary.CashWinData);
+
+                    psd.Add(ReportHandData.FromHand(hand, player, hand.IdInDatabase, baseStatsRepository));
+                    if (isAutoImport)
+                        psd.IsChangedByAutoImport = true;
+                }
+            }
+
+            if (countHandsCount)
+                DatabaseService.IncrementValue(DatabaseService.BuiltHandsCountKey, 1);
+        }
+    }
+}

@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+using System.Linq;
+using ZenreVex;
+using ZenreVex.Common;
+using ZenreVex.Common.SearchDialog;
+using ZenreVex.Common.UndoRedo.Zenmenia;
+using ZenreVex.Config;
+using ZenreVex.Poker;
+using Xunit;
+using Range = ZenreVex.Common.Range;
+
+namespace Tests.ZenreVexCommon
+{
+    public class RangeTests
+    {
+        [Fact]
+        public void ParseContainsAndIntersect()
+        {
+            var range = Range.Parse("[1,5]");
+            Assert.Equal(new Range(1, 5), range);
+            Assert.True(range.Contains(5));
+            Assert.False(range.Contains(5.1));
+            Assert.True(range.Contains(5.1, 0.2));
+            Assert.True(range.Intersect(new Range(5, 9)));
+            Assert.False(range.Overlaps(new Range(0, 4)));
+            Assert.Equal("[1; ∞]", new Range(1, double.PositiveInfinity).ToString());
+            Assert.ThrowsAny<System.Exception>(() => Range.Parse("[1;5]"));
+        }
+
+        [Fact]
+        public void IntervalRules()
+        {
+            Assert.True(5.IsInRange(1, 5));
+            Assert.True(5.IsInRangeUknownOrder(9, 1));
+            Assert.True(IntervalExtensions.IsRangesIntersect(1, 5, 5, 9));
+            Assert.False(IntervalExtensions.IsRangesOverlapped(1, 5, 5, 9));
+        }
+    }
+
+    public class CurrencyTests
+    {
+        [Fact]
+        public void ConvertsThroughDollars()
+        {
+            ConfigCurrencies.I.EuroToUsdRatio = 1.1;
+            ConfigCurrencies.I.PountToUsdRatio = 1.25;
+            Assert.Equal(100, 110.0.DollarTo(Currencies.Euro), 6);
+            Assert.Equal(88, 100.0.ConvertCurrencies(Currencies.Euro, Currencies.Pound), 6);
+            Assert.Equal(0, 100.0.ConvertCurrencies(Currencies.Chips, Currencies.Dollar));
+            Assert.Throws<System.InvalidOperationException>(() => "USD".ReadCurrency());
+        }
+    }
+
+    public class UndoRedoTests
+    {
+        class Counter { public int Value; }
+
+        static void Add(UndoRedoManager manager, Counter counter, int delta)
+        {
+            counter.Value += delta;
+            manager.Push(x => Add(manager, x, -delta), counter, "Add");
+        }
+
+        [Fact]
+        public void TransactionUndoesAsOneStepAndRedoes()
+        {
+            var manager = new UndoRedoManager();
+            var counter = new Counter();
+            using (new UndoTransaction(manager, "two"))
+            {
+                Add(manager, counter, 1);
+                Add(manager, counter, 2);
+            }
+            Add(manager, counter, 10);
+
+            manager.Undo();
+            Assert.Equal(3, counter.Value);
+            manager.Undo();
+            Assert.Equal(0, counter.Value);
+            Assert.False(manager.HasUndoOperations);
+
+            manager.Redo();
+            Assert.Equal(3, counter.Value);
+            Assert.True(manager.HasRedoOperations);
+            Add(manager, counter, 5);
+            Assert.False(manager.HasRedoOperations);
+        }
+    }
+
+    public class SearchTests
+    {
+        class Item : ISearchableItem
+        {
+            public string SearchableText { get; set; }
+            public bool HitsSearchCriteria { get; set; }
+            public int SearchPriority { get; set; }
+        }
+
+        class Provider : ISearchableItemsProvider
+        {
+            public List<Item> Items;
+            public IEnumerable<ISearchableItem> GetSearchableItems() => Items;
+        }
+
+        [Fact]
+        public void EveryWordMustHitAndWordStartsRankFirst()
+        {
+            var provider = new Provider { Items = new List<Item> { new Item { SearchableText = "steal river bet" }, new Item { SearchableText = "3bet steal" }, new Item { SearchableText = "fold to steal" } } };
+            var results = new SearchController(provider, new SearchHitPolicyWordByWord(), null, 0).Search("BET st");
+
+            Assert.Equal(new[] { "steal river bet", "3bet steal" }, results.Cast<Item>().Select(x => x.SearchableText));
+            Assert.False(provider.Items[2].HitsSearchCriteria);
+        }
+    }
+
+    public class ResourcesAndLicenceTests
+    {
+        [Fact]
+        public void ResourceClassReadsItsResx() => Assert.Equal("Search...", ZenreVex.Properties.Common.SearchDotted);
+
+        [Fact]
+        public void LicenceGateIsClosedWithoutAnActiveAnswer()
+        {
+            ZenreVex.LicenseProvider.TrialInfoAnswer = null;
+            ZenreVex.LicenseProvider.LicenseInfoAnswer = null;
+            Assert.False(ar.bnr.vgu(1616));
+        }
+    }
+}
+
+namespace Tests.ZenreVexCommon
+{
+    public class LogSessionsTests
+    {
+        [Fact]
+        public void TableSessionsAreCachedPerNameUntilRemoved()
+        {
+            // Dev mode keeps telemetry off, so nothing leaves the machine.
+            System.Environment.SetEnvironmentVariable("DEV_MODE", "1");
+            var nullTable = LogSessions.GetSession((string)null);
+            Assert.Equal("Null TableNameMask", nullTable.Name);
+            Assert.Same(nullTable, LogSessions.GetSession((string)null));
+
+            var table = LogSessions.GetSession("Table 5");
+            Assert.Same(table, LogSessions.GetSession("Table 5"));
+            LogSessions.RemoveSession(table);
+            Assert.NotSame(table, LogSessions.GetSession("Table 5"));
+        }
+
+        [Fact]
+        public void UniqueErrorIsLoggedOncePerTitle()
+        {
+            var file = System.IO.Path.GetTempFileName();
+            var si = new Gurock.SmartInspect.SmartInspect("test") { Connections = $"file(filename=\"{file}\")", Enabled = true };
+            var session = new SessionAdvanced(si, "unique", null);
+            session.LogErrorUnqiue("same", null);
+            session.LogErrorUnqiue("same", null);
+            session.LogErrorUnqiue("other", null);
+            Assert.Equal(2, System.IO.File.ReadAllLines(file).Length);
+            System.IO.File.Delete(file);
+        }
+    }
+}
