@@ -23,7 +23,7 @@ namespace ClientServerCommon
         {
             using (var aes = Aes.Create())
             {
-                aes.Key = key;
+                aes.Key = key ?? throw new CryptographicException("No key is configured.");
                 return aes.EncryptCbc(data, iv);
             }
         }
@@ -32,7 +32,7 @@ namespace ClientServerCommon
         {
             using (var aes = Aes.Create())
             {
-                aes.Key = key;
+                aes.Key = key ?? throw new CryptographicException("No key is configured.");
                 return aes.DecryptCbc(data, iv);
             }
         }

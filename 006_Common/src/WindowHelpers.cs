@@ -120,7 +120,11 @@ namespace Common
 
     public static class ConfigHelper
     {
-        /// <summary>True when the environment variable Debug_LogDebugMessages is "1" or "true": objects are then logged field by field.</summary>
-        public static readonly bool Debug_LogDebugMessages = System.Environment.GetEnvironmentVariable("Debug_LogDebugMessages") is string v && (v == "1" || v.ToLowerInvariant() == "true");
+        /// <summary>Debug builds log objects field by field.</summary>
+#if DEBUG
+        public static readonly bool Debug_LogDebugMessages = true;
+#else
+        public static readonly bool Debug_LogDebugMessages = false;
+#endif
     }
 }

@@ -11,6 +11,7 @@ using ZenreVex.Poker;
 
 namespace Tests.DataView
 {
+    [Collection("CurrentDirectory")]
     public class DataViewTests
     {
         static ReportHandData Hand(DateTime date, int amountWon, Positions position = Positions.BTN, int tableSize = 6, Rooms room = Rooms.PokerStars)

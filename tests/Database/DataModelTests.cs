@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Xunit;
+using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
 
@@ -33,6 +37,53 @@ namespace Tests.Database
             Assert.Equal(1.0, data.Roi, 6);
             Assert.Equal(30, data.NetWon, 6);
             Assert.Equal(3, data.CompletedTournamentsCount);
+        }
+
+        [Fact]
+        public void MergingStatDataPoolsTheActionProfitMeanAndDeviation()
+        {
+            var a = new StatData { Cases = 2, Opportunities = 4, ActionProfitAverage = 10 };
+
+            a.AddData(new StatData { Cases = 3, Opportunities = 5, ActionProfitAverage = 20 });
+
+            Assert.Equal((5, 9), (a.Cases, a.Opportunities));
+            Assert.Equal(16, a.ActionProfitAverage, 4);
+            Assert.Equal(System.Math.Sqrt(24), a.ActionProfitDispersion, 4);
+        }
+
+        [Fact]
+        public void MergingTournamentDataWeightsRoiByTournamentsAndCountsFreerolls()
+        {
+            var a = new TournamentsWinData { HandsCount = 10 };
+            a.OnFinishedTournament(15, 10);
+            a.OnFinishedTournament(15, 10);
+            var b = new TournamentsWinData { HandsCount = 5 };
+            b.OnFinishedTournament(30, 10);
+            var freeroll = new TournamentsWinData();
+            freeroll.OnFinishedTournament(100, 0);
+
+            a.Add(b);
+            a.Add(freeroll);
+
+            Assert.Equal(1.0, a.Roi, 6);
+            Assert.Equal((4, 15), (a.CompletedTournamentsCount, a.HandsCount));
+            Assert.Equal(30, a.NetWon, 6);
+        }
+
+        [Fact]
+        public void PdiMapReadsBackTheStatsOfTheAskedGameTypeAndFilters()
+        {
+            var psd = new PlayersStatisticsData();
+            psd.GameTypeDatas[5] = new GameTypeStatData { FiltersData = new Dictionary<ushort, StatData> { [9] = new StatData { Cases = 1, Opportunities = 2 }, [3] = new StatData { Cases = 4, Opportunities = 7, WonHandCases = 1 } } };
+            psd.GameTypeDatas[6] = new GameTypeStatData { FiltersData = new Dictionary<ushort, StatData> { [3] = new StatData { Cases = 8 } } };
+            var bytes = PsdStatMapHelper.GetMapBytes(psd);
+
+            var map = PsdStatMapHelper.ReadMap(new MemoryStream(bytes), 5, new List<ushort> { 3, 4, 9 });
+
+            Assert.Equal(new ushort[] { 3, 9 }, map.Keys.OrderBy(x => x));
+            Assert.Equal((4, 7, 1), (map[3].Cases, map[3].Opportunities, map[3].WonHandCases));
+            Assert.Equal(8, PsdStatMapHelper.ReadMap(new MemoryStream(bytes), 6, new List<ushort> { 3 })[3].Cases);
+            Assert.Null(PsdStatMapHelper.ReadMap(new MemoryStream(bytes), 7, new List<ushort> { 3 }));
         }
     }
 }

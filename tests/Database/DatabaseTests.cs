@@ -6,6 +6,7 @@ using System.Threading;
 using Common;
 using Npgsql;
 using Xunit;
+using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.Import;
 using ZenreVex.ParseAndProcess;
@@ -94,7 +95,7 @@ namespace Tests.Database
             Assert.Equal(0, ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, new LightImportObserver(), DateTime.MinValue));
         }
 
-        [Fact(Skip = "fails: being fixed")]
+        [Fact]
         public void BuildStatsThenClearStatistics()
         {
             var file = Path.Combine(folder, "stars.txt");
@@ -116,7 +117,7 @@ namespace Tests.Database
             Assert.Equal(2, provider.GetUnbuiltHandsCount());
         }
 
-        [Fact(Skip = "fails: being fixed")]
+        [Fact]
         public void AutoImportStoresBuildsAndAnnouncesEachNewHandOnce()
         {
             var announced = 0;
@@ -131,7 +132,7 @@ namespace Tests.Database
             Assert.False(Workflow.Get<IUnbuiltHandsProvider>().HasUnbuiltHands());
         }
 
-        [Fact(Skip = "fails: being fixed")]
+        [Fact]
         public void ExportWritesStoredHandsIntoFilesThatImportBack()
         {
             var file = Path.Combine(folder, "stars.txt");
@@ -145,6 +146,29 @@ namespace Tests.Database
             Assert.Equal(2, exported);
             var files = Directory.GetFiles(exportFolder);
             Assert.Equal(2, files.SelectMany(HandsFromFilesProvider.GetHandsFromFile).Count());
+        }
+
+        [Fact]
+        public void AutoImportWorkerImportsAFileWrittenAfterStart()
+        {
+            var players = new PlayersRepository();
+            players.Load();
+            Workflow.RegisterInstance(players);
+            ConfigAutoImport.I.AutoImportFolders = new() { folder };
+            var worker = new AutoImportWorker();
+            worker.Start();
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "stars.txt"), StarsHand(5001));
+                for (var i = 0; i < 100 && db.Count("handhistory") == 0; i++)
+                    Thread.Sleep(100);
+                Assert.Equal(1, db.Count("handhistory"));
+            }
+            finally
+            {
+                worker.Stop();
+                ConfigAutoImport.I.AutoImportFolders = new();
+            }
         }
 
         [Fact]

@@ -53,6 +53,22 @@ namespace Tests.FilterCheck
             Assert.Equal(new[] { "jjrunner", "zestor311" }, nicknames.OrderBy(x => x, StringComparer.Ordinal));
         }
 
+        [Fact]
+        public void HandStrengthGroupsBecomeAnExpressionWithAndOrNot()
+        {
+            HandStrengthCardCell Cell(HandValues river, HandValues flop = 0) => new HandStrengthCardCell { RiverHandValueMask = river, FlopHandValueMask = flop };
+            HandStrengthCardOperator Op(HandStrengthOperators op) => new HandStrengthCardOperator { Operator = op };
+            var filter = new Filter();
+            filter.HandStregth.Card = new HandStrengthCard { Items = {
+                new HandStrengthCard { Items = { Cell(HandValues.FlushMade), Op(HandStrengthOperators.Or), Cell(HandValues.FullHouseOrQuads) } },
+                Op(HandStrengthOperators.And), Op(HandStrengthOperators.Not), Cell(0, HandValues.StraightMade) } };
+
+            var proxy = new FilterCheckProxyConverter().Convert(filter);
+
+            Assert.Equal("(K0K || K1K) && !K2K", proxy.HandStrengthProxy.Exression);
+            Assert.Equal(new[] { "zestor311" }, new HandAnalyzer(StarsHand(), null).CheckCases(proxy));
+        }
+
         private class Observer : IFilterCheckObserver
         {
             public readonly List<string> Cases = new List<string>(), Opps = new List<string>();

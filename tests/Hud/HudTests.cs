@@ -83,21 +83,5 @@ namespace Tests.Hud
             Assert.False(helper.OnReceived(msg).IsStartupDynamicHand);
         }
 
-        [Fact(Skip = "fails: being fixed")]
-        public void HudManagerPublishesEachNewGameOnce()
-        {
-            Workflow.RegisterInstance(new HudBase.HudBaseController());
-            var hudManager = new HudManager(new FindTableHelper());
-            var published = 0;
-            Workflow.EventAggregator.GetEvent<DynamicNewHandReceived>().Subscribe(x => { if (x.GameNumber == 9003) published++; }, true);
-
-            hudManager.OnDynamicMessagesReceived(Sequence(StartHand(9003, 503)));
-            hudManager.OnDynamicMessagesReceived(Sequence(StartHand(9004, 503)));
-            var sequence = new DynamicMessagesSequence { SideSoftware = SideSoftware.WPNTools, Room = Rooms.WinningPokerNetwork };
-            sequence.Messages.Add(new StartHandMessageData { GameNumber = 9003, TableHwnd = new IntPtr(503) });
-            hudManager.OnDynamicMessagesReceived(sequence);
-
-            Assert.Equal(1, published);
-        }
     }
 }

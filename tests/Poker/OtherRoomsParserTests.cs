@@ -69,14 +69,16 @@ Game ended at: 2015/01/01 12:01:00";
         private static HandParseResult Parse(string hh) => new ParseHelper().Parse(hh, hh.GetStrokes());
 
         [Theory]
-        [InlineData(Pacific, Rooms.Pacific, 1234567890L, "carol", 0.02)]
-        [InlineData(Party, Rooms.PartyPoker, 17436160L, "carol", 0.05)]
-        [InlineData(Wpn, Rooms.WinningPokerNetwork, 123456789L, "carol", 0.10)]
-        public void EachRoomIsReadIntoTheModel(string hh, Rooms room, long gameNumber, string hero, double bb)
+        [InlineData(Pacific, Rooms.Pacific, 1234567890L, "carol", 0.01, 0.02, 1.80, 0.12, 0)]
+        [InlineData(Party, Rooms.PartyPoker, 17436160L, "carol", 0.02, 0.05, 4.50, 0.50, 0)]
+        [InlineData(Wpn, Rooms.WinningPokerNetwork, 123456789L, "carol", 0.05, 0.10, 10, 0.57, 0.03)]
+        public void EachRoomIsReadIntoTheModel(string hh, Rooms room, long gameNumber, string hero, double sb, double bb, double stack, double won, double rake)
         {
             var r = Parse(hh);
 
-            Assert.Equal((room, gameNumber, hero, bb), (r.Room, r.GameNumber, r.HeroName, r.BBAmount.Value));
+            Assert.Equal((room, gameNumber, hero, sb, bb), (r.Room, r.GameNumber, r.HeroName, r.SBAmount.Value, r.BBAmount.Value));
+            Assert.Equal((1, 5), (r.PlayersParseData[0].SeatNmb, r.PlayersParseData[1].SeatNmb));
+            Assert.Equal((stack, won, rake), (r.PlayersParseData[1].Stacksize, r.PlayersParseData[1].PotWonAtSd, r.Rake ?? 0));
             Assert.Equal(new[] { "alice", "carol" }, r.PlayersParseData.Select(x => x.Nickname));
             Assert.Equal(new[] { 2, 2 }, r.StreetsParseData.Select(x => x.Actions.Count));
             Assert.Equal(ActionTypes.Raise, r.StreetsParseData[0].Actions[0].Type);

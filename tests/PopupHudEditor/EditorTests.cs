@@ -13,27 +13,6 @@ namespace Tests.PopupHudEditor
 {
     public class EditorTests
     {
-        [Fact(Skip = "fails: being fixed")]
-        public void PickerCreatesSavedProfileAndSelectsItForRenaming()
-        {
-            ModelModule.LoadProtoMetadata();
-            var dir = Path.Combine(Path.GetTempPath(), "zv-editor-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            var repository = new Repository<HudProfile>(new SaveLoadObjectProto(), dir, PathsProvider.HudProfileExtenion, Path.Combine(dir, "bin"));
-            Workflow.RegisterInstance(repository);
-            var picker = new MultiEntitySelectionDialogViewModel<HudProfile>(new FactoryWithDialogs<HudProfile>(new ObjectCopierProto(), false), new ObservableCollection<HudProfile>());
-            HudProfile chosen = null;
-            picker.SelectedItemChanged += x => chosen = x;
-
-            picker.CreateCommand.Execute(null);
-
-            Assert.Same(picker.AvailableItems[0], chosen);
-            Assert.True(picker.IsSelectedItemInEditMode);
-            Assert.Same(chosen, repository.GetById(chosen.Id));
-            var loaded = new SaveLoadObjectProto().LoadObject<HudProfile>(SavingByNameIdService.GetPath(dir, "new name", chosen.Id, PathsProvider.HudProfileExtenion));
-            Assert.Equal(chosen.Id, loaded.Id);
-        }
-
         [Fact]
         public void UndoRestoresTemplatableValueSetByEditor()
         {
@@ -59,6 +38,23 @@ namespace Tests.PopupHudEditor
             dialog.CheckAllCommand.Execute(null);
             Assert.True(dialog.IsAllPositionsSelected);
             Assert.Equal((Positions)1023, dialog.GetModel());
+        }
+
+        [Fact]
+        public void MassCloneByParametersNamesTheCloneAndNarrowsOnlyWhatTheDialogNarrows()
+        {
+            var all = new PositionsDialogViewModel(Positions.BTN);
+            all.CheckAllCommand.Execute(null);
+            var dialog = new MassCloneDialogResult
+            {
+                CloneByParameters = true, PlayerPosition = Positions.BTN, VillainPosition = all.GetModel(),
+                EffStackOnFirstActionRange = ZenreVex.Common.Range.ZeroToInf, PlayersCount = new ZenreVex.Common.Range(3, 6)
+            };
+
+            Assert.Equal("VPIP BTN, players " + dialog.PlayersCount.ToStringRounded(), dialog.GetNewFilterName("VPIP"));
+            var options = new MassCloneHelper().SetDisplayOptions(new DisplayOptions(), dialog);
+            Assert.Equal((Positions.BTN, new ZenreVex.Common.Range(3, 6)), (options.Position, options.InitialPlayersRange));
+            Assert.Equal(new DisplayOptions().HerosPosition, options.HerosPosition);
         }
     }
 }

@@ -40,12 +40,15 @@ alice: shows [Qs Qc] (a pair of Queens)
 bob collected $101 from pot
 *** SUMMARY ***
 Total pot $101 | Rake $0 
-Board [2c 7d 9h Ts Kd]";
+Board [2c 7d 9h Ts Kd]
+Seat 1: alice (button) showed [Qs Qc] and lost with a pair of Queens
+Seat 2: bob (small blind) showed [Ah Ad] and won ($101) with a pair of Aces
+Seat 3: carol (big blind) folded before Flop";
 
         private static Hand Process(string hh) =>
             new Hand(new ParseHelper().Parse(hh, hh.GetStrokes()), false, false) { GameTypeOption = new GameTypeOption() }.Process(new RegHelper_EveryoneFish());
 
-        [Fact(Skip = "fails: being fixed")]
+        [Fact]
         public void GetStatesReplaysAllinToShowdown()
         {
             var states = ReplayHandStatesHelper.GetStates(Process(AllinHand), null);
@@ -76,7 +79,7 @@ Board [2c 7d 9h Ts Kd]";
             Assert.True(end.GetSeatState("alice").IsCardsVisible && end.GetSeatState("bob").IsCardsVisible);
         }
 
-        [Fact(Skip = "fails: being fixed")]
+        [Fact]
         public void PastedHandHistoryIsReplayed()
         {
             bool success = false;
@@ -102,11 +105,13 @@ Board [2c 7d 9h Ts Kd]";
         {
             "insert into players(room_id, nickname, vpip_cases, pfr_cases, vpip_opps, hands) values(:room, :nick, :vpip, :pfr, 100, 100)".ExecuteNonQuery(
                 new NpgsqlParameter("room", (object)(int)Rooms.PokerStars), new NpgsqlParameter("nick", nickname), new NpgsqlParameter("vpip", vpip), new NpgsqlParameter("pfr", pfr));
-            "insert into player_pdi(nickname, room_id, winnings_summary, hands_count) values(:nick, :room, :ws, 100)".ExecuteNonQuery(
-                new NpgsqlParameter("nick", nickname), new NpgsqlParameter("room", (object)(int)Rooms.PokerStars), new NpgsqlParameter("ws", ProtoHelper.SerializeToBytes(new PlayerWinningsSummary())));
+            "insert into player_pdi(nickname, room_id, psd, winnings_summary, hands_count) values(:nick, :room, :psd, :ws, 100)".ExecuteNonQuery(
+                new NpgsqlParameter("nick", nickname), new NpgsqlParameter("room", (object)(int)Rooms.PokerStars),
+                new NpgsqlParameter("psd", ProtoHelper.SerializeToBytes(new PlayersStatisticsData { Player = nickname.ToNicknameRoom(Rooms.PokerStars) })),
+                new NpgsqlParameter("ws", ProtoHelper.SerializeToBytes(new PlayerWinningsSummary())));
         }
 
-        [Fact(Skip = "fails: being fixed")]
+        [Fact]
         public void ReportSelectsPlayersInRangesAndIsSavedAndLoaded()
         {
             AddPlayer("alice", 30, 20);

@@ -56,6 +56,7 @@ namespace Tests.Start
             Assert.False(panel.IsSubscriptionPurchasedOnce);
             Assert.Equal("NL25", panel.NLMaxLimitString);
             Assert.False(ZenreVex.LicenseProvider.IsPackPurchased("pack1"));
+            Assert.False(ar.bnr.vgu(1616));
         }
 
         [Fact(Timeout = 60000)]

@@ -113,18 +113,10 @@ namespace Tests.ZenreVexCommon
         }
     }
 
-    public class ResourcesAndLicenceTests
+    public class ResourcesTests
     {
         [Fact]
         public void ResourceClassReadsItsResx() => Assert.Equal("Search...", ZenreVex.Properties.Common.SearchDotted);
-
-        [Fact]
-        public void LicenceGateIsClosedWithoutAnActiveAnswer()
-        {
-            ZenreVex.LicenseProvider.TrialInfoAnswer = null;
-            ZenreVex.LicenseProvider.LicenseInfoAnswer = null;
-            Assert.False(ar.bnr.vgu(1616));
-        }
     }
 }
 
@@ -158,6 +150,54 @@ namespace Tests.ZenreVexCommon
             session.LogErrorUnqiue("other", null);
             Assert.Equal(2, System.IO.File.ReadAllLines(file).Length);
             System.IO.File.Delete(file);
+        }
+    }
+}
+
+namespace Tests.ZenreVexCommon
+{
+    public class EntityTests
+    {
+        [Fact]
+        public void RecentChoicesPutTheNewestFirstWithoutDuplicates()
+        {
+            var config = new ConfigPlayerDialog();
+            for (var id = 1; id <= 6; id++)
+                config.OnAliasSelected(id);
+            config.OnAliasSelected(4);
+            Assert.Equal(new[] { 4, 6, 5, 3, 2 }, config.LastSelectedAliasIds);
+
+            var player = new NicknameRoom { Nickname = "hero", Room = Rooms.PokerStars };
+            Assert.True(config.OnPlayerSelected(new NicknameRoom { Nickname = "villain", Room = Rooms.PokerStars }));
+            Assert.True(config.OnPlayerSelected(player));
+            Assert.False(config.OnPlayerSelected(player));
+            Assert.Equal(2, config.LastSelectedPlayers.Count);
+        }
+
+        [Fact]
+        public void CloneNameTakesTheLowestFreeNumber()
+        {
+            var repository = new Repository<ZenreVex.Model.PlayerAlias>();
+            global::Common.Workflow.RegisterInstance(repository);
+            repository.AddObject(new ZenreVex.Model.PlayerAlias { Id = 1, Name = "Base" });
+            repository.AddObject(new ZenreVex.Model.PlayerAlias { Id = 2, Name = "Base1" });
+            Assert.Equal("Base2", repository.GetById(1).CreateCloneName());
+        }
+
+        [Fact]
+        public void ClosedLicenceGateLeavesNewAliasesUnsaved()
+        {
+            // No licence answer here, or the stand-in's inactive one (StartTests): the gate is closed.
+            var dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "zv-alias-" + System.Guid.NewGuid().ToString("N"));
+            var repository = new Repository<ZenreVex.Model.PlayerAlias>(new global::Common.SaveLoadObjectProto(), dir, PathsProvider.GetExtension<ZenreVex.Model.PlayerAlias>(), dir);
+            global::Common.Workflow.RegisterInstance(repository);
+            var aliases = new ConfigPlayerAliasesViewModel();
+
+            aliases.Aliases.Add(new PlayerAliasViewModel(new ZenreVex.Model.PlayerAlias { Id = 3, Name = "a", Players = new List<NicknameRoom>() }) { IsDirty = true });
+            aliases.Save();
+
+            Assert.Empty(repository.ListObjects);
+            Assert.False(System.IO.Directory.Exists(dir));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Common;
+using ProtoBuf;
 using ZenreVex.Common;
 using ZenreVex.Model;
 
@@ -9,11 +10,10 @@ namespace ZenreVex
     /// <summary>Key material of locked pack files (as written by LockConfig) and the packs the user's entities come from.</summary>
     public static class PacksProvider
     {
-        // placeholder key material
-        public static readonly byte[] Key = new byte[16];
-        public static readonly byte[] IV = new byte[16];
-        public static readonly byte[] KeyObsolete = new byte[16];
-        public static readonly byte[] IVObsolete = new byte[16];
+        public static byte[] Key => ConfigPacks.I.Key;
+        public static byte[] IV => ConfigPacks.I.IV;
+        public static byte[] KeyObsolete => ConfigPacks.I.KeyObsolete;
+        public static byte[] IVObsolete => ConfigPacks.I.IVObsolete;
 
         public static List<string> UsedPacksIds;
 
@@ -26,5 +26,15 @@ namespace ZenreVex
 
         private static IEnumerable<string> PackIds<T>() where T : MultiEntity =>
             Workflow.Get<Repository<T>>()?.ListObjects.Select(x => x.PackId).Where(x => x != null) ?? Enumerable.Empty<string>();
+    }
+
+    /// <summary>The pack key material, configured per installation; it ships unset, so without it no locked file is read or written (AES refuses a null key).</summary>
+    [ProtoContract]
+    public class ConfigPacks : SingleFileObject<ConfigPacks>
+    {
+        [ProtoMember(1)] public byte[] Key;
+        [ProtoMember(2)] public byte[] IV;
+        [ProtoMember(3)] public byte[] KeyObsolete;
+        [ProtoMember(4)] public byte[] IVObsolete;
     }
 }

@@ -55,9 +55,9 @@ namespace ZenreVex.Database
 			// sent as 0.
 			if (topData.Count > 0)
 			{
-				Telemetric.Main.TrackMetric(TeleMetrics.FirstActivePlayerHandsCount, topData[0].HandsCount);
-				Telemetric.Main.TrackMetric(TeleMetrics.SecondActivePlayerHandsCount, topData.Count > 1 ? topData[1].HandsCount : 0);
-				Telemetric.Main.TrackMetric(TeleMetrics.ThirdActivePlayerHandsCount, topData.Count > 2 ? topData[2].HandsCount : 0);
+				Telemetric.Main?.TrackMetric(TeleMetrics.FirstActivePlayerHandsCount, topData[0].HandsCount);
+				Telemetric.Main?.TrackMetric(TeleMetrics.SecondActivePlayerHandsCount, topData.Count > 1 ? topData[1].HandsCount : 0);
+				Telemetric.Main?.TrackMetric(TeleMetrics.ThirdActivePlayerHandsCount, topData.Count > 2 ? topData[2].HandsCount : 0);
 			}
 		}
 

@@ -261,9 +261,10 @@ namespace ZenreVex.FilterEditor
         public override HandStrengthCard GetModel(HandStrengthCard model)
         {
             model = model ?? new HandStrengthCard();
-            model.Items = Items.Select(x => x is HandStrengthCardViewModel card ? card.GetModel(new HandStrengthCard())
-                : x is HandStrengthCardOperatorViewModel op ? (ProtoObject)op.GetModel(new HandStrengthCardOperator())
-                : ((HandStrengthCardCellViewModel)x).GetModel(new HandStrengthCardCell())).ToList();
+            model.Items = Items.SelectMany(x => x is HandStrengthCardViewModel card ? new ProtoObject[] { card.GetModel(new HandStrengthCard()) }
+                : x is HandStrengthCardOperatorViewModel op ? new ProtoObject[] { op.GetModel(new HandStrengthCardOperator()) }
+                : x is HandStrengthCardCellViewModel { StartsWithNot: true } not ? new ProtoObject[] { new HandStrengthCardOperator { Operator = HandStrengthOperators.Not }, not.GetModel(new HandStrengthCardCell()) }
+                : new ProtoObject[] { ((HandStrengthCardCellViewModel)x).GetModel(new HandStrengthCardCell()) }).ToList();
             return model;
         }
 

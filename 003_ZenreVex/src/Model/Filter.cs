@@ -115,7 +115,7 @@ namespace ZenreVex.Model
 
 	    public Streets? GetLastHandStrengthStreet()
 	    {
-	        return HandStregth.Card.LastStreet();
+	        return HandStregth.Card?.LastStreet();
 	    }
 
 		public Streets? GetLastStreet()

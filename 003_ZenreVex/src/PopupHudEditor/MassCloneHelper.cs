@@ -15,7 +15,7 @@ namespace ZenreVex.PopupHudEditor
         private const Positions AllPositions = Positions.UTG | Positions.UTG1 | Positions.UTG2 | Positions.MP | Positions.MP1 | Positions.MP2 | Positions.CO | Positions.BTN | Positions.SB | Positions.BB;
 
         List<Tuple<int, int>> clonedFiltresIdMap = new  List<Tuple<int, int>>();
-        Repository<Filter> FilterRepo = new Repository<Filter>();
+        Repository<Filter> FilterRepo = Workflow.Get<Repository<Filter>>();
 
         public void CloneSelectedCellsInserted(StatsTableViewModel vm, MassCloneDialogResult dialogResult)
         {

@@ -15,6 +15,7 @@ namespace ZenreVex.Replayer
         [MethodImpl(MethodImplOptions.NoInlining)]
 		public ReplayerHandState()
         {
+            Seats = new List<ReplayerSeatState>();
         }
         /// <summary>
         /// Position of this snapshot in the replay sequence.

@@ -1,4 +1,0 @@
-// Code-analysis hints; Model files import this namespace.
-namespace ZenreVex.Common.Annotations
-{
-}
