@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
@@ -10,29 +9,8 @@ namespace Common
 {
     public static class WorkingAreaProvider
     {
-        [StructLayout(LayoutKind.Sequential)]
-        struct RECT { public int Left, Top, Right, Bottom; }
-
-        [StructLayout(LayoutKind.Sequential)]
-        struct MONITORINFO { public int Size; public RECT Monitor; public RECT Work; public uint Flags; }
-
-        [StructLayout(LayoutKind.Sequential)]
-        struct POINT { public int X, Y; }
-
-        const uint MONITOR_DEFAULTTONEAREST = 2;
-        [DllImport("user32.dll")] static extern IntPtr MonitorFromPoint(POINT pt, uint flags);
-        [DllImport("user32.dll")] static extern bool GetMonitorInfo(IntPtr monitor, ref MONITORINFO info);
-
         /// <summary>The working area (without the task bar) of the monitor under the mouse, in device-independent units.</summary>
-        public static Rect GetMonitorAreaUnderMouse()
-        {
-            var mouse = MousePositionProvider.GetMousePositionOnScreen();
-            var info = new MONITORINFO { Size = Marshal.SizeOf<MONITORINFO>() };
-            if (!GetMonitorInfo(MonitorFromPoint(new POINT { X = (int)mouse.X, Y = (int)mouse.Y }, MONITOR_DEFAULTTONEAREST), ref info))
-                return SystemParameters.WorkArea;
-            var scale = WinApiHelper.DpiScale;
-            return new Rect(info.Work.Left / scale, info.Work.Top / scale, (info.Work.Right - info.Work.Left) / scale, (info.Work.Bottom - info.Work.Top) / scale);
-        }
+        public static Rect GetMonitorAreaUnderMouse() => WindowPositionHelper.GetWorkArea(WindowPositionHelper.GetMousePosition());
     }
 
     public static class ScreenSizeProvider

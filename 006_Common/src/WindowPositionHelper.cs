@@ -20,15 +20,16 @@ namespace Common
         [DllImport("user32.dll")] static extern bool GetMonitorInfo(IntPtr monitor, ref MONITORINFO info);
 
         /// <summary>The work area (without the task bar) of the monitor nearest to the point, both in DPI-independent units.</summary>
-        static Rect GetWorkArea(Point point)
+        internal static Rect GetWorkArea(Point point)
         {
             var scale = WinApiHelper.DpiScale;
             var info = new MONITORINFO { Size = Marshal.SizeOf<MONITORINFO>() };
-            GetMonitorInfo(MonitorFromPoint(new POINT { X = (int)(point.X * scale), Y = (int)(point.Y * scale) }, 2), ref info);
+            if (!GetMonitorInfo(MonitorFromPoint(new POINT { X = (int)(point.X * scale), Y = (int)(point.Y * scale) }, 2), ref info))
+                return SystemParameters.WorkArea;
             return new Rect(info.Work.Left / scale, info.Work.Top / scale, (info.Work.Right - info.Work.Left) / scale, (info.Work.Bottom - info.Work.Top) / scale);
         }
 
-        static Point GetMousePosition()
+        internal static Point GetMousePosition()
         {
             var p = MousePositionProvider.GetMousePositionOnScreen();
             var scale = WinApiHelper.DpiScale;

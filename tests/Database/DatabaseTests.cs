@@ -6,9 +6,11 @@ using System.Threading;
 using Common;
 using Npgsql;
 using Xunit;
+using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.Import;
+using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 
@@ -32,6 +34,7 @@ namespace Tests.Database
             Workflow.RegisterInstance(new TournamentInfoRepository());
             Workflow.RegisterInstance<IUnbuiltHandsProvider>(new UnbuiltHandsProvider());
             Workflow.RegisterInstance(new PreparedFiltersRepository());
+            Workflow.RegisterInstance(new Repository<Filter>());
             var baseStats = new PlayersBaseStatsRepository();
             baseStats.Load();
             Workflow.RegisterInstance(baseStats);
@@ -115,6 +118,27 @@ namespace Tests.Database
             UnbuiltHandsProvider.ClearAllStatistics();
             Assert.Equal(0, db.Count("player_pdi"));
             Assert.Equal(2, provider.GetUnbuiltHandsCount());
+        }
+
+        [Fact]
+        public void BuildStatsCountsEachFilterForEveryPlayer()
+        {
+            var filter = new Filter { Id = 7001 }.SetActions(Streets.Preflop, new ActionInFilter { Type = ActionTypes.Raise, IsPlayersAction = true });
+            Workflow.Get<Repository<Filter>>().AddObject(filter);
+            var file = Path.Combine(folder, "stars.txt");
+            File.WriteAllText(file, StarsHand(6001) + "\r\n\r\n" + StarsHand(6002));
+            ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
+
+            ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, new BuildStatsWorkerObserver());
+
+            (int, int) Stat(string nickname)
+            {
+                var psd = new PsdCache().GetPsd(nickname.ToNicknameRoom(Rooms.PokerStars));
+                var stat = psd.GetStatDataFull(filter.Id, psd.GetMajorGameTypeId());
+                return (stat.Cases, stat.Opportunities);
+            }
+            Assert.Equal((2, 2), Stat("maybe?Tilt?"));
+            Assert.Equal((0, 2), Stat("jjrunner"));
         }
 
         [Fact]

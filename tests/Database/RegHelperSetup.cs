@@ -5,10 +5,14 @@ using ZenreVex.DataView;
 
 namespace Tests.Database
 {
-    /// <summary>Hand reads its reg helper once, as DatabaseModule registers it at start; tests register one before any hand is made.</summary>
+    /// <summary>Hand reads its reg helper once, and IdExtentions its filter id repository, as the modules register them at start; tests register them before any hand or id is used.</summary>
     internal static class RegHelperSetup
     {
         [ModuleInitializer]
-        internal static void Register() => Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
+        internal static void Register()
+        {
+            Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
+            Workflow.RegisterInstance<ZenreVex.Model.FilterIdRepository>(new ZenreVex.Model.FilterIdRepositoryForTests());
+        }
     }
 }

@@ -43,12 +43,12 @@ namespace Tests.Model
         {
             var config = new ConfigGameTypes().Default();
             Assert.Throws<InvalidOperationException>(() => config.GetGameTypeOrThrow(9));
-            var headsUp = config.GetGameTypeOrThrow(5).FishRegOption;
+            var cash = config.GetGameTypeOrThrow(1).FishRegOption;
 
             // 60 hands, VPIP 25, PFR 20, no limps: a regular by the default ranges; 40 hands are too few.
-            Assert.True(headsUp.IsReg(new BaseStats { Hands = 60, VpipOpps = 100, VpipCases = 25, PfrCases = 20 }));
-            Assert.False(headsUp.IsReg(new BaseStats { Hands = 40, VpipOpps = 100, VpipCases = 25, PfrCases = 20 }));
-            Assert.False(headsUp.IsReg(new BaseStats { Hands = 60, VpipOpps = 100, VpipCases = 50, PfrCases = 10 }));
+            Assert.True(cash.IsReg(new BaseStats { Hands = 60, VpipOpps = 100, VpipCases = 25, PfrCases = 20 }));
+            Assert.False(cash.IsReg(new BaseStats { Hands = 40, VpipOpps = 100, VpipCases = 25, PfrCases = 20 }));
+            Assert.False(cash.IsReg(new BaseStats { Hands = 60, VpipOpps = 100, VpipCases = 50, PfrCases = 10 }));
         }
 
         [Fact]

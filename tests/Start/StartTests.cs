@@ -105,10 +105,10 @@ namespace Tests.Start
             var kept = File.Exists("servers.txt") ? File.ReadAllText("servers.txt") : null;
             try
             {
-                File.WriteAllText("servers.txt", "\n   \n10.1.2.3:47010:47011\n10.9.9.9:1:2\n");
+                File.WriteAllText("servers.txt", "\n   \n127.0.0.2:47010:47011\n127.0.0.3:1:2\n");
                 ServersProvider.ServerInfo = null;
                 var info = ServersProvider.ServerInfo;
-                Assert.Equal("10.1.2.3", info.ServerIp);
+                Assert.Equal("127.0.0.2", info.ServerIp);
                 Assert.Equal(47010, info.Port);
                 Assert.Equal(47011, info.FileRequestPort);
             }

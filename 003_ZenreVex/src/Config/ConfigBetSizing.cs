@@ -70,7 +70,9 @@ namespace ZenreVex.Config
         {
             BetSizingOption option = new BetSizingOption
             {
-                IdShort = IdHelper.GenerateUniqueShortId(Items.Select(x => (short)x.Model.IdShort).ToList())
+                IdShort = IdHelper.GenerateUniqueShortId(Items.Select(x => (short)x.Model.IdShort).ToList()),
+                AmountRange = Range.ZeroToInf,
+                StacksizeToXRange = Range.ZeroToInf
             };
 
             return option;

@@ -21,32 +21,32 @@ namespace ZenreVex.DataView
     }
 
     /// <summary>
-    /// Cash sessions of the selected players within the date range, newest first, with their summary.
+    /// Sessions newest first with their summary; selecting a session loads its graph.
     /// </summary>
-    public class CashSessionsViewModel : ObservableObject, ISessionsViewModel
+    public abstract class SessionsViewModel<TSession, TSummary> : ObservableObject, ISessionsViewModel where TSession : class
     {
-        private ObservableCollection<CashSessionViewModel> sessions;
-        private SessionsSummary summary;
-        private CashSessionViewModel selectedSession;
+        private ObservableCollection<TSession> sessions;
+        private TSummary summary;
+        private TSession selectedSession;
 
         public bool IsLoaded { get; set; }
         public PlayersStatisticsData Psd { get; set; }
         public IPlayersProvider Players { get; set; }
         public ReportDateRange ReportDateRange { get; set; }
 
-        public ObservableCollection<CashSessionViewModel> Sessions
+        public ObservableCollection<TSession> Sessions
         {
             get { return sessions; }
             set { sessions = value; RaisePropertyChanged("Sessions"); }
         }
 
-        public SessionsSummary Summary
+        public TSummary Summary
         {
             get { return summary; }
             set { summary = value; RaisePropertyChanged("Summary"); }
         }
 
-        public CashSessionViewModel SelectedSession
+        public TSession SelectedSession
         {
             get { return selectedSession; }
             set
@@ -54,11 +54,23 @@ namespace ZenreVex.DataView
                 selectedSession = value;
                 RaisePropertyChanged("SelectedSession");
                 if (value != null)
-                    value.Graph.LoadAsync();
+                    LoadGraph(value);
             }
         }
 
-        public async Task Load()
+        protected abstract Task LoadGraph(TSession session);
+
+        public abstract Task Load();
+    }
+
+    /// <summary>
+    /// Cash sessions of the selected players within the date range, newest first, with their summary.
+    /// </summary>
+    public class CashSessionsViewModel : SessionsViewModel<CashSessionViewModel, SessionsSummary>
+    {
+        protected override Task LoadGraph(CashSessionViewModel session) => session.Graph.LoadAsync();
+
+        public override async Task Load()
         {
             var psd = Psd;
             if (psd?.ReportData == null)
@@ -98,42 +110,11 @@ namespace ZenreVex.DataView
     /// <summary>
     /// Tournament sessions of the selected players: tournaments with known info starting in the date range.
     /// </summary>
-    public class TournamentSessionsViewModel : ObservableObject, ISessionsViewModel
+    public class TournamentSessionsViewModel : SessionsViewModel<TournamentSessionViewModel, TournamentSessionsSummary>
     {
-        private ObservableCollection<TournamentSessionViewModel> sessions;
-        private TournamentSessionsSummary summary;
-        private TournamentSessionViewModel selectedSession;
+        protected override Task LoadGraph(TournamentSessionViewModel session) => session.Graph.LoadAsync();
 
-        public bool IsLoaded { get; set; }
-        public PlayersStatisticsData Psd { get; set; }
-        public IPlayersProvider Players { get; set; }
-        public ReportDateRange ReportDateRange { get; set; }
-
-        public ObservableCollection<TournamentSessionViewModel> Sessions
-        {
-            get { return sessions; }
-            set { sessions = value; RaisePropertyChanged("Sessions"); }
-        }
-
-        public TournamentSessionsSummary Summary
-        {
-            get { return summary; }
-            set { summary = value; RaisePropertyChanged("Summary"); }
-        }
-
-        public TournamentSessionViewModel SelectedSession
-        {
-            get { return selectedSession; }
-            set
-            {
-                selectedSession = value;
-                RaisePropertyChanged("SelectedSession");
-                if (value != null)
-                    value.Graph.LoadAsync();
-            }
-        }
-
-        public async Task Load()
+        public override async Task Load()
         {
             var psd = Psd;
             if (psd?.TournamentSummaries == null)

@@ -25,6 +25,7 @@ namespace ZenreVex.Database
         {
         }
 
+        public override string UniqueTable => HandsTable;
         protected abstract string HandsTable { get; }
         protected abstract string IdColumn { get; }
         protected abstract string HhColumn { get; }
@@ -47,7 +48,6 @@ namespace ZenreVex.Database
     public class HM2Service : SingleTableSideTrackerService
     {
         public HM2Service(string databaseName, ServerConnection serverConnection) : base(databaseName, serverConnection) { }
-        public override string UniqueTable => "handhistories";
         protected override string HandsTable => "handhistories";
         protected override string IdColumn => "pokerhand_id";
         protected override string HhColumn => "handhistory";
@@ -55,16 +55,12 @@ namespace ZenreVex.Database
     }
 
     /// <summary>
-    /// Hold'em Manager 1: hand histories in the pokerhands table.
+    /// Hold'em Manager 1: the same columns as Hold'em Manager 2, in the pokerhands table.
     /// </summary>
-    public class HM1Service : SingleTableSideTrackerService
+    public class HM1Service : HM2Service
     {
         public HM1Service(string databaseName, ServerConnection serverConnection) : base(databaseName, serverConnection) { }
-        public override string UniqueTable => "pokerhands";
         protected override string HandsTable => "pokerhands";
-        protected override string IdColumn => "pokerhand_id";
-        protected override string HhColumn => "handhistory";
-        protected override string DateColumn => "handtimestamp";
     }
 
     /// <summary>

@@ -1,6 +1,9 @@
+using System.Linq;
 using Common;
 using ZenreVex.DataModel;
 using ZenreVex.Database;
+using ZenreVex.Common;
+using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 
@@ -33,6 +36,12 @@ namespace ZenreVex.Import
                 Workflow.Get<TournamentInfoRepository>().AddHand(hand);
 
             var baseStatsRepository = Workflow.Get<PlayersBaseStatsRepository>();
+            var analyzer = new HandAnalyzer(hand, new ActionHitsRanges());
+            var prepared = Workflow.Get<PreparedFiltersRepository>();
+            var filters = Workflow.Get<Repository<Filter>>().ListObjects.Select(x => prepared.GetItem(x.Id)).ToList();
+            // The user's own checks, kept in each opponent's statistics as the hero's stats against that player.
+            var hero = hand.HeroPlayerByConfig;
+            var herosDatas = hero == null ? null : filters.Select(x => analyzer.GetCheckFilterData(x, hero)).ToList();
             foreach (var player in hand.Players)
             {
                 var psd = PsdCache.GetItem(player.Nickname.ToNicknameRoom(hand.Room));
@@ -55,6 +64,26 @@ namespace ZenreVex.Import
                         psd.WinnningsSummary.CashWinData.Add(summary.CashWinData);
 
                     psd.Add(ReportHandData.FromHand(hand, player, hand.IdInDatabase, baseStatsRepository));
+                    var isOpponent = herosDatas != null && player != hero;
+                    if (isOpponent)
+                        psd.GetHerosGameTypeDateOrCreate(hand.GameTypeOption.Id).HandsCount++;
+                    for (var i = 0; i < filters.Count; i++)
+                    {
+                        var filterId = filters[i].BaseFilter.Id;
+                        var data = analyzer.GetCheckFilterData(filters[i], player);
+                        if (data.HitCaseOpp.Opp)
+                        {
+                            AddFilterData(psd.GetGameTypeDateOrCreate(hand.GameTypeOption.Id), filterId, data);
+                            if (isAutoImport)
+                                psd.UpdateCachedFilterStatData(filterId, hand.GameTypeOption.Id, data);
+                        }
+                        if (isOpponent && herosDatas[i].HitCaseOpp.Opp)
+                        {
+                            AddFilterData(psd.GetHerosGameTypeDateOrCreate(hand.GameTypeOption.Id), filterId, herosDatas[i]);
+                            if (isAutoImport)
+                                psd.UpdateCachedHerosFilterStatData(filterId, hand.GameTypeOption.Id, herosDatas[i]);
+                        }
+                    }
                     if (isAutoImport)
                         psd.IsChangedByAutoImport = true;
                 }
@@ -62,6 +91,15 @@ namespace ZenreVex.Import
 
             if (countHandsCount)
                 DatabaseService.IncrementValue(DatabaseService.BuiltHandsCountKey, 1);
+        }
+
+        private static void AddFilterData(GameTypeStatData gameTypeData, int filterId, CheckFilterData data)
+        {
+            var statData = gameTypeData.GetStatData(filterId);
+            if (statData != null)
+                statData.Update(data, true);
+            else
+                gameTypeData.AddStatData(filterId, new StatData().Update(data, true));
         }
     }
 }

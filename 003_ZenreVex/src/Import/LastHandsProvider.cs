@@ -3,6 +3,8 @@ using System.Linq;
 using Common;
 using ZenreVex.DataModel;
 using ZenreVex.Database;
+using ZenreVex.Common;
+using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 
@@ -42,5 +44,11 @@ namespace ZenreVex.Import
     /// </summary>
     public class PreparedFiltersRepository : KeyValueCache<int, FilterCheckProxy>
     {
+        /// <summary>One filter at a time, once: preparing sorts the filter's streets in place.</summary>
+        public override FilterCheckProxy LoadItem(int key)
+        {
+            lock (CachedItems)
+                return CachedItems.TryGetValue(key, out var proxy) ? proxy : new FilterCheckProxyConverter().Convert(Workflow.Get<Repository<Filter>>().GetById(key));
+        }
     }
 }

@@ -136,14 +136,12 @@ namespace ZenreVex.Model
                         LimpRange = new Range(0, 2),
                         VpipRange = new Range(20, 40),
                         PfrRange = new Range(15, 30),
-                        VpipPfrDifference = new Range(0, 15),
-                        MinHandsCountToBeReg = 50,
-                        MinHandsCount = 20000
+                        VpipPfrDifference = new Range(0, 15)
                     }),
-                    new GameTypeOption(5, "NL Cash HU", new GameType { PlayersInHandRange = new Range(2, 2) }, "Simple HUD", "Simple Popup", null),
-                    new GameTypeOption(6, "Tourney HU", new GameType { IsTourney = true, IsCash = false, PlayersInHandRange = new Range(2, 2) }, "Simple HUD", "Simple Popup", null),
-                    new GameTypeOption(7, "Cap HU", new GameType { IsCap = true, PlayersInHandRange = new Range(2, 2) }, "Simple HUD", "Simple Popup", null),
-                    new GameTypeOption(8, "Limit HU", new GameType { IsNoLimitOrPotLimit = false, IsLimit = true, PlayersInHandRange = new Range(2, 2) }, "Simple HUD", "Simple Popup", null)
+                    new GameTypeOption(5, "NL Cash HU", new GameType { PlayersInHandRange = new Range(2, 2) }, "Simple HUD", "Simple Popup", new FishRegOption()),
+                    new GameTypeOption(6, "Tourney HU", new GameType { IsTourney = true, IsCash = false, PlayersInHandRange = new Range(2, 2) }, "Simple HUD", "Simple Popup", new FishRegOption()),
+                    new GameTypeOption(7, "Cap HU", new GameType { IsCap = true, PlayersInHandRange = new Range(2, 2) }, "Simple HUD", "Simple Popup", new FishRegOption()),
+                    new GameTypeOption(8, "Limit HU", new GameType { IsNoLimitOrPotLimit = false, IsLimit = true, PlayersInHandRange = new Range(2, 2) }, "Simple HUD", "Simple Popup", new FishRegOption())
                 }
             };
         }

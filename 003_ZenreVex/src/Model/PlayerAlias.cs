@@ -10,7 +10,7 @@ namespace ZenreVex.Model
     public class PlayerAlias : MultiEntity, IPlayersProvider, System.IEquatable<PlayerAlias>
     {
         [ProtoMember(1)]
-        public List<NicknameRoom> Players;
+        public List<NicknameRoom> Players = new List<NicknameRoom>();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Equals(PlayerAlias other)
