@@ -21,6 +21,7 @@ namespace ZenreVex.App
         public SubscriptionViewModel Subscription { get; } = new SubscriptionViewModel();
         public RegistrationDialogViewModel Registration { get; } = new RegistrationDialogViewModel();
 
+        public ICommand OpenReportsCommand { get; } = new RelayCommand(() => new ReportsWindow { DataContext = new ReportsWindowViewModel() }.Show());
         public ICommand OpenSessionsCommand { get; } = new RelayCommand(() => new SessionWindow { DataContext = new SessionsWindowViewModel() }.Show());
         public ICommand OpenRangeResearchCommand { get; } = new RelayCommand(() => new RangeResearchWindow { DataContext = new RangeResearchWindowViewModel() }.Show());
         public ICommand OpenHudEditorCommand { get; } = new RelayCommand(ShowEditor<HudProfile>);

@@ -8,6 +8,8 @@ namespace ZenreVex.Common
         public void Initialize()
         {
             Workflow.RegisterInstance<IMultiEntityEditorService<Filter>>(new FilterEditorSevice());
+            Workflow.RegisterInstance<IMultiEntityEditorService<Badge>>(new BadgeEditorService());
+            Workflow.RegisterInstance<IMultiEntityEditorService<ExpressionStat>>(new ExpressionStatEditorService());
         }
     }
 }

@@ -85,7 +85,7 @@ namespace ZenreVex.Config
             FontOptions = new FontOptionsViewModel(model.FontOptions);
             // The picker and the Background property are set separately here. Changing one of them
             // later does not update the other from this class.
-            BackgroundPicker.SelectedColor = model.Background;
+            BackgroundPicker = new ColorPickerViewModel(model.Background);
             Background = model.Background;
         }
 

@@ -9,6 +9,7 @@ using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.DataModel;
 using ZenreVex.Database;
+using ZenreVex.Import;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
@@ -38,6 +39,7 @@ namespace ZenreVex.DataView
 			_playersRepository = Workflow.Get<PlayersRepository>();
 			_playerDialog = new PlayerDialogViewModel(this);
 			_refreshCommand = new RelayCommand(() => OnRefreshCommand(null), IsRefreshCommand);
+			Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(ZenreVex_OnHandInserted);
 			var cashStacksizes = new DataView.Reports.Policies.StackSizesReportPolicy(DataView.Reports.Policies.StackSizesReportPolicy.CashReportStacksizes);
 			var tourneyStacksizes = new DataView.Reports.Policies.StackSizesReportPolicy(DataView.Reports.Policies.StackSizesReportPolicy.TourneysReportStacksizes);
 			CashReports = new ObservableCollection<ReportViewModel>
