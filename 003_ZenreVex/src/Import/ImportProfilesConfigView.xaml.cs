@@ -4,5 +4,9 @@ namespace ZenreVex.Import
 {
 	public partial class ImportProfilesConfigView : UserControl
 	{
+		public ImportProfilesConfigView()
+		{
+			InitializeComponent();
+		}
 	}
 }
