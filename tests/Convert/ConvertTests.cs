@@ -54,5 +54,21 @@ namespace Tests.Convert
             Assert.Equal("fish", new PlayerNotesSaveLoad().LoadItem(player).Notes.Single().NoteBoxData.DocumentsXaml);
             Assert.False(File.Exists(oldFile));
         }
+
+        [Fact]
+        public void Convert_MovesOldFilterGroupIntoCurrentEntities()
+        {
+            // Popup/HUD profiles are left out: the current model's StatsTableCell holds System.Windows.HorizontalAlignment (WPF).
+            var d = NewDataDir();
+            // The converter reads Environment.CurrentDirectory + "\\Config\\FilterGroups": one folder of that name on Linux.
+            var oldFile = Path.Combine(Directory.CreateDirectory(d + "\\Config\\FilterGroups").FullName, "g.fgroup");
+            using (var s = File.Create(oldFile)) Old.ProtobufOldModel.Model.Serialize(s, new Old.FilterGroup { Id = 7, Name = "Nuts", FilterId = 3 });
+
+            new MainConverter().Convert();
+
+            var group = new SaveLoadObjectProto().LoadObject<ZenreVex.Model.FilterGroup>(PathsProvider.GetAbsoluteDir<ZenreVex.Model.FilterGroup>() + "\\Nuts[7]" + PathsProvider.GetExtension<ZenreVex.Model.FilterGroup>());
+            Assert.Equal(3, group.FilterId);
+            Assert.False(File.Exists(oldFile));
+        }
     }
 }

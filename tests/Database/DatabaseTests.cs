@@ -87,13 +87,15 @@ namespace Tests.Database
         {
             var file = Path.Combine(folder, "stars.txt");
             File.WriteAllText(file, string.Join("\r\n\r\n\r\n", StarsHand(1001), StarsHand(1002), StarsHand(1001), "PokerStars Hand #garbage"));
+            var winamax = Path.Combine(folder, "winamax.txt");
+            File.WriteAllText(winamax, Tests.Poker.ParserTests.WinamaxCash);
             var observer = new LightImportObserver();
 
-            var imported = ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, observer, DateTime.MinValue);
+            var imported = ImportHelper.ImportLightFromFiles(new[] { file, winamax }, CancellationToken.None, observer, DateTime.MinValue);
 
-            Assert.Equal(2, imported);
+            Assert.Equal(3, imported);
             Assert.Equal(1, observer.DuplicatesCount);
-            Assert.Equal(2, db.Count("handhistory"));
+            Assert.Equal(3, db.Count("handhistory"));
             Assert.Equal(2, Workflow.Get<PlayersBaseStatsRepository>().Get("zestor311", Rooms.PokerStars).Hands);
             Assert.Equal(0, ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, new LightImportObserver(), DateTime.MinValue));
         }

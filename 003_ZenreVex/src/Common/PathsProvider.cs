@@ -5,11 +5,12 @@ using ZenreVex.Config;
 namespace ZenreVex.Common
 {
 	/// <summary>
-	/// Folder and file extension of each entity type, named after the type.
+	/// Folder and file extension of each entity type, named after the type. Relative folders start
+	/// with a separator, as their callers append them to a folder path.
 	/// </summary>
 	public static class PathsProvider
 	{
-		public const string BinDirectory = "Bin";
+		public const string BinDirectory = @"\Bin";
 
 		public static string FilterGroupsExtension => ".filtergroup";
 
@@ -17,7 +18,7 @@ namespace ZenreVex.Common
 
 		public static string PopupProfileExtension => ".popupprofile";
 
-		public static string GetRelativeDir<T>() => GetTypeName(typeof(T)) + "s";
+		public static string GetRelativeDir<T>() => @"\" + GetTypeName(typeof(T)) + "s";
 
 		public static string GetAbsoluteDir<T>() => Directories.Root + GetRelativeDir<T>();
 

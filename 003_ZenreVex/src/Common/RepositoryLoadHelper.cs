@@ -18,7 +18,7 @@ namespace ZenreVex.Common
         public static Repository<T> LoadRepositoryFromRootFolder<T>(MultiEntityRootFolder<T> rootFolder) where T : MultiEntity, new()
         {
             var rep = new Repository<T>(new SaveLoadObjectProto(), rootFolder.GetFullPath(),
-                PathsProvider.GetExtension<T>(), PathsProvider.BinDirectory);
+                PathsProvider.GetExtension<T>(), Config.Directories.Root + PathsProvider.BinDirectory);
 
             // Only tree items that carry entities are added, so other kinds of children are
             // skipped.

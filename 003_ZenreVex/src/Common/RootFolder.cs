@@ -128,8 +128,8 @@ namespace ZenreVex.Common
         /// <returns>folder path</returns>
         public override string GetFullPath()
         {
-            // Directories.Root is used as a prefix, so it has to end with a separator for the path
-            // to be valid.
+            // Directories.Root is used as a prefix; the folder name (a relative dir from
+            // PathsProvider) starts with the separator.
             return Directories.Root + FolderName;
         }
 

@@ -253,10 +253,10 @@ namespace ZenreVex.Config
     {
         /// <summary>
         /// Root is the process working directory at the time the type is first used, not
-        /// necessarily the executable's folder; it ends with a separator, as callers prefix paths with it.
+        /// necessarily the executable's folder.
         /// </summary>
-        public static string Root = Environment.CurrentDirectory + @"\";
-        public static string Config => Root + "Config";
+        public static string Root = Environment.CurrentDirectory;
+        public static string Config => Root + @"\Config";
         public static string Images => Config + @"\Images";
     }
 

@@ -267,6 +267,14 @@ namespace ZenreVex.FilterEditor
         void InitCommands()
         {
             SaveCommand = new RelayCommand(SaveExecute);
+            CloneCommand = new RelayCommand(SaveAsNew);
+        }
+
+        /// <summary>Saves the edited filter as a new one (clone name) and goes on editing that one.</summary>
+        void SaveAsNew()
+        {
+            Model = Workflow.Get<Factory<Filter>>().CloneObject(GetModel(Model.CloneByProto()));
+            SetModel(Model);
         }
 
         public ICommand SaveCommand { [MethodImpl(MethodImplOptions.NoInlining)]get; [MethodImpl(MethodImplOptions.NoInlining)]set; }

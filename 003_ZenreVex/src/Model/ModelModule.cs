@@ -149,6 +149,7 @@ namespace ZenreVex.Model
             Repository<T> repository = RepositoryLoadHelper.LoadRepositoryFromRootFolder<T>(rootFolder);
 
             Workflow.RegisterInstance(repository);
+            Workflow.RegisterInstance(new Factory<T>(new ObjectCopierProto(), GlobalConfig.AllowCreateBaseEntities));
 
             Logger.Main.LogMessage($"{repository.ListObjects.Count} {typeof(T).Name} loaded for {stopwatch.Elapsed}");
             stopwatch.Stop();
