@@ -47,8 +47,6 @@ namespace HoldemHand
             return mask;
         }
 
-        public static HandTypes EvaluateType(ulong cards) => (HandTypes)(Evaluate(cards) >> 24);
-
         /// <summary>
         /// Value of the best five-card hand in the mask: a higher value wins, equal values tie.
         /// The hand type sits in bits 24 and up, the deciding ranks below it, four bits each.

@@ -91,7 +91,6 @@ namespace Gurock.SmartInspect
         public void LogMessage(string fmt, params object[] args) => Send(Level.Message, LogEntryType.Message, Format(fmt, args));
         public void LogMessage(Level level, string title) => Send(level, LogEntryType.Message, title);
         public void LogVerbose(string title) => Send(Level.Verbose, LogEntryType.Message, title);
-        public void LogDebug(string title) => Send(Level.Debug, LogEntryType.Message, title);
         public void LogWarning(string title) => Send(Level.Warning, LogEntryType.Warning, title);
         public void LogWarning(string fmt, params object[] args) => Send(Level.Warning, LogEntryType.Warning, Format(fmt, args));
         public void LogError(string title) => Send(Level.Error, LogEntryType.Error, title);
