@@ -1,6 +1,6 @@
+using Common;
 using ProtoBuf;
 using System;
-using System.IO;
 using System.Security.Cryptography;
 
 namespace ClientServerCommon
@@ -17,7 +17,7 @@ namespace ClientServerCommon
         public SignedPacket Sign(RSA signer)
         {
             Signature = null;
-            Signature = signer.SignData(GetSignedBytes(), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            Signature = signer.SignData(this.SerializeToBytes(), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
             return this;
         }
 
@@ -29,20 +29,11 @@ namespace ClientServerCommon
             Signature = null;
             try
             {
-                return verifier.VerifyData(GetSignedBytes(), signature, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                return verifier.VerifyData(this.SerializeToBytes(), signature, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
             }
             finally
             {
                 Signature = signature;
-            }
-        }
-
-        private byte[] GetSignedBytes()
-        {
-            using (var stream = new MemoryStream())
-            {
-                Serializer.Serialize(stream, this);
-                return stream.ToArray();
             }
         }
     }

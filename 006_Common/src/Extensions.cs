@@ -126,19 +126,9 @@ namespace Common
             return value;
         }
 
-        public static void AddOrAddToList<TKey, TValue>(this IDictionary<TKey, List<TValue>> dictionary, TKey key, TValue value)
-        {
-            if (!dictionary.TryGetValue(key, out var list))
-                dictionary.Add(key, list = new List<TValue>());
-            list.Add(value);
-        }
+        public static void AddOrAddToList<TKey, TValue>(this IDictionary<TKey, List<TValue>> dictionary, TKey key, TValue value) => dictionary.GetOrCreate(key).Add(value);
 
-        public static void AddOrInsertToList<TKey, TValue>(this IDictionary<TKey, List<TValue>> dictionary, TKey key, int index, TValue value)
-        {
-            if (!dictionary.TryGetValue(key, out var list))
-                dictionary.Add(key, list = new List<TValue>());
-            list.Insert(index, value);
-        }
+        public static void AddOrInsertToList<TKey, TValue>(this IDictionary<TKey, List<TValue>> dictionary, TKey key, int index, TValue value) => dictionary.GetOrCreate(key).Insert(index, value);
 
         /// <summary>Appends str to the text stored under the key, or stores it.</summary>
         public static void AddOrAddToStr<TKey>(this IDictionary<TKey, string> dictionary, TKey key, string str)

@@ -26,8 +26,6 @@ namespace Common
         {
             if (CanExecute(parameter)) execute();
         }
-
-        public void RaiseCanExecuteChanged() => CommandManager.InvalidateRequerySuggested();
     }
 
     public class RelayCommand<T> : ICommand
@@ -55,7 +53,5 @@ namespace Common
         {
             if (CanExecute(parameter)) execute(Convert(parameter));
         }
-
-        public void RaiseCanExecuteChanged() => CommandManager.InvalidateRequerySuggested();
     }
 }

@@ -21,11 +21,7 @@ namespace Common
         public T FindParent<T>() where T : class => ViewModelTreeHelper.FindParent<T>(this);
 
         /// <summary>Parents from the nearest up to the root.</summary>
-        public IEnumerable<object> GetAllParents()
-        {
-            for (var parent = Parent; parent != null; parent = (parent as IHasParent)?.Parent)
-                yield return parent;
-        }
+        public IEnumerable<object> GetAllParents() => ViewModelTreeHelper.GetAllParents(this);
 
         /// <summary>View models held in this one's properties (directly or in lists) whose Parent is this, and theirs.</summary>
         public IEnumerable<ViewModelBase> GetAllChildren()
@@ -86,20 +82,16 @@ namespace Common
     public static class ViewModelTreeHelper
     {
         /// <summary>The nearest parent of type T, or null.</summary>
-        public static T FindParent<T>(object viewModel) where T : class
-        {
-            for (var parent = (viewModel as IHasParent)?.Parent; parent != null; parent = (parent as IHasParent)?.Parent)
-                if (parent is T found) return found;
-            return null;
-        }
+        public static T FindParent<T>(object viewModel) where T : class => GetAllParents(viewModel).OfType<T>().FirstOrDefault();
 
         /// <summary>The farthest parent of type T, or null.</summary>
-        public static T FindRootParent<T>(object viewModel) where T : class
+        public static T FindRootParent<T>(object viewModel) where T : class => GetAllParents(viewModel).OfType<T>().LastOrDefault();
+
+        /// <summary>Parents from the nearest up to the root.</summary>
+        public static IEnumerable<object> GetAllParents(object viewModel)
         {
-            T result = null;
             for (var parent = (viewModel as IHasParent)?.Parent; parent != null; parent = (parent as IHasParent)?.Parent)
-                if (parent is T found) result = found;
-            return result;
+                yield return parent;
         }
     }
 }

@@ -46,8 +46,6 @@ namespace Common
 
         public static void SetToMonitorMouseMove(UIElement element, bool value) => element.SetValue(ToMonitorMouseMoveProperty, value);
 
-        public static bool GetToMonitorMouseMove(UIElement element) => (bool)element.GetValue(ToMonitorMouseMoveProperty);
-
         public static bool GetMouseMovedOnce(UIElement element) => (bool)element.GetValue(MouseMovedOnceProperty);
 
         static void OnToMonitorMouseMoveChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

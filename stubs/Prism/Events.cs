@@ -2,7 +2,6 @@
 // serves: only the members this program calls. Subscriptions hold their delegates strongly.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -63,9 +62,6 @@ namespace Microsoft.Practices.Prism.Events
         public SubscriptionToken Subscribe(Action<TPayload> action, bool keepSubscriberReferenceAlive)
             => Subscribe(action, ThreadOption.PublisherThread, keepSubscriberReferenceAlive, null);
 
-        public SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive)
-            => Subscribe(action, threadOption, keepSubscriberReferenceAlive, null);
-
         public virtual SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive, Predicate<TPayload> filter)
         {
             if (action == null) throw new ArgumentNullException(nameof(action));
@@ -103,16 +99,6 @@ namespace Microsoft.Practices.Prism.Events
         public virtual void Unsubscribe(Action<TPayload> subscriber)
         {
             lock (subscriptions) subscriptions.RemoveAll(s => s.Action == subscriber);
-        }
-
-        public virtual void Unsubscribe(SubscriptionToken token)
-        {
-            lock (subscriptions) subscriptions.RemoveAll(s => s.Token == token);
-        }
-
-        public virtual bool Contains(Action<TPayload> subscriber)
-        {
-            lock (subscriptions) return subscriptions.Any(s => s.Action == subscriber);
         }
     }
 }

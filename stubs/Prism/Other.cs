@@ -33,7 +33,6 @@ namespace Microsoft.Practices.Prism.Commands
         public event EventHandler CanExecuteChanged;
         public bool CanExecute(object parameter) => canExecute == null || canExecute();
         public void Execute(object parameter) => execute();
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 }
 

@@ -89,7 +89,6 @@ namespace Gurock.SmartInspect
 
         public void LogMessage(string title) => Send(Level.Message, LogEntryType.Message, title);
         public void LogMessage(string fmt, params object[] args) => Send(Level.Message, LogEntryType.Message, Format(fmt, args));
-        public void LogMessage(Level level, string title) => Send(level, LogEntryType.Message, title);
         public void LogVerbose(string title) => Send(Level.Verbose, LogEntryType.Message, title);
         public void LogWarning(string title) => Send(Level.Warning, LogEntryType.Warning, title);
         public void LogWarning(string fmt, params object[] args) => Send(Level.Warning, LogEntryType.Warning, Format(fmt, args));
@@ -108,8 +107,6 @@ namespace Gurock.SmartInspect
         public void LogObject(Level level, string title, object instance) => Send(level, LogEntryType.Object, title, instance?.ToString());
         public void LogObjectValue(string name, object value) => Send(Level.Message, LogEntryType.Message, name + " = " + value);
 
-        public void LogDictionary(string title, IDictionary dictionary) => LogDictionary(Level.Message, title, dictionary);
-
         public void LogDictionary(Level level, string title, IDictionary dictionary)
         {
             var sb = new StringBuilder();
@@ -127,16 +124,13 @@ namespace Gurock.SmartInspect
             Send(Level.Message, type, title, context?.ViewerData);
 
         public void EnterMethod(string name) => Send(Level.Message, LogEntryType.EnterMethod, name);
-        public void EnterMethod(Level level, string name) => Send(level, LogEntryType.EnterMethod, name);
         public void LeaveMethod(string name) => Send(Level.Message, LogEntryType.LeaveMethod, name);
-        public void LeaveMethod(Level level, string name) => Send(level, LogEntryType.LeaveMethod, name);
         public void EnterThread(string name) => Send(Level.Message, LogEntryType.EnterMethod, "Thread " + name);
         public void LeaveThread(string name) => Send(Level.Message, LogEntryType.LeaveMethod, "Thread " + name);
 
         public void WatchInt(string name, int value) => WatchInt(Level.Message, name, value);
         public void WatchInt(Level level, string name, int value) => Send(level, LogEntryType.Text, "Watch " + name, value.ToString());
-        public void WatchDouble(string name, double value) => WatchDouble(Level.Message, name, value);
-        public void WatchDouble(Level level, string name, double value) => Send(level, LogEntryType.Text, "Watch " + name, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        public void WatchDouble(string name, double value) => Send(Level.Message, LogEntryType.Text, "Watch " + name, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         public void WatchString(string name, string value) => Send(Level.Message, LogEntryType.Text, "Watch " + name, value);
 
         public void IncCounter(string name)

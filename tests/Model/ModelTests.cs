@@ -16,18 +16,11 @@ namespace Tests.Model
     [Collection("CurrentDirectory")]
     public class ModelTests
     {
-        private static string TempDir()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), "zv-model-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
         [Fact]
         public void ConfigSavedFalseOverTrueDefaultLoadsBack()
         {
             var cwd = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = TempDir();
+            Environment.CurrentDirectory = Directory.CreateTempSubdirectory("zv-model-").FullName;
             try
             {
                 var config = new ConfigReplayer { ShowOpponentsCards = false, AutoPlayActionIntervalMs = 250 };
@@ -50,7 +43,7 @@ namespace Tests.Model
         public void RoomsWithoutFileGetDefaultsAndBackFilledRooms()
         {
             var cwd = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = TempDir();
+            Environment.CurrentDirectory = Directory.CreateTempSubdirectory("zv-model-").FullName;
             try
             {
                 var rooms = new ConfigRooms().Load();

@@ -305,7 +305,5 @@ namespace ZenreVex.Config
         public string Name { get; }
 
         public string DownloadLink { get; }
-
-        public System.Windows.Input.ICommand DownloadCommand => new RelayCommand(() => WebBrowserHelper.OpenUrl(DownloadLink, LogSessions.Main));
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Common;
 using Npgsql;
 using ZenreVex.Model;
@@ -17,14 +18,9 @@ namespace ZenreVex.Database
     /// </summary>
     public class ColorMarkersProvider : IColorMarkersProvider
     {
-        public ColorMarker GetMarkerSetByUser(NicknameRoom player)
-        {
-            using var conn = ConnectionProvider.GetOpened();
-            using var command = new NpgsqlCommand("select marker from player_color_markers where room_id = @room and nickname = @nickname", conn);
-            command.Parameters.AddWithValue("room", (int)player.Room);
-            command.Parameters.AddWithValue("nickname", player.Nickname);
-            return command.ExecuteScalar() is byte[] data ? ProtoHelper.Deserialize<ColorMarker>(data) : null;
-        }
+        public ColorMarker GetMarkerSetByUser(NicknameRoom player) =>
+            "select marker from player_color_markers where room_id = @room and nickname = @nickname"
+                .ExecuteQuery(dr => dr[0] is byte[] data ? ProtoHelper.Deserialize<ColorMarker>(data) : null, null, new NpgsqlParameter("room", (int)player.Room), new NpgsqlParameter("nickname", player.Nickname)).FirstOrDefault();
 
         public PlayerColorMarker GetMarker(NicknameRoom player, GameTypeOption gameTypeOption)
         {
@@ -34,15 +30,12 @@ namespace ZenreVex.Database
 
         public void SetMarker(NicknameRoom player, ColorMarker colorMarker)
         {
-            using var conn = ConnectionProvider.GetOpened();
-            using var command = new NpgsqlCommand(colorMarker == null
-                ? "delete from player_color_markers where room_id = @room and nickname = @nickname"
-                : "insert into player_color_markers (room_id, nickname, marker) values (@room, @nickname, @marker) on conflict (room_id, nickname) do update set marker = excluded.marker", conn);
-            command.Parameters.AddWithValue("room", (int)player.Room);
-            command.Parameters.AddWithValue("nickname", player.Nickname);
-            if (colorMarker != null)
-                command.Parameters.AddWithValue("marker", ProtoHelper.SerializeToBytes(colorMarker));
-            command.ExecuteNonQuery();
+            var key = new[] { new NpgsqlParameter("room", (int)player.Room), new NpgsqlParameter("nickname", player.Nickname) };
+            if (colorMarker == null)
+                "delete from player_color_markers where room_id = @room and nickname = @nickname".ExecuteNonQuery(key);
+            else
+                "insert into player_color_markers (room_id, nickname, marker) values (@room, @nickname, @marker) on conflict (room_id, nickname) do update set marker = excluded.marker"
+                    .ExecuteNonQuery(key.Append(new NpgsqlParameter("marker", ProtoHelper.SerializeToBytes(colorMarker))).ToArray());
             Workflow.EventAggregator.GetEvent<ColorMarkerChanged>().Publish(new PlayerColorMarker { Player = player, ColorMarker = colorMarker });
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Common;
 using Npgsql;
 using ZenreVex.ParseAndProcess;
@@ -133,27 +134,14 @@ namespace ZenreVex.Database
             return command.ExecuteScalar() is long value ? value : defaultValue;
         }
 
-        public static Hand GetHandByGameNumber(Rooms room, long gameNumber)
-        {
-            using var conn = ConnectionProvider.GetOpened();
-            using var command = new NpgsqlCommand("select hh_id, room_id, hh from handhistory where room_id = @room and gamenumber = @gamenumber order by hh_id desc limit 1", conn);
-            command.Parameters.AddWithValue("room", (short)room);
-            command.Parameters.AddWithValue("gamenumber", gameNumber);
-            using var dr = command.ExecuteReader();
-            return dr.Read() ? Hand.FromDatabaseHh(dr.GetInt32(0), (Rooms)dr.GetInt16(1), dr.GetString(2), null) : null;
-        }
+        public static Hand GetHandByGameNumber(Rooms room, long gameNumber) =>
+            "select hh_id, room_id, hh from handhistory where room_id = @room and gamenumber = @gamenumber order by hh_id desc limit 1"
+                .ExecuteQuery(HandsFromDatabaseProvider.ReadHand, null, new NpgsqlParameter("room", (short)room), new NpgsqlParameter("gamenumber", gameNumber)).FirstOrDefault();
 
         /// <summary>
         /// Stored hands with a larger id, in id order, read one by one as enumerated.
         /// </summary>
-        public static IEnumerable<Hand> GetHandsWithIdGreaterThan(int id)
-        {
-            using var conn = ConnectionProvider.GetOpened();
-            using var command = new NpgsqlCommand("select hh_id, room_id, hh from handhistory where hh_id > @id order by hh_id", conn);
-            command.Parameters.AddWithValue("id", id);
-            using var dr = command.ExecuteReader();
-            while (dr.Read())
-                yield return Hand.FromDatabaseHh(dr.GetInt32(0), (Rooms)dr.GetInt16(1), dr.GetString(2), null);
-        }
+        public static IEnumerable<Hand> GetHandsWithIdGreaterThan(int id) =>
+            "select hh_id, room_id, hh from handhistory where hh_id > @id order by hh_id".ExecuteQuery(HandsFromDatabaseProvider.ReadHand, null, new NpgsqlParameter("id", id));
     }
 }

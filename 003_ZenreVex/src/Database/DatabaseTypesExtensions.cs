@@ -17,11 +17,5 @@ namespace ZenreVex.Database
             // default.
             AllDatabaseTypes = DatabaseTypes.HM1 | DatabaseTypes.HM2 | DatabaseTypes.PT4 | DatabaseTypes.H2N2 | DatabaseTypes.H2N3;
         }
-
-        /// <summary>
-        /// The single types set in a combination, in declaration order.
-        /// </summary>
-        public static System.Collections.Generic.IEnumerable<DatabaseTypes> GetFlags(this DatabaseTypes databaseTypes) =>
-            System.Linq.Enumerable.Where((DatabaseTypes[])System.Enum.GetValues(typeof(DatabaseTypes)), x => databaseTypes.HasFlag(x));
     }
 }

@@ -21,17 +21,14 @@ namespace ZenreVex.Database
             if (ids.Count == 0)
                 yield break;
 
-            using var conn = ConnectionProvider.GetOpened();
-            using var command = new NpgsqlCommand(sort ? QueryHelper.GetHandsQueryString(ids) : "select hh_id, room_id, hh from handhistory where hh_id = any(@ids)", conn);
-            if (!sort)
-                command.Parameters.AddWithValue("ids", ids.ToArray());
-            using var dr = command.ExecuteReader();
-            while (dr.Read())
-            {
-                var hand = Hand.FromDatabaseHh(dr.GetInt32(0), (Rooms)dr.GetInt16(1), dr.GetString(2));
+            var hands = sort ? QueryHelper.GetHandsQueryString(ids).ExecuteQuery(ReadHand)
+                : "select hh_id, room_id, hh from handhistory where hh_id = any(@ids)".ExecuteQuery(ReadHand, null, new NpgsqlParameter("ids", ids.ToArray()));
+            foreach (var hand in hands)
                 if (hand != null)
                     yield return hand;
-            }
         }
+
+        /// <summary>A row of hh_id, room_id, hh.</summary>
+        internal static Hand ReadHand(NpgsqlDataReader dr) => Hand.FromDatabaseHh(dr.GetInt32(0), (Rooms)dr.GetInt16(1), dr.GetString(2));
     }
 }

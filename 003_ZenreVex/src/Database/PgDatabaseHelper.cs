@@ -11,7 +11,7 @@ namespace ZenreVex.Database
     public static class PgDatabaseHelper
     {
         public static bool DatabaseExists(string databaseName, ServerConnection sc) =>
-            "select 1 from pg_database where datname = @name".Query(dr => 1, sc.Open(), new NpgsqlParameter("name", databaseName)).Any();
+            "select 1 from pg_database where datname = @name".ExecuteQuery(dr => 1, sc.Open(), new NpgsqlParameter("name", databaseName)).Any();
 
         public static void CreateDatabase(ServerConnection sc, string databaseName) =>
             $"CREATE DATABASE {QuoteIdentifier(databaseName)} TEMPLATE template0 ENCODING 'UTF8' LC_COLLATE 'C' LC_CTYPE 'C'".Run(sc);
@@ -23,15 +23,15 @@ namespace ZenreVex.Database
         {
             NpgsqlConnection.ClearAllPools();
             "select pg_terminate_backend(pid) from pg_stat_activity where datname = @name and pid <> pg_backend_pid()"
-                .Query(dr => 0, sc.Open(), new NpgsqlParameter("name", databaseName)).ToList();
+                .ExecuteQuery(dr => 0, sc.Open(), new NpgsqlParameter("name", databaseName)).ToList();
             $"DROP DATABASE IF EXISTS {QuoteIdentifier(databaseName)}".Run(sc);
         }
 
         public static List<string> GetAllDatabases(ServerConnection sc) =>
-            "select datname from pg_database where not datistemplate and datname <> 'postgres' order by datname".Query(dr => dr.GetString(0), sc.Open()).ToList();
+            "select datname from pg_database where not datistemplate and datname <> 'postgres' order by datname".ExecuteQuery(dr => dr.GetString(0), sc.Open()).ToList();
 
         public static string GetDatabaseSizeString(ServerConnection sc, string databaseName) =>
-            "select pg_size_pretty(pg_database_size(@name))".Query(dr => dr.GetString(0), sc.Open(), new NpgsqlParameter("name", databaseName)).First();
+            "select pg_size_pretty(pg_database_size(@name))".ExecuteQuery(dr => dr.GetString(0), sc.Open(), new NpgsqlParameter("name", databaseName)).First();
 
         /// <summary>
         /// Version of the server holding the current database.
@@ -57,18 +57,6 @@ namespace ZenreVex.Database
             using var conn = sc.Open();
             using var command = new NpgsqlCommand(sql, conn);
             command.ExecuteNonQuery();
-        }
-
-        private static IEnumerable<T> Query<T>(this string sql, System.Func<NpgsqlDataReader, T> read, NpgsqlConnection conn, params NpgsqlParameter[] parameters)
-        {
-            using (conn)
-            using (var command = new NpgsqlCommand(sql, conn))
-            {
-                command.Parameters.AddRange(parameters);
-                using var reader = command.ExecuteReader();
-                while (reader.Read())
-                    yield return read(reader);
-            }
         }
     }
 }

@@ -19,14 +19,10 @@ namespace ZenreVex.Database
     {
         public PlayersStatisticsData GetPsd(NicknameRoom player)
         {
-            using var conn = ConnectionProvider.GetOpened();
-            using var command = new NpgsqlCommand("select psd from player_pdi where room_id = @room and nickname = @nickname", conn);
-            command.Parameters.AddWithValue("room", (int)player.Room);
-            command.Parameters.AddWithValue("nickname", player.Nickname);
             var result = new PlayersStatisticsData { Player = player };
-            using var dr = command.ExecuteReader();
-            while (dr.Read())
-                result.AddData(ProtoHelper.Deserialize<PlayersStatisticsData>((byte[])dr[0]));
+            foreach (var psd in "select psd from player_pdi where room_id = @room and nickname = @nickname".ExecuteQuery(dr => ProtoHelper.Deserialize<PlayersStatisticsData>((byte[])dr[0]), null,
+                         new NpgsqlParameter("room", (int)player.Room), new NpgsqlParameter("nickname", player.Nickname)))
+                result.AddData(psd);
             return result;
         }
     }

@@ -28,10 +28,11 @@ namespace Common
         /// <summary>
         /// Lazy: the query runs when enumerated; rows of every result set are read in order.
         /// </summary>
-        public static IEnumerable<T> ExecuteQuery<T>(this string sql, Func<NpgsqlDataReader, T> read, NpgsqlConnection connection = null)
+        public static IEnumerable<T> ExecuteQuery<T>(this string sql, Func<NpgsqlDataReader, T> read, NpgsqlConnection connection = null, params NpgsqlParameter[] parameters)
         {
             using var conn = connection ?? ConnectionProvider.GetOpened();
             using var command = new NpgsqlCommand(sql, conn);
+            command.Parameters.AddRange(parameters);
             using var reader = command.ExecuteReader();
             do
             {
@@ -43,10 +44,11 @@ namespace Common
         /// <summary>
         /// The first column of the first row; 0 when there is no row or it is null.
         /// </summary>
-        public static int ExecuteInt(this string sql, NpgsqlConnection connection = null)
+        public static int ExecuteInt(this string sql, NpgsqlConnection connection = null, params NpgsqlParameter[] parameters)
         {
             using var conn = connection ?? ConnectionProvider.GetOpened();
             using var command = new NpgsqlCommand(sql, conn);
+            command.Parameters.AddRange(parameters);
             var result = command.ExecuteScalar();
             return result == null || result is DBNull ? 0 : Convert.ToInt32(result);
         }

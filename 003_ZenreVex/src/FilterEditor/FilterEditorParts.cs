@@ -401,10 +401,7 @@ namespace ZenreVex.FilterEditor
         public int Row { get; }
 
         /// <summary>The starting hand, e.g. "AKs" above the diagonal, "AKo" below it, "AA" on it.</summary>
-        public string Title => Column == Row ? $"{Ranks[Row]}{Ranks[Column]}"
-            : Column > Row ? $"{Ranks[Row]}{Ranks[Column]}s" : $"{Ranks[Column]}{Ranks[Row]}o";
-
-        private const string Ranks = "AKQJT98765432";
+        public string Title => ZenreVex.DataView.PreflopDiagramHelper.ToPreflopCellAbbr(Row, Column);
 
         public bool IsSelected
         {

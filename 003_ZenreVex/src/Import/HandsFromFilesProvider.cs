@@ -19,8 +19,8 @@ namespace ZenreVex.Import
         public static IEnumerable<string> GetHhFiles(string directory) =>
             Directory.GetFiles(directory, "*", SearchOption.AllDirectories).Where(HhFileFormatHelper.HasSupportedHhFileFormat);
 
-        public static IEnumerable<string> GetHhFilesExcludingTempData(string directory) =>
-            GetHhFiles(directory).Where(x => !AutoImportHelper.IsFileContainsTempData(x));
+        /// <summary>GetHhFiles already leaves out the temp data files (AutoImportHelper.IsFileContainsTempData).</summary>
+        public static IEnumerable<string> GetHhFilesExcludingTempData(string directory) => GetHhFiles(directory);
 
         public static IEnumerable<Hand> GetHandsExludingTempData(string directory) => GetHhFilesExcludingTempData(directory).SelectMany(GetHandsFromFile);
 
@@ -132,11 +132,7 @@ namespace ZenreVex.Import
         {
             try
             {
-                using var conn = ConnectionProvider.GetOpened();
-                using var command = new NpgsqlCommand("select count(*) from imported_files where path = @path and length = @length", conn);
-                command.Parameters.AddWithValue("path", Path.GetFullPath(file));
-                command.Parameters.AddWithValue("length", new FileInfo(file).Length);
-                return (long)command.ExecuteScalar() > 0;
+                return "select count(*) from imported_files where path = @path and length = @length".ExecuteInt(null, FileParameters(file)) > 0;
             }
             catch (Exception e)
             {
@@ -145,13 +141,9 @@ namespace ZenreVex.Import
             }
         }
 
-        public static void MarkFileAsImported(string file)
-        {
-            using var conn = ConnectionProvider.GetOpened();
-            using var command = new NpgsqlCommand("insert into imported_files (path, length) values (@path, @length) on conflict (path) do update set length = excluded.length", conn);
-            command.Parameters.AddWithValue("path", Path.GetFullPath(file));
-            command.Parameters.AddWithValue("length", new FileInfo(file).Length);
-            command.ExecuteNonQuery();
-        }
+        public static void MarkFileAsImported(string file) =>
+            "insert into imported_files (path, length) values (@path, @length) on conflict (path) do update set length = excluded.length".ExecuteNonQuery(FileParameters(file));
+
+        private static NpgsqlParameter[] FileParameters(string file) => new[] { new NpgsqlParameter("path", Path.GetFullPath(file)), new NpgsqlParameter("length", new FileInfo(file).Length) };
     }
 }

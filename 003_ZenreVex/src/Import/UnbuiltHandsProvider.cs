@@ -27,27 +27,16 @@ namespace ZenreVex.Import
 
         public IEnumerable<HandHistoryFromDb> GetUnbuiltHands() => GetUnbuiltHands(DateTime.MinValue);
 
-        public IEnumerable<HandHistoryFromDb> GetUnbuiltHands(DateTime minDatePlayed)
-        {
-            using var conn = ConnectionProvider.GetOpened();
-            using var command = new NpgsqlCommand("select hh_id, room_id, hh from handhistory where hh_id > @id and (date_played >= @date or date_played is null) order by hh_id", conn);
-            command.Parameters.AddWithValue("id", LastBuiltId);
-            command.Parameters.AddWithValue("date", minDatePlayed);
-            using var dr = command.ExecuteReader();
-            while (dr.Read())
-                yield return new HandHistoryFromDb { HhDatabaseId = dr.GetInt32(0), Room = (Rooms)dr.GetInt16(1), Hh = dr.GetString(2) };
-        }
+        public IEnumerable<HandHistoryFromDb> GetUnbuiltHands(DateTime minDatePlayed) =>
+            "select hh_id, room_id, hh from handhistory where hh_id > @id and (date_played >= @date or date_played is null) order by hh_id"
+                .ExecuteQuery(dr => new HandHistoryFromDb { HhDatabaseId = dr.GetInt32(0), Room = (Rooms)dr.GetInt16(1), Hh = dr.GetString(2) }, null, UnbuiltParameters(minDatePlayed));
 
         public int GetUnbuiltHandsCount() => GetUnbuiltHandsCount(DateTime.MinValue);
 
-        public int GetUnbuiltHandsCount(DateTime minDatePlayed)
-        {
-            using var conn = ConnectionProvider.GetOpened();
-            using var command = new NpgsqlCommand("select count(*) from handhistory where hh_id > @id and (date_played >= @date or date_played is null)", conn);
-            command.Parameters.AddWithValue("id", LastBuiltId);
-            command.Parameters.AddWithValue("date", minDatePlayed);
-            return Convert.ToInt32(command.ExecuteScalar());
-        }
+        public int GetUnbuiltHandsCount(DateTime minDatePlayed) =>
+            "select count(*) from handhistory where hh_id > @id and (date_played >= @date or date_played is null)".ExecuteInt(null, UnbuiltParameters(minDatePlayed));
+
+        private static NpgsqlParameter[] UnbuiltParameters(DateTime minDatePlayed) => new[] { new NpgsqlParameter("id", LastBuiltId), new NpgsqlParameter("date", minDatePlayed) };
 
         public bool HasUnbuiltHands() => GetUnbuiltHandsCount() > 0;
 

@@ -43,7 +43,7 @@ namespace ZenreVex.Model
     [ProtoContract]
     public class StatPage
     {
-        public StatPage Clone() => ProtoBuf.Serializer.DeepClone(this);
+        public StatPage Clone() => this.CloneByProto();
 
         [ProtoMember(1)]
         public int Id = IdHelper.GenerateUniqueId();

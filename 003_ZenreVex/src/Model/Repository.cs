@@ -104,7 +104,7 @@ namespace ZenreVex.Common
         /// <summary>Puts a copy of source in target's place (target's id and folder) and saves it; source is removed with its file.</summary>
         public void Overwrite(T source, T target)
         {
-            var replacement = ProtoBuf.Serializer.DeepClone(source);
+            var replacement = source.CloneByProto();
             replacement.Id = target.Id;
             replacement.PathDirectory = target.PathDirectory;
             lock (ListObjects)

@@ -68,7 +68,7 @@ namespace ZenreVex.Replayer.Chips
             double bottom = DesiredSize.Height - ChipWidth * 0.3;
             for (int h = 0; h < Chips.Count; h++)
                 for (int c = 0; c < Chips[h].Count; c++)
-                    dc.DrawEllipse((Brush)new BrushConverter().ConvertFromString(Chips[h][c].Color ?? "Gray"), new Pen(Brushes.Black, 0.5),
+                    dc.DrawEllipse((Chips[h][c].Color ?? "Gray").ToBrush(), new Pen(Brushes.Black, 0.5),
                         new Point(h * ChipWidth + ChipWidth / 2, bottom - c * ChipHeight), ChipWidth / 2, ChipWidth * 0.3);
         }
     }
