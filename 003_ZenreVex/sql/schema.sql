@@ -39,12 +39,6 @@ CREATE TABLE IF NOT EXISTS imported_files (path text PRIMARY KEY, length bigint 
 CREATE TABLE IF NOT EXISTS filters_ids (long_id int PRIMARY KEY, short_id int NOT NULL UNIQUE);
 CREATE TABLE IF NOT EXISTS filter_groups_ids (long_id int PRIMARY KEY, short_id int NOT NULL UNIQUE);
 
-CREATE TABLE IF NOT EXISTS player_color_markers (
-  room_id int NOT NULL,
-  nickname text NOT NULL,
-  marker bytea NOT NULL,
-  PRIMARY KEY (room_id, nickname));
-
 CREATE TABLE IF NOT EXISTS marked_hands (hh_id int PRIMARY KEY, marked_at timestamp NOT NULL DEFAULT now());
 
 CREATE TABLE IF NOT EXISTS reports (report_id int PRIMARY KEY, header bytea, data bytea);

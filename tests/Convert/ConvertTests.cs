@@ -5,6 +5,7 @@ using Common;
 using ConvertFrom2_0Lib;
 using ZenreVex.Common;
 using ZenreVex.Config;
+using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
 using ZenreVex.Poker;
@@ -56,19 +57,31 @@ namespace Tests.Convert
         }
 
         [Fact]
-        public void Convert_MovesOldFilterGroupIntoCurrentEntities()
+        public void ConvertedColorMarker_IsReadByTheProvider()
         {
-            // Popup/HUD profiles are left out: the current model's StatsTableCell holds System.Windows.HorizontalAlignment (WPF).
             var d = NewDataDir();
-            // The converter reads Environment.CurrentDirectory + "\\Config\\FilterGroups": one folder of that name on Linux.
-            var oldFile = Path.Combine(Directory.CreateDirectory(d + "\\Config\\FilterGroups").FullName, "g.fgroup");
-            using (var s = File.Create(oldFile)) Old.ProtobufOldModel.Model.Serialize(s, new Old.FilterGroup { Id = 7, Name = "Nuts", FilterId = 3 });
+            // The converter reads Environment.CurrentDirectory + "\\ColorMarkers": one folder of that name on Linux.
+            var oldFile = Path.Combine(Directory.CreateDirectory(d + "\\ColorMarkers").FullName, "bob.cm");
+            new SaveLoadObjectXML().SaveObject(oldFile, new Old.PlayerColorMarker { Player = new Old.Player { Nickname = "conv bob", Room = Rooms.PokerStars }, ColorMarker = new Old.ColorMarker { Color = "#FF123456", IsReg = true } });
 
-            new MainConverter().Convert();
+            new ColorMarkersConverter().ConvertColorMarkers();
 
-            var group = new SaveLoadObjectProto().LoadObject<ZenreVex.Model.FilterGroup>(PathsProvider.GetAbsoluteDir<ZenreVex.Model.FilterGroup>() + "\\Nuts[7]" + PathsProvider.GetExtension<ZenreVex.Model.FilterGroup>());
-            Assert.Equal(3, group.FilterId);
-            Assert.False(File.Exists(oldFile));
+            // DatabaseModule registers a new ColorMarkersProvider as IColorMarkersProvider.
+            IColorMarkersProvider provider = new ColorMarkersProvider();
+            Assert.Equal("#FF123456", provider.GetMarkerSetByUser(new NicknameRoom { Nickname = "conv bob", Room = Rooms.PokerStars }).Color);
+        }
+
+        [Fact]
+        public void UnmarkedPlayer_GetsTheConfiguredMarkerOfTheRegHelpersAnswer()
+        {
+            NewDataDir();
+            // The registered reg helper (RegHelperSetup) calls everyone a fish.
+            var fish = new ZenreVex.Model.ColorMarker { Color = "#FF00AA00", IsReg = false };
+            ConfigColorMarkers.I.ColorMarkers.Insert(0, fish);
+
+            var marker = new ColorMarkersProvider().GetMarker(new NicknameRoom { Nickname = "conv ann", Room = Rooms.PokerStars }, new ZenreVex.Model.GameTypeOption());
+
+            Assert.Same(fish, marker.ColorMarker);
         }
     }
 }

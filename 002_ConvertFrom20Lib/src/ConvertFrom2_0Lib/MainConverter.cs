@@ -13,6 +13,8 @@ namespace ConvertFrom2_0Lib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Convert()
 		{
+			// Entities are written with the program's model: MultiEntity's subtypes, Point and Rect.
+			ModelModule.LoadProtoMetadata();
 			// Filter groups are converted first, so the filters converted next can refer to groups
 			// by FilterId.
 			new FilterGroupsConverter().ConvertFilterGroups();

@@ -1,6 +1,8 @@
+using System.IO;
 using System.Linq;
 using Common;
-using Npgsql;
+using ZenreVex.Common;
+using ZenreVex.Config;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 
@@ -14,28 +16,37 @@ namespace ZenreVex.Database
     }
 
     /// <summary>
-    /// The colour markers the user put on players, kept in the player_color_markers table; a null marker removes it.
+    /// The colour markers the user put on players, one JSON file "nick,ROOM" per player under the PlayerColorMarker folder
+    /// (as the 2.0 converter writes them); a null marker removes it.
     /// </summary>
     public class ColorMarkersProvider : IColorMarkersProvider
     {
-        public ColorMarker GetMarkerSetByUser(NicknameRoom player) =>
-            "select marker from player_color_markers where room_id = @room and nickname = @nickname"
-                .ExecuteQuery(dr => dr[0] is byte[] data ? ProtoHelper.Deserialize<ColorMarker>(data) : null, null, new NpgsqlParameter("room", (int)player.Room), new NpgsqlParameter("nickname", player.Nickname)).FirstOrDefault();
+        private static string GetPath(NicknameRoom player) =>
+            PathsProvider.GetAbsoluteDir<PlayerColorMarker>() + "\\" + FileHelper.ReplaceRestrictedCharsInFileName(player.Nickname) + "," + player.Room.ToAbbreviation() + PathsProvider.GetExtension<PlayerColorMarker>();
 
+        public ColorMarker GetMarkerSetByUser(NicknameRoom player) =>
+            new SaveLoadObjectJson().TryLoadObject<PlayerColorMarker>(GetPath(player))?.ColorMarker;
+
+        /// <summary>
+        /// The user's marker, else the configured marker whose IsReg is the game type's fish/reg answer for the player.
+        /// </summary>
         public PlayerColorMarker GetMarker(NicknameRoom player, GameTypeOption gameTypeOption)
         {
             var marker = GetMarkerSetByUser(player);
+            if (marker == null)
+            {
+                var isReg = Workflow.Get<IRegHelper>().IsReg(player.Nickname, player.Room, gameTypeOption);
+                marker = ConfigColorMarkers.I.ColorMarkers.FirstOrDefault(x => x.IsReg == isReg);
+            }
             return marker == null ? null : new PlayerColorMarker { Player = player, ColorMarker = marker };
         }
 
         public void SetMarker(NicknameRoom player, ColorMarker colorMarker)
         {
-            var key = new[] { new NpgsqlParameter("room", (int)player.Room), new NpgsqlParameter("nickname", player.Nickname) };
             if (colorMarker == null)
-                "delete from player_color_markers where room_id = @room and nickname = @nickname".ExecuteNonQuery(key);
+                File.Delete(GetPath(player));
             else
-                "insert into player_color_markers (room_id, nickname, marker) values (@room, @nickname, @marker) on conflict (room_id, nickname) do update set marker = excluded.marker"
-                    .ExecuteNonQuery(key.Append(new NpgsqlParameter("marker", ProtoHelper.SerializeToBytes(colorMarker))).ToArray());
+                new SaveLoadObjectJson().SaveObject(GetPath(player), new PlayerColorMarker { Player = player, ColorMarker = colorMarker });
             Workflow.EventAggregator.GetEvent<ColorMarkerChanged>().Publish(new PlayerColorMarker { Player = player, ColorMarker = colorMarker });
         }
     }

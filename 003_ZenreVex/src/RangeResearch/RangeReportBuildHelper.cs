@@ -90,8 +90,8 @@ namespace ZenreVex.RangeResearch
             if (report == null)
                 throw new ArgumentNullException(nameof(report));
 
-            // Fish and reg checks go through color markers, yet this still requires the base stats
-            // repository to be loaded.
+            // Fish and reg checks go through color markers, which follow the game type's fish/reg
+            // rule over the base stats for players the user did not mark.
             if (!report.BaseStatsRange.IsDefault() || report.IsFish || report.IsReg)
             {
                 if (!_baseStatsRepository.IsLoaded)
