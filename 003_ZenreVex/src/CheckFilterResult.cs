@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Common;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -62,7 +63,7 @@ namespace ZenreVex
 {
     /// <summary>
     /// Checks one hand against filters, per player. A street's rows are alternatives; a row's actions are met in order,
-    /// villains' other actions are skipped, the player's are not. Opp: the player came to act for the row's last player action.
+    /// villains' other actions are skipped, the player's are not. Opp: the player came to act for the row's last player action where that action was possible for him.
     /// </summary>
     public class HandAnalyzer
     {
@@ -151,6 +152,12 @@ namespace ZenreVex
                 return false;
             if (options.TryGetValue(HandOptionParameters.PlayersInHandRight, out var right) && _hand.ActivePlayersCount > right)
                 return false;
+            if (options.TryGetValue(HandOptionParameters.BBHiddenRight, out var bbRight) && _hand.BBAmount > bbRight)
+                return false;
+            // The buy-in limits (the pack's max buy-in and the hidden buy-in bound) hold for tournament hands only.
+            if (_hand.IsTourney && (options.TryGetValue(HandOptionParameters.Max_Blind_Size, out var maxBuyIn) && _hand.TournamentInfo.BuyIn > maxBuyIn
+                || options.TryGetValue(HandOptionParameters.BuyInHiddenRight, out var buyInRight) && _hand.TournamentInfo.BuyIn > buyInRight))
+                return false;
             return !options.TryGetValue(HandOptionParameters.Max_Big_Blind_Size, out var maxBb) || _hand.BBAmount <= maxBb;
         }
 
@@ -189,9 +196,18 @@ namespace ZenreVex
             foreach (var row in streetInFilter.ActionsCase)
             {
                 var rowResult = CheckRow(row, street, player, out var oppAction);
-                if (rowResult.Opp && (rowResult.Case || !result.Case))
+                if (rowResult.Case)
                     _hitedAction = oppAction;
                 result.Case |= rowResult.Case;
+            }
+            result.Opp = result.Case;
+            if (result.Case || streetInFilter.CheckOppsIsNotRequired)
+                return result;
+            foreach (var row in streetInFilter.ActionsOpp)
+            {
+                var rowResult = CheckRow(row, street, player, out var oppAction);
+                if (rowResult.Opp)
+                    _hitedAction = oppAction;
                 result.Opp |= rowResult.Opp;
             }
             return result;
@@ -207,7 +223,7 @@ namespace ZenreVex
                 if (i == row.Actions.Count)
                     break;
                 var isPlayers = action.Nickname == player.Nickname;
-                if (isPlayers && i == row.LastPlayersActionIndex)
+                if (isPlayers && i == row.LastPlayersActionIndex && IsPossible(row.Actions[i].Type, action))
                 {
                     result.Opp = true;
                     oppAction = action;
@@ -220,6 +236,20 @@ namespace ZenreVex
             result.Case = i == row.Actions.Count;
             result.Opp |= result.Case;
             return result;
+        }
+
+        /// <summary>Whether the player could have made an action of the type where he made this one: bet or check with nothing to call, call or fold facing a bet.</summary>
+        private static bool IsPossible(ActionTypes type, ActionInHand action)
+        {
+            switch (type)
+            {
+                case ActionTypes.Bet:
+                case ActionTypes.Check: return action.AmountToCall.IsAlmostZero();
+                case ActionTypes.Call:
+                case ActionTypes.Fold: return !action.AmountToCall.IsAlmostZero();
+                case ActionTypes.Raise: return action.IsRaisePossible;
+            }
+            return true;
         }
 
         private bool Matches(ActionInFilter filterAction, ActionInHand action, bool isPlayers)
@@ -253,6 +283,16 @@ namespace ZenreVex
                 case ActionParameters.IsHeroByNickname: return a.IsHero;
                 case ActionParameters.IsNotHeroByNickname: return !a.IsHero;
                 case ActionParameters.IsHeroLeftInHand: return a.IsHeroLeftInHand;
+                // The effective-stack bounds the mass clone writes on the player's first action: among the players who put
+                // money in (Vpip…) or among all, in bb (the keys without the BB suffix) or in M (the …BB keys).
+                case ActionParameters.PlayersStackSizeMin: return a.EffStacksizeInBB >= value;
+                case ActionParameters.PlayersStackSizeMax: return a.EffStacksizeInBB <= value;
+                case ActionParameters.PlayerStackSizeMinBB: return a.EffStacksizeInM >= value;
+                case ActionParameters.PlayerStackSizeMaxBB: return a.EffStacksizeInM <= value;
+                case ActionParameters.VpipStackMin: return a.EffStacksizeAmongVpipedInBB >= value;
+                case ActionParameters.VpipStackMax: return a.EffStacksizeAmongVpipedInBB <= value;
+                case ActionParameters.VpipStackMinBB: return a.EffStacksizeAmongVpipedInM >= value;
+                case ActionParameters.VpipStackMaxBB: return a.EffStacksizeAmongVpipedInM <= value;
             }
             var name = key.ToString();
             var isLeft = name.EndsWith("Left");

@@ -77,14 +77,22 @@ namespace ZenreVex
                 HasHandStrengthConditions = hs.Card != null && !hs.Card.IsEmpty,
                 FilterGroupsShortIds = new List<ushort>(),
                 BoardGroupsShortIds = new List<ushort>(),
-                StreetActions = filter.StreetsSorted().Where(x => !x.IsDefault()).Select(x => new StreetInFilter
+                StreetActions = filter.StreetsSorted().Where(x => !x.IsDefault()).Select(x =>
                 {
-                    Street = x.Street,
-                    IsLastStreet = x.Street == lastActionStreet,
-                    HasAction = x.HasAction(),
-                    StreetDetails = x.StreetDetails,
-                    ActionsCase = x.ActionRows.Where(r => r.Actions.Count > 0)
-                        .Select(r => new ActionInFilterRow { Actions = r.Actions, LastPlayersActionIndex = r.Actions.FindLastIndex(a => a.IsPlayersAction) }).ToList()
+                    var rows = x.ActionRows.Where(r => r.Actions.Count > 0)
+                        .Select(r => new ActionInFilterRow { Actions = r.Actions, LastPlayersActionIndex = r.Actions.FindLastIndex(a => a.IsPlayersAction) }).ToList();
+                    return new StreetInFilter
+                    {
+                        Street = x.Street,
+                        IsLastStreet = x.Street == lastActionStreet,
+                        HasAction = x.HasAction(),
+                        StreetDetails = x.StreetDetails,
+                        ActionsCase = rows,
+                        // A row's opportunity ends at the player's last action; a row without one gives it only with its case.
+                        ActionsOpp = rows.Select(r => r.LastPlayersActionIndex < 0 ? r
+                            : new ActionInFilterRow { Actions = r.Actions.Take(r.LastPlayersActionIndex + 1).ToList(), LastPlayersActionIndex = r.LastPlayersActionIndex }).ToList(),
+                        CheckOppsIsNotRequired = rows.All(r => r.LastPlayersActionIndex < 0)
+                    };
                 }).ToList()
             };
             if (proxy.HasHandStrengthConditions)

@@ -31,9 +31,10 @@ namespace ZenreVex
 					FlopHandValueMask = GetHandValues(Streets.Flop, player, board),
 					TurnHandValueMask = GetHandValues(Streets.Turn, player, board),
 					RiverHandValueMask = GetHandValues(Streets.River, player, board),
-					FlopBoardMask = flopBoard,
-					TurnBoardMask = turnBoard,
-					RiverBoardMask = riverBoard
+					// A player who folded before a street did not see its board.
+					FlopBoardMask = player.LastSeenStreet >= Streets.Flop ? flopBoard : 0,
+					TurnBoardMask = player.LastSeenStreet >= Streets.Turn ? turnBoard : 0,
+					RiverBoardMask = player.LastSeenStreet >= Streets.River ? riverBoard : 0
 				};
 			}
 		}

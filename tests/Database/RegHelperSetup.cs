@@ -12,7 +12,7 @@ namespace Tests.Database
         internal static void Register()
         {
             Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
-            Workflow.RegisterInstance<ZenreVex.Model.FilterIdRepository>(new ZenreVex.Model.FilterIdRepositoryForTests());
+            Workflow.RegisterInstance<ZenreVex.Model.FilterIdRepository>(new FilterIdRepositoryForTests());
         }
     }
 }

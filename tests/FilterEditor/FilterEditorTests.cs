@@ -58,6 +58,13 @@ namespace Tests.FilterEditor
             Assert.Equal(3, filter.HandOptions[HandOptionParameters.PlayersInHandLeft]);
             Assert.False(filter.HandOptions.ContainsKey(HandOptionParameters.PlayersInHandRight));
         }
+
+        [Fact]
+        public void AnEmptyFilterLeavesTheActionTabDefaultSoOkStaysDisabled()
+        {
+            // FilterEditorViewModel.OnOkCanExecute allows OK once the action tab is not default.
+            Assert.True(new FilterActionTabViewModel(new Filter(), new UndoRedoManager(), true, null).IsDefault);
+        }
     }
 
     [Collection("PostgreSQL")]
@@ -72,30 +79,89 @@ namespace Tests.FilterEditor
             Directory.Delete(folder, true);
         }
 
+        private static string Stars(long number) => Tests.Poker.ParserTests.StarsCash.Replace("118257024210", number.ToString());
+
+        /// <summary>Imports the hands and checks the filter over the stored hands as the filter editor's test view does (TestFilterViewModel.FindMoreHandsCommand).</summary>
+        private Observer Test(Filter filter, params string[] hands)
+        {
+            var file = Path.Combine(folder, "hands.txt");
+            File.WriteAllText(file, string.Join("\r\n\r\n", hands));
+            ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
+            var observer = new Observer();
+            FilterCheckHelper.CheckHands(new FilterCheckProxyConverter().Convert(filter), DatabaseService.GetHandsWithIdGreaterThan(0), observer, CancellationToken.None, new RegHelper_EveryoneFish());
+            return observer;
+        }
+
         [Fact]
         public void TestingAFilterOverStoredHandsFindsTheMatchingPlayers()
         {
-            var file = Path.Combine(folder, "stars.txt");
-            File.WriteAllText(file, string.Join("\r\n\r\n", new[] { 5001, 5002 }.Select(n => Tests.Poker.ParserTests.StarsCash.Replace("118257024210", n.ToString()))));
-            ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
-            var filter = new Filter().SetActions(Streets.Preflop, new ActionInFilter { Type = ActionTypes.Raise, IsPlayersAction = true });
-            var cases = new List<(long, string)>();
-            var observer = new Observer((hand, player) => { lock (cases) cases.Add((hand.GameNumber, player)); });
+            var observer = Test(new Filter().SetActions(Streets.Preflop, new ActionInFilter { Type = ActionTypes.Raise, IsPlayersAction = true }), Stars(5001), Stars(5002));
 
-            FilterCheckHelper.CheckHands(new FilterCheckProxyConverter().Convert(filter), DatabaseService.GetHandsWithIdGreaterThan(0), observer, CancellationToken.None, new RegHelper_EveryoneFish());
-
-            Assert.Equal(new[] { (5001L, "maybe?Tilt?"), (5002L, "maybe?Tilt?") }, cases.OrderBy(x => x.Item1));
+            Assert.Equal(new[] { (5001L, "maybe?Tilt?"), (5002L, "maybe?Tilt?") }, observer.Cases.OrderBy(x => x.Item1));
             Assert.Equal(2, observer.HandsProcessed);
+        }
+
+        [Theory]
+        [InlineData(ActionParameters.PlayersStackSizeMax, 70)]
+        [InlineData(ActionParameters.PlayersStackSizeMin, 120)]
+        [InlineData(ActionParameters.PlayerStackSizeMaxBB, 50)]
+        [InlineData(ActionParameters.PlayerStackSizeMinBB, 80)]
+        [InlineData(ActionParameters.VpipStackMax, 70)]
+        [InlineData(ActionParameters.VpipStackMin, 110)]
+        [InlineData(ActionParameters.VpipStackMaxBB, 50)]
+        [InlineData(ActionParameters.VpipStackMinBB, 70)]
+        public void AnEffectiveStackBoundExcludesCallsOutsideIt(ActionParameters key, double bound)
+        {
+            // The two callers' effective stacks are 80 and 102.3 bb (53.3 and 68.2 M), among all and among the players who put money in.
+            var call = new ActionInFilter { Type = ActionTypes.Call, IsPlayersAction = true };
+            call.Pars[key] = bound;
+
+            Assert.Empty(Test(new Filter().SetActions(Streets.Preflop, new ActionInFilter { Type = ActionTypes.Raise }, call), Stars(5001)).Cases);
+        }
+
+        [Theory]
+        [InlineData(HandOptionParameters.Max_Blind_Size, 100)]
+        [InlineData(HandOptionParameters.BuyInHiddenRight, 100)]
+        [InlineData(HandOptionParameters.BBHiddenRight, 10)]
+        public void ABlindOrBuyInLimitLeavesOutHandsAboveIt(HandOptionParameters key, double limit)
+        {
+            var filter = new Filter();
+            filter.HandOptions[key] = limit;
+
+            var observer = Test(filter, Stars(5001), Tests.Poker.ParserTests.StarsTournament);
+
+            Assert.Equal(new[] { 5001L }, observer.Cases.Select(x => x.Item1).Distinct());
+        }
+
+        [Fact]
+        public void ABoardTextureHitsOnlyThePlayersWhoSawThatStreet()
+        {
+            var filter = new Filter();
+            filter.HandStregth.Card = new HandStrengthCard { Items = { new HandStrengthCardCell { FlopBoardMask = FlopBoard.HighCardK } } };
+
+            var observer = Test(filter, Stars(5001));
+
+            Assert.Equal(new[] { "jjrunner", "maybe?Tilt?", "zestor311" }, observer.Cases.Select(x => x.Item2).OrderBy(x => x, StringComparer.Ordinal));
+            Assert.Empty(observer.Opps);
+        }
+
+        [Fact]
+        public void OnlyAPlayerWhoCouldBetHasTheOpportunityToBet()
+        {
+            var observer = Test(new Filter().SetActions(Streets.Flop, new ActionInFilter { Type = ActionTypes.Bet, IsPlayersAction = true }), Stars(5001));
+
+            Assert.Equal(new[] { (5001L, "maybe?Tilt?") }, observer.Cases);
+            // jjrunner faced the bet and could only call, raise or fold.
+            Assert.Equal(new[] { (5001L, "zestor311") }, observer.Opps);
         }
 
         private class Observer : IFilterCheckObserver
         {
-            private readonly Action<Hand, string> onCase;
+            public readonly List<(long, string)> Cases = new List<(long, string)>(), Opps = new List<(long, string)>();
             public int HandsProcessed;
-            public Observer(Action<Hand, string> onCase) => this.onCase = onCase;
             public void OnHandProcessed(Hand hand) => Interlocked.Increment(ref HandsProcessed);
-            public void OnCaseFound(Hand hand, string hitedPlayer) => onCase(hand, hitedPlayer);
-            public void OnOpportunitiyFound(Hand hand, string hitedPlayer) { }
+            public void OnCaseFound(Hand hand, string hitedPlayer) { lock (Cases) Cases.Add((hand.GameNumber, hitedPlayer)); }
+            public void OnOpportunitiyFound(Hand hand, string hitedPlayer) { lock (Opps) Opps.Add((hand.GameNumber, hitedPlayer)); }
         }
     }
 }

@@ -33,7 +33,7 @@ namespace ZenreVex.App
 
         /// <summary>Opens the entity's editor (through its registered editor service) on the first saved one, or a new one.</summary>
         private static void ShowEditor<T>() where T : MultiEntity, new() =>
-            Workflow.Get<IMultiEntityEditorService<T>>().ShowEditor(Workflow.Get<Repository<T>>()?.ListObjects.FirstOrDefault() ?? new T());
+            Workflow.Get<IMultiEntityEditorService<T>>().ShowEditor(Workflow.Get<Repository<T>>()?.ListObjects.FirstOrDefault() ?? Workflow.Get<FactoryWithDialogs<T>>().CreateObject());
 
         private static void ShowLastHandInReplayer()
         {

@@ -13,6 +13,12 @@ namespace ZenreVex.Common
     {
         public string RootDirectory;
 
+        public TreesFilesSyncManager()
+        {
+            // An entity created into a folder of the tree is moved there on disk.
+            Workflow.EventAggregator.GetEvent<MultiEntityCreated<T>>().Subscribe(MultiEntityRootFolderOnCreatingEntity);
+        }
+
         public void OnItemMoved(ITreeItem treeItem, FolderTreeItem origin, FolderTreeItem destination)
         {
             var entityTreeItem = treeItem as MultiEntityTreeItem<T>;

@@ -27,6 +27,14 @@ namespace ZenreVex.Common
             Trees.Remove(tree);
         }
 
+        public TreesSyncManager()
+        {
+            // Entities created, cloned or deleted through the factory and the repository appear in or leave every tree.
+            Workflow.EventAggregator.GetEvent<MultiEntityCreated<T>>().Subscribe(MultiEntityRootFolderOnCreatingEntity);
+            Workflow.EventAggregator.GetEvent<MultiEntityCloned<T>>().Subscribe(EntityClonedCrossSync);
+            Workflow.EventAggregator.GetEvent<MultiEntityDeleted<T>>().Subscribe(RemoveEntityFromTreesCrossSync);
+        }
+
         private void RemoveEntityFromTreesCrossSync(T entity)
         {
             foreach (var tree in Trees)

@@ -27,14 +27,14 @@ namespace ZenreVex.FilterEditor
     {
         private bool isInDialogMode;
 
-        protected MultiEntityEditorViewModel(TViewModel entityViewModel)
+        protected MultiEntityEditorViewModel(T entity, Func<T, TViewModel> createViewModel)
         {
-            EntitiesPool = new ViewModelsPool<TViewModel>();
-            EntitiesPool.SelectItem(entityViewModel);
+            EntitiesPool = new ViewModelsPool<T, TViewModel>(createViewModel);
+            EntitiesPool.SelectModel(entity);
             OkCommand = new RelayCommand(OnOkExecute, OnOkCanExecute);
         }
 
-        public ViewModelsPool<TViewModel> EntitiesPool { get; }
+        public ViewModelsPool<T, TViewModel> EntitiesPool { get; }
 
         public bool IsInDialogMode
         {
@@ -59,30 +59,6 @@ namespace ZenreVex.FilterEditor
         {
             DialogResult = EntitiesPool.SelectedItem.GetModel().SaveEntity();
             DialogSuccess?.Invoke();
-        }
-    }
-
-    /// <summary>The view models opened in an editor; SelectedItem is the one shown.</summary>
-    public class ViewModelsPool<TViewModel> : ObservableObject
-    {
-        private TViewModel selectedItem;
-
-        public ObservableCollection<TViewModel> Items { get; } = new ObservableCollection<TViewModel>();
-
-        public TViewModel SelectedItem
-        {
-            get => selectedItem;
-            set
-            {
-                selectedItem = value;
-                RaisePropertyChanged(nameof(SelectedItem));
-            }
-        }
-
-        public void SelectItem(TViewModel item)
-        {
-            if (!Items.Contains(item)) Items.Add(item);
-            SelectedItem = item;
         }
     }
 

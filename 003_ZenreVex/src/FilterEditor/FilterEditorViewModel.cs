@@ -21,11 +21,17 @@ public class FilterEditorViewModel : MultiEntityEditorViewModel<Filter, FilterVi
 
     public ICommand SwitchIsCollapsedFiltersCommand { get; set; }
 
-    public FilterEditorViewModel(Filter filter) : base(new FilterViewModel(filter))
+    public FilterEditorViewModel(Filter filter) : base(filter, x => new FilterViewModel(x))
     {
         IsFiltersPanelCollapsed = ConfigFilterEditorWindow.I.IsFitersTreeCollapsed;
         SwitchIsCollapsedFiltersCommand = new RelayCommand(OnSwitchIsCollapsedFilters);
+        FiltersTree = Workflow.Get<MultiEntityRootFolder<Filter>>();
+        // The panel lists the root's children, so the root counts as open when the selection is deleted.
+        FiltersTree.IsExpanded = true;
+        FiltersTree.SelectedEntityChanged += OnSelectedFilterChanged;
     }
+
+    public MultiEntityRootFolder<Filter> FiltersTree { get; }
 
     public ICommand TestCommand => new RelayCommand(OnTestFilter, () => EntitiesPool.SelectedItem != null);
     
@@ -45,6 +51,13 @@ public class FilterEditorViewModel : MultiEntityEditorViewModel<Filter, FilterVi
         // The toggled state is saved at once so the next window opens the same way.
         ConfigFilterEditorWindow.I.IsFitersTreeCollapsed = IsFiltersPanelCollapsed;
         ConfigFilterEditorWindow.I.Save();
+    }
+
+    private void OnSelectedFilterChanged(Filter filter)
+    {
+        // The filter chosen in the tree is opened in the editor.
+        if (filter != null)
+            EntitiesPool.SelectModel(filter);
     }
 
     private void OnTestFilter()

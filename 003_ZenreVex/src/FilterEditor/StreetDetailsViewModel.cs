@@ -67,6 +67,7 @@ namespace ZenreVex.FilterEditor
             // edit made after SetModel.
             InitialPlayersCountRange.PropertyChanged += PropertyBetsToCallChanged;
             InitialPotRange.PropertyChanged += InitialPotRange_PropertyChanged;
+            UpdateIsDefault();
         }
 
         public override StreetDetails GetModel(StreetDetails model)

@@ -17,15 +17,6 @@ namespace ZenreVex.Model
       }
    }
 
-   /// <summary>
-   /// Maps ids by plain truncation with no database; a long id of 65537 becomes 1, so distinct ids
-   /// can collide.
-   /// </summary>
-   public class FilterIdRepositoryForTests : FilterIdRepository
-   {
-      public override ushort GetShort(int longId) => (ushort)longId;
-   }
-
    public class FilterGroupsIdRepositoryForTests : FilterGroupsIdRepository
    {
       public override ushort GetShort(int longId) => (ushort)longId;
