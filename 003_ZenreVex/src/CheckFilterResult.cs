@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Common;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Common;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
