@@ -1,13 +1,18 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Common;
+using Microsoft.ApplicationInsights;
+using Microsoft.ApplicationInsights.Extensibility;
 using Npgsql;
 using Xunit;
 using ZenreVex.Common;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
+using ZenreVex.Import;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
@@ -99,6 +104,9 @@ Seat 3: carol (big blind) folded before Flop";
     {
         private readonly Tests.Database.TestDatabase db = new Tests.Database.TestDatabase();
 
+        // The build helper keeps the base stats repository it first finds; each test database registers its own.
+        public RangeResearchTests() => typeof(RangeReportBuildHelper).GetField("_baseStatsRepository", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, PlayersBaseStatsRepository.I);
+
         public void Dispose() => db.Dispose();
 
         private static void AddPlayer(string nickname, int vpip, int pfr)
@@ -141,6 +149,65 @@ Seat 3: carol (big blind) folded before Flop";
             Assert.Equal(new[] { "alice", "carol" }, service.GetReportData(7, report.GameTypeOptionId, null).FoundPlayers.Select(x => x.Nickname).OrderBy(x => x));
             service.DeleteReport(7);
             Assert.False(service.HasData(7));
+        }
+
+        [Fact]
+        public void CancelledBuildFindsNoPlayer()
+        {
+            AddPlayer("alice", 30, 20);
+            var players = new PlayersRepository();
+            players.Load();
+            Workflow.RegisterInstance(players);
+            new RangeResearchModule().Init();
+            var report = new RangeReport { GameTypeOptionId = ConfigGameTypes.I.FirstGameType.Id };
+
+            var data = new RangeReportBuilder(new RangeReportBuildObserver(players.PlayersCount)).BuildReportAsync(report, new CancellationToken(true)).Result;
+
+            Assert.Empty(data.FoundPlayers);
+        }
+
+        [Fact]
+        public void ReportBuiltTwiceOverImportedHandsIsRenamedAndDeletedWithItsRow()
+        {
+            var file = Path.Combine(Directory.CreateTempSubdirectory("zv-range").FullName, "stars.txt");
+            File.WriteAllText(file, Tests.Poker.ParserTests.StarsCash.Replace("118257024210", "8001") + "\r\n\r\n" + Tests.Poker.ParserTests.StarsCash.Replace("118257024210", "8002"));
+            ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
+            ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, new BuildStatsWorkerObserver());
+            var players = new PlayersRepository();
+            players.Load();
+            Workflow.RegisterInstance(players);
+            // The model module's own loading of the reports' tree, repository and factory, reporting to a telemetry client that sends nothing.
+            ZenreVex.Telemetry.Telemetric.Main = new TelemetryClient(new TelemetryConfiguration { DisableTelemetry = true });
+            try
+            {
+                typeof(ModelModule).GetMethod("LoadMultiEntity", BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(typeof(RangeReport)).Invoke(new ModelModule(), null);
+            }
+            finally
+            {
+                ZenreVex.Telemetry.Telemetric.Main = null;
+            }
+            new RangeResearchModule().Init();
+            var window = new RangeResearchWindowViewModel();
+
+            window.ReportsTree.CreateEntityCommand.Execute(null);
+            var report = window.EntitiesPool.SelectedItem;
+            Assert.True(report.IsNameInEditMode);
+            report.Name = "Everyone";
+            Assert.Equal("Everyone", Workflow.Get<Repository<RangeReport>>().GetById(report.Model.Id).Name);
+
+            var service = Workflow.Get<IRangeResearchDbService>();
+            for (var i = 0; i < 2; i++)
+            {
+                var observer = new RangeReportBuildObserver(players.PlayersCount);
+                var data = new RangeReportBuilder(observer).BuildReportAsync(report.GetModel(), CancellationToken.None).Result;
+                service.SaveReport(new RangeReportResult { Header = new RangeReportResultHeader(report.Model, data.PlayersFound, observer.PlayersProcessedWhileFinding, observer.LoadedPlayers), Data = data });
+                Assert.Equal((players.PlayersCount, players.PlayersCount), (service.GetReportHeader(report.Model.Id).PlayersFound, service.GetReportHeader(report.Model.Id).PlayersLoaded));
+            }
+
+            window.ReportsTree.IsExpanded = true;
+            window.ReportsTree.DeleteSelectionCommand.Execute(null);
+            Assert.Null(Workflow.Get<Repository<RangeReport>>().GetById(report.Model.Id));
+            Assert.False(service.HasData(report.Model.Id));
         }
     }
 }

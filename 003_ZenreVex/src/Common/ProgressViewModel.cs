@@ -134,7 +134,7 @@ namespace ZenreVex.Common
         /// <summary>
         /// Stopping the timer leaves the last values in place until the next start.
         /// </summary>
-        private void StopProgress()
+        public void StopProgress()
         {
             IsWorking = false;
             _progressUpdateTimer.Stop();

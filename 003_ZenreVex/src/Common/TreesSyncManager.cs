@@ -12,7 +12,14 @@ namespace ZenreVex.Common
     /// </summary>
     public class TreesSyncManager<T> : ITreeObserver where T : MultiEntity, new()
     {
-        public List<MultiEntityRootFolder<T>> Trees;
+        public List<MultiEntityRootFolder<T>> Trees = new List<MultiEntityRootFolder<T>>();
+
+        public TreesSyncManager()
+        {
+            Workflow.EventAggregator.GetEvent<MultiEntityCreated<T>>().Subscribe(MultiEntityRootFolderOnCreatingEntity);
+            Workflow.EventAggregator.GetEvent<MultiEntityCloned<T>>().Subscribe(EntityClonedCrossSync);
+            Workflow.EventAggregator.GetEvent<MultiEntityDeleted<T>>().Subscribe(RemoveEntityFromTreesCrossSync);
+        }
 
         public void Add(MultiEntityRootFolder<T> tree)
         {

@@ -47,7 +47,7 @@ namespace ZenreVex.DataView
 		private Grid _bottomGrid;
 		
 		
-		/// <param name="isInteractive">Gives the row its context menu (mark, copy HH), drag of the hand and the mark label.</param>
+		/// <param name="isInteractive">Gives the row its context menu (replay, mark, copy HH), drag of the hand and the mark label.</param>
 		public HandView(Hand hand, string playerName, FilterGroup filterGroup = null, ConfigHandView config = null, bool isInteractive = true, bool displayDatePlayed = true)
 		{
 			Hand = hand;
@@ -569,6 +569,13 @@ namespace ZenreVex.DataView
 			};
 			CollapseOnDisabled.SetEnable(removeFromHandsItem, true);
 
+			var replayItem = new MenuItem
+			{
+					Header = Properties.MainWindow.Replay,
+					Command = new RelayCommand(() => ReplayerService.ShowReplayer(hand, ConfigHandView.I.AutoReplay, PlayerName))
+			};
+
+			ContextMenu.Items.Add(replayItem);
 			ContextMenu.Items.Add(addToMarkedHandsItem);
 			ContextMenu.Items.Add(removeFromHandsItem);
 			ContextMenu.Items.Add(copyHh);

@@ -17,7 +17,7 @@ namespace ZenreVex.Database
     }
 
     /// <summary>
-    /// Hands the user marked, kept by database id in the marked_hands table; Mark/Unmark publish HandMarked/HandUnmarked.
+    /// Hands the user marked, kept by database id in the marked_hands table; Mark publishes HandMarked for a hand not yet marked, Unmark HandUnmarked.
     /// </summary>
     public class MarkedHandsProvider : IMarkedHandsProvider
     {
@@ -43,10 +43,11 @@ namespace ZenreVex.Database
 
         public void Mark(Hand hand)
         {
-            "insert into marked_hands (hh_id) values (@id) on conflict (hh_id) do nothing".ExecuteNonQuery(new NpgsqlParameter("id", hand.IdInDatabase));
+            var inserted = "insert into marked_hands (hh_id) values (@id) on conflict (hh_id) do nothing".ExecuteNonQuery(new NpgsqlParameter("id", hand.IdInDatabase));
             lock (ids)
                 ids.Add(hand.IdInDatabase);
-            Workflow.EventAggregator.GetEvent<HandMarked>().Publish(hand);
+            if (inserted > 0)
+                Workflow.EventAggregator.GetEvent<HandMarked>().Publish(hand);
         }
 
         public void Unmark(Hand hand)

@@ -59,7 +59,8 @@ namespace ZenreVex.MarkedHands
             if (IsEnabledUndo())
                 undoMarkedHands.RemoveAll(x => x.GameNumber == hand.GameNumber && x.Room == hand.Room);
 
-            MarkedHands.Insert(0, hand);
+            if (!MarkedHands.Any(x => x.GameNumber == hand.GameNumber && x.Room == hand.Room))
+                MarkedHands.Insert(0, hand);
         }
 
         private void InvokeUndo()

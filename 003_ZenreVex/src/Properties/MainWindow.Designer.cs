@@ -47,6 +47,8 @@ namespace ZenreVex.Properties
 
         public static string RegistrationSuccessMsg => ResourceManager.GetString("RegistrationSuccessMsg", Culture);
 
+        public static string Replay => ResourceManager.GetString("Replay", Culture);
+
         public static string UnmarkHand => ResourceManager.GetString("UnmarkHand", Culture);
 
         public static string YouCantCangePlayerDuringImport => ResourceManager.GetString("YouCantCangePlayerDuringImport", Culture);

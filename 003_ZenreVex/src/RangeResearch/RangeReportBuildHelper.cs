@@ -108,6 +108,9 @@ namespace ZenreVex.RangeResearch
             {
                 foreach (var x in playerRepository.GetAllPlayers())
                 {
+                    if (cancellationToken.IsCancellationRequested)
+                        break;
+
                     observer?.OnFindingPlayerProcessed();
                     if (!Evaluate(x.Player, report, isReportRangeDefault, gameTypeOption))
                         continue;

@@ -99,6 +99,7 @@ namespace ZenreVex.RangeResearch
         public void Init()
         {
             Workflow.RegisterInstance<IRangeResearchDbService>(new RangeResearchDbServiceOnlyPlayers());
+            Workflow.EventAggregator.GetEvent<ZenreVex.Common.MultiEntityDeleted<RangeReport>>().Subscribe(x => Workflow.Get<IRangeResearchDbService>().DeleteReport(x.Id));
         }
     }
 }

@@ -301,6 +301,11 @@ namespace ZenreVex.RangeResearch
 		{
 			get { return new RelayCommand(Stop, CanStop); }
 		}
+
+		public ICommand OpenReportCommand
+		{
+			get { return new RelayCommand(OpenReport); }
+		}
 		#endregion Commands
 
 		#region Private methods
@@ -393,6 +398,7 @@ namespace ZenreVex.RangeResearch
 			// saving phase.
 			await Task.Factory.StartNew(() => Workflow.Get<IRangeResearchDbService>().SaveReport(reportResult));
 			statsObserver.OnSavingCompleted();
+			BuildProgress.StopProgress();
 			if (reportResult.Data != null)
 			{
 				HasReportResult = true;

@@ -20,6 +20,8 @@ namespace ZenreVex.RangeResearch
             NavigationMenu = new Common.NavigationMenuViewModel("Range research");
             EntitiesPool = new Common.ViewModelsPool<RangeReport, RangeReportViewModel>(x => new RangeReportViewModel(x));
             ReportsTree.SelectedEntityChanged += Reports_OnSelectionChanged;
+            ReportsTree.EntityCreated += Reports_OnNameChangeStarted;
+            RenameCommand = new RelayCommand<MultiEntityTreeItem<RangeReport>>(Reports_OnNameEditCalled, x => EntitiesPool.SelectedItem != null);
             Reports_OnSelectionChanged(ReportsTree.SelectedEntity);
         }
 
@@ -50,6 +52,8 @@ namespace ZenreVex.RangeResearch
                 this.RaisePropertyChanged("EntitiesPool");
             }
         }
+
+        public System.Windows.Input.ICommand RenameCommand { get; }
 
         private void Reports_OnSelectionChanged(RangeReport e)
         {
