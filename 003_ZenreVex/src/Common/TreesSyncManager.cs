@@ -14,13 +14,6 @@ namespace ZenreVex.Common
     {
         public List<MultiEntityRootFolder<T>> Trees = new List<MultiEntityRootFolder<T>>();
 
-        public TreesSyncManager()
-        {
-            Workflow.EventAggregator.GetEvent<MultiEntityCreated<T>>().Subscribe(MultiEntityRootFolderOnCreatingEntity);
-            Workflow.EventAggregator.GetEvent<MultiEntityCloned<T>>().Subscribe(EntityClonedCrossSync);
-            Workflow.EventAggregator.GetEvent<MultiEntityDeleted<T>>().Subscribe(RemoveEntityFromTreesCrossSync);
-        }
-
         public void Add(MultiEntityRootFolder<T> tree)
         {
             Trees.Add(tree);
