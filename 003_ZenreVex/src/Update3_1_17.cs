@@ -14,6 +14,7 @@ namespace ZenreVex
                 !ConfigPreflopDiagram.I.DoNotDisplaySecondDiagramAtAll && !ConfigPreflopDiagram.I.DoNotDisplaySecondDiagramInMainPopup;
             ConfigPreflopDiagram.I.DisplayAlternativeRangeInStatInfo = !ConfigPreflopDiagram.I.DoNotDisplaySecondDiagramAtAll;
             ConfigPreflopDiagram.I.SeparateAlternativeRangeInStatInfo = ConfigPreflopDiagram.I.DisplaySecondDiagramSeparateInStatsPopup;
+            ConfigPreflopDiagram.I.Save();
         }
     }
 }

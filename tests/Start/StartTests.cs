@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -7,9 +8,12 @@ using System.Threading.Tasks;
 using ClientServerCommon;
 using Common;
 using LicenseServer;
+using Microsoft.ApplicationInsights;
+using Microsoft.ApplicationInsights.Extensibility;
 using Xunit;
 using ZenreVex;
 using ZenreVex.Common;
+using ZenreVex.Model;
 
 namespace Tests.Start
 {
@@ -117,6 +121,34 @@ namespace Tests.Start
                 ServersProvider.ServerInfo = null;
                 if (kept == null) File.Delete("servers.txt"); else File.WriteAllText("servers.txt", kept);
             }
+        }
+
+        [Fact]
+        public void ModelModule_LoadsEveryRepositoryInAnEmptyWorkingFolder()
+        {
+            var cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Directory.CreateTempSubdirectory("zv-start-").FullName;
+            try
+            {
+                using var db = new Tests.Database.TestDatabase();
+                // Developer mode makes no telemetry client; the module reports to one that sends nothing.
+                ZenreVex.Telemetry.Telemetric.Main = new TelemetryClient(new TelemetryConfiguration { DisableTelemetry = true });
+                new ModelModule().LoadRepositories();
+                Assert.Same(Workflow.Get<MultiEntityRootFolder<Filter>>(), Assert.Single(Workflow.Get<TreesSyncManager<Filter>>().Trees));
+                Assert.NotNull(Workflow.Get<IProfileForGametypeProvider>());
+            }
+            finally
+            {
+                ZenreVex.Telemetry.Telemetric.Main = null;
+                Environment.CurrentDirectory = cwd;
+            }
+        }
+
+        [Fact]
+        public void VersionFile_InTheBuildOutput_CarriesTheProgramsVersion()
+        {
+            var version = FileVersionInfo.GetVersionInfo(Path.Combine(AppContext.BaseDirectory, "CalsaLia.exe")).ProductVersion;
+            Assert.Equal(typeof(VersionProvider).Assembly.GetName().Version.ToString(), version);
         }
 
         [Fact]

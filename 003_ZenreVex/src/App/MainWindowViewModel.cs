@@ -16,7 +16,6 @@ namespace ZenreVex.App
     /// <summary>The main window: import, licence state, and the menu that opens the program's windows.</summary>
     public class MainWindowViewModel : ObservableObject
     {
-        public NavigationMenuViewModel NavigationMenu { get; } = new NavigationMenuViewModel("ZenreVex");
         public ImportViewModel Import { get; } = new ImportViewModel();
         public SubscriptionViewModel Subscription { get; } = new SubscriptionViewModel();
         public RegistrationDialogViewModel Registration { get; } = new RegistrationDialogViewModel();
@@ -37,7 +36,7 @@ namespace ZenreVex.App
 
         private static void ShowLastHandInReplayer()
         {
-            var hand = DatabaseService.GetHandsWithIdGreaterThan(0).CatchExceptions().LastOrDefault();
+            var hand = "select hh_id, room_id, hh from handhistory order by hh_id desc limit 1".ExecuteQuery(HandsFromDatabaseProvider.ReadHand).CatchExceptions().FirstOrDefault();
             if (hand != null)
                 ReplayerService.ShowReplayer(hand, false, null);
         }

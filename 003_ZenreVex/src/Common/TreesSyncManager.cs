@@ -12,7 +12,7 @@ namespace ZenreVex.Common
     /// </summary>
     public class TreesSyncManager<T> : ITreeObserver where T : MultiEntity, new()
     {
-        public List<MultiEntityRootFolder<T>> Trees;
+        public List<MultiEntityRootFolder<T>> Trees = new List<MultiEntityRootFolder<T>>();
 
         public void Add(MultiEntityRootFolder<T> tree)
         {
