@@ -18,10 +18,10 @@ namespace Common
                 return true;
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         /// <summary>True for a Rect that was never set (all zero).</summary>
         public static bool IsDefault(this Rect rect) => rect == default(Rect);
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Point Center(this Rect rect)
         {
             // For example, a rect at (10, 20) of size 100x50 has its centre at (60, 45).

@@ -3,11 +3,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace Microsoft.Practices.Prism.Events
 {
-    public enum ThreadOption { PublisherThread, UIThread, BackgroundThread }
+    public enum ThreadOption { PublisherThread, UIThread }
 
     public interface IEventAggregator
     {
@@ -83,9 +82,6 @@ namespace Microsoft.Practices.Prism.Events
                 if (s.Filter != null && !s.Filter(payload)) continue;
                 switch (s.Option)
                 {
-                    case ThreadOption.BackgroundThread:
-                        Task.Run(() => s.Action(payload));
-                        break;
                     case ThreadOption.UIThread when s.Context != null && SynchronizationContext.Current != s.Context:
                         s.Context.Post(_ => s.Action(payload), null);
                         break;

@@ -1,8 +1,7 @@
 // Stand-in for the rest of Prism 4 that this program names (Microsoft.Practices.Prism and its
-// Commands, ViewModel and PubSubEvents namespaces), which no registry serves.
+// Commands and PubSubEvents namespaces), which no registry serves.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows.Input;
 
 namespace Microsoft.Practices.Prism
@@ -33,17 +32,6 @@ namespace Microsoft.Practices.Prism.Commands
         public event EventHandler CanExecuteChanged;
         public bool CanExecute(object parameter) => canExecute == null || canExecute();
         public void Execute(object parameter) => execute();
-    }
-}
-
-namespace Microsoft.Practices.Prism.ViewModel
-{
-    public abstract class NotificationObject : INotifyPropertyChanged
-    {
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected virtual void RaisePropertyChanged(string propertyName)
-            => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 }
 

@@ -29,7 +29,6 @@ namespace Gurock.SmartInspect
         public string AppName { get; set; }
         public bool Enabled { get; set; }
         public Level Level { get; set; } = Level.Debug;
-        public Level DefaultLevel { get; set; } = Level.Message;
 
         public string Connections
         {
@@ -49,7 +48,8 @@ namespace Gurock.SmartInspect
                 .Append(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff")).Append('\t')
                 .Append(AppName).Append('\t').Append(session.Name).Append('\t')
                 .Append(level).Append('\t').Append(type).Append('\t').Append(title);
-            if (data != null) line.Append('\t').Append(data.Replace("\r", "").Replace("\n", "\\n"));
+            if (data != null) line.Append('\t').Append(data);
+            line.Replace("\r", "").Replace("\n", "\\n");
             lock (writeLock)
             {
                 File.AppendAllText(fileName, line.AppendLine().ToString());

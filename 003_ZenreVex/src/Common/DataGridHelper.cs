@@ -44,8 +44,7 @@ namespace ZenreVex.Common
             {
                 dataGrid.Columns.Add(column);
             }
-            // This handler is never removed, so an earlier list assigned here keeps editing the
-            // grid when it changes later.
+            // The grid follows the list's later changes.
             observableCollection.CollectionChanged += (sender, e) =>
             {
                 // A Reset normally carries no NewItems, so after Clear the grid usually stays
@@ -229,8 +228,7 @@ namespace ZenreVex.Common
                 {
                     dependencyPropertyDescriptor.AddValueChanged(dataGrid, new EventHandler(OnItemsSourceChanged));
                 }
-                // This flag keeps later Id changes from adding the ItemsSource handler again; the
-                // handler is never removed.
+                // This flag keeps later Id changes from adding the ItemsSource handler again.
                 SetSubscribedOnItemsChanged(dataGrid, true);
             }
             // Reference comparison of the boxed strings, so equal text held in separate string

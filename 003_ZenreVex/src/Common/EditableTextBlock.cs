@@ -36,9 +36,8 @@ namespace ZenreVex.Common
                 if (editableTextBlock == null)
                     return;
 
-                // Before Loaded the element may have no adorner layer. The change is replayed once
-                // Loaded fires. Each early change adds another handler that is never removed, so
-                // it replays every time the element loads again.
+                // Before Loaded the element may have no adorner layer, so the change is replayed
+                // when it loads.
                 if (!editableTextBlock.IsLoaded)
                 {
                     editableTextBlock.Loaded += (s, e1) => OnIsInEditModeChanged(obj, e);

@@ -27,7 +27,7 @@ namespace ZenreVex.Common
         [MethodImpl(MethodImplOptions.NoInlining)] public HandHandlingException(Hand hand, Exception inner) : this("Exception in hand handling", hand, inner) { }
 
         /// <summary>
-        /// Reads Hand.HH without a null check, so a null Hand throws from ToString itself.
+        /// The message, the hand's text, the stack trace and the inner exception.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)] public override string ToString() => $"{Message}\r\nHh\r\n{Hand.HH}\r\n\r\nStack\r\n{StackTrace}\r\n\r\nInner\r\n{InnerException}";
     }

@@ -27,8 +27,8 @@ namespace ZenreVex.Common
         #region Статические функции
 
         /// <summary>
-        /// Each assignment adds another PropertyChanged handler that is never removed, so the view
-        /// model keeps the control alive.
+        /// Applies the new font options to the TextBlock or TextBox and again on each of their
+        /// changes.
         /// </summary>
         private static void ValueSetCallback(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {

@@ -217,10 +217,6 @@ namespace ZenreVex.Common
     }
 
     /// <summary>
-    /// The table-name cache is searched first. The player-table cache is searched only when nothing
-    /// was removed from the first.
-    /// </summary>
-    /// <summary>
     /// Logs an exception caught where nothing else can be done with it.
     /// </summary>
     public static void HandleException(Exception exc)
@@ -229,6 +225,10 @@ namespace ZenreVex.Common
       Telemetric.Main?.TrackException(exc);
     }
 
+    /// <summary>
+    /// The table-name cache is searched first. The player-table cache is searched only when nothing
+    /// was removed from the first.
+    /// </summary>
     public static void RemoveSession(Session ses)
     {
       lock (dictioanryLockObj)

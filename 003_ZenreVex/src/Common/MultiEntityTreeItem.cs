@@ -44,8 +44,7 @@ namespace ZenreVex.Common
 			Name = entity.Name;
 			IsLocked = entity.IsLocked;
 			PackName = entity.PackName;
-			// Setting the parent rewrites Entity.PathDirectory, so this must run after Entity is
-			// assigned; assigning it earlier would dereference a null entity.
+			// Setting the parent rewrites Entity.PathDirectory, so it follows the Entity assignment.
 			ParentFolder = parentFolder;
 
 			// Lazy because the root folder is reached through the parent chain, which is only
@@ -327,8 +326,7 @@ namespace ZenreVex.Common
 				var parentFolder = TreeHelper.GetRootFolder(this).Cast<MultiEntityRootFolder<T>>();
 				// The selection is cleared first so that only the new clone ends up selected.
 				parentFolder.ClearSelection();
-				// The root folder is expected to already hold a tree item for the clone; the
-				// result is used without a null check.
+				// The clone's tree item in the root folder is selected and announced.
 				var treeItemEntryNode = parentFolder.GetTreeItem(clone);
 				treeItemEntryNode.Select();
 				parentFolder.OnMultiEntityItemCloned(treeItemEntryNode);

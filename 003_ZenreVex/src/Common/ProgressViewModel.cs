@@ -41,8 +41,7 @@ namespace ZenreVex.Common
         }
 
         /// <summary>
-        /// The raised name must match this misspelled property name exactly, or bindings to it
-        /// won't refresh.
+        /// The text of the operation in progress; a change is raised under this property's name.
         /// </summary>
         public string CurrentOperationDesctription
         {

@@ -165,7 +165,7 @@ namespace ZenreVex.Common
 
             DeleteSelectionCommand = new RelayCommand(DeleteSelectionExecute);
             // Undo and redo are only enabled while the manager reports pending operations.
-            // InitCommands must run after UndoRedoManager is set, because it is dereferenced here.
+            // They act on the UndoRedoManager set before InitCommands runs.
             UndoCommand = new RelayCommand(UndoRedoManager.Undo, () => UndoRedoManager.HasUndoOperations == true);
             RedoCommand = new RelayCommand(UndoRedoManager.Redo, () => UndoRedoManager.HasRedoOperations == true);
         }

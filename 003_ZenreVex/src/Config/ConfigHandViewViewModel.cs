@@ -128,8 +128,7 @@ namespace ZenreVex.Config
 
     /// <summary>
     /// This copies every editable setting back into the given model and returns that same instance.
-    /// The colour pickers and PositionsColors must have been set by SetModel first, or reading
-    /// SelectedColor throws NullReferenceException.
+    /// The colours are read from the pickers and PositionsColors that SetModel made.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override ConfigHandView GetModel(ConfigHandView model)

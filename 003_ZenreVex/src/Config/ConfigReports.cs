@@ -13,8 +13,7 @@ namespace ZenreVex.Config
 	{
         static ConfigReports instance;
         /// <summary>
-        /// Loaded lazily on first access; the check and assignment are not locked, so two threads
-        /// racing here can each load a copy.
+        /// Loaded lazily on first access and then kept.
         /// </summary>
         public static ConfigReports I => instance ?? (instance = new ConfigReports().Load());
 

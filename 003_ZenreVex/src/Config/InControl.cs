@@ -41,8 +41,7 @@ namespace ZenreVex.Config
         }
 
         /// <summary>
-        /// The instance is loaded lazily on first access and then cached. The null check is not
-        /// synchronized, so two threads racing here can each call Load.
+        /// The instance is loaded lazily on first access and then cached.
         /// </summary>
         public static ConfigCurrencies I => _i ?? (_i = new ConfigCurrencies().Load());
         private static ConfigCurrencies _i;

@@ -32,8 +32,7 @@ namespace ZenreVex.DataModel
             if (gameTypeOption == null)
                 return gameTypeStatData;
 
-            // Psd must be set before the first uncached lookup, because it is dereferenced here
-            // with no null check.
+            // The game type's stored data comes from Psd: the hero's only, or everyone's.
             GameTypeStatData tempGameTypeStatData = _loadOnlyHeroGametypes ?
                Psd.GetHerosGameTypeData(gameTypeOption.Id)
                : Psd.GetGameTypeData(gameTypeOption.Id);

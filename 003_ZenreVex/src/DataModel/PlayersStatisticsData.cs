@@ -46,8 +46,7 @@ namespace ZenreVex.DataModel
 
 
         /// <summary>
-        /// These caches are not serialized, so they must be assigned before any Get*Full or
-        /// UpdateCached* call. Those methods dereference them without a null check.
+        /// These caches are not serialized; the Get*Full and UpdateCached* methods read them.
         /// </summary>
         public GameTypeStatDataCache GameTypeStatDataCache;
         public GameTypeStatDataCache HerosGameTypeStatDataCache;

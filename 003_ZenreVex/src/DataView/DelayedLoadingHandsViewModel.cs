@@ -95,9 +95,8 @@ namespace ZenreVex.DataView
 
                     if (hand != null)
                     {
-                        // Picks the first configured player who sat in this hand's room; if none
-                        // matches, playerByRank is null and the dereference below lands in the
-                        // catch, so the hand is logged and dropped.
+                        // Picks the first configured player who sat in this hand; a hand with none
+                        // of them is logged and dropped by the catch below.
                         NicknameRoom playerByRank =
                             _playersProvider.GetPlayers().FirstOrDefault(x => hand.Room == x.Room && hand.GetPlayer(x.Nickname) != null);
                         handInTabs = new HandInTabsData(hand, playerByRank.Nickname);

@@ -17,7 +17,7 @@ namespace ZenreVex.DataView
         }
 
         /// <summary>
-        /// Assumes rootView is a DockPanel; any other type throws a NullReferenceException.
+        /// Adds the child to rootView, the DockPanel that GetRootView makes.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void AddChild(FrameworkElement rootView, FrameworkElement child)

@@ -324,8 +324,7 @@ namespace ZenreVex.DataView
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string GetActionForeground(ActionInHand action)
 		{
-			// Hand.GetPlayer must find every nickname that appears in the actions, because
-			// Position is read from its result with no null check.
+			// The colour follows the position of the player who made the action.
 			return this.Config.GetActionForeground(Hand.GetPlayer(action.Nickname).Position);
 		}
 

@@ -56,8 +56,8 @@ namespace ZenreVex.DataView
         }
         
         /// <summary>
-        /// A null tournamentInfo is rejected outright, while summary is dereferenced without a
-        /// check.
+        /// A hit needs the summary's rebuys in range and the tournament to pass the tournament
+        /// filter; a null tournamentInfo throws ArgumentNullException.
         /// </summary>
         public bool HitsTournament(PlayerTournamentSummary summary, TournamentInfo tournamentInfo)
         {

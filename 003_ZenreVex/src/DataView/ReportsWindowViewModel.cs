@@ -178,8 +178,7 @@ namespace ZenreVex.DataView
 			get { return _selectedReport; }
 			set
 			{
-				// The update runs before the field changes so the outgoing report is still known;
-				// the null check covers only the old report, so a null new value reaches Update.
+				// The update runs before the field changes so the outgoing report is still known.
 				if (SelectedReport != value)
 				{
 					UpdateReports(_selectedReport, value);

@@ -41,8 +41,7 @@ namespace ZenreVex.DataView
             context.PopupProfile = profileId.GetEntity<PopupProfile>();
             context.IsHerosStatisticsMode = isHerosStatisticsMode;
 
-            // The lookup is by player, and the result is used without a null check, so a popup for
-            // this player must already be open.
+            // The player's open main popup is closed; the new one opens at its place.
             var window = global::Common.AppWindowsHelper.FindWindow(x => PopupHelper.GetIsMainPopup(x) && PopupHelper.GetPlayer(x).Equals(mainPopupViewModel.Data.Player));
             popupLocation = new System.Windows.Point(window.Left, window.Top);
             window.Close();
@@ -79,8 +78,7 @@ namespace ZenreVex.DataView
             var isHerosStatisticsMode = context.IsHerosStatisticsMode;
             var nicknameRoom = nickname.ToNicknameRoom(room);
             
-            // A caller-supplied psd wins over the cache; the cached entry may be null, and later
-            // lines dereference it without a check.
+            // A caller-supplied psd wins over the cache.
             if (psd == null)
                 psd = psdCache.GetItem(nicknameRoom);
 

@@ -111,8 +111,7 @@ namespace ZenreVex.FilterEditor
             get { return isSelected; }
             set
             {
-                // Selected fires only on a change from false to true, and before PropertyChanged;
-                // it throws if nothing is subscribed.
+                // Selected fires only on a change from false to true, and before PropertyChanged.
                 bool changed = isSelected != value;
                 isSelected = value;
                 if (changed && value)

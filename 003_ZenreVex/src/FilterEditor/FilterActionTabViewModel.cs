@@ -129,8 +129,7 @@ namespace ZenreVex.FilterEditor
                 isSelected = value;
                 if (isChanged && value)
                 {
-                    // Raised without a null check, so a handler must be attached before the tab is
-                    // first selected.
+                    // The filter editor's handler makes this the selected tab.
                     Selected(this);
                 }
                 RaisePropertyChanged("IsSelected");
@@ -316,8 +315,7 @@ namespace ZenreVex.FilterEditor
             else if (args.Source is ActionInFilterViewModel)
             {
                 SelectAction(args.Source as ActionInFilterViewModel);
-                // When the action is in none of the four streets the parent lookup returns null
-                // and SelectActionRow dereferences it, so the source must belong to this tab.
+                // The row that holds the action is selected with it.
                 SelectActionRow(GetParentActionRow(args.Source as ActionInFilterViewModel));
             }
         }

@@ -36,8 +36,8 @@ namespace ZenreVex.FilterEditor
             BetSizing = new BetSizingTabViewModel(model, new UndoRedoManager());
             Groups = new FilterGroupsTabViewModel(model, new UndoRedoManager());
 
-            // Handlers are attached before ActionTab.IsSelected is set, because that setter calls
-            // Selected without a null check and SelectedTab must already be set for undo.
+            // Handlers are attached before ActionTab.IsSelected is set, so the first selection
+            // already sets SelectedTab, which undo works on.
             ActionTab.Selected += OnSelected;
             HandStrengthTab.Selected += OnSelected;
             PreflopTab.Selected += OnSelected;

@@ -361,8 +361,7 @@ namespace ZenreVex.FilterEditor
 
         public HandStrengthCardViewModel GetRootCard(object item)
         {
-            // Returns null when the item belongs to no card; OnSelectionInitiated dereferences the
-            // result without a check.
+            // The card that is the item or holds it; null when no card does.
             return this.Cards.FirstOrDefault(x => x == item || x.ContainsChild(item));
         }
 

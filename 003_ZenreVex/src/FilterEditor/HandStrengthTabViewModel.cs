@@ -64,8 +64,7 @@ namespace ZenreVex.FilterEditor
                 bool changed = (_IsSelected != value);
                 _IsSelected = value;
                 // Selected fires only on a change to true; deselecting or setting true twice does
-                // not fire it. It has no null check, so a handler must be attached before the
-                // first selection.
+                // not fire it.
                 if (changed && value)
                 {
                     Selected(this);

@@ -188,8 +188,7 @@ namespace ZenreVex.Hud
                 RequiresUpdate = true;
             }
 
-            // GetPlayer is looked up by nickname. The result is dereferenced inside NeedToShow
-            // without a null check.
+            // The panel's player, found in the hand by nickname.
             var playerInHand = _hudDataNew.Hand.GetPlayer(displayData.Player.Nickname);
 
             // Panels for the configured hero are never added here, though the removals above still

@@ -344,8 +344,7 @@ LogSessions.AutoImport,
                 }
             }
             
-            // This line reads SideTrackerService.Value without a null check, unlike the checks in
-            // Start.
+            // The side tracker imported from is reported to telemetry.
             if (ConfigAutoImport.I.EnableImportFromSideTracker &&
                 ConfigAutoImport.I.SideTrackerService.Value != null)
             {

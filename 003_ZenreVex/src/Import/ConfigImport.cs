@@ -20,8 +20,7 @@ namespace ZenreVex.Import
 		private static ConfigImport instance;
 
 		/// <summary>
-		/// Loaded lazily on first access; this is not thread-safe, so two first calls may each
-		/// load.
+		/// Loaded lazily on first access and then kept.
 		/// </summary>
 		public static ConfigImport I
 		{

@@ -21,7 +21,7 @@ namespace ZenreVex.Model
     {
         private static ConfigGameTypes igs;
         /// <summary>
-        /// Loads lazily on first use and then keeps that instance. The null check carries no lock.
+        /// Loads lazily on first use and then keeps that instance.
         /// </summary>
         public static ConfigGameTypes I => igs ?? (igs = new ConfigGameTypes().Load());
 

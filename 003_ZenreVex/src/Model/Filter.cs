@@ -7,7 +7,6 @@ using ZenreVex.Model;
 using ZenreVex.Model.Interfaces;
 using ZenreVex.Poker;
 using ZenreVex.Properties;
-using Microsoft.Practices.Prism.ViewModel;
 using Newtonsoft.Json;
 using ProtoBuf;
 using System;

@@ -68,8 +68,7 @@ namespace ZenreVex.Model
             
             LoadTemplatedEntity<Template<FontOptions>>(PathsProvider.GetRelativeDir<Template<FontOptions>>(), PathsProvider.GetExtension<Template<FontOptions>>(), "TemplatedFonts");
             LoadTemplatedEntity<Template<CellBackground>>(PathsProvider.GetRelativeDir<Template<CellBackground>>(), PathsProvider.GetExtension<Template<CellBackground>>(), "TemplatedBackgrounds");
-            // The telemetry name passed here repeats "TemplatedFonts", but LoadTemplatedEntity
-            // never reads the name argument, so it has no effect on what gets logged.
+            // LoadTemplatedEntity logs under the type's name; the name argument is not read.
             LoadTemplatedEntity<Template<BorderOptions>>(PathsProvider.GetRelativeDir<Template<BorderOptions>>(), PathsProvider.GetExtension<Template<BorderOptions>>(), "TemplatedFonts");
             
 

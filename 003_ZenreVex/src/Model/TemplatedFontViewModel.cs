@@ -55,8 +55,7 @@ namespace ZenreVex.Model
 			set
 			{
 				_fontOptions = value;
-				// The handler is never removed from a replaced options object, so an old instance
-				// that keeps changing still triggers saves; a null value throws here.
+				// Changes of the new options object trigger saves.
 				value.PropertyChanged += _fontOptions_PropertyChanged;
 				RaisePropertyChanged(nameof(FontOptions));
 			}

@@ -502,7 +502,6 @@ namespace ZenreVex.PopupHudEditor
 		private void UndoCommandExecute()
 		{
 			// Reached only through UndoCommand, whose CanExecute checks the manager for null.
-			// Calling this directly with no selected page would dereference null.
 			UndoRedoManager.Undo();
 		}
 

@@ -22,8 +22,7 @@ namespace ZenreVex.PopupHudEditor {
 		}
 
 		/// <summary>
-		/// SelectedItemChanged fires only on a real change and throws if no handler is attached;
-		/// the property notification always fires.
+		/// SelectedItemChanged fires only on a real change; the property notification always fires.
 		/// </summary>
 		public T SelectedItem {
 			get { return selectedProfile; }

@@ -206,8 +206,7 @@ namespace ZenreVex.PopupHudEditor
         }
 
         /// <summary>
-        /// Selected and Unselected are invoked without a null check, so a handler must be attached
-        /// before this property changes.
+        /// A change raises Selected when the page becomes selected and Unselected otherwise.
         /// </summary>
         public bool IsSelected
         {

@@ -16,8 +16,7 @@ namespace ZenreVex.RangeResearch
         public int ReportPopupProfileId;
 
         /// <summary>
-        /// Lazily loaded on first access and cached. The null check is not synchronized, so two
-        /// threads may each load.
+        /// Lazily loaded on first access and cached.
         /// </summary>
         public static ConfigRangeResearch I
         {

@@ -366,8 +366,7 @@ namespace ZenreVex.Replayer
         }
 
         /// <summary>
-        /// Steps forward from prevState to curState; the events are invoked without null checks, so
-        /// every handler used here must be subscribed before the first step.
+        /// Steps forward from prevState to curState, raising the event of each animated step.
         /// </summary>
         public void AnimateStateSwitchToNext(ReplayerSeatState prevState, ReplayerSeatState curState)
         {

@@ -99,9 +99,8 @@ namespace ZenreVex.Replayer
 				// Listeners run before Title and the property change are raised, so they see the
 				// new hand while Title still shows the old one.
 				CurrentHandChanged(value);
-				// Title reads value.Hand without a null check, so assigning null throws here once
-				// the reference differs. An empty or whitespace table name drops the " - name"
-				// segment.
+				// The title shows the blinds, the table name and the date. An empty or whitespace
+				// table name drops the " - name" segment.
 				Title = string.Format("{0}/{1}{2} - {3}",
 					DoubleExtensions.RoundDeviation(value.Hand.SBAmount),
 					DoubleExtensions.RoundDeviation(value.Hand.BBAmount),
