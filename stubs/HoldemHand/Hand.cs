@@ -25,7 +25,7 @@ namespace HoldemHand
 
         private const string Ranks = "23456789TJQKA";
         private const string Suits = "cdhs";
-        private static readonly Random random = new Random();
+        private static Random random => Random.Shared;
 
         /// <summary>
         /// Reads cards such as "AhKd" or "Ah Kd 7s" into a mask; anything else throws.

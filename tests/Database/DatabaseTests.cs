@@ -18,18 +18,33 @@ namespace Tests.Database
 {
     /// <summary>
     /// A database of its own on the server named by ZENREVEX_PG, built from the schema and made the current one.
+    /// With modules, the database and import modules register their services as at start (the filters, which the model module
+    /// loads from the data folder, are an empty repository); the hands keep the reg helper of the tests.
     /// </summary>
     public sealed class TestDatabase : IConnectionProvider, IDisposable
     {
         public ServerConnection ServerConnection { get; }
         public string DatabaseName { get; } = "zv_test_" + Guid.NewGuid().ToString("N").Substring(0, 12);
 
-        public TestDatabase()
+        private readonly bool withModules;
+
+        public TestDatabase(bool withModules = false)
         {
             var cs = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("ZENREVEX_PG"));
             ServerConnection = new ServerConnection { Host = cs.Host, Port = cs.Port, User = cs.Username, Password = cs.Password, PoolSize = 10 };
             DatabaseService.CreateDatabase(ServerConnection, DatabaseName);
             ConnectionProvider.IConnectionProvider = this;
+            this.withModules = withModules;
+            if (withModules)
+            {
+                Workflow.RegisterInstance(new Repository<Filter>());
+                new DatabaseModule().Initialize();
+                new ImportModule().Initialize();
+                Workflow.Get<PlayersRepository>().WaitUntilLoaded();
+                Workflow.Get<PlayersBaseStatsRepository>().WaitLoadingPlayers();
+                Workflow.Get<TournamentInfoRepository>().WaitUntilLoadedAsync().Wait();
+                return;
+            }
             Workflow.RegisterInstance(new PsdCache());
             Workflow.RegisterInstance(new TournamentInfoRepository());
             Workflow.RegisterInstance<IUnbuiltHandsProvider>(new UnbuiltHandsProvider());
@@ -42,7 +57,12 @@ namespace Tests.Database
 
         public long Count(string table) => $"select count(*) from {table}".ExecuteInt();
 
-        public void Dispose() => PgDatabaseHelper.DropDatabase(ServerConnection, DatabaseName);
+        public void Dispose()
+        {
+            if (withModules)
+                Workflow.RegisterInstance<IRegHelper>(new ZenreVex.DataView.RegHelper_EveryoneFish());
+            PgDatabaseHelper.DropDatabase(ServerConnection, DatabaseName);
+        }
     }
 
     [Collection("PostgreSQL")]

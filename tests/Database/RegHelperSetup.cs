@@ -5,7 +5,8 @@ using ZenreVex.DataView;
 
 namespace Tests.Database
 {
-    /// <summary>Hand reads its reg helper once, and IdExtentions its filter id repository, as the modules register them at start; tests register them before any hand or id is used.</summary>
+    /// <summary>Hand reads its reg helper once, and IdExtentions its filter id repository, as the modules register them at start; tests register them before any hand or id is used.
+    /// The hands take theirs at once, so a test that runs the database module does not change it for the others.</summary>
     internal static class RegHelperSetup
     {
         [ModuleInitializer]
@@ -13,6 +14,8 @@ namespace Tests.Database
         {
             Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
             Workflow.RegisterInstance<ZenreVex.Model.FilterIdRepository>(new ZenreVex.Model.FilterIdRepositoryForTests());
+            RuntimeHelpers.RunClassConstructor(typeof(ZenreVex.ParseAndProcess.Hand).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(ZenreVex.ParseAndProcess.HandHelper).TypeHandle);
         }
     }
 }

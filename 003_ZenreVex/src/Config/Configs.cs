@@ -36,9 +36,6 @@ namespace ZenreVex.Config
     [ViewModel(typeof(ConfigAutoImportViewModel))]
     public class ConfigAutoImport : SingleFileObject<ConfigAutoImport>
     {
-        public new static ConfigAutoImport I => _i ?? (_i = new ConfigAutoImport().Load());
-        private static ConfigAutoImport _i;
-
         [ProtoMember(1)]
         public List<string> AutoImportFolders = new List<string>();
 

@@ -19,6 +19,12 @@ namespace ZenreVex.Database
 
 		public BadgesCache() : base(new BadgesLoader())
 		{
+			var events = Workflow.EventAggregator;
+			events.GetEvent<PsdChanged>().Subscribe(OnPsdChanged, true);
+			events.GetEvent<MultiEntityCreated<Badge>>().Subscribe(UpdateActiveBadges_OnAddIstance, true);
+			events.GetEvent<MultiEntitySaved<Badge>>().Subscribe(UpdateActiveBadges_OnArrangeIstance, true);
+			events.GetEvent<MultiEntityDeleted<Badge>>().Subscribe(UpdateActiveBadges_OnRemoveIstance, true);
+			events.GetEvent<ZenreVex.Import.ManualImportStopped>().Subscribe(UpdateActiveBadges_OnDataImported, true);
 		}
 
 		private static PlayerBadgeDeactivated eventPlayerBadgeDactivated;

@@ -65,6 +65,7 @@ namespace ZenreVex.Database
 		{
 			EventAggregator.GetEvent<StatisticsCleared>().Subscribe(OnStatisticsCleared, true);
 			EventAggregator.GetEvent<ZenreVex.Import.HandAutoImported>().Subscribe(OnNewHand, true);
+			EventAggregator.GetEvent<ZenreVex.Import.ManualImportStopped>().Subscribe(OnReloadRequested, true);
 		}
 
 		/// <summary>
@@ -95,6 +96,7 @@ namespace ZenreVex.Database
 			{
 				Players.Clear();
 				Data.Clear();
+				TourneyHandsCount = CashHandsCount = 0;
 
 				foreach (PlayerHandsData player in QueryExtensions.ExecuteQuery<PlayerHandsData>("select room_id, nickname, winnings_summary from player_pdi",
 					dr => new PlayerHandsData
@@ -267,6 +269,7 @@ namespace ZenreVex.Database
 			{
 				Players.Clear();
 				Data.Clear();
+				TourneyHandsCount = CashHandsCount = 0;
 			}
 
 			LogSessions.Main.LeaveMethod("PlayersRepository.OnStatisticsCleared");

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using ZenreVex.Common;
+using ZenreVex.Import;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 using Common;
+using Common.CompositeEvents;
 
 namespace ZenreVex.Database
 {
@@ -33,6 +35,10 @@ namespace ZenreVex.Database
             _lockObject = new object();
             _pbsr = Workflow.Get<PlayersBaseStatsRepository>();
             Workflow.EventAggregator.GetEvent<ColorMarkerChanged>().Subscribe(x => RemoveFromCache(x.Player), true);
+            Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigGameTypes>>().Subscribe(ClearCache, true);
+            // Imported hands change the base stats: a manual import computes every answer again, an auto-imported hand those of its players.
+            Workflow.EventAggregator.GetEvent<ManualImportStarted>().Subscribe(_ => ClearCache(null), true);
+            Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(hand => hand.Players.ForEach(x => RemoveFromCache(x.Nickname.ToNicknameRoom(hand.Room))), true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

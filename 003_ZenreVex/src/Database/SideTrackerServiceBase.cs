@@ -60,7 +60,7 @@ namespace ZenreVex.Database
                         return hand.FromFirstToEnd("\\n");
                     else
                         return hand;
-                }, GetConnection()))
+                }, GetConnection(), QueryParameters))
                     yield return newHand;
 
             //Remeber the Last hand imported
@@ -70,7 +70,7 @@ namespace ZenreVex.Database
         public IEnumerable<string> GetAllHands() => GetAllHandsQuery().ExecuteQuery(dr => dr[0].ToString(), GetConnection());
         protected abstract string GetAllHandsQuery();
 
-        public IEnumerable<string> GetAllHands(DateTime minDatePlayed) => GetAllHandsQuery(minDatePlayed).ExecuteQuery(dr => UnnecessaryStrokesHelper.RemoveFirstIfUnnecessary(dr[0].ToString()), GetConnection());
+        public IEnumerable<string> GetAllHands(DateTime minDatePlayed) => GetAllHandsQuery(minDatePlayed).ExecuteQuery(dr => UnnecessaryStrokesHelper.RemoveFirstIfUnnecessary(dr[0].ToString()), GetConnection(), QueryParameters);
         protected abstract string GetAllHandsQuery(DateTime minDatePlayed);
 
         public bool VerifyDatabaseType(NpgsqlConnection conn) => PgDatabaseHelper.TableExists(UniqueTable, conn);

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using Common;
 using Npgsql;
 
@@ -13,7 +12,8 @@ namespace ZenreVex.Database
             ServerConnection = serverConnection;
         }
 
-        protected static string ToSqlTimestamp(DateTime date) => date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        /// <summary>The values of the query last made by GetNewHandsQuery or GetAllHandsQuery(DateTime), passed with it.</summary>
+        protected NpgsqlParameter[] QueryParameters = new NpgsqlParameter[0];
     }
 
     /// <summary>
@@ -33,13 +33,19 @@ namespace ZenreVex.Database
 
         public override int GetLastHandIdInDatabase() => $"select max({IdColumn}) from {HandsTable}".ExecuteInt(GetConnection());
 
-        protected override string GetNewHandsQuery(int lastImportedHandId, int lastHandIdInDatabase) =>
-            $"select {HhColumn} from {HandsTable} where {IdColumn} > {lastImportedHandId} and {IdColumn} <= {lastHandIdInDatabase} order by {IdColumn}";
+        protected override string GetNewHandsQuery(int lastImportedHandId, int lastHandIdInDatabase)
+        {
+            QueryParameters = new[] { new NpgsqlParameter("last", lastImportedHandId), new NpgsqlParameter("max", lastHandIdInDatabase) };
+            return $"select {HhColumn} from {HandsTable} where {IdColumn} > @last and {IdColumn} <= @max order by {IdColumn}";
+        }
 
         protected override string GetAllHandsQuery() => $"select {HhColumn} from {HandsTable} order by {IdColumn}";
 
-        protected override string GetAllHandsQuery(DateTime minDatePlayed) =>
-            $"select {HhColumn} from {HandsTable} where {DateColumn} >= timestamp '{ToSqlTimestamp(minDatePlayed)}' order by {IdColumn}";
+        protected override string GetAllHandsQuery(DateTime minDatePlayed)
+        {
+            QueryParameters = new[] { new NpgsqlParameter("min", minDatePlayed) };
+            return $"select {HhColumn} from {HandsTable} where {DateColumn} >= @min order by {IdColumn}";
+        }
     }
 
     /// <summary>

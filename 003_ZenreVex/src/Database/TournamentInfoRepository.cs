@@ -52,7 +52,7 @@ namespace ZenreVex.Database
                 {
                     info = new TournamentInfo
                     {
-                        Id = hti.TournamentId, BuyIn = (float)hti.BuyIn, Rake = (float)hti.Rake, TableSize = hti.TableSize, SpeedType = hti.SpeedType,
+                        Id = hti.TournamentId, BuyIn = (float)hti.BuyInWithRake, Rake = (float)hti.Rake, TableSize = hti.TableSize, SpeedType = hti.SpeedType,
                         HasBounty = hti.HasBounty, Currency = hti.Currency, IsDoubleOrNothing = hti.IsDoubleOrNothing, Room = hand.Room
                     };
                     infos.Add(info.Id, info);

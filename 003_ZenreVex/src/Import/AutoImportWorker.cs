@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Timers;
 using Common;
+using Common.CompositeEvents;
 using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Database;
@@ -54,6 +55,10 @@ namespace ZenreVex.Import
 
             this.helper = new AutoImportHelper();
             this.lockerRestart = new object();
+
+            Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigAutoImport>>().Subscribe(this.OnConfigAutoImportChanged, true);
+            // Stopping flushes what auto import changed, so it is kept at exit.
+            Workflow.EventAggregator.GetEvent<ApplicationClosing>().Subscribe(_ => this.Stop(), true);
         }
 
         #endregion
@@ -184,6 +189,7 @@ LogSessions.AutoImport,
                 // Player statistics changed by auto import are flushed on every stop, including a
                 // restart, so nothing changed since the last timer flush is lost.
                 Workflow.Get<PsdCache>().FlushChangedByAutoImport();
+                Workflow.Get<TournamentInfoRepository>().Save();
 
                 base.Stop();
 
@@ -307,6 +313,7 @@ LogSessions.AutoImport,
             if (!StopRequested)
             {
                 Workflow.Get<PsdCache>().FlushChangedByAutoImport();
+                Workflow.Get<TournamentInfoRepository>().Save();
             }
 
             LogSessions.AutoImport.LeaveMethod("OnSavePlayersTimerEllapsed");

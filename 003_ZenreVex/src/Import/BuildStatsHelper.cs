@@ -45,6 +45,7 @@ namespace ZenreVex.Import
             foreach (var player in hand.Players)
             {
                 var psd = PsdCache.GetItem(player.Nickname.ToNicknameRoom(hand.Room));
+                var changedFiltersIds = new System.Collections.Generic.List<int>();
                 lock (psd)
                 {
                     psd.TotalHandsCount++;
@@ -76,6 +77,7 @@ namespace ZenreVex.Import
                             AddFilterData(psd.GetGameTypeDateOrCreate(hand.GameTypeOption.Id), filterId, data);
                             if (isAutoImport)
                                 psd.UpdateCachedFilterStatData(filterId, hand.GameTypeOption.Id, data);
+                            changedFiltersIds.Add(filterId);
                         }
                         if (isOpponent && herosDatas[i].HitCaseOpp.Opp)
                         {
@@ -87,6 +89,10 @@ namespace ZenreVex.Import
                     if (isAutoImport)
                         psd.IsChangedByAutoImport = true;
                 }
+
+                // What the HUD and the badges show follows the statistics auto import changes.
+                if (isAutoImport)
+                    Workflow.EventAggregator.GetEvent<DataView.PsdChanged>().Publish(new DataView.PsdChangedEventArgs { Player = psd.Player, GameType = hand.GameTypeOption.GameType, GameTypeOption = hand.GameTypeOption, ChangedFiltersIds = changedFiltersIds, Psd = psd });
             }
 
             if (countHandsCount)

@@ -64,7 +64,7 @@ namespace ZenreVex.Import
     }
 
     /// <summary>
-    /// Splits a text hand-history file into hands: blank lines end a hand, and a block whose text is no hand of a known room belongs to the hand before it.
+    /// Splits a text hand-history file into hands: blank lines end a hand, and a block whose text is no hand of a known room (a note line) is skipped.
     /// </summary>
     public class HhFromFileEnumerator : IDisposable
     {
@@ -91,16 +91,16 @@ namespace ZenreVex.Import
                 line = reader.ReadLine();
                 if (!string.IsNullOrWhiteSpace(line))
                 {
-                    strokes.Add(line.TrimEnd());
+                    // A leading "#Game" line is dropped, so the parser starts at the history itself.
+                    if (strokes.Count > 0 || !line.StartsWith("#Game"))
+                        strokes.Add(line.TrimEnd());
                     continue;
                 }
 
                 if (strokes.Count == 0)
                     continue;
 
-                if (previous != null && ParseHelper.ReadRoom(string.Join("\n", strokes)) == null)
-                    previous.Strokes.AddRange(strokes);
-                else
+                if (ParseHelper.ReadRoom(string.Join("\n", strokes)) != null)
                 {
                     if (previous != null)
                         yield return WithText(previous);

@@ -39,7 +39,10 @@ namespace ZenreVex.ParseAndProcess
             if (result.IsTourney == true)
             {
                 result.TournamentInfo.TournamentId = int.TryParse(tournamentCode, out var id) ? id : (int?)null;
-                result.TournamentInfo.BuyIn = ReadAmount(session.Element("buyin")?.Value);
+                // "€10 + €1": the buy-in before the '+', the rake after it.
+                var buyIn = session.Element("buyin")?.Value?.Split('+');
+                result.TournamentInfo.BuyIn = ReadAmount(buyIn?[0]);
+                result.TournamentInfo.Rake = buyIn?.Length > 1 ? ReadAmount(buyIn[1]) : null;
             }
             else
                 result.Currency = ToCurrency(session?.Element("currency")?.Value);

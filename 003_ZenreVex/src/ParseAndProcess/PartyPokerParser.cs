@@ -39,9 +39,8 @@ namespace ZenreVex.ParseAndProcess
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool CanParse(StringBuilder hh, List<string> strokes)
 		{
-			// Either of the first two lines may hold the header, so the stroke list must have at
-			// least two lines.
-			return strokes[0].StartsWith("***** Hand History for G") || strokes[1].StartsWith("***** Hand History for G");
+			// Either of the first two lines may hold the header.
+			return strokes[0].StartsWith("***** Hand History for G") || strokes.Count > 1 && strokes[1].StartsWith("***** Hand History for G");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
