@@ -17,6 +17,14 @@ namespace Tests.Poker
         }
 
         [Fact]
+        public void ACapHandTakesTheCapGameType()
+        {
+            var hh = ParserTests.StarsCash.Replace("Hold'em No Limit", "Hold'em No Limit Cap ");
+
+            Assert.Equal("Cap 3-10 max", new Hand(new ParseHelper().Parse(hh, hh.GetStrokes()), false, false).GameTypeOption.Name);
+        }
+
+        [Fact]
         public void ProcessGivesPositionsPotAndStacks()
         {
             var hand = Process(ParserTests.StarsCash);

@@ -85,5 +85,23 @@ Game ended at: 2015/01/01 12:01:00";
             Assert.Equal(3, r.StreetsParseData[1].Cards.Count);
             Assert.NotNull(r.PlayersParseData[1].PocketCards);
         }
+
+        [Fact]
+        public void A888FileWithGameNumberLinesGivesEachHand()
+        {
+            var file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "#Game No : 1234567890\r\n" + Pacific + "\r\n\r\n#Game No : 1234567891\r\n" + Pacific.Replace("1234567890", "1234567891"));
+            using (var enumerator = new ZenreVex.Import.HhFromFileEnumerator(file))
+                Assert.Equal(new[] { 1234567890L, 1234567891L }, enumerator.ToHhStrokesEnumeration().Select(x => Parse(x.Hh.ToString()).GameNumber).ToList());
+            System.IO.File.Delete(file);
+        }
+
+        [Fact]
+        public void IPokerBuyInAndRakeAreSplitAtThePlus()
+        {
+            var r = Parse(ParserTests.IPokerCash.Replace("<currency>EUR</currency>", "<tournamentcode>77</tournamentcode><buyin>€10 + €1</buyin>"));
+
+            Assert.Equal((10.0, 1.0), (r.TournamentInfo.BuyIn.Value, r.TournamentInfo.Rake.Value));
+        }
     }
 }
