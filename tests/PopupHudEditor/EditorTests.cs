@@ -3,11 +3,14 @@ using System.Collections.ObjectModel;
 using System.IO;
 using Common;
 using Xunit;
+using ZenreVex;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
+using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 using ZenreVex.PopupHudEditor;
+using Tests.Poker;
 
 namespace Tests.PopupHudEditor
 {
@@ -55,6 +58,30 @@ namespace Tests.PopupHudEditor
             var options = new MassCloneHelper().SetDisplayOptions(new DisplayOptions(), dialog);
             Assert.Equal((Positions.BTN, new ZenreVex.Common.Range(3, 6)), (options.Position, options.InitialPlayersRange));
             Assert.Equal(new DisplayOptions().HerosPosition, options.HerosPosition);
+        }
+
+        [Fact]
+        public void MassCloneByAStackRangeGivesAFilterThatMissesPlayersOutsideTheRange()
+        {
+            if (Workflow.Get<Repository<Filter>>() == null)
+                Workflow.RegisterInstance(new Repository<Filter>());
+            // The proto copy of a filter loads WPF types (its description runs), so the clone is the filter itself here.
+            if (Workflow.Get<Factory<Filter>>() == null)
+                Workflow.RegisterInstance(new Factory<Filter>(new SameObjectCopier(), false));
+            var hand = new Hand(new ParseHelper().Parse(ParserTests.StarsCash, global::Common.StringExtensions.GetStrokes(ParserTests.StarsCash)), false, false)
+                { GameTypeOption = new GameTypeOption() }.Process(new ZenreVex.DataView.RegHelper_EveryoneFish());
+            var raise = new Filter().SetActions(Streets.Preflop, new ActionInFilter { Type = ActionTypes.Raise, IsPlayersAction = true });
+            Assert.NotNull(new HandAnalyzer(hand, null).CheckCases(new FilterCheckProxyConverter().Convert(raise)));
+
+            var clone = new MassCloneHelper().CloneByCriteria(raise, Positions.Default, Positions.Default, new ZenreVex.Common.Range(0, 1), true, false,
+                new ZenreVex.Common.Range(2, 10), "raise, stack 0-1bb");
+
+            Assert.Null(new HandAnalyzer(hand, null).CheckCases(new FilterCheckProxyConverter().Convert(clone)));
+        }
+
+        private class SameObjectCopier : global::Common.ObjectCopier.IObjectCopier
+        {
+            public T Clone<T>(T source) => source;
         }
     }
 }

@@ -53,4 +53,21 @@ namespace ZenreVex.DataView
             return icon;
         }
     }
+
+    /// <summary>The notes a player has in the container's note group, editable in place.</summary>
+    public class NotesContainerViewLogical : FrameworkElementLogical
+    {
+        private readonly NotesContainer container;
+        private readonly StatisticsViewData data;
+
+        public NotesContainerViewLogical(NotesContainer container, StatisticsViewData data)
+        {
+            this.container = container;
+            this.data = data;
+        }
+
+        public override FrameworkElement GetRootView() =>
+            new NotesContainerManualView(data.Player, container.Id, container.NoteGroupTitle,
+                data.PlayerNotes?.GetNotes(container.Id) ?? new System.Collections.Generic.List<DataModel.Note>(), double.PositiveInfinity, 0);
+    }
 }

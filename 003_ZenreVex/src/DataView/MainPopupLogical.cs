@@ -16,6 +16,7 @@ namespace ZenreVex.DataView
 		{
 			_data = data;
 			_context = context;
+			AddLogicalChild(new TabItemLogical { Header = "Profile" }.Do(x => x.AddLogicalChild(new SwitchProfileDialogLogical())));
 		}
 
 		public StatisticsViewData Data
@@ -52,6 +53,17 @@ namespace ZenreVex.DataView
 			{
 				ZenreVex.Common.DispatcherHelper.Invoke(() => { ManualTreeHelper.UpdateVisualTree(this); }, DispatcherPriority.Normal);
 			}
+		}
+	}
+
+	/// <summary>The main popup's switch of profile and game type, bound to its view model's SwitchGametypeProfileDialog.</summary>
+	public class SwitchProfileDialogLogical : FrameworkElementLogical
+	{
+		public override FrameworkElement GetRootView()
+		{
+			var view = new ZenreVex.Common.SwitchProfileGametypeDialogView();
+			view.SetBinding(FrameworkElement.DataContextProperty, nameof(MainPopupViewModel.SwitchGametypeProfileDialog));
+			return view;
 		}
 	}
 }

@@ -59,6 +59,8 @@ namespace ZenreVex.DataView
 					return new PreflopDiagramViewLogical(preflopDiagramOptions, data.Clone().WithStatData(data.GameTypeStatData?.GetStatData(preflopDiagramOptions.FilterId)), context);
 				case HandsContainer handsContainer:
 					return new HandsContainerViewLogical(handsContainer, data, context);
+				case NotesContainer notesContainer:
+					return new NotesContainerViewLogical(notesContainer, data);
 				default:
 					return new GridLogical();
 			}

@@ -39,9 +39,7 @@ namespace ZenreVex.Model
         EffStacksizeAmongVpipedInBBLeft, EffStacksizeAmongVpipedInBBRight, EffStacksizeAmongVpipedInMLeft, EffStacksizeAmongVpipedInMRight,
         IsFirstNonFoldActionOnStreet, IsLastNonFoldActionOnStreet, IsInPositionToEveryone, IsOutOfPositionToEveryone,
         IsFirstPlayersActionOnStreet, IsLastPlayersActionOnStreet,
-        OnlyAllin, ExcludeAllin, IsFish, IsReg, IsFishOrAtLeast2RegsLeft, IsHeroByNickname, IsNotHeroByNickname, IsHeroLeftInHand,
-        PlayerStackSizeMinBB, PlayerStackSizeMaxBB, PlayersStackSizeMin, PlayersStackSizeMax,
-        VpipStackMin, VpipStackMax, VpipStackMinBB, VpipStackMaxBB
+        OnlyAllin, ExcludeAllin, IsFish, IsReg, IsFishOrAtLeast2RegsLeft, IsHeroByNickname, IsNotHeroByNickname, IsHeroLeftInHand
     }
 
     public enum FilterActionTypes

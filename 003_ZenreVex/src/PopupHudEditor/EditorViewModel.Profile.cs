@@ -27,6 +27,8 @@ namespace ZenreVex.PopupHudEditor
 			FontDialog = new TemplatableEntityDialogViewModel<FontOptions, FontOptionsViewModel>(this, x => new FontOptionsViewModel(x));
 			BackgroundDialog = new TemplatableEntityDialogViewModel<CellBackground, CellBackgroundViewModel>(this, x => new CellBackgroundViewModel(x));
 			EditorBorderDialog = new TemplatableEntityDialogViewModel<BorderOptions, BorderOptionsViewModel>(this, x => new BorderOptionsViewModel(x));
+			AddTableDialog = new AddTableDialogViewModel(this);
+			FiltersTree = TreeHelper.CloneMultiEntityTree<Filter>();
 		}
 
 		public abstract void PreviewExecute();

@@ -264,23 +264,23 @@ namespace ZenreVex.PopupHudEditor
                     if (!playerEffStacksize.Left.IsAlmostZero())
                     {
                         // The flag picks the parameter name; both the among-VPIP and plain
-                        // variants have a BB and a non-BB key.
+                        // variants have a BB and an M key.
                         action.Pars.AddOrSet(
                             isEffStackAmongVpiped
-                                ? isEffStackInBB ? ActionParameters.VpipStackMin : ActionParameters.VpipStackMinBB
+                                ? isEffStackInBB ? ActionParameters.EffStacksizeAmongVpipedInBBLeft : ActionParameters.EffStacksizeAmongVpipedInMLeft
                                 : isEffStackInBB
-                                    ? ActionParameters.PlayersStackSizeMin
-                                    : ActionParameters.PlayerStackSizeMinBB, playerEffStacksize.Left);
+                                    ? ActionParameters.EffStacksizeInBBLeft
+                                    : ActionParameters.EffStacksizeInMLeft, playerEffStacksize.Left);
                     }
 
                     if (!double.IsPositiveInfinity(playerEffStacksize.Right))
                     {
                         action.Pars.AddOrSet(
                             isEffStackAmongVpiped
-                                ? isEffStackInBB ? ActionParameters.VpipStackMax : ActionParameters.VpipStackMaxBB
+                                ? isEffStackInBB ? ActionParameters.EffStacksizeAmongVpipedInBBRight : ActionParameters.EffStacksizeAmongVpipedInMRight
                                 : isEffStackInBB
-                                    ? ActionParameters.PlayersStackSizeMax
-                                    : ActionParameters.PlayerStackSizeMaxBB, playerEffStacksize.Right);
+                                    ? ActionParameters.EffStacksizeInBBRight
+                                    : ActionParameters.EffStacksizeInMRight, playerEffStacksize.Right);
                     }
                 }
             }

@@ -42,6 +42,11 @@ namespace ZenreVex.PopupHudEditor
 
 		#region Constructor & destructor
 
+		public StatPageItemView()
+		{
+			InitializeComponent();
+		}
+
 		#endregion
 
 		#region Private methods

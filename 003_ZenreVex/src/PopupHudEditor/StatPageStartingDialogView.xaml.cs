@@ -1,10 +1,12 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Common;
+using ZenreVex.Common;
 
 
 namespace ZenreVex.PopupHudEditor
@@ -24,6 +26,9 @@ namespace ZenreVex.PopupHudEditor
 
         public StatPageStartingDialogView()
         {
+            // The table button creates a table of the size added last, as the toolbar's table button does.
+            var tableSize = ConfigPopupHudEditor.I.LastAddedTableSizes.FirstOrDefault() ?? new TableSize(16, 12);
+            CreateTableCommandParameter = new CreateTableCommandParameter(0, 0, tableSize.Columns, tableSize.Rows);
             InitializeComponent();            
         }
 

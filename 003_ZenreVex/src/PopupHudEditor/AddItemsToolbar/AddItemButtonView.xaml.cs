@@ -18,6 +18,11 @@ namespace ZenreVex.PopupHudEditor.AddItemsToolbar
     /// </summary>
     public partial class AddItemButtonView
     {
+        public AddItemButtonView()
+        {
+            InitializeComponent();
+        }
+
         public static readonly DependencyProperty IconPathProperty =
             DependencyProperty.Register("IconPath", typeof(string), typeof(AddItemButtonView), new PropertyMetadata(null));
 
