@@ -438,6 +438,7 @@ namespace ZenreVex.PopupHudEditor
 		/// </summary>
 		public void OnParentWindowClosing()
 		{
+			FiltersTree?.OnParentWindowClosing();
 			// Saves only when a panel state differs from the stored config, which avoids writing
 			// the config on every close.
 			if (ConfigPopupHudEditor.I.IsPropertiesPanelCollapsed != IsPropertiesPanelCollapsed

@@ -10,8 +10,6 @@ namespace ZenreVex.Replayer
 	{
 		public ReplayerHudController HudController;
 
-		private readonly bool isHudsEnabled;
-
 		private ReplayerViewModel viewModel;
 
 		private double aspectRatio;
@@ -59,12 +57,6 @@ namespace ZenreVex.Replayer
 			// horizontal offset is one side's border, hence the halving.
 			heightOffset = base.ActualHeight - ReplayingHandViewRoot.ActualHeight;
 			wOffset = (base.ActualWidth - ReplayingHandViewRoot.ActualWidth) / 2.0;
-			if (!isHudsEnabled)
-			{
-				return;
-			}
-			HudController = new ReplayerHudController(new WindowInteropHelper(this).Handle, viewModel, null);
-			HudController.OnHandStarted(viewModel.CurrentHand.Hand, viewModel.CurrentHand.NicknameOnPrefferedSeat);
 		}
 
 		protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
