@@ -39,7 +39,9 @@ namespace ZenreVex.Model
         EffStacksizeAmongVpipedInBBLeft, EffStacksizeAmongVpipedInBBRight, EffStacksizeAmongVpipedInMLeft, EffStacksizeAmongVpipedInMRight,
         IsFirstNonFoldActionOnStreet, IsLastNonFoldActionOnStreet, IsInPositionToEveryone, IsOutOfPositionToEveryone,
         IsFirstPlayersActionOnStreet, IsLastPlayersActionOnStreet,
-        OnlyAllin, ExcludeAllin, IsFish, IsReg, IsFishOrAtLeast2RegsLeft, IsHeroByNickname, IsNotHeroByNickname, IsHeroLeftInHand
+        OnlyAllin, ExcludeAllin, IsFish, IsReg, IsFishOrAtLeast2RegsLeft, IsHeroByNickname, IsNotHeroByNickname, IsHeroLeftInHand,
+        PlayerStackSizeMinBB, PlayerStackSizeMaxBB, PlayersStackSizeMin, PlayersStackSizeMax,
+        VpipStackMin, VpipStackMax, VpipStackMinBB, VpipStackMaxBB
     }
 
     public enum FilterActionTypes

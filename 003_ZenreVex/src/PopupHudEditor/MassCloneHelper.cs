@@ -264,23 +264,23 @@ namespace ZenreVex.PopupHudEditor
                     if (!playerEffStacksize.Left.IsAlmostZero())
                     {
                         // The flag picks the parameter name; both the among-VPIP and plain
-                        // variants have a BB and an M key.
+                        // variants have a BB and a non-BB key.
                         action.Pars.AddOrSet(
                             isEffStackAmongVpiped
-                                ? isEffStackInBB ? ActionParameters.EffStacksizeAmongVpipedInBBLeft : ActionParameters.EffStacksizeAmongVpipedInMLeft
+                                ? isEffStackInBB ? ActionParameters.VpipStackMin : ActionParameters.VpipStackMinBB
                                 : isEffStackInBB
-                                    ? ActionParameters.EffStacksizeInBBLeft
-                                    : ActionParameters.EffStacksizeInMLeft, playerEffStacksize.Left);
+                                    ? ActionParameters.PlayersStackSizeMin
+                                    : ActionParameters.PlayerStackSizeMinBB, playerEffStacksize.Left);
                     }
 
                     if (!double.IsPositiveInfinity(playerEffStacksize.Right))
                     {
                         action.Pars.AddOrSet(
                             isEffStackAmongVpiped
-                                ? isEffStackInBB ? ActionParameters.EffStacksizeAmongVpipedInBBRight : ActionParameters.EffStacksizeAmongVpipedInMRight
+                                ? isEffStackInBB ? ActionParameters.VpipStackMax : ActionParameters.VpipStackMaxBB
                                 : isEffStackInBB
-                                    ? ActionParameters.EffStacksizeInBBRight
-                                    : ActionParameters.EffStacksizeInMRight, playerEffStacksize.Right);
+                                    ? ActionParameters.PlayersStackSizeMax
+                                    : ActionParameters.PlayerStackSizeMaxBB, playerEffStacksize.Right);
                     }
                 }
             }
