@@ -115,6 +115,11 @@ namespace ZenreVex
             return new CheckFilterData
             {
                 HitCaseOpp = hitCaseOpp,
+                // The groups of the filter the player's hand hits, as the preflop diagram takes the player's cell.
+                HitedGroups = hitCaseOpp.Hit && !proxy.IsPreflopFilter ? GetHitedGroups(proxy.BaseFilter.GetPostflopGroupsIds(), player) : null,
+                HitedBoardGroups = hitedAction == null ? null : GetHitedGroups(proxy.BaseFilter.GetBoardGroupIds(), player),
+                // In big blinds, from the action on: what the player had put in before it is no longer theirs.
+                ActionProfit = hitedAction == null ? 0 : (player.AmountWonInHand + hitedAction.InvestmentInHand) / _hand.BBAmount,
                 HitedAction = hitedAction,
                 HitedActionType = hitedAction?.Type ?? ActionTypes.None,
                 NextHerosAction = hitedAction?.NextPlayersAction,
@@ -136,6 +141,13 @@ namespace ZenreVex
                     Opp = BetSizingHelper.ActionHitOpp(hitedAction, x, player, _hand)
                 }).ToList()
             };
+        }
+
+        /// <summary>The short ids of the filter groups whose filter holds for the player in this hand.</summary>
+        private List<ushort> GetHitedGroups(List<int> groupsIds, PlayerInHand player)
+        {
+            var groups = global::Common.Workflow.Get<FilterGroupProxyProvider>();
+            return groupsIds.Select(x => groups.GetProxy(x)).Where(x => x != null && Check(x, player).Case).Select(x => x.FilterGroupShortId).ToList();
         }
 
         private bool HitsHandOptions(FilterCheckProxy proxy, PlayerInHand player)

@@ -118,6 +118,28 @@ namespace Tests.DataView
         }
 
         [Fact]
+        public void NoteAddedForPlayerWithoutNotesIsSaved()
+        {
+            var player = new NicknameRoom { Nickname = "no notes yet", Room = Rooms.PokerStars };
+            var provider = new PlayerNotesProvider();
+            var note = new Note { NoteGroupName = "Quick", NoteBoxData = new NoteBoxData { DocumentsXaml = "<FlowDocument/>", NotedHands = new List<NotedHand>() } };
+
+            // As QuickNotesService.AddQuickNote stores it.
+            var notes = provider.GetNotes(player);
+            notes.Notes.Insert(0, note);
+            provider.SaveNotes(notes);
+            try
+            {
+                Assert.Equal("Quick", new PlayerNotesProvider().GetNotes(player).Notes.Single().NoteGroupName);
+            }
+            finally
+            {
+                notes.Notes.Clear();
+                new PlayerNotesSaveLoad().SaveNotes(notes);
+            }
+        }
+
+        [Fact]
         public void PreflopDiagramCellNumbers()
         {
             Assert.Equal(1, PreflopDiagramHelper.GetCellNmbFromAJs("AKs"));

@@ -5,7 +5,7 @@ using ZenreVex.DataView;
 
 namespace Tests.Database
 {
-    /// <summary>Hand reads its reg helper once, and IdExtentions its filter id repository, as the modules register them at start; tests register them before any hand or id is used.</summary>
+    /// <summary>Hand reads its reg helper once, and IdExtentions its filter and filter group id repositories, as the modules register them at start; tests register them before any hand or id is used.</summary>
     internal static class RegHelperSetup
     {
         [ModuleInitializer]
@@ -13,6 +13,7 @@ namespace Tests.Database
         {
             Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
             Workflow.RegisterInstance<ZenreVex.Model.FilterIdRepository>(new ZenreVex.Model.FilterIdRepositoryForTests());
+            Workflow.RegisterInstance<ZenreVex.Model.FilterGroupsIdRepository>(new ZenreVex.Model.FilterGroupsIdRepositoryForTests());
         }
     }
 }

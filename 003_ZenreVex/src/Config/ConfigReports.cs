@@ -61,7 +61,7 @@ namespace ZenreVex.Config
             var dateRange = (isTournamentReport ? TournamentsReportDateRanges : CashReportDateRanges).GetValue(reportType);
             if (dateRange == null)
             {
-                dateRange = new ReportDateRange { AllTime = true };
+                dateRange = new ReportDateRange { AllTime = true, DateEnds = DateTime.Now };
             }
             return dateRange;
         }

@@ -3,10 +3,10 @@ using Common;
 
 namespace ZenreVex.DataModel {
     /// <summary>
-    /// Finish-place histogram. The caller must allocate PlaceCounts with at least 12 entries.
+    /// Finish-place histogram: places 0 to 10 and a bucket for 11 and above.
     /// </summary>
     public class TournamentsPlacesData{
-        public int[] PlaceCounts;
+        public int[] PlaceCounts = new int[12];
         public int TotalPlaces;
 
         public TournamentsPlacesData AddPlace(int place){

@@ -394,6 +394,10 @@ namespace ZenreVex.DataView
         /// </summary>
         public void OnRangeChanged(Range range)
         {
+            // Ranges built while SetModel is copying are not announced either.
+            if (suppressNotifying)
+                return;
+
             // One model instance goes to both the event subscribers and the observer, so a change
             // either makes to it is seen by the other.
             ReportHandDataFilter model = GetModel();

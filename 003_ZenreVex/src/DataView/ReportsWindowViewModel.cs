@@ -73,6 +73,11 @@ namespace ZenreVex.DataView
 				_playerDialog.SelectedObject = player;
 				OnSelectedPlayersChanged(player.GetPlayers());
 			}
+			else if (_playerDialog.Aliases.FirstOrDefault(x => x.Model.Id == ConfigReports.I.LastSelectedAliasId) is PlayerAliasViewModel alias)
+			{
+				_playerDialog.SelectedObject = alias;
+				OnSelectedPlayersChanged(alias.Model.GetPlayers());
+			}
 		}
 
 		public PlayerDialogViewModel PlayerDialog
@@ -297,7 +302,7 @@ namespace ZenreVex.DataView
 		{
 			// A refresh is asked for only when the new hand is from a selected player's room and
 			// that nickname sat in it.
-			if (PlayerDialog.SelectedPlayersProvider.GetPlayers().Any(x => x.Room == hand.Room && hand.GetPlayer(x.Nickname) != null))
+			if (PlayerDialog.SelectedPlayersProvider?.GetPlayers().Any(x => x.Room == hand.Room && hand.GetPlayer(x.Nickname) != null) == true)
 			{
 				IsRefreshRequired = true;
 			}

@@ -21,7 +21,7 @@ namespace ZenreVex.DataView
 
         public SessionsWindowViewModel()
         {
-            var range = ConfigSessions.I.DateRange ?? new ReportDateRange { AllTime = true };
+            var range = ConfigSessions.I.DateRange ?? new ReportDateRange { AllTime = true, DateEnds = DateTime.Now };
             DateRange = new ReportDateRangeViewModel();
             DateRange.SetModel(range);
             DateRange.LastAppliedDateRange = DateRange.GetModel();
@@ -35,6 +35,11 @@ namespace ZenreVex.DataView
             {
                 PlayerDialog.SelectedObject = player;
                 LoadPlayersData(player);
+            }
+            else if (PlayerDialog.Aliases.FirstOrDefault(x => x.Model.Id == ConfigSessions.I.LastSelectedAliasId) is PlayerAliasViewModel alias)
+            {
+                PlayerDialog.SelectedObject = alias;
+                LoadPlayersData(alias.Model);
             }
         }
         public ReportDateRangeViewModel DateRange

@@ -76,6 +76,7 @@ namespace ZenreVex.DataView
                 return null;
             }
 
+            context = context ?? new StatisticsViewContext();
             var isHerosStatisticsMode = context.IsHerosStatisticsMode;
             var nicknameRoom = nickname.ToNicknameRoom(room);
             

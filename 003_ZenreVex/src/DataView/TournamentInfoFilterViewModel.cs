@@ -190,6 +190,10 @@ namespace ZenreVex.DataView
         /// </summary>
         public void OnRangeChanged(Range range)
         {
+            // Ranges built while SetModel loads a model are not announced either.
+            if (_silentSetModel)
+                return;
+
             var model = GetModel();
 
             // Event subscribers are notified before the injected observer, each with the same

@@ -22,7 +22,9 @@ namespace ZenreVex.Database
             var result = new PlayersStatisticsData { Player = player };
             foreach (var psd in "select psd from player_pdi where room_id = @room and nickname = @nickname".ExecuteQuery(dr => ProtoHelper.Deserialize<PlayersStatisticsData>((byte[])dr[0]), null,
                          new NpgsqlParameter("room", (int)player.Room), new NpgsqlParameter("nickname", player.Nickname)))
-                result.AddData(psd);
+                result.AddData(psd).AddReportData(psd.ReportData?.CashDatas, psd.ReportData?.TourneysDatas);
+            result.ReportData?.CashDatas.Sort();
+            result.ReportData?.TourneysDatas.Sort();
             return result;
         }
     }
