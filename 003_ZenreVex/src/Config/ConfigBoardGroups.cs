@@ -15,13 +15,13 @@ namespace ZenreVex.Config
         private static ConfigBoardGroups instance;
 
         [ProtoMember(1)]
-        public List<int> FlopGroups;
+        public List<int> FlopGroups = new List<int>();
 
         [ProtoMember(2)]
-        public List<int> TurnGroups;
+        public List<int> TurnGroups = new List<int>();
 
         [ProtoMember(3)]
-        public List<int> RiverGroups;
+        public List<int> RiverGroups = new List<int>();
 
         public static ConfigBoardGroups I
         {

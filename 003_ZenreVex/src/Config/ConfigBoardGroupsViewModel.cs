@@ -11,6 +11,7 @@ namespace ZenreVex.Config
     {
         public ConfigBoardGroupsViewModel(ConfigBoardGroups model, bool setModel = true, object parent = null) : base(model, setModel, parent)
         {
+            AvailableGroups = new AvailableFilterGroupsViewModel(new UndoRedoManager());
         }
 
         #region Dependencies
@@ -52,7 +53,7 @@ namespace ZenreVex.Config
         #region Properties
 
         /// <summary>
-        /// Never assigned by SetModel or GetModel, so it stays null unless set from outside.
+        /// The stored groups to choose from; not touched by SetModel or GetModel.
         /// </summary>
         public AvailableFilterGroupsViewModel AvailableGroups
         {

@@ -19,6 +19,7 @@ namespace ZenreVex.Config
 		public override void SetModel(ConfigDataViewGeneral model)
 		{
 			MaxValueToDisplayOneDecimal = model.MaxValueToDisplayOneDecimal;
+			DisplayDecimalOnlyForNonStandartStats = model.DisplayDecimalOnlyForNonStandartStats;
 			Display99InsteadOf100 = model.Display99InsteadOf100;
 			OppsFontSize = model.OppsFontSize;
 			// The stored colour is wrapped in a new picker view model on every load, so bindings
@@ -38,6 +39,7 @@ namespace ZenreVex.Config
 		public override ConfigDataViewGeneral GetModel(ConfigDataViewGeneral model)
 		{
 			model.MaxValueToDisplayOneDecimal = MaxValueToDisplayOneDecimal;
+			model.DisplayDecimalOnlyForNonStandartStats = DisplayDecimalOnlyForNonStandartStats;
 			model.Display99InsteadOf100 = Display99InsteadOf100;
 			model.OppsFontSize = OppsFontSize;
 			// Only the colour chosen in the picker is stored, not the picker itself.

@@ -15,6 +15,12 @@ namespace ZenreVex.Config
     /// </summary>
     public class ConfigDatabaseViewModel : ObservableObject
     {
+        public ConfigDatabaseViewModel()
+        {
+            importStateProvider = Workflow.Get<ImportStateProvider>();
+            DatabaseName = ConfigDbServer.I.DatabaseName;
+        }
+
         private string databaseName;
         public string DatabaseName
         {

@@ -26,11 +26,15 @@ namespace ZenreVex.Config
         {
             RemoveDatabaseCommand = new RelayCommand<DatabaseViewModel>(RemoveDatabaseExecute, x => x != null);
             ActivateDatabaseCommand = new RelayCommand<DatabaseViewModel>(ActivateDatabaseExecute, x => x != null);
-            CreateDatabaseCommand = new RelayCommand(CreateDatabaseExecute);
+            CreateDatabaseCommand = new RelayCommand(CreateDatabaseExecute, IsValidNewDatabaseName);
             ConnectToCustomServerCommand = new RelayCommand(ConnectToCustomServerExecute);
             OpenPgAdminCommand = new RelayCommand(OpenPgAdminExecute);
             ChangeDatabaseClusterCommand = new RelayCommand(ChangeDatabaseClusterExecute);
             OpenDatabaseClusterFolderCommand = new RelayCommand(OpenDatabaseClusterFolderExecute);
+
+            _isCustomPgServer = ConfigDbServer.I.IsUsingCustomServer;
+            _customServerDatabaseName = ConfigDbServer.I.CustomServerDatabaseName;
+            _databaseClusterPath = ConfigDbServer.I.DataDirectory;
         }
 
         private bool _isEditCustomServer;
@@ -173,11 +177,31 @@ namespace ZenreVex.Config
             if (databases == null)
                 return;
 
-            // The new entry starts in edit mode so the user can name it; it is only added to the
-            // list here.
+            // The new entry starts in edit mode so the user can name it; the database is made
+            // when the naming ends.
             var newDatabase = new DatabaseViewModel("new database") { IsInEditMode = true };
+            newDatabase.PropertyChanged += NewDatabase_PropertyChanged;
             databases.Add(newDatabase);
             SelectedDatabase = newDatabase;
+        }
+
+        private void NewDatabase_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            var database = (DatabaseViewModel)sender;
+            if (e.PropertyName != nameof(DatabaseViewModel.IsInEditMode) || database.IsInEditMode)
+                return;
+
+            database.PropertyChanged -= NewDatabase_PropertyChanged;
+            try
+            {
+                // Made on the server in use, with the program's schema.
+                DatabaseService.CreateDatabase(ConfigDbServer.I.ServerConnection, database.Name);
+            }
+            catch (Exception ex)
+            {
+                Databases?.Remove(database);
+                Workflow.Get<IMessageDialogService>().ShowOkDialog(ex.Message);
+            }
         }
 
         public void ActivateDatabaseExecute(DatabaseViewModel database)
@@ -206,7 +230,7 @@ namespace ZenreVex.Config
             {
                 // The database is dropped on the server before leaving the list, so a failed drop
                 // keeps the entry visible and shows the error.
-                PgDatabaseHelper.DropDatabase(ConfigDbServer.I.BundledServerConnection, database.Name);
+                PgDatabaseHelper.DropDatabase(ConfigDbServer.I.ServerConnection, database.Name);
                 Databases?.Remove(database);
 
                 SelectedDatabase = Databases.FirstOrDefault();

@@ -44,15 +44,15 @@ namespace ZenreVex.Config
 
         [ProtoMember(7)]
         [AutoView(IsIngored = true)]
-        public List<int> FlopGroups;
+        public List<int> FlopGroups = new List<int>();
 
         [ProtoMember(8)]
         [AutoView(IsIngored = true)]
-        public List<int> TurnGroups;
+        public List<int> TurnGroups = new List<int>();
 
         [ProtoMember(9)]
         [AutoView(IsIngored = true)]
-        public List<int> RiverGroups;
+        public List<int> RiverGroups = new List<int>();
 
         /// <summary>
         /// Font size

@@ -129,6 +129,9 @@ namespace ZenreVex.Config
 
         [ProtoMember(9, IsRequired = true)]
         public double BadgesSize = 16;
+
+        [ProtoMember(10)]
+        public bool DisplayDecimalOnlyForNonStandartStats;
     }
 
     /// <summary>HUD placement and behaviour.</summary>

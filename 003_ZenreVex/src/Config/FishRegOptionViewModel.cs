@@ -25,11 +25,11 @@ namespace ZenreVex.Config
         public override void SetModel(FishRegOption model)
         {
             // None of the four ranges may be open-ended on the right, so each one always has a
-            // finite upper bound.
-            VpipRange = new RangeViewModel(model.VpipRange, null) { IsRightInfinityPossible = false };
-            PfrRange = new RangeViewModel(model.PfrRange, null) { IsRightInfinityPossible = false };
-            VpipPfrDifference = new RangeViewModel(model.VpipPfrDifference, null) { IsRightInfinityPossible = false };
-            LimpRange = new RangeViewModel(model.LimpRange, null) { IsRightInfinityPossible = false };
+            // finite upper bound. A rule without ranges (the heads-up defaults) edits empty ones.
+            VpipRange = new RangeViewModel(model.VpipRange ?? new Range(), null) { IsRightInfinityPossible = false };
+            PfrRange = new RangeViewModel(model.PfrRange ?? new Range(), null) { IsRightInfinityPossible = false };
+            VpipPfrDifference = new RangeViewModel(model.VpipPfrDifference ?? new Range(), null) { IsRightInfinityPossible = false };
+            LimpRange = new RangeViewModel(model.LimpRange ?? new Range(), null) { IsRightInfinityPossible = false };
 
             // Hand counts are plain ints with no range check here, so zero or negative values pass
             // through to the model unchanged.

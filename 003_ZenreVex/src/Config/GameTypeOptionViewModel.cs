@@ -14,6 +14,18 @@ namespace ZenreVex.Config
     {
         public GameTypeOptionViewModel(GameTypeOption model, bool setModel = true, object parent = null) : base(model, setModel, parent)
         {
+            this.UpdateAvailablePopupProfiles();
+            this.UpdateAvailableHudProfiles();
+
+            var events = Workflow.EventAggregator;
+            events.GetEvent<MultiEntityCreated<PopupProfile>>().Subscribe(this.model_PopupProfileAdded);
+            events.GetEvent<MultiEntityCloned<PopupProfile>>().Subscribe(this.model_PopupProfilesCloned);
+            events.GetEvent<MultiEntityDeleted<PopupProfile>>().Subscribe(this.model_PopupProfileRemoved);
+            events.GetEvent<MultiEntitySaved<PopupProfile>>().Subscribe(this.model_PopupProfileUpdated);
+            events.GetEvent<MultiEntityCreated<HudProfile>>().Subscribe(this.model_HudProfileAdded);
+            events.GetEvent<MultiEntityCloned<HudProfile>>().Subscribe(this.model_HudProfilesCloned);
+            events.GetEvent<MultiEntityDeleted<HudProfile>>().Subscribe(this.model_HudProfileRemoved);
+            events.GetEvent<MultiEntitySaved<HudProfile>>().Subscribe(this.model_HudProfileUpdated);
         }
 
         private GameTypeViewModel gameType;

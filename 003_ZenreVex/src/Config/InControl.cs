@@ -271,6 +271,12 @@ namespace ZenreVex.Config
         {
             return new GameTypeOptionViewModel(model, true, this);
         }
+
+        /// <summary>A new entry gets the next free id, any game type and the first profiles.</summary>
+        public override GameTypeOption CreateNewTemModel()
+        {
+            return new GameTypeOption(Items.Select(x => x.Model.Id).DefaultIfEmpty().Max() + 1, null, new GameType(), null, null, null);
+        }
     }
 
     [ViewModel(typeof (PreferedSeatOptionViewModel))]

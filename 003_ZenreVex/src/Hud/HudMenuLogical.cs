@@ -48,6 +48,8 @@ namespace ZenreVex.Hud
             MovingHelper.SetEnabled(menuView, true);
             MovingHelper.SetContainerType(menuView, MovingHelper.ContainerTypes.Regular);
             MovingHelper.SetMoveByLeftMouse(menuView, true);
+            // Re-evaluated by the helper, so the HUD menu's Lock stops dragging.
+            MovingHelper.SetCondition(menuView, () => !ConfigHudGeneral.I.IsHudLocked);
             MovingHelper.SetSubsribeOnPreviewEvents(menuView, true);
             MovingHelper.SetAllowCaptureMouse(menuView, false);
             MovingHelper.SetPublishBoolEventContinuosly(menuView, true);

@@ -18,6 +18,7 @@ namespace ZenreVex.Config.Postflop_Diagram
     {
         public ConfigPostflopDiagramViewModel(ConfigPostflopDiagram model, bool setModel = true, object parent = null) : base(model, setModel, parent)
         {
+            AvailableGroups = new AvailableFilterGroupsViewModel(new UndoRedoManager());
         }
 
         private bool isVertical;
