@@ -6,5 +6,9 @@ namespace ZenreVex.Config
 {
 	public partial class ConfigAutoImportView : UserControl
 	{
+		public ConfigAutoImportView()
+		{
+			InitializeComponent();
+		}
 	}
 }

@@ -6,5 +6,10 @@ namespace ZenreVex.Config
     /// Interaction logic for ConfigMaintainanceView.xaml
     /// </summary>
     public partial class ConfigMaintainanceView : UserControl
-    {}
+    {
+        public ConfigMaintainanceView()
+        {
+            InitializeComponent();
+        }
+    }
 }

@@ -9,6 +9,10 @@ namespace ZenreVex.Config
     /// </summary>
     public partial class ConfigRoomsView : UserControl
     {
+        public ConfigRoomsView()
+        {
+            InitializeComponent();
+        }
     }
 
 }

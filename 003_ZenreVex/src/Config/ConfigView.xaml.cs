@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using ZenreVex.Common;
 
 namespace ZenreVex.Config
 {
@@ -14,6 +16,17 @@ namespace ZenreVex.Config
 		{
 			InitializeComponent();
 			ConfigPages.AddTo(Tabs);
+			AliasesTab.DataContext = new ConfigPlayerAliasesViewModel();
+			CurrentDatabase.DataContext = new ConfigDatabaseViewModel();
+			var databases = new ConfigDatabasesViewModel();
+			ManageDatabases.DataContext = databases;
+			_ = databases.Load();
+			MaintenanceTab.DataContext = new ConfigMaintainanceViewModel { FiltersMaintainance = new FiltersMaintainaceViewModel() };
+		}
+
+		private void SaveAliases_Click(object sender, RoutedEventArgs e)
+		{
+			((ConfigPlayerAliasesViewModel)AliasesTab.DataContext).Save();
 		}
 	}
 }

@@ -23,7 +23,8 @@ namespace ZenreVex.Config
     }
 
     /// <summary>
-    /// Builds a settings page from a settings view model: an editor per simple property, Save and Reset.
+    /// Builds a settings page from a settings view model: its view where ConfigView.xaml holds a DataTemplate for the
+    /// view model (the pages whose settings are lists), else an editor per simple property; then Save and Reset.
     /// </summary>
     public static class ConfigPages
     {
@@ -35,14 +36,17 @@ namespace ZenreVex.Config
                 var vmType = type.GetCustomAttribute<ViewModelAttribute>().ViewModelType;
                 if (model == null || vmType.GetConstructor(new[] { type, typeof(bool), typeof(object) }) == null) continue;
                 var viewModel = Activator.CreateInstance(vmType, model, true, null);
-                tabs.Items.Add(new TabItem { Header = type.Name.Replace("Config", ""), Content = CreatePage(viewModel) });
+                bool hasView = tabs.TryFindResource(new DataTemplateKey(vmType)) != null;
+                tabs.Items.Add(new TabItem { Header = type.Name.Replace("Config", ""), Content = CreatePage(viewModel, hasView) });
             }
         }
 
-        private static FrameworkElement CreatePage(object viewModel)
+        private static FrameworkElement CreatePage(object viewModel, bool hasView)
         {
             var panel = new StackPanel { Margin = new Thickness(8), DataContext = viewModel };
-            foreach (var property in viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(x => x.GetIndexParameters().Length == 0))
+            if (hasView)
+                panel.Children.Add(new ContentControl { Content = viewModel });
+            foreach (var property in viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(x => !hasView && x.GetIndexParameters().Length == 0))
             {
                 var editor = CreateEditor(property);
                 if (editor == null) continue;

@@ -8,5 +8,9 @@ namespace ZenreVex.Config
     /// </summary>
     public partial class RoomOptionsView : UserControl
     {
+        public RoomOptionsView()
+        {
+            InitializeComponent();
+        }
     }
 }
