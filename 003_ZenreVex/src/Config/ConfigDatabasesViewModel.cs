@@ -16,9 +16,9 @@ using ZenreVex.Properties;
 namespace ZenreVex.Config
 {
     /// <summary>
-    /// Settings-page view model for the PostgreSQL storage: lists and manages local databases on
-    /// the bundled server, and applies server or data-folder changes by handing new settings to
-    /// SwitchDatabase.exe and shutting down.
+    /// Settings-page view model for the PostgreSQL storage: lists the databases on the bundled
+    /// server, creates and drops databases on the server in use, and applies server or data-folder
+    /// changes by handing new settings to SwitchDatabase.exe and shutting down.
     /// </summary>
     public class ConfigDatabasesViewModel : ObservableObject
     {
