@@ -11,7 +11,7 @@ namespace Tests.Config
     public class ManageDatabasesTests
     {
         [Fact]
-        public void NamedNewDatabaseIsCreatedOnTheServerInUse()
+        public void NamedNewDatabaseIsCreatedOnTheCustomServerInUse()
         {
             using var db = new TestDatabase();
             var settings = ConfigDbServer.I;

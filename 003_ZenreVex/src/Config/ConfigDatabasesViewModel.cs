@@ -17,7 +17,7 @@ namespace ZenreVex.Config
 {
     /// <summary>
     /// Settings-page view model for the PostgreSQL storage: lists the databases on the bundled
-    /// server, creates and drops databases on the server in use, and applies server or data-folder
+    /// server, creates and drops databases on the page's server (custom while chosen, else bundled), and applies server or data-folder
     /// changes by handing new settings to SwitchDatabase.exe and shutting down.
     /// </summary>
     public class ConfigDatabasesViewModel : ObservableObject
@@ -194,8 +194,8 @@ namespace ZenreVex.Config
             database.PropertyChanged -= NewDatabase_PropertyChanged;
             try
             {
-                // Made on the server in use, with the program's schema.
-                DatabaseService.CreateDatabase(ConfigDbServer.I.ServerConnection, database.Name);
+                // Made on the page's server, with the program's schema.
+                DatabaseService.CreateDatabase(PageServerConnection, database.Name);
             }
             catch (Exception ex)
             {
@@ -230,7 +230,7 @@ namespace ZenreVex.Config
             {
                 // The database is dropped on the server before leaving the list, so a failed drop
                 // keeps the entry visible and shows the error.
-                PgDatabaseHelper.DropDatabase(ConfigDbServer.I.ServerConnection, database.Name);
+                PgDatabaseHelper.DropDatabase(PageServerConnection, database.Name);
                 Databases?.Remove(database);
 
                 SelectedDatabase = Databases.FirstOrDefault();
@@ -289,6 +289,11 @@ namespace ZenreVex.Config
             Process.Start("SwitchDatabase.exe", ProtoHelper.SerializeToString(serverSettings));
             ApplicationHelper.ShutDown();
         }
+
+        /// <summary>
+        /// The server the page works on: the custom one while it is chosen, else the bundled one whose databases Load lists.
+        /// </summary>
+        private ServerConnection PageServerConnection => IsCustomPgServer ? ConfigDbServer.I.CustomServerConnection : ConfigDbServer.I.BundledServerConnection;
 
         private bool IsValidNewDatabaseName()
         {
