@@ -43,6 +43,8 @@ namespace Tests.Database
                 Workflow.Get<PlayersRepository>().WaitUntilLoaded();
                 Workflow.Get<PlayersBaseStatsRepository>().WaitLoadingPlayers();
                 Workflow.Get<TournamentInfoRepository>().WaitUntilLoadedAsync().Wait();
+                // Auto import starts with the module; it is stopped before the database is dropped.
+                SpinWait.SpinUntil(() => AutoImportWorker.IsStarted, 30000);
                 return;
             }
             Workflow.RegisterInstance(new PsdCache());
@@ -60,7 +62,10 @@ namespace Tests.Database
         public void Dispose()
         {
             if (withModules)
+            {
+                Workflow.Get<AutoImportWorker>().Stop();
                 Workflow.RegisterInstance<IRegHelper>(new ZenreVex.DataView.RegHelper_EveryoneFish());
+            }
             PgDatabaseHelper.DropDatabase(ServerConnection, DatabaseName);
         }
     }
