@@ -24,9 +24,13 @@ namespace ZenreVex.PopupHudEditor
 			AddPreflopDiagramButton = new AddPreflopDiagramButtonViewModel(undo);
 			AddTabsButton = new AddTabsButtonViewModel(undo);
 			AddPostflopDiagramButton = new AddPostflopDiagramButtonViewModel(undo);
-			FontDialog = new TemplatableEntityDialogViewModel<FontOptions, FontOptionsViewModel>(this, x => new FontOptionsViewModel(x));
-			BackgroundDialog = new TemplatableEntityDialogViewModel<CellBackground, CellBackgroundViewModel>(this, x => new CellBackgroundViewModel(x));
-			EditorBorderDialog = new TemplatableEntityDialogViewModel<BorderOptions, BorderOptionsViewModel>(this, x => new BorderOptionsViewModel(x));
+			// Each dialog starts on the custom value applied last (kept by the CommonOn...Apply methods), else on the default.
+			FontDialog = new TemplatableEntityDialogViewModel<FontOptions, FontOptionsViewModel>(this, x => new FontOptionsViewModel(x))
+				.SetSelectedObject(ConfigEditorFontDialog.I.LastAppliedFont ?? FontOptions.Default);
+			BackgroundDialog = new TemplatableEntityDialogViewModel<CellBackground, CellBackgroundViewModel>(this, x => new CellBackgroundViewModel(x))
+				.SetSelectedObject(ConfigEditorBackgroundDialog.I.LastAppliedCustomBackground ?? CellBackground.Default);
+			EditorBorderDialog = new TemplatableEntityDialogViewModel<BorderOptions, BorderOptionsViewModel>(this, x => new BorderOptionsViewModel(x))
+				.SetSelectedObject(ConfigEditorBorderDialog.I.LastAppliedCustomBorder ?? new BorderOptions());
 			AddTableDialog = new AddTableDialogViewModel(this);
 			FiltersTree = TreeHelper.CloneMultiEntityTree<Filter>();
 		}
