@@ -34,6 +34,14 @@ namespace ZenreVex.PopupHudEditor
             newTablePopup.IsOpen = true;
         }
 
+        /// <summary>Tells the page the centre of its visible area, where the ...InCenter commands place new items.</summary>
+        private void StatPage_ScrollChanged(object sender, ScrollChangedEventArgs e)
+        {
+            var viewer = (ScrollViewer)sender;
+            if (viewer.DataContext is StatPageViewModel page)
+                page.VisibleAreaCenter = new Point(viewer.HorizontalOffset + viewer.ViewportWidth / 2, viewer.VerticalOffset + viewer.ViewportHeight / 2);
+        }
+
         private void Window_KeyDown(object sender, RoutedEventArgs e)
         {
             //intercept for textbox
