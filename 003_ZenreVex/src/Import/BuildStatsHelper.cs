@@ -45,7 +45,7 @@ namespace ZenreVex.Import
             foreach (var player in hand.Players)
             {
                 var psd = PsdCache.GetItem(player.Nickname.ToNicknameRoom(hand.Room));
-                var changedFiltersIds = new System.Collections.Generic.List<int>();
+                var changedFiltersIds = isAutoImport ? new System.Collections.Generic.List<int>() : null;
                 lock (psd)
                 {
                     psd.TotalHandsCount++;
@@ -76,8 +76,10 @@ namespace ZenreVex.Import
                         {
                             AddFilterData(psd.GetGameTypeDateOrCreate(hand.GameTypeOption.Id), filterId, data);
                             if (isAutoImport)
+                            {
                                 psd.UpdateCachedFilterStatData(filterId, hand.GameTypeOption.Id, data);
-                            changedFiltersIds.Add(filterId);
+                                changedFiltersIds.Add(filterId);
+                            }
                         }
                         if (isOpponent && herosDatas[i].HitCaseOpp.Opp)
                         {
