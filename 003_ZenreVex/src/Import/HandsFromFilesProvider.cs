@@ -84,7 +84,6 @@ namespace ZenreVex.Import
         public IEnumerable<HhStrokes> ToHhStrokesEnumeration()
         {
             var strokes = new List<string>();
-            HhStrokes previous = null;
             string line;
             do
             {
@@ -101,17 +100,10 @@ namespace ZenreVex.Import
                     continue;
 
                 if (ParseHelper.ReadRoom(string.Join("\n", strokes)) != null)
-                {
-                    if (previous != null)
-                        yield return WithText(previous);
-                    previous = new HhStrokes { Strokes = strokes };
-                }
+                    yield return WithText(new HhStrokes { Strokes = strokes });
 
                 strokes = new List<string>();
             } while (line != null);
-
-            if (previous != null)
-                yield return WithText(previous);
         }
 
         private static HhStrokes WithText(HhStrokes hh)
