@@ -88,7 +88,7 @@ namespace ZenreVex.Hud
                 player.Position = start.Players.First(x => x.SeatNmb == player.SeatNmb).Position;
 
             DynamicParseHelper.ReadTitleData(hand, tableTitleDataHelper.GetData(title));
-            hand.GameTypeOption = ConfigGameTypes.I?.GameTypes?.FirstOrDefault(x => x.GameType.Hits(hand));
+            hand.GameTypeOption = hand.GetConfiguredGameTypeOption();
 
             hand.TableHwnd = start.TableHwnd;
             hand.SideSoftware = sideSoftware;

@@ -10,7 +10,7 @@ namespace ZenreVex.ParseAndProcess
     public partial class Hand
     {
         /// <summary>
-        /// Takes the most specific configured game type the hand fits (no other hit is a narrower one), the first of equals; Process needs one.
+        /// Takes the configured game type the hand fits (GetConfiguredGameTypeOption); Process needs one.
         /// </summary>
         public Hand(HandParseResult parseResult, bool isDynamic, bool isPartial)
         {
@@ -18,8 +18,16 @@ namespace ZenreVex.ParseAndProcess
             ParseResult = parseResult;
             IsDynamic = isDynamic;
             IsPartial = isPartial;
+            GameTypeOption = GetConfiguredGameTypeOption();
+        }
+
+        /// <summary>
+        /// The most specific configured game type the hand fits (no other hit is a narrower one), the first of equals.
+        /// </summary>
+        public GameTypeOption GetConfiguredGameTypeOption()
+        {
             var hits = ConfigGameTypes.I?.GameTypes?.Where(x => x.GameType.Hits(this)).ToList();
-            GameTypeOption = hits?.FirstOrDefault(x => !hits.Any(y => y.GameType.IsSubtypeOf(x.GameType) && !x.GameType.IsSubtypeOf(y.GameType)));
+            return hits?.FirstOrDefault(x => !hits.Any(y => y.GameType.IsSubtypeOf(x.GameType) && !x.GameType.IsSubtypeOf(y.GameType)));
         }
 
         public static Hand FromHandHistory(StringBuilder hh, bool throwParsingError, List<string> strokes = null, IRegHelper iRegHelper = null, Rooms? room = null)
