@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Common;
 
@@ -35,13 +34,6 @@ public partial class FilterEditorWindow
         // The width is saved once per drag rather than on every move.
         ConfigFilterEditorWindow.I.FiltersTreeWidth = FiltersTreeView.Width;
         ConfigFilterEditorWindow.I.Save();
-    }
-
-    private void OnFolderExpandedChanged(object sender, System.Windows.RoutedEventArgs e)
-    {
-        // A folder's flag follows its tree item, so the selection inside an open folder can be deleted.
-        if (e.OriginalSource is TreeViewItem { DataContext: ZenreVex.Common.FolderTreeItem folder } item)
-            folder.IsExpanded = item.IsExpanded;
     }
 
     protected override void OnKeyDown(System.Windows.Input.KeyEventArgs e)
