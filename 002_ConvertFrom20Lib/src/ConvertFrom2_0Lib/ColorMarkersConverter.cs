@@ -80,7 +80,7 @@ namespace ConvertFrom2_0Lib
 			}
 			// The file name is the nickname with restricted characters replaced, a comma, then the
 			// room abbreviation, for example "Bob,XX" plus the extension.
-			new SaveLoadObjectJson().SaveObject<ZenreVex.Model.PlayerColorMarker>(PathsProvider.GetAbsoluteDir<ZenreVex.Model.PlayerColorMarker>() + "\\" + FileHelper.ReplaceRestrictedCharsInFileName(newMarker.Player.Nickname) + "," + newMarker.Player.Room.ToAbbreviation() + PathsProvider.GetExtension<ZenreVex.Model.PlayerColorMarker>(), newMarker);
+			new SaveLoadObjectJson().SaveObject<ZenreVex.Model.PlayerColorMarker>(ZenreVex.Database.ColorMarkersProvider.GetPath(newMarker.Player), newMarker);
 		}
 	}
 }

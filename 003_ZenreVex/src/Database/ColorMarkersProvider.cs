@@ -17,11 +17,12 @@ namespace ZenreVex.Database
 
     /// <summary>
     /// The colour markers the user put on players, one JSON file "nick,ROOM" per player under the PlayerColorMarker folder
-    /// (as the 2.0 converter writes them); a null marker removes it.
+    /// (where the 2.0 converter writes them too); a null marker removes it.
     /// </summary>
     public class ColorMarkersProvider : IColorMarkersProvider
     {
-        private static string GetPath(NicknameRoom player) =>
+        /// <summary>The player's marker file.</summary>
+        public static string GetPath(NicknameRoom player) =>
             PathsProvider.GetAbsoluteDir<PlayerColorMarker>() + "\\" + FileHelper.ReplaceRestrictedCharsInFileName(player.Nickname) + "," + player.Room.ToAbbreviation() + PathsProvider.GetExtension<PlayerColorMarker>();
 
         public ColorMarker GetMarkerSetByUser(NicknameRoom player) =>
