@@ -2,7 +2,6 @@ using ZenreVex.Hud;
 using MaterialDalronexDesign;
 using System;
 using System.Windows;
-using System.Windows.Interop;
 
 namespace ZenreVex.Replayer
 {
