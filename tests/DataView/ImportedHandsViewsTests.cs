@@ -22,7 +22,7 @@ namespace Tests.DataView
     [Collection("PostgreSQL")]
     public class ImportedHandsViewsTests : IDisposable
     {
-        private readonly TestDatabase db = new TestDatabase();
+        private readonly TestDatabase db = new TestDatabase(true);
         private readonly string folder = Directory.CreateTempSubdirectory("zv-views").FullName;
         private readonly NicknameRoom hero = "zestor311".ToNicknameRoom(Rooms.PokerStars);
 

@@ -13,7 +13,7 @@ namespace Tests.DataView
     [Collection("PostgreSQL")]
     public class MarkedHandsTests : IDisposable
     {
-        private readonly Tests.Database.TestDatabase db = new Tests.Database.TestDatabase();
+        private readonly Tests.Database.TestDatabase db = new Tests.Database.TestDatabase(true);
 
         public void Dispose() => db.Dispose();
 

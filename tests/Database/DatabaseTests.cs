@@ -19,7 +19,7 @@ namespace Tests.Database
     /// <summary>
     /// A database of its own on the server named by ZENREVEX_PG, built from the schema and made the current one.
     /// With modules, the database and import modules register their services as at start (the filters, which the model module
-    /// loads from the data folder, are an empty repository); the hands keep the reg helper of the tests.
+    /// loads from the data folder, are an empty repository); the hands keep the reg helper of the tests. Without, it registers nothing.
     /// </summary>
     public sealed class TestDatabase : IConnectionProvider, IDisposable
     {
@@ -45,16 +45,7 @@ namespace Tests.Database
                 Workflow.Get<TournamentInfoRepository>().WaitUntilLoadedAsync().Wait();
                 // Auto import starts with the module; it is stopped before the database is dropped.
                 SpinWait.SpinUntil(() => AutoImportWorker.IsStarted, 30000);
-                return;
             }
-            Workflow.RegisterInstance(new PsdCache());
-            Workflow.RegisterInstance(new TournamentInfoRepository());
-            Workflow.RegisterInstance<IUnbuiltHandsProvider>(new UnbuiltHandsProvider());
-            Workflow.RegisterInstance(new PreparedFiltersRepository());
-            Workflow.RegisterInstance(new Repository<Filter>());
-            var baseStats = new PlayersBaseStatsRepository();
-            baseStats.Load();
-            Workflow.RegisterInstance(baseStats);
         }
 
         public long Count(string table) => $"select count(*) from {table}".ExecuteInt();
@@ -73,7 +64,7 @@ namespace Tests.Database
     [Collection("PostgreSQL")]
     public class DatabaseTests : IDisposable
     {
-        private readonly TestDatabase db = new TestDatabase();
+        private readonly TestDatabase db = new TestDatabase(true);
         private readonly string folder = Directory.CreateTempSubdirectory("zv-hh").FullName;
 
         public void Dispose()
@@ -189,7 +180,6 @@ namespace Tests.Database
             var file = Path.Combine(folder, "stars.txt");
             File.WriteAllText(file, StarsHand(4001) + "\r\n\r\n" + StarsHand(4002));
             ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
-            Workflow.RegisterInstance(new ZenreVex.HandsSaveService());
             var exportFolder = Path.Combine(folder, "export");
 
             var exported = new ExportHandsHelper().Export(DatabaseService.GetHandsWithIdGreaterThan(0), exportFolder, CancellationToken.None);
@@ -202,11 +192,10 @@ namespace Tests.Database
         [Fact]
         public void AutoImportWorkerImportsAFileWrittenAfterStart()
         {
-            var players = new PlayersRepository();
-            players.Load();
-            Workflow.RegisterInstance(players);
+            // The database module's players and the import module's worker, started again on the folder.
+            var worker = Workflow.Get<AutoImportWorker>();
+            worker.Stop();
             ConfigAutoImport.I.AutoImportFolders = new() { folder };
-            var worker = new AutoImportWorker();
             worker.Start();
             try
             {

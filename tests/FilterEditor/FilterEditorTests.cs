@@ -70,7 +70,7 @@ namespace Tests.FilterEditor
     [Collection("PostgreSQL")]
     public class FilterTestOverDatabaseTests : IDisposable
     {
-        private readonly TestDatabase db = new TestDatabase();
+        private readonly TestDatabase db = new TestDatabase(true);
         private readonly string folder = Directory.CreateTempSubdirectory("zv-hh").FullName;
 
         public void Dispose()

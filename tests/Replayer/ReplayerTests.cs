@@ -102,7 +102,7 @@ Seat 3: carol (big blind) folded before Flop";
     [Collection("PostgreSQL")]
     public class RangeResearchTests : IDisposable
     {
-        private readonly Tests.Database.TestDatabase db = new Tests.Database.TestDatabase();
+        private readonly Tests.Database.TestDatabase db = new Tests.Database.TestDatabase(true);
 
         // The build helper keeps the base stats repository it first finds; each test database registers its own.
         public RangeResearchTests() => typeof(RangeReportBuildHelper).GetField("_baseStatsRepository", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, PlayersBaseStatsRepository.I);
@@ -126,9 +126,8 @@ Seat 3: carol (big blind) folded before Flop";
             AddPlayer("bob", 60, 5);
             AddPlayer("carol", 25, 22);
             PlayersBaseStatsRepository.I.Load();
-            var players = new PlayersRepository();
+            var players = Workflow.Get<PlayersRepository>();
             players.Load();
-            Workflow.RegisterInstance(players);
             new RangeResearchModule().Init();
             var report = new RangeReport
             {
@@ -155,9 +154,8 @@ Seat 3: carol (big blind) folded before Flop";
         public void CancelledBuildFindsNoPlayer()
         {
             AddPlayer("alice", 30, 20);
-            var players = new PlayersRepository();
+            var players = Workflow.Get<PlayersRepository>();
             players.Load();
-            Workflow.RegisterInstance(players);
             new RangeResearchModule().Init();
             var report = new RangeReport { GameTypeOptionId = ConfigGameTypes.I.FirstGameType.Id };
 
@@ -173,9 +171,8 @@ Seat 3: carol (big blind) folded before Flop";
             File.WriteAllText(file, Tests.Poker.ParserTests.StarsCash.Replace("118257024210", "8001") + "\r\n\r\n" + Tests.Poker.ParserTests.StarsCash.Replace("118257024210", "8002"));
             ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
             ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, new BuildStatsWorkerObserver());
-            var players = new PlayersRepository();
+            var players = Workflow.Get<PlayersRepository>();
             players.Load();
-            Workflow.RegisterInstance(players);
             // The model module's own loading of the reports' tree, repository and factory, reporting to a telemetry client that sends nothing.
             ZenreVex.Telemetry.Telemetric.Main = new TelemetryClient(new TelemetryConfiguration { DisableTelemetry = true });
             try
