@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Common;
 using Xunit;
 using ZenreVex.Common;
@@ -17,10 +16,6 @@ namespace Tests.Config
     [Collection("CurrentDirectory")]
     public class ConfigPagesTests
     {
-        /// <summary>An empty filter-group repository, as ModelModule registers it, for the group pages and the postflop defaults.</summary>
-        [ModuleInitializer]
-        internal static void Register() => Workflow.RegisterInstance(new Repository<FilterGroup>());
-
         /// <summary>The change made on each list page and on the notes page; the other pages flip their first option.</summary>
         private static readonly Dictionary<Type, Action<object>> Changes = new Dictionary<Type, Action<object>>
         {

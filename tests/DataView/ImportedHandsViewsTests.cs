@@ -77,7 +77,6 @@ namespace Tests.DataView
         public void SessionsListImportedCashAndTournamentHands()
         {
             var psd = ImportAndBuild();
-            Workflow.RegisterInstance(new Repository<PlayerAlias>());
             var window = new SessionsWindowViewModel();
 
             // As the cash and tournament session lists load them.
@@ -98,9 +97,7 @@ namespace Tests.DataView
         {
             ActionInFilter Action(ActionTypes type, bool isPlayers) => new ActionInFilter { Type = type, IsPlayersAction = isPlayers };
             var filters = Workflow.Get<Repository<Filter>>();
-            var groups = new Repository<FilterGroup>();
-            Workflow.RegisterInstance(groups);
-            Workflow.RegisterInstance(new FilterGroupProxyProvider());
+            var groups = Workflow.Get<Repository<FilterGroup>>();
             // The groups' filters are found through the program's filter lookup.
             MultyEntityExtensions.FiltersRep.Value.AddObject(new Filter { Id = 9001, Name = "checks flop" }.SetActions(Streets.Flop, Action(ActionTypes.Check, true)));
             MultyEntityExtensions.FiltersRep.Value.AddObject(new Filter { Id = 9002, Name = "bets flop" }.SetActions(Streets.Flop, Action(ActionTypes.Bet, true)));

@@ -18,8 +18,8 @@ namespace Tests.Database
 {
     /// <summary>
     /// A database of its own on the server named by ZENREVEX_PG, built from the schema and made the current one.
-    /// With modules, the database and import modules register their services as at start (the filters, which the model module
-    /// loads from the data folder, are an empty repository); the hands keep the reg helper of the tests. Without, it registers nothing.
+    /// With modules, the database and import modules register their services as at start (the model module's are those it loaded
+    /// at the start of the run, see RegHelperSetup); the hands keep the reg helper of the tests. Without, it registers nothing.
     /// </summary>
     public sealed class TestDatabase : IConnectionProvider, IDisposable
     {
@@ -37,7 +37,6 @@ namespace Tests.Database
             this.withModules = withModules;
             if (withModules)
             {
-                Workflow.RegisterInstance(new Repository<Filter>());
                 new DatabaseModule().Initialize();
                 new ImportModule().Initialize();
                 Workflow.Get<PlayersRepository>().WaitUntilLoaded();

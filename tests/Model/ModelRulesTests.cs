@@ -54,8 +54,7 @@ namespace Tests.Model
         [Fact]
         public void HighlyLockedUnpurchasedEntityIsRemoved()
         {
-            var repository = new Repository<Badge>();
-            Workflow.RegisterInstance(repository);
+            var repository = Workflow.Get<Repository<Badge>>();
             Badge Entity(int id, bool locked, bool removable) => new Badge { Id = id, Name = "b" + id, IsLocked = locked, ShouldBeRemovedIfNotPurchased = removable, PackId = "pack" };
             repository.ListObjects.AddRange(new[] { Entity(1, true, true), Entity(2, true, false), Entity(3, false, true) });
 

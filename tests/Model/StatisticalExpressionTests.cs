@@ -13,8 +13,6 @@ namespace Tests.Model
         [Fact]
         public void ParseNamesReplacesLongestFilterNamesByIds()
         {
-            if (Workflow.Get<Repository<Filter>>() == null)
-                Workflow.RegisterInstance(new Repository<Filter>());
             var id = new Random().Next(1000000, 2000000);
             MultyEntityExtensions.FiltersRep.Value.AddObject(new Filter { Id = id, Name = "VPIPx" + id });
             MultyEntityExtensions.FiltersRep.Value.AddObject(new Filter { Id = id + 1, Name = "VPIPx" + id + " BTN" });

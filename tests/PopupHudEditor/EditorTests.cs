@@ -63,11 +63,8 @@ namespace Tests.PopupHudEditor
         [Fact]
         public void MassCloneByAStackRangeGivesAFilterThatMissesPlayersOutsideTheRange()
         {
-            if (Workflow.Get<Repository<Filter>>() == null)
-                Workflow.RegisterInstance(new Repository<Filter>());
             // The proto copy of a filter loads WPF types (its description runs), so the clone is the filter itself here.
-            if (Workflow.Get<Factory<Filter>>() == null)
-                Workflow.RegisterInstance(new Factory<Filter>(new SameObjectCopier(), false));
+            Workflow.RegisterInstance(new Factory<Filter>(new SameObjectCopier(), false));
             var hand = new Hand(new ParseHelper().Parse(ParserTests.StarsCash, global::Common.StringExtensions.GetStrokes(ParserTests.StarsCash)), false, false)
                 { GameTypeOption = new GameTypeOption() }.Process(new ZenreVex.DataView.RegHelper_EveryoneFish());
             var raise = new Filter().SetActions(Streets.Preflop, new ActionInFilter { Type = ActionTypes.Raise, IsPlayersAction = true });

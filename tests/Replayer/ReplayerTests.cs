@@ -173,16 +173,6 @@ Seat 3: carol (big blind) folded before Flop";
             ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, new BuildStatsWorkerObserver());
             var players = Workflow.Get<PlayersRepository>();
             players.Load();
-            // The model module's own loading of the reports' tree, repository and factory, reporting to a telemetry client that sends nothing.
-            ZenreVex.Telemetry.Telemetric.Main = new TelemetryClient(new TelemetryConfiguration { DisableTelemetry = true });
-            try
-            {
-                typeof(ModelModule).GetMethod("LoadMultiEntity", BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(typeof(RangeReport)).Invoke(new ModelModule(), null);
-            }
-            finally
-            {
-                ZenreVex.Telemetry.Telemetric.Main = null;
-            }
             new RangeResearchModule().Init();
             var window = new RangeResearchWindowViewModel();
 
