@@ -196,7 +196,7 @@ namespace Tests.Start
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             ServersProvider.ServerInfo = new ServerInfo { ServerIp = "127.0.0.1", FileRequestPort = ((IPEndPoint)listener.LocalEndpoint).Port };
-            Workflow.RegisterInstance(new EncryptedMessageSender(null, null, new ClientPacketHeader("fp", null, null, "machine", null), null));
+            new LicenseModule().Initialize();
             object request = null;
             var serve = Task.Run(() =>
             {
@@ -213,7 +213,7 @@ namespace Tests.Start
             {
                 await UpdateHelper.DownloadUpdateAsync(progress);
                 await serve;
-                Assert.Equal("fp", Assert.IsType<LastUpdateFileRequest>(request).Header.FingerPrint);
+                Assert.Equal(Workflow.Get<global::LicenseProvider.IFingerPrintProvider>().GetFingerPrint(), Assert.IsType<LastUpdateFileRequest>(request).Header.FingerPrint);
                 Assert.Equal(zip, File.ReadAllBytes("update.zip"));
                 Assert.True(progress.Started && progress.Completed);
                 Assert.Equal(zip.Length, progress.Size);

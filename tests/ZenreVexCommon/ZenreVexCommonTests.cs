@@ -177,8 +177,7 @@ namespace Tests.ZenreVexCommon
         [Fact]
         public void CloneNameTakesTheLowestFreeNumber()
         {
-            var repository = new Repository<ZenreVex.Model.PlayerAlias>();
-            global::Common.Workflow.RegisterInstance(repository);
+            var repository = global::Common.Workflow.Get<Repository<ZenreVex.Model.PlayerAlias>>();
             repository.AddObject(new ZenreVex.Model.PlayerAlias { Id = 1, Name = "Base" });
             repository.AddObject(new ZenreVex.Model.PlayerAlias { Id = 2, Name = "Base1" });
             Assert.Equal("Base2", repository.GetById(1).CreateCloneName());
