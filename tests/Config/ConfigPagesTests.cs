@@ -13,6 +13,11 @@ using ZenreVex.Model;
 
 namespace Tests.Config
 {
+    /// <summary>Sequential, after the other collections: these change the working and data folders, and a saved ConfigAutoImport
+    /// restarts the auto import the database tests' modules run, whose restart reaches WPF.</summary>
+    [CollectionDefinition("CurrentDirectory", DisableParallelization = true)]
+    public class CurrentDirectoryCollection { }
+
     [Collection("CurrentDirectory")]
     public class ConfigPagesTests
     {
