@@ -56,7 +56,9 @@ namespace Tests.Database
                 Workflow.Get<AutoImportWorker>().Stop();
                 Workflow.RegisterInstance<IRegHelper>(new ZenreVex.DataView.RegHelper_EveryoneFish());
             }
-            PgDatabaseHelper.DropDatabase(ServerConnection, DatabaseName);
+            // A read the test started in the background (as the program's loads run) may connect after the other sessions were ended; they are ended again.
+            try { PgDatabaseHelper.DropDatabase(ServerConnection, DatabaseName); }
+            catch (PostgresException e) when (e.SqlState == PostgresErrorCodes.ObjectInUse) { PgDatabaseHelper.DropDatabase(ServerConnection, DatabaseName); }
         }
     }
 
