@@ -164,13 +164,14 @@ namespace ZenreVex
                 return false;
             if (options.TryGetValue(HandOptionParameters.PlayersInHandRight, out var right) && _hand.ActivePlayersCount > right)
                 return false;
-            if (options.TryGetValue(HandOptionParameters.BBHiddenRight, out var bbRight) && _hand.BBAmount > bbRight)
+            // The blind limits hold for cash hands only (a tournament's blinds are in chips), the buy-in limits (the pack's max buy-in
+            // and the hidden buy-in bound) for tournament hands only, as in the HUD's stake check.
+            if (!_hand.IsTourney && options.TryGetValue(HandOptionParameters.BBHiddenRight, out var bbRight) && _hand.BBAmount > bbRight)
                 return false;
-            // The buy-in limits (the pack's max buy-in and the hidden buy-in bound) hold for tournament hands only.
             if (_hand.IsTourney && (options.TryGetValue(HandOptionParameters.Max_Blind_Size, out var maxBuyIn) && _hand.TournamentInfo.BuyIn > maxBuyIn
                 || options.TryGetValue(HandOptionParameters.BuyInHiddenRight, out var buyInRight) && _hand.TournamentInfo.BuyIn > buyInRight))
                 return false;
-            return !options.TryGetValue(HandOptionParameters.Max_Big_Blind_Size, out var maxBb) || _hand.BBAmount <= maxBb;
+            return _hand.IsTourney || !options.TryGetValue(HandOptionParameters.Max_Big_Blind_Size, out var maxBb) || _hand.BBAmount <= maxBb;
         }
 
         private CaseOpp CheckStreets(FilterCheckProxy proxy, PlayerInHand player)
@@ -198,6 +199,9 @@ namespace ZenreVex
 
         private CaseOpp CheckStreet(StreetInFilter streetInFilter, StreetData street, PlayerInHand player)
         {
+            // A player who left before the street plays none of its rows, as he saw none of its board.
+            if (player.LastSeenStreet < street.Street)
+                return default;
             var details = streetInFilter.StreetDetails;
             if (details != null && (!details.InitialPlayersCountRange.Contains(street.PlayersCount) || !details.InitialPotRange.Contains(street.InitialPotInBB)))
                 return default;

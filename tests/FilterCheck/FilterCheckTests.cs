@@ -43,6 +43,15 @@ namespace Tests.FilterCheck
         }
 
         [Fact]
+        public void AVillainsActionRowHoldsOnlyForThePlayersWhoSawItsStreet()
+        {
+            var proxy = new FilterCheckProxyConverter().Convert(new Filter().SetActions(Streets.Flop, new ActionInFilter { Type = ActionTypes.Bet }));
+
+            // maybe?Tilt? bet the flop; Rilo42, Grey Falcon and quibly folded preflop.
+            Assert.Equal(new[] { "jjrunner", "zestor311" }, new HandAnalyzer(StarsHand(), null).CheckCases(proxy).OrderBy(x => x, StringComparer.Ordinal));
+        }
+
+        [Fact]
         public void AHandStrengthFilterHitsThePlayersWithAMadeFlushOnTheRiver()
         {
             var filter = new Filter();

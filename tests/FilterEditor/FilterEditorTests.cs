@@ -120,17 +120,19 @@ namespace Tests.FilterEditor
         }
 
         [Theory]
-        [InlineData(HandOptionParameters.Max_Blind_Size, 100)]
-        [InlineData(HandOptionParameters.BuyInHiddenRight, 100)]
-        [InlineData(HandOptionParameters.BBHiddenRight, 10)]
-        public void ABlindOrBuyInLimitLeavesOutHandsAboveIt(HandOptionParameters key, double limit)
+        [InlineData(HandOptionParameters.Max_Blind_Size, 100, 5001L)]
+        [InlineData(HandOptionParameters.BuyInHiddenRight, 100, 5001L)]
+        [InlineData(HandOptionParameters.BBHiddenRight, 1, 111013460695L)]
+        [InlineData(HandOptionParameters.Max_Big_Blind_Size, 1, 111013460695L)]
+        public void ABuyInLimitLeavesOutTournamentHandsAndABlindLimitCashHandsAboveIt(HandOptionParameters key, double limit, long kept)
         {
             var filter = new Filter();
             filter.HandOptions[key] = limit;
 
+            // The cash hand's big blind is 2, the tournament's 30 chips with a buy-in of 200.
             var observer = Test(filter, Stars(5001), Tests.Poker.ParserTests.StarsTournament);
 
-            Assert.Equal(new[] { 5001L }, observer.Cases.Select(x => x.Item1).Distinct());
+            Assert.Equal(new[] { kept }, observer.Cases.Select(x => x.Item1).Distinct());
         }
 
         [Fact]

@@ -145,6 +145,34 @@ namespace Tests.Start
         }
 
         [Fact]
+        public void ModelModule_AnEntityTreeHoldsOnlyItsOwnFolder()
+        {
+            var root = ZenreVex.Config.Directories.Root;
+            ZenreVex.Config.Directories.Root = Directory.CreateTempSubdirectory("zv-trees-").FullName;
+            try
+            {
+                // Another data folder, and a report in the reports' folder. (A filter can't be written here: its model names WPF types.)
+                Directory.CreateDirectory(Path.Combine(ZenreVex.Config.Directories.Root, "Config"));
+                var report = new ZenreVex.RangeResearch.RangeReport { Id = 5, Name = "r", GameTypeOptionId = 7 };
+                DirectoryHelper.CreateIfNotExists(PathsProvider.GetAbsoluteDir<ZenreVex.RangeResearch.RangeReport>());
+                new SaveLoadObjectProto().SaveObject(Path.Combine(PathsProvider.GetAbsoluteDir<ZenreVex.RangeResearch.RangeReport>(), report.GetFileName()), report);
+                using var db = new Tests.Database.TestDatabase();
+                ZenreVex.Telemetry.Telemetric.Main = new TelemetryClient(new TelemetryConfiguration { DisableTelemetry = true });
+                new ModelModule().LoadRepositories();
+
+                var tree = Workflow.Get<MultiEntityRootFolder<ZenreVex.RangeResearch.RangeReport>>();
+                Assert.Equal(7, Assert.IsType<MultiEntityTreeItem<ZenreVex.RangeResearch.RangeReport>>(Assert.Single(tree.Children)).Entity.GameTypeOptionId);
+                tree.CreateEntityCommand.Execute(tree);
+                Assert.True(File.Exists(PathsProvider.GetAbsoluteDir<ZenreVex.RangeResearch.RangeReport>() + "\\" + tree.SelectedEntity.GetFileName()));
+            }
+            finally
+            {
+                ZenreVex.Telemetry.Telemetric.Main = null;
+                ZenreVex.Config.Directories.Root = root;
+            }
+        }
+
+        [Fact]
         public void VersionFile_InTheBuildOutput_CarriesTheProgramsVersion()
         {
             var version = FileVersionInfo.GetVersionInfo(Path.Combine(AppContext.BaseDirectory, "CalsaLia.exe")).ProductVersion;

@@ -29,7 +29,8 @@ namespace ZenreVex.Common
 			ParentFolder = parentFolder;
 			Observer = observer;
 			Children = new ObservableCollection<ITreeItem>();
-			FolderName = folderName;
+			// A root keeps the folder it is given (PathsProvider's relative dir, with its separator); names of folders in it are checked.
+			if (parentFolder == null) _folderName = folderName; else FolderName = folderName;
 			InitCommands();
 		}
 

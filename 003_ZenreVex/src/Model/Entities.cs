@@ -18,8 +18,9 @@ namespace ZenreVex.Model
     [ProtoContract]
     public class PopupProfile : MultiEntity, IHasPopup
     {
+        /// <summary>A new profile starts with an empty popup, so it can be cloned before it is edited.</summary>
         [ProtoMember(1)]
-        public Popup Popup;
+        public Popup Popup = new Popup();
 
         Popup IHasPopup.Popup => Popup;
 
@@ -37,7 +38,7 @@ namespace ZenreVex.Model
     public class HudProfile : MultiEntity, IHasPopup
     {
         [ProtoMember(1)]
-        public Popup Popup;
+        public Popup Popup = new Popup();
 
         Popup IHasPopup.Popup => Popup;
     }
