@@ -74,6 +74,22 @@ namespace Tests.DataView
         }
 
         [Fact]
+        public void AnAliasOfPlayersInTwoRoomsHandsItsReportsTheHandsInDateOrder()
+        {
+            // carol's PartyPoker hand of 2011, listed after zestor311's PokerStars hands of 2014: out of order, the multi-table report
+            // would count the two tables as played together.
+            var file = Path.Combine(folder, "party.txt");
+            File.WriteAllText(file, Tests.Poker.OtherRoomsParserTests.Party);
+            ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
+            ImportAndBuild();
+
+            var dates = AliasHelper.GetPlayersPsd(new List<NicknameRoom> { hero, "carol".ToNicknameRoom(Rooms.PartyPoker) }).ReportData.CashDatas.Select(x => x.Date).ToList();
+
+            Assert.Equal(3, dates.Count);
+            Assert.Equal(dates.OrderBy(x => x), dates);
+        }
+
+        [Fact]
         public void SessionsListImportedCashAndTournamentHands()
         {
             var psd = ImportAndBuild();

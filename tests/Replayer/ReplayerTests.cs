@@ -179,6 +179,7 @@ Seat 3: carol (big blind) folded before Flop";
             Assert.True(report.IsNameInEditMode);
             report.Name = "Everyone";
             Assert.Equal("Everyone", Workflow.Get<Repository<RangeReport>>().GetById(report.Model.Id).Name);
+            Assert.Equal("Everyone", window.ReportsTree.GetTreeItem(report.Model).Name);
 
             var service = Workflow.Get<IRangeResearchDbService>();
             for (var i = 0; i < 2; i++)
@@ -193,6 +194,8 @@ Seat 3: carol (big blind) folded before Flop";
             window.ReportsTree.DeleteSelectionCommand.Execute(null);
             Assert.Null(Workflow.Get<Repository<RangeReport>>().GetById(report.Model.Id));
             Assert.False(service.HasData(report.Model.Id));
+            // The panel no longer shows it, so no option ticked there saves it again.
+            Assert.Null(window.EntitiesPool.SelectedItem);
         }
     }
 }

@@ -80,6 +80,9 @@ namespace ZenreVex.Database
                 // res stays null when no player had cached statistics, so null is returned in that
                 // case.
                 res?.AddReportData(cashDatasTotal, tourneyDatasTotal);
+                // The reports read the merged data in date order, as a single player's.
+                res?.ReportData.CashDatas.Sort();
+                res?.ReportData.TourneysDatas.Sort();
             }
 
             return res;

@@ -120,8 +120,9 @@ namespace ZenreVex.Model
         [ProtoMember(2)]
         public string Color;
 
+        /// <summary>A property, so the marker choices can show it (WPF displays no fields).</summary>
         [ProtoMember(3)]
-        public string Description;
+        public string Description { get; set; }
 
         [ProtoMember(4)]
         public bool IsReg;

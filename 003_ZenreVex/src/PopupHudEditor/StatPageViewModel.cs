@@ -472,6 +472,10 @@ namespace ZenreVex.PopupHudEditor
                 UnselectAllAndAddItem(new StatsTablePageItemViewModel(new StatPageItem { Bounds = new Rect(a.Point.X, a.Point.Y, double.NaN, double.NaN) },
                     new StatsTableViewModel(new StatsTable(a.TableSize.Columns, a.TableSize.Rows, Array.Empty<StatsTableCell>()), UndoRedoManager),
                     UndoRedoManager, this)).IsSelected = true;
+                // The size added last leads the list the toolbar's and the starting dialog's table buttons take their size from.
+                ConfigPopupHudEditor.I.LastAddedTableSizes.RemoveAll(x => x.Columns == a.TableSize.Columns && x.Rows == a.TableSize.Rows);
+                ConfigPopupHudEditor.I.LastAddedTableSizes.Insert(0, a.TableSize);
+                ConfigPopupHudEditor.I.Save();
             });
 
             // The table size is only estimated before it is created, so the centring is

@@ -22,6 +22,9 @@ namespace ZenreVex.RangeResearch
             ReportsTree.SelectedEntityChanged += Reports_OnSelectionChanged;
             ReportsTree.EntityCreated += Reports_OnNameChangeStarted;
             RenameCommand = new RelayCommand<MultiEntityTreeItem<RangeReport>>(Reports_OnNameEditCalled, x => EntitiesPool.SelectedItem != null);
+            // A deleted report leaves the panel, so nothing saves it again; a saved one's row shows its name.
+            Workflow.EventAggregator.GetEvent<MultiEntityDeleted<RangeReport>>().Subscribe(x => { if (EntitiesPool.SelectedItem?.Model.Id == x.Id) EntitiesPool.SelectedItem = null; });
+            Workflow.EventAggregator.GetEvent<MultiEntitySaved<RangeReport>>().Subscribe(x => { if (ReportsTree.GetTreeItem(x) is MultiEntityTreeItem<RangeReport> item) item.Name = x.Name; });
             Reports_OnSelectionChanged(ReportsTree.SelectedEntity);
         }
 

@@ -14,8 +14,8 @@ namespace ZenreVex.Telemetry
     using Microsoft.ApplicationInsights.Extensibility.Implementation;
 
     /// <summary>
-    /// Static entry point for usage telemetry. Every member reads Main, which is made only
-    /// outside dev mode.
+    /// Static entry point for usage telemetry. Every member reads Main, which stays null in dev
+    /// mode, so calls from a dev build fail on first use.
     /// </summary>
     public class Telemetric
     {
