@@ -198,11 +198,12 @@ namespace ZenreVex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsFlopPaired(out int pairedCard, out int thirdCard)
 		{
-			// A three-of-a-kind flop reports fixed outputs 3 and 2 without running the evaluator.
+			// A three-of-a-kind flop reports its own rank for both outputs without running the
+			// evaluator.
 			if (IsFlopXXX)
 			{
-				pairedCard = 3;
-				thirdCard = 2;
+				pairedCard = FlopCards[0].Rank;
+				thirdCard = FlopCards[0].Rank;
 				return true;
 			}
 
