@@ -47,11 +47,15 @@ namespace ZenreVex.Common
                 PreviewAlignmentChanged?.Invoke(null, EventArgs.Empty);
                 // Each setter re-runs UpdateFlags and raises both events, so it is only assigned
                 // when the value differs.
-                if (SelectedVerticalAlignment != GetVerticalAlignment())
-                    SelectedVerticalAlignment = GetVerticalAlignment();
+                // Both are read before either setter runs: the vertical setter rebuilds the flags
+                // with the old horizontal value, which would otherwise be read back here.
+                var vertical = GetVerticalAlignment();
+                var horizontal = GetHorizontalAlignment();
+                if (SelectedVerticalAlignment != vertical)
+                    SelectedVerticalAlignment = vertical;
 
-                if (SelectedHorizontalAlignment != GetHorizontalAlignment())
-                    SelectedHorizontalAlignment = GetHorizontalAlignment();
+                if (SelectedHorizontalAlignment != horizontal)
+                    SelectedHorizontalAlignment = horizontal;
 
                 AlignmentChanged?.Invoke(null, EventArgs.Empty);
 
