@@ -192,7 +192,7 @@ namespace ZenreVex.Common
 								double pdRightX = area.TopRight.X;
 								double pdLeftX = area.X;
 
-								foreach (ChromeSlot slot in slots.Where(x => !x.IsDragInitiatorSlot).ToList())
+								foreach (ChromeSlot slot in slots.Where(x => !x.IsDragInitiatorSlot && x.BoundsCenter.Y >= area.Top && x.BoundsCenter.Y <= area.Bottom).ToList())
 								{
 										if (diffX > 0)
 										{
