@@ -160,7 +160,7 @@ namespace ZenreVex.Common
                 _content.Visibility = Visibility.Visible;
                 // The content is laid out at full width from the start so it does not reflow as
                 // the panel widens.
-                _content.Width = MaxWidth;
+                _content.Width = Double.IsInfinity(MaxWidth) ? Double.NaN : MaxWidth;
 
                 switch (CollapsingDirection)
                 {
@@ -173,7 +173,7 @@ namespace ZenreVex.Common
                             // collapse likewise, so the two motions happen in sequence.
                             AnimateRotateTransformAngle(false);
                             MaxWidth = maxWidthBuf;
-                            Width = maxWidthBuf;
+                            Width = Double.IsInfinity(maxWidthBuf) ? Double.NaN : maxWidthBuf;
                             // NaN returns the content to automatic width, undoing the pinning done
                             // for the animation.
                             _content.Width = Double.NaN;
@@ -187,7 +187,13 @@ namespace ZenreVex.Common
 
                 // FillBehavior.Stop lets the local Width set in the completion callback take
                 // effect once the animation ends.
-                this.AnimateDouble(WidthProperty, this.ActualWidth, MaxWidth, AnimationDurationMs,
+                if (Double.IsInfinity(MaxWidth))
+                {
+                    this.BeginAnimation(WidthProperty, null);
+                    animateActionForDirectionTopOrLeft();
+                }
+                else
+                    this.AnimateDouble(WidthProperty, this.ActualWidth, MaxWidth, AnimationDurationMs,
                         animateActionForDirectionTopOrLeft,
                         new ExponentialEase { EasingMode = EasingMode.EaseInOut }, FillBehavior.Stop, 0);
 
@@ -242,9 +248,10 @@ namespace ZenreVex.Common
             }
             else
             {
-                // An expanded panel starts at MaxWidth, so MaxWidth needs a finite value for a
-                // usable width.
-                this.Width = this.MaxWidth;
+                // An expanded panel starts at MaxWidth when MaxWidth has a finite value; otherwise
+                // it keeps its own width.
+                if (!Double.IsInfinity(this.MaxWidth))
+                    this.Width = this.MaxWidth;
             }
         }
 
