@@ -55,9 +55,13 @@ namespace ZenreVex.Common
                     }
                     else
                     {
-                        // A T with the wrong name is skipped, and its own children are not
-                        // searched either.
-                        continue;
+                        // A T with the wrong name is not a match, but its own children are
+                        // still searched.
+                        foundChild = FindChild<T>(child, childName);
+                        if (foundChild != null)
+                        {
+                            break;
+                        }
                     }
                 }
                 else
