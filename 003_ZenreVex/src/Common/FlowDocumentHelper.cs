@@ -36,7 +36,9 @@ namespace ZenreVex.Common
             // Clearing first keeps the document at one paragraph; a paragraph already inside
             // another document cannot be added again.
             flowDoc.Blocks.Clear();
-            flowDoc.Blocks.Add(GetParagraph(d));
+            var paragraph = GetParagraph(d);
+            if (paragraph != null)
+                flowDoc.Blocks.Add(paragraph);
         }
 
         #endregion
