@@ -567,9 +567,9 @@ namespace ZenreVex.Common
 		{
 			if (item is FolderTreeItem)
 			{
-				// A folder is refused when it is this folder, is already a direct child, or shares
-				// a name with a child folder ignoring case.
-				return item != this && !Contains(item, false) &&
+				// A folder is refused when it is this folder, holds this folder, is already a direct
+				// child, or shares a name with a child folder ignoring case.
+				return item != this && !Contains(item, false) && !((FolderTreeItem) item).Contains(this) &&
 				       GetChildFolders().All(x =>
 					       !string.Equals(x.FolderName, ((FolderTreeItem) item).FolderName,
 						       StringComparison.OrdinalIgnoreCase));
