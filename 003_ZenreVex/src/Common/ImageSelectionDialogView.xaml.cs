@@ -14,12 +14,11 @@ namespace ZenreVex.Common
         }
 
         /// <summary>
-        /// Registered under the name "ImageFileName" while the wrapper property is ImagePath, so
-        /// bindings must use the registered name.
+        /// Registered under the same name as the wrapper property, ImagePath.
         /// </summary>
         public static readonly DependencyProperty ImagePathProperty =
             DependencyProperty.Register(
-                "ImageFileName", typeof (string),
+                nameof(ImagePath), typeof (string),
                 typeof (ImageSelectionDialogView),
                 new PropertyMetadata(null));
 
