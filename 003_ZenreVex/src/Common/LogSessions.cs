@@ -116,7 +116,7 @@ namespace ZenreVex.Common
 
       Main.LogSystem();
       Main.LogString("Version",
-                     FileVersionInfo.GetVersionInfo("CalsaLia.exe").FileVersion);
+                     FileVersionInfo.GetVersionInfo(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CalsaLia.exe")).FileVersion);
       Main.LogObject("CurrentCulture", System.Threading.Thread.CurrentThread.CurrentCulture.ToString());
       Main.LogObject("CurrentUICulture", System.Threading.Thread.CurrentThread.CurrentUICulture.ToString());
       Main.LogString("Default language", LanguageHelper.GetDefaultLanguage().ToString());
@@ -160,18 +160,21 @@ namespace ZenreVex.Common
       key.playerRoom = player;
       key.tableName = tableName;
 
-      SessionAdvanced s;
-      if (playerTableSes.TryGetValue(key, out s))
+      lock (dictioanryLockObj)
       {
+        SessionAdvanced s;
+        if (playerTableSes.TryGetValue(key, out s))
+        {
+          return s;
+        }
+
+        // The session is named as nickname and table, joined by a comma, for example "Bob,Table 5".
+        s = new SessionAdvanced(SiAuto.Si, player.Nickname + "," + tableName, Telemetric.Main);
+        s.Active = ConfigLogging.I.EnableHudLogging;
+        playerTableSes.Add(key, s);
+
         return s;
       }
-
-      // The session is named as nickname and table, joined by a comma, for example "Bob,Table 5".
-      s = new SessionAdvanced(SiAuto.Si, player.Nickname + "," + tableName, Telemetric.Main);
-      s.Active = ConfigLogging.I.EnableHudLogging;
-      playerTableSes.Add(key, s);
-
-      return s;
     }
 
     public static SessionAdvanced GetTableSession(IntPtr tableHwnd)
