@@ -26,7 +26,6 @@ namespace ZenreVex.Common
 		{
 			Title = ToString();
 			PropertyChanged += PlayerAliasViewModel_PropertyChanged;
-			Players.CollectionChanged += Players_CollectionChangedSetDirty;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -42,6 +41,7 @@ namespace ZenreVex.Common
 			PlayersCount = Players.Count;
 			// Subscribed after the list is built so the count reflects only later edits.
 			Players.CollectionChanged += Players_CollectionChanged;
+			Players.CollectionChanged += Players_CollectionChangedSetDirty;
 			IsSettingModel = false;
 		}
 
