@@ -176,8 +176,8 @@ namespace ZenreVex.Common
 
         public IEnumerable<NicknameRoom> GetSelectedPlayers()
         {
-            // Returns null when nothing is selected or the selection is not a players provider.
-            return (SelectedObject as IPlayersProvider)?.GetPlayers();
+            // Returns null when nothing is selected or the selection gives no players provider.
+            return SelectedPlayersProvider?.GetPlayers();
         }
 
         /// <summary>
