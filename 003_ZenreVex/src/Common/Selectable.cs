@@ -90,10 +90,10 @@ namespace ZenreVex.Common
         private static void OnEnableByBubbleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Bubbling handlers: a nested element with this set handles the press on the way up,
-            // before an outer element with Enabled set sees it. Both handlers go on the left
-            // button, so the right-click flag is checked against left presses here.
+            // before an outer element with Enabled set sees it. The right-click flag is checked
+            // against right presses here.
             d.Cast<UIElement>().MouseLeftButtonDown += OnSelectionMouseDown;
-            d.Cast<UIElement>().MouseLeftButtonDown += OnSelectOnRightClickMouseDown;
+            d.Cast<UIElement>().MouseRightButtonDown += OnSelectOnRightClickMouseDown;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
