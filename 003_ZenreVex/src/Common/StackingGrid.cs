@@ -18,11 +18,11 @@ namespace ZenreVex.Common
         {
             // Rebuilt on every measure pass; ArrangeOverride reads this matrix, so arrange must
             // follow a measure of the same children and definitions.
-            _childGrid = new List<UIElement>[RowDefinitions.Count][];
+            _childGrid = new List<UIElement>[Math.Max(1, RowDefinitions.Count)][];
 
             Size result = new Size();
-            for (int r = 0; r < RowDefinitions.Count; r++)
-                _childGrid[r] = new List<UIElement>[ColumnDefinitions.Count];
+            for (int r = 0; r < _childGrid.Length; r++)
+                _childGrid[r] = new List<UIElement>[Math.Max(1, ColumnDefinitions.Count)];
 
             //Measure children, put in grid matrix
             Size infinity = new Size(double.PositiveInfinity, double.PositiveInfinity);
@@ -33,12 +33,12 @@ namespace ZenreVex.Common
                 // A row or column index beyond the defined ones is clamped to the last, so such
                 // children stack into the final cell.
                 int r = GetRow(child);
-                if (r >= RowDefinitions.Count)
-                    r = RowDefinitions.Count - 1;
+                if (r >= _childGrid.Length)
+                    r = _childGrid.Length - 1;
 
                 int c = GetColumn(child);
-                if (c >= ColumnDefinitions.Count)
-                    c = ColumnDefinitions.Count - 1;
+                if (c >= _childGrid[r].Length)
+                    c = _childGrid[r].Length - 1;
 
                 List<UIElement> list = _childGrid[r][c];
                 if (list != null)
@@ -48,18 +48,18 @@ namespace ZenreVex.Common
             }
 
             //Find row max sizes.
-            for (int r = 0; r < RowDefinitions.Count; r++)
+            for (int r = 0; r < _childGrid.Length; r++)
             {
                 Size rowDesiredSize = new Size();
-                for (int c = 0; c < ColumnDefinitions.Count; c++)
+                for (int c = 0; c < _childGrid[r].Length; c++)
                 {
                     List<UIElement> list = _childGrid[r][c];
                     if (list == null)
                         continue;
 
-                    // Width adds the widest child of each cell while height keeps the tallest. For
-                    // cells with widest children of 40 and 60 the row asks for 100.
-                    rowDesiredSize.Width += list.MaxOrDefault(x => x.DesiredSize.Width);
+                    // Width adds every child of each cell while height keeps the tallest. For
+                    // cells with children of widths 40 and 60 the row asks for 100.
+                    rowDesiredSize.Width += list.Sum(x => x.DesiredSize.Width);
                     rowDesiredSize.Height = Math.Max(rowDesiredSize.Height, list.MaxOrDefault(x => x.DesiredSize.Height));
                 }
 
@@ -77,10 +77,10 @@ namespace ZenreVex.Common
             double currentY = 0;
             double maxX = 0;
 
-            for (int r = 0; r < RowDefinitions.Count; r++)
+            for (int r = 0; r < _childGrid.Length; r++)
             {
                 // All children of the row in column order, then insertion order; each is laid out
-                // side by side, not only the widest per cell as in measure.
+                // side by side, as in measure.
                 IEnumerable<UIElement> childrenYSet = _childGrid[r].NotNull().SelectMany(x => x).NotNull();
                 Size rowSize = new Size(0, childrenYSet.MaxOrDefault(x => x.DesiredSize.Height));
 
