@@ -98,30 +98,52 @@ namespace ZenreVex.Common
 
 		/// <summary>
 		/// Handlers are attached on Loaded, so DragByRightMouse is read then and a later change is
-		/// ignored; each Loaded adds the handlers again.
+		/// ignored; each Loaded, or enabling a loaded element, replaces the handlers, and none are
+		/// attached while disabled.
 		/// </summary>
 		private static void EnableProperyChange(DependencyObject a, DependencyPropertyChangedEventArgs b)
 		{
 			var el = a as FrameworkElement;
-			el.Loaded += (s, e1) =>
+			if (!(bool)b.NewValue)
+				DetachHandlers(el);
+			else if (el.IsLoaded)
+				AttachHandlers(el);
+			el.Loaded += (s, e1) => AttachHandlers(el);
+		}
+
+		private static void AttachHandlers(FrameworkElement el)
+		{
+			DetachHandlers(el);
+			if (!GetEnabled(el))
+				return;
+			el.MouseMove += (EmitDragInitiated);
+			el.PreviewMouseMove += (EmitPreviewDragInitiated);
+			// Right-mouse elements still pass validation on a left-button drag if the left
+			// flag is set, since the left condition is checked for every element.
+			if (GetDragByRightMouse(el))
 			{
-				el.MouseMove += (EmitDragInitiated);
-				el.PreviewMouseMove += (EmitPreviewDragInitiated);
-				// Right-mouse elements still pass validation on a left-button drag if the left
-				// flag is set, since the left condition is checked for every element.
-				if (GetDragByRightMouse(el))
-				{
-					el.MouseRightButtonDown += DragStartByRightMouse;
-					el.PreviewMouseRightButtonDown += DragStartPreviewByRightMouse;
-					el.PreviewMouseRightButtonUp += ClearRightMouseButtonClickFlagHandler;
-				}
-				else
-				{
-					el.MouseLeftButtonDown += DragStart;
-					el.PreviewMouseLeftButtonDown += DragStartPreview;
-					el.PreviewMouseLeftButtonUp += ClearLeftMouseButtonClickFlagHandler;
-				}
-			};
+				el.MouseRightButtonDown += DragStartByRightMouse;
+				el.PreviewMouseRightButtonDown += DragStartPreviewByRightMouse;
+				el.PreviewMouseRightButtonUp += ClearRightMouseButtonClickFlagHandler;
+			}
+			else
+			{
+				el.MouseLeftButtonDown += DragStart;
+				el.PreviewMouseLeftButtonDown += DragStartPreview;
+				el.PreviewMouseLeftButtonUp += ClearLeftMouseButtonClickFlagHandler;
+			}
+		}
+
+		private static void DetachHandlers(FrameworkElement el)
+		{
+			el.MouseMove -= EmitDragInitiated;
+			el.PreviewMouseMove -= EmitPreviewDragInitiated;
+			el.MouseRightButtonDown -= DragStartByRightMouse;
+			el.PreviewMouseRightButtonDown -= DragStartPreviewByRightMouse;
+			el.PreviewMouseRightButtonUp -= ClearRightMouseButtonClickFlagHandler;
+			el.MouseLeftButtonDown -= DragStart;
+			el.PreviewMouseLeftButtonDown -= DragStartPreview;
+			el.PreviewMouseLeftButtonUp -= ClearLeftMouseButtonClickFlagHandler;
 		}
 
 		/// <summary>
