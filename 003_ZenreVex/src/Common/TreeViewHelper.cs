@@ -76,7 +76,11 @@ namespace ZenreVex.Common
                 // No container yet, for example before generation or for a nested item: nothing is
                 // selected now.
                 if (tvItem == null)
+                {
+                    treeView.LayoutUpdated -= OnLayoutUpdated;
+                    treeView.LayoutUpdated += OnLayoutUpdated;
                     return;
+                }
 
                 tvItem.IsSelected = true;
 
