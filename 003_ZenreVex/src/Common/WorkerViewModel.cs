@@ -175,7 +175,7 @@ namespace ZenreVex.Common
 			var elapsedTime = this.IWorkerProgressProvider.ElapsedTime;
 			// Hours use TotalHours so runs past a day keep counting; minutes and seconds are not
 			// zero-padded, so 1h 5m 3s shows as "1:5:3".
-			this.ElapsedTimeString = $"{elapsedTime.TotalHours.Rounded(0)}:{elapsedTime.Minutes}:{elapsedTime.Seconds}";
+			this.ElapsedTimeString = $"{(int)elapsedTime.TotalHours}:{elapsedTime.Minutes}:{elapsedTime.Seconds}";
 		}
 
 		/// <summary>
