@@ -44,12 +44,18 @@ namespace ZenreVex.Config
 		}
 
         /// <summary>
-        /// Enumerates the dictionary without taking the lock, so a concurrent import that adds a
-        /// room can break the enumeration.
+        /// Enumerates a copy of the dictionary taken under the lock, so a concurrent import that
+        /// adds a room does not affect the enumeration.
         /// </summary>
         public IEnumerable<NicknameRoom> GetAllHeros()
         {
-            foreach (var heroName in Heronames)
+            List<KeyValuePair<Rooms, string>> heroNames;
+            lock (Heronames)
+            {
+                heroNames = new List<KeyValuePair<Rooms, string>>(Heronames);
+            }
+
+            foreach (var heroName in heroNames)
             {
                 yield return heroName.Value.ToNicknameRoom(heroName.Key);
             }
