@@ -321,10 +321,12 @@ namespace ZenreVex.Config
         {
             // An exact table size match wins. Otherwise the option with the nearest table size is
             // used, so with options for 6 and 9 a table of 8 gets the 9-max seat.
+            if (SeatOptions == null || SeatOptions.Count == 0)
+                return 0;
             var option = SeatOptions.FirstOrDefault(x => x.TableSize == tableSize);
             if (option == null)
                 option = SeatOptions.WithMinValue(x => Math.Abs(x.TableSize - tableSize));
-            return option.PreferedSeat;
+            return option?.PreferedSeat ?? 0;
         }
     }
 
