@@ -217,12 +217,12 @@ namespace ZenreVex.DataModel
 				
                 if (player.TournamentInfo.RebuyAmount > 0.0)
                 {
-                    result.TournamentsWinData.OnDidRebuy(player.TournamentInfo.RebuyAmount);
+                    result.TournamentsWinData.OnDidRebuy(hand.TournamentInfo.Currency == Poker.Currencies.Points ? 0.0 : player.TournamentInfo.RebuyAmount);
                 }
 
                 if (player.TournamentInfo.Bounty > 0.0)
                 {
-                    result.TournamentsWinData.AddBounty(player.TournamentInfo.Bounty, hand.TournamentInfo.BuyInWithRake);
+                    result.TournamentsWinData.AddBounty(hand.TournamentInfo.Currency == Poker.Currencies.Points ? 0.0 : player.TournamentInfo.Bounty, hand.TournamentInfo.BuyInWithRake);
                 }
 
 				return result;
