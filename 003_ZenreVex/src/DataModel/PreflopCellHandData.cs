@@ -18,7 +18,7 @@ namespace ZenreVex.DataModel
 		public short HandsCountMask;
 
 		#region Public properties
-		public bool StoresRaiseCount => HandsCountMask >> 15 > 0;
+		public bool StoresRaiseCount => ((ushort) HandsCountMask >> 15) > 0;
 		/// <summary>
 		/// The low 15 bits hold the count, and the top bit is kept apart as the raise flag.
 		/// </summary>
@@ -163,7 +163,7 @@ namespace ZenreVex.DataModel
 
 			if (cellData == null)
 			{
-				cellData = new PreflopDiagramCellData() {CellNmb = cellNmb};
+				cellData = new PreflopDiagramCellData() {CellNmb = cellNmb, ListAvailableHandsId = new List<int>()};
 				ListCellData.Add(cellData);
 			}
 
