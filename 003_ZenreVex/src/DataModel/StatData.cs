@@ -145,16 +145,19 @@ namespace ZenreVex.DataModel
             }
 
             // Pooled mean of both sides weighted by their case counts, e.g. 2 cases at 10 and 3
-            // cases at 20 give (20+60)/5 = 16. When both Cases are zero this divides 0 by 0 in
-            // double and gives NaN, not an exception.
-            double actionProfitItem = (statData.ActionProfitAverage * statData.Cases + ActionProfitAverage * Cases) / (statData.Cases + Cases);
-            // Must run before ActionProfitAverage and Cases are overwritten below, since it needs
-            // both sides' old means and counts plus the new pooled mean.
-            ActionProfitDispersion = GetDispersion(ActionProfitDispersion, ActionProfitAverage, Cases,
-                                                   statData.ActionProfitDispersion, statData.ActionProfitAverage, statData.Cases,
-                                                   actionProfitItem);
+            // cases at 20 give (20+60)/5 = 16. When both Cases are zero the average and spread
+            // are left as they are.
+            if (statData.Cases + Cases > 0)
+            {
+                double actionProfitItem = (statData.ActionProfitAverage * statData.Cases + ActionProfitAverage * Cases) / (statData.Cases + Cases);
+                // Must run before ActionProfitAverage and Cases are overwritten below, since it needs
+                // both sides' old means and counts plus the new pooled mean.
+                ActionProfitDispersion = GetDispersion(ActionProfitDispersion, ActionProfitAverage, Cases,
+                                                       statData.ActionProfitDispersion, statData.ActionProfitAverage, statData.Cases,
+                                                       actionProfitItem);
 
-            ActionProfitAverage = (float) actionProfitItem;
+                ActionProfitAverage = (float) actionProfitItem;
+            }
 
             // Counts are added only after the average and dispersion steps, which read the
             // pre-merge Cases.
