@@ -70,14 +70,16 @@ namespace ZenreVex.DataModel {
         public void AddBounty(double bounty, double buyIn){
             if (buyIn > 0){
                 Prizes += bounty;
-                Roi = (Roi*CompletedTournamentsCount + bounty/buyIn)/(CompletedTournamentsCount);
+                if (CompletedTournamentsCount > 0)
+                    Roi = (Roi*CompletedTournamentsCount + bounty/buyIn)/(CompletedTournamentsCount);
             }
         }
 
         public void OnDidRebuy(double buyIn){
             if (buyIn > 0){
                 BuyIns += buyIn;
-                Roi = (Roi*CompletedTournamentsCount - 1)/(CompletedTournamentsCount);
+                if (CompletedTournamentsCount > 0)
+                    Roi = (Roi*CompletedTournamentsCount - 1)/(CompletedTournamentsCount);
             }
         }
 
