@@ -140,12 +140,14 @@ namespace ZenreVex.DataModel
             // hands ratio below.
             if (vector1.Period < vector2.Period)
                 throw new InvalidOperationException($"{nameof(WinGraphVector)} can't has negative {nameof(Period)}");
-            // HandsCount is not subtracted directly. It is scaled by the share of vector1's period
-            // that remains. For example, with a 10h period, 40 hands, and 4h removed, the result
-            // is round(40 * 0.6) = 24. A single hand is kept as 1.
+            // With a period, HandsCount is not subtracted directly. It is scaled by the share of
+            // vector1's period that remains. For example, with a 10h period, 40 hands, and 4h
+            // removed, the result is round(40 * 0.6) = 24. A single hand is kept as 1.
             double periodFactor = (vector1.Period - vector2.Period).Divide(vector1.Period);
             // Math.Round uses banker's rounding, so 2.5 rounds to 2.
-            int handsCount = vector1.HandsCount == 1 ? 1 : (int)Math.Round(vector1.HandsCount * periodFactor);
+            int handsCount = vector1.HandsCount == 1 ? 1
+                : vector1.Period == TimeSpan.Zero ? vector1.HandsCount - vector2.HandsCount
+                : (int)Math.Round(vector1.HandsCount * periodFactor);
 
             WinGraphVector newVector = new WinGraphVector();
             newVector.Period = vector1.Period - vector2.Period;
