@@ -50,22 +50,16 @@ namespace ZenreVex.DataView
                 return;
 
             // The database read runs on a pool thread; the rest of the method resumes on the
-            // caller's context after the await.
-            Hand hand = await Task.Factory.StartNew(LoadNextHand);
+            // caller's context after the await. The index advances before the await, so two calls
+            // started before either finishes read different ids.
+            int handId = handsIds[LoadedHandIndex + 1];
+            LoadedHandIndex++;
+            Hand hand = await Task.Factory.StartNew(() => HandsFromDatabaseProvider.GetHand(handId));
 
             NicknameRoom playerNick = players.GetPlayers().FirstOrDefault(x => hand.Room == x.Room && hand.GetPlayer(x.Nickname) != null);
             HandInTabsData item = new HandInTabsData(hand, playerNick.Nickname);
 
             Add(item);
-            // The index advances only after the add, so two calls started before either finishes
-            // read the same id and add the same hand twice.
-            LoadedHandIndex++;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private Hand LoadNextHand()
-        {
-            return HandsFromDatabaseProvider.GetHand(handsIds[LoadedHandIndex + 1]);
         }
     }
 }
