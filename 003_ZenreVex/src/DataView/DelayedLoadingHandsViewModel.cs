@@ -23,6 +23,7 @@ namespace ZenreVex.DataView
         ObservableCollection<HandInTabsData> _hands;
         bool _isLoadingAtWork = false;
         bool _firstHandsLoaded = false;
+        readonly object _indexLock = new object();
 
         public DelayedLoadingHandsViewModel(List<int> handsIds, IPlayersProvider players)
         {
@@ -84,14 +85,17 @@ namespace ZenreVex.DataView
 
             // Guard against running past the last id; once every id has been tried, each call
             // returns null and the loops just stop adding.
-            if (LastLoadedHandIndex + 1 < _filteredHandsIds.Count)
+            int index;
+            lock (_indexLock)
+                index = LastLoadedHandIndex + 1 < _filteredHandsIds.Count ? ++LastLoadedHandIndex : -1;
+
+            if (index >= 0)
             {
                 try
                 {
-                    Hand hand = HandsFromDatabaseProvider.GetHand(_filteredHandsIds[LastLoadedHandIndex + 1]);
-                    // The index advances even when the hand is null or later throws, so a failing
-                    // id is skipped rather than retried forever.
-                    LastLoadedHandIndex++;
+                    // The index is claimed before the fetch, so a failing or null id is skipped
+                    // rather than retried forever.
+                    Hand hand = HandsFromDatabaseProvider.GetHand(_filteredHandsIds[index]);
 
                     if (hand != null)
                     {
