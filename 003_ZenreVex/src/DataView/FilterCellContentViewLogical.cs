@@ -122,6 +122,10 @@ namespace ZenreVex.DataView
 				{
 					Opacity = ConfigDataViewGeneral.I.StatOpacityInCaseOfSmallSample;
 				}
+				else
+				{
+					Opacity = 1;
+				}
 
 				StatValue value = StatValueHelper.GetStatValue(statData.Cases, statData.Opportunities);
 
@@ -147,6 +151,10 @@ namespace ZenreVex.DataView
 				if (OpportunitiesVsHero < ConfigDataViewGeneral.I.MaxOppsToEnableStatOpacity)
 				{
 					vsHeroStatsOpacity = ConfigDataViewGeneral.I.StatOpacityInCaseOfSmallSample;
+				}
+				else
+				{
+					vsHeroStatsOpacity = 1;
 				}
 
 				// Substitution replaces the whole cell with the vs-hero value; it is never used in
@@ -194,7 +202,7 @@ namespace ZenreVex.DataView
 			{
 				StatNoteMarkerVisibilityController.SetStatNoteMarkerVisibilityController(tb, 
 				new StatNoteMarkerVisibilityController(tb, data, statCellContent.EntityId,
-					activePopupIndex, dataViewGriupIndex, rowIndex, rowIndex));
+					activePopupIndex, dataViewGriupIndex, rowIndex, colIndex));
 			}
 
 			// show main stat cell
