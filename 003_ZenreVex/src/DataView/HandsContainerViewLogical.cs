@@ -45,8 +45,8 @@ namespace ZenreVex.DataView
             // Only the last hand of the stat data is taken, so each call queues at most one id; a
             // hand id already queued is queued again.
             var lastHandId = filter.IsPreflopFilter()
-                ? statisticsViewData.StatData?.PreflopDiagramData?.PreflopCellDatas?.Last().HandId
-                : statisticsViewData.StatData?.PostflopDiagramData?.HandsIds?.Last().HandId;
+                ? statisticsViewData.StatData?.PreflopDiagramData?.PreflopCellDatas?.Select(x => (int?)x.HandId).LastOrDefault()
+                : statisticsViewData.StatData?.PostflopDiagramData?.HandsIds?.Select(x => (int?)x.HandId).LastOrDefault();
 
             // No filter data or an empty id list leaves the queue unchanged and asks for no
             // redraw.
@@ -91,7 +91,7 @@ namespace ZenreVex.DataView
             // again.
             addedLaterIds.Clear();
 
-            return components;
+            return rootView;
         }
 
         public override FrameworkElement GetRootView()
