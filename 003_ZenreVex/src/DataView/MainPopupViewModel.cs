@@ -113,9 +113,9 @@ namespace ZenreVex.DataView
         public void OnProfileSwitched(GameTypeOption gameType, int profileId)
         {
             gameType.PopupProfileId = profileId;
-            // Set on every profile switch, so the profiles dialog stays required after a user has
-            // picked a profile here.
-            ConfigGameTypes.I.RequiresProfilesDialog = true;
+            // Cleared on every profile switch, so the profiles dialog is no longer required after
+            // a user has picked a profile here.
+            ConfigGameTypes.I.RequiresProfilesDialog = false;
             ConfigGameTypes.I.Save();
             StatisticsPopupService.ReopenMainPopup(this, gameType, profileId);
         }
