@@ -81,13 +81,16 @@ namespace ZenreVex.DataView
         public static T WithPopupOnHover<T>(this T el, FrameworkElement contentView, bool isHud) where T : FrameworkElement
         {
             new PopupTreeController(el, () =>
-                new PopupWindow(5, 5) {Content = contentView}
+            {
+                if (contentView.Parent is System.Windows.Controls.ContentControl previousOwner)
+                    previousOwner.Content = null;
+                return new PopupWindow(5, 5) {Content = contentView}
                     .ReduceHeightToFitWorkingArea()
                     .ToMoveWindowByLeftMouse(true)
                     .ToPinOnRightClick()
                     .ToPinOnMoved(needCloseOnEscape:true)
-                    .ToCloseOnLeftClick(),
-                ConfigStatsPopupGeneral.HoverDelay(isHud));
+                    .ToCloseOnLeftClick();
+            }, ConfigStatsPopupGeneral.HoverDelay(isHud));
             return el;
         }
     }
