@@ -309,9 +309,15 @@ namespace ZenreVex.DataView
                 return false;
             }
 
-            // Only the Guid set on the hit element itself is read, not the Guid of its window, so
-            // elements without their own Guid give false.
-            return GetGuid(elementUnderMouse) == popupTreeGuid;
+            // The Guid set on the hit element itself is read, and otherwise the Guid of its window,
+            // since ordinary content of a popup carries no Guid of its own.
+            if (GetGuid(elementUnderMouse) == popupTreeGuid)
+            {
+                return true;
+            }
+
+            var elementWindow = global::Common.UIElementExtensions.FindParentWindow(elementUnderMouse);
+            return elementWindow != null && GetGuid(elementWindow) == popupTreeGuid;
         }
 
         /// <summary>
