@@ -61,9 +61,9 @@ namespace ZenreVex.DataView
             if (!lastHandId.HasValue)
                 return;
 
-            // Only rebuild when the newest hand already belongs to a drawn cell; a hand id of 0
+            // Only rebuild when the newest hand does not yet belong to a drawn cell; a hand id of 0
             // never triggers a reload.
-            if (lastHandId.Value != 0 && Cells.Any(x => x.CallHands.Contains(lastHandId.Value) || x.RaiseHands.Contains(lastHandId.Value)))
+            if (lastHandId.Value != 0 && !Cells.Any(x => x.CallHands.Contains(lastHandId.Value) || x.RaiseHands.Contains(lastHandId.Value)))
             {
                 RequiresUpdate = true;
                 // Cells must be emptied first because LoadCellData only appends, so skipping the
