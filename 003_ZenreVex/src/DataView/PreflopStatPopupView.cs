@@ -23,18 +23,13 @@ namespace ZenreVex.DataView
 
         private void AddPreflopDiagram()
         {
-            // Options are built before the config check, so they are computed even when the method
-            // returns early.
+            // Options are built before the config checks.
             PreflopDiagramOptions options = new PreflopDiagramOptions() { SizeId = PreflopDiagramAllowedSizes.GetMaxSize().Id, FilterId = FilterId };
 
-            // Nothing is added unless the alternative range display is enabled, so with the
-            // setting off the popup gets no preflop diagram at all.
-            if (!ConfigPreflopDiagram.I.DisplayAlternativeRangeInStatInfo)
-                return;
-
             // Side by side mode puts the alternative range on the left and the regular range 16
-            // units to its right.
-            if (ConfigPreflopDiagram.I.SeparateAlternativeRangeInStatInfo)
+            // units to its right. With the alternative range display off, only the single diagram
+            // below is added.
+            if (ConfigPreflopDiagram.I.DisplayAlternativeRangeInStatInfo && ConfigPreflopDiagram.I.SeparateAlternativeRangeInStatInfo)
             {
                 this.AddHorizontalStackPanel()
                     .WithChildren(
