@@ -56,15 +56,21 @@ namespace ZenreVex.DataView
                     var summary = _playerStatistics.TournamentSummaries.GetSummary(data.TournamentId);
                     // A tournament with no summary is treated as having zero rebuys.
                     int rebuysCount = summary?.RebuysCount ?? 0;
-                    return range.Contains(rebuysCount, 0);
+                    if (!range.Contains(rebuysCount, 0))
+                    {
+                        return false;
+                    }
                 }
-                // In tourney mode this path returns before ReportHandDataFilter and the
-                // session-length check are reached.
+                // In tourney mode a hand failing this check is rejected before ReportHandDataFilter
+                // and the session-length check are reached.
                 if (!_hasSessions)
                 {
                     var tournamentInfo = _tournamentInfoRepository.Get(data.TournamentId);
                     // A missing tournament info rejects the hand.
-                    return tournamentInfo != null && ReportFilter.TournamentInfoFilter.Hits(tournamentInfo);
+                    if (tournamentInfo == null || !ReportFilter.TournamentInfoFilter.Hits(tournamentInfo))
+                    {
+                        return false;
+                    }
                 }
             }
 
