@@ -47,8 +47,9 @@ namespace ZenreVex.DataView
             {
                 // Only downward scrolling is reported; the observer always gets the current value
                 // read back from the element, not the value captured here.
-                if (args.VerticalChange > 0d)
-                    GetVerticalScrollingObserver(d).OnVerticalScroll(scrollViewer.ExtentHeight, scrollViewer.VerticalOffset, scrollViewer.ViewportHeight);
+                IVerticalScrollingObserver observer = GetVerticalScrollingObserver(d);
+                if (args.VerticalChange > 0d && observer != null)
+                    observer.OnVerticalScroll(scrollViewer.ExtentHeight, scrollViewer.VerticalOffset, scrollViewer.ViewportHeight);
             };
         }
     }
