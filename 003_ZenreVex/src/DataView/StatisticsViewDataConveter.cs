@@ -11,8 +11,8 @@ namespace ZenreVex.DataView
 		{
 			// Expects values[0] as the view data and values[1] as the context; either being null
 			// yields null rather than a tree.
-			var data = (StatisticsViewData)values[0];
-			var context = (StatisticsViewContext)values[1];
+			var data = values[0] as StatisticsViewData;
+			var context = values[1] as StatisticsViewContext;
 			if (data == null || context == null)
 				return null;
 
