@@ -47,9 +47,11 @@ namespace ZenreVex.DataView
 
             IsUpdated = false;
             IsUpdating = true;
-            // A new token source is created on every update, but this method never passes it to
-            // the background task or checks it.
+            // A new token source is created on every update; the previous one is cancelled so an
+            // earlier rebuild does not overwrite the result of this one.
+            CancellationTokenSource?.Cancel();
             CancellationTokenSource = new CancellationTokenSource();
+            CancellationToken token = CancellationTokenSource.Token;
 
             // Filter and date range are read on the UI thread before the task starts, so the
             // lambda only captures plain values.
@@ -83,6 +85,7 @@ namespace ZenreVex.DataView
 
             // Runs back on the UI thread after the await, so the property change notification is
             // raised there.
+            if (token.IsCancellationRequested) return;
             Graph = results;
             IsUpdating = false;
             IsUpdated = true;
