@@ -40,20 +40,27 @@ namespace ZenreVex.Database
 		        // Created before Closed is subscribed, so a close always finds a source to cancel.
 		        cancellationTokenSource = new CancellationTokenSource();
 		        win.Closed += Win_Closed;
-		        var result = await ExportAsync(hands, dir, cancellationTokenSource.Token);
-		        // Win_Closed may still run after this Dispose, when Close below raises Closed;
-		        // unsubscribing first stops that.
-		        cancellationTokenSource?.Dispose();
-		        // Unsubscribed before Close, so closing the window normally does not cancel a
-		        // finished export.
-		        win.Closed -= Win_Closed;
-		        win.Close();
+		        int result;
+		        try
+		        {
+			        result = await ExportAsync(hands, dir, cancellationTokenSource.Token);
+		        }
+		        finally
+		        {
+			        // Win_Closed may still run after this Dispose, when Close below raises Closed;
+			        // unsubscribing first stops that.
+			        cancellationTokenSource?.Dispose();
+			        // Unsubscribed before Close, so closing the window normally does not cancel a
+			        // finished export.
+			        win.Closed -= Win_Closed;
+			        win.Close();
+		        }
 
 		        // Shows the count returned by SaveHands, which can be fewer than requested when
 		        // cancelled.
 		        Workflow.Get<IMessageDialogService>().ShowOkDialog($"{result} {ZenreVex.Properties.Poker.HandsExported}!");
 	        }
-	        catch (AggregateException)
+	        catch (Exception)
 	        {
 	        }
         }
