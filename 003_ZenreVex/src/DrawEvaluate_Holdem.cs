@@ -200,7 +200,7 @@ namespace ZenreVex
 				if (max_card != 14 && min_card != 1)
 					return 2;
 
-				gutShoutOut = max_card == 14 ? 14 : 1;
+				gutShoutOut = max_card == 14 ? min_card - 1 : max_card + 1;
 
 				return 1;
 			}
