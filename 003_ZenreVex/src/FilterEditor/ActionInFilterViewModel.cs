@@ -612,9 +612,8 @@ namespace ZenreVex.FilterEditor
             set
             {
                 effStacksizeRange = value;
-                // The raised name differs from the property name, so bindings to EffStacksizeRange
-                // by name are not notified when the range is replaced.
-                RaisePropertyChanged("EffStackOnFirstActionRange");
+                // Bindings to EffStacksizeRange by name are notified when the range is replaced.
+                RaisePropertyChanged("EffStacksizeRange");
             }
         }
 
