@@ -148,7 +148,7 @@ namespace ZenreVex.FilterEditor {
 
 				CasesCount++;
 
-				// Every fiftieth match cancels the search and is not added to Cases, so the user
+				// Every fiftieth match is added to Cases and then cancels the search, so the user
 				// resumes with the next chunk.
 				if (CasesCount % HandsCountChunk != 0) {
 					DispatcherHelper.Invoke(() => {
@@ -162,6 +162,8 @@ namespace ZenreVex.FilterEditor {
 					}, DispatcherPriority.Normal);
 					return;
 				}
+
+				DispatcherHelper.Invoke(() => Cases.Add(new HandHitedTest { Hand = hand, HitedPlayer = hitedPlayer }), DispatcherPriority.Normal);
 
 				// останавливаем поиск
 				CancellationTokenSource.Cancel();
