@@ -27,7 +27,7 @@ namespace ZenreVex.Hud
         private HudData _hudDataOld;
         private HudData _hudDataNew;
         private readonly Size _hudWindowAreaSize;
-        private readonly Size _tableWindowAreaSize;
+        private Size _tableWindowAreaSize;
         private readonly Size _hudTableListAreaSize;
         private SessionAdvanced _session;
         public static async Task<HudViewLogical> InitAsync(
@@ -247,6 +247,7 @@ namespace ZenreVex.Hud
         /// </summary>
         public void OnTableSizeChanged(Size newTableSize)//update margin of all inner views
         {
+            _tableWindowAreaSize = newTableSize;
             try
             {
                 foreach (var child in Children)
