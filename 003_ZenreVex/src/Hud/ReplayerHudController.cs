@@ -208,7 +208,7 @@ namespace ZenreVex.Hud
                 // The final state is skipped, so the hud keeps the last action's figures.
                 if (!handState.IsFinalState)
                 {
-                    OnHandStateChanged(replayerHandViewModel.Hand, handState.LastActionInHand, handState.Street);
+                    OnHandStateChanged(replayerHandViewModel.Hand, handState.LastActionInHand, handState.Street, replayerHandViewModel.NicknameOnPrefferedSeat);
                 }
             }
         }
