@@ -114,8 +114,7 @@ namespace ZenreVex.Hud
             // table never moves or resizes.
             SetHudViewSize(); // initial adjust to Table's size
 
-            // These handlers stay subscribed until the table window closes; Dispose does not
-            // remove them.
+            // These handlers stay subscribed until the table window closes or Dispose runs.
             HudBaseController.WindowSizeChanged += OnTableRealWindowSizeChanged;
             HudBaseController.WindowMoved += OnTableWindowMoved;
             HudBaseController.WindowClosed += OnTableRealWindowClosed;
@@ -248,6 +247,9 @@ namespace ZenreVex.Hud
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetHudController()
         {
+            if (!IsHudCreated)
+                return;
+
             try
             {
                 Rect? tableWindowArea = WinApiHelper.GetClientArea(TableHwnd);
@@ -344,6 +346,10 @@ namespace ZenreVex.Hud
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
+            HudBaseController.WindowSizeChanged -= OnTableRealWindowSizeChanged;
+            HudBaseController.WindowMoved -= OnTableWindowMoved;
+            HudBaseController.WindowClosed -= OnTableRealWindowClosed;
+
             if (HwndSource != null)
                 HwndSource.Dispose();
 
