@@ -42,13 +42,16 @@ namespace ZenreVex.Import
                 {
                     _tasks.Add(task);
                 }
-                // Registered after the task is added, so the list is never empty until every task
-                // has ended.
-                task.ContinueWith(OnTaskCompleted);
             }
             // Started fires after all tasks are launched, so items may already have been handled
             // by then.
             OnStarted();
+            // Registered once every task is added, so the list is never empty until every task
+            // has ended.
+            foreach (Task startedTask in _tasks.ToArray())
+            {
+                startedTask.ContinueWith(OnTaskCompleted);
+            }
         }
 
         public void WorkerThread()
