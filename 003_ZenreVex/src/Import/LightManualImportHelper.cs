@@ -153,7 +153,8 @@ namespace ZenreVex.Import
 				{
 					// MoveNext is inside the try because parallel parse errors surface here as an
 					// AggregateException.
-					if (CancellationToken.IsCancellationRequested || !en.MoveNext())
+					CancellationToken.ThrowIfCancellationRequested();
+					if (!en.MoveNext())
 						break;
 
 					// сохраняем value-объект во временную переменную, иначе после остановки производит некорректный импорт
@@ -194,6 +195,7 @@ namespace ZenreVex.Import
 				}
 				catch (OperationCanceledException)
 				{
+					throw;
 				}
 				catch (AggregateException ae)
 				{
