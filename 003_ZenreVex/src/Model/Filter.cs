@@ -181,14 +181,17 @@ namespace ZenreVex.Model
 		{
 			Name = filter.Name;
 			Description = filter.Description;
-			// Copies references, not contents: the two filters share their street, group, hand
-			// strength, option and bet sizing objects afterwards.
-			Streets = filter.Streets;
-			GroupsIds = filter.GroupsIds;
-			BoardGroupsIds = filter.BoardGroupsIds;
+			// Copies the lists and options, not their items: the two filters still share their
+			// street options, hand strength and bet sizing objects afterwards.
+			Streets = filter.Streets?.ToList();
+			GroupsIds = filter.GroupsIds?.ToList();
+			BoardGroupsIds = filter.BoardGroupsIds?.ToList();
 			HandStregth = filter.HandStregth;
-			HandOptions = filter.HandOptions;
+			HandOptions = filter.HandOptions?.ToDictionary(x => x.Key, x => x.Value);
             BetSizing = filter.BetSizing;
+            BuildSecondDiagram = filter.BuildSecondDiagram;
+            IsStreetsOR = filter.IsStreetsOR;
+            IsAutoDescriptionHidden = filter.IsAutoDescriptionHidden;
 		}
 
 	    public string GetHandOptionsDescription()
