@@ -1184,9 +1184,8 @@ namespace ZenreVex.ParseAndProcess
 						nextButton.EstimatedPositionInNextHand = Positions.BTN;
 
 						// Next hand's BB is two seats after the new button among the players left,
-						// and positions are counted back from it as above. This does not handle
-						// heads-up, where the BB is only one seat away.
-						int bbIndex = playersLeft.IndexOf(nextButton) + 2;
+						// or one seat heads-up, and positions are counted back from it as above.
+						int bbIndex = playersLeft.IndexOf(nextButton) + (playersLeft.Count > 2 ? 2 : 1);
 						if (bbIndex >= playersLeft.Count)
 							bbIndex -= playersLeft.Count;
 
@@ -1327,8 +1326,8 @@ namespace ZenreVex.ParseAndProcess
 
 							foreach (var player in wentToSdPlayers)
 							{
-								double maxPotToWin = Players.Sum(x =>
-									 Math.Min(x.InvestmentInHand - x.UncalledBet, player.InvestmentInHand - player.UncalledBet) + postedBlindsOutOfQueue).RoundDeviation();
+								double maxPotToWin = (Players.Sum(x =>
+									 Math.Min(GetTotalBetInHand(x) - x.UncalledBet, GetTotalBetInHand(player) - player.UncalledBet)) + postedBlindsOutOfQueue).RoundDeviation();
 
 								double rakeShare = (Rake * maxPotToWin / FinalPotSize).RoundDeviation();
 								rakeShare = rakeShare < 0.01 ? 0 : Math.Round(rakeShare, 2);
