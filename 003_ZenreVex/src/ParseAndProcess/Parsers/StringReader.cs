@@ -619,12 +619,12 @@ namespace ZenreVex.ParseAndProcess.Parsers
         {
             Card card;
             // Handles a ten written as "10". The suit is taken two characters ahead and the reader
-            // then advances by two.
+            // then advances past it.
             if (this.Current == '1')
             {
                 if (Card.TryParse('T', this.NextNext, out card))
                 {
-                    this.Index += 2;
+                    this.Index += 3;
                     return card;
                 }
 
