@@ -132,8 +132,7 @@ namespace ZenreVex.ParseAndProcess
 				{
 					ps.Reader.Skip(6);
 
-					// Only the first ante, small blind and big blind set the hand amounts; a big
-					// blind counts only after a small blind has been seen.
+					// Only the first ante, small blind and big blind set the hand amounts.
 					if (result.Ante == null && ps.Reader.Next("the ante"))
 						result.Ante = ps.Reader.Skip(9).ReadDouble();
 					else if (result.SBAmount == null && ps.Reader.Next("small"))
@@ -141,7 +140,7 @@ namespace ZenreVex.ParseAndProcess
 						result.SBAmount = ps.Reader.Skip(12).ReadDouble();
 						ps.Player.PostedSmallBlind = true;
 					}
-					else if (result.BBAmount == null && result.SBAmount != null && ps.Reader.Next("big"))
+					else if (result.BBAmount == null && ps.Reader.Next("big"))
 					{
 						result.BBAmount = ps.Reader.Skip(10).ReadDouble();
 						ps.Player.PostedBigBlind = true;
