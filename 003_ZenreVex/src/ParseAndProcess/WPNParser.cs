@@ -120,7 +120,7 @@ namespace ZenreVex.ParseAndProcess
                             return;
                         }
 
-                        if (amount.IsAlmostEqual(result.BBAmount.Value + result.SBAmount.Value, 1e-06))
+                        if (amount.IsAlmostEqual(result.BBAmount.Value + (result.SBAmount ?? 0d), 1e-06))
                         {
                             playerStroke.Player.PostedBigBlindOutOfQueue = true;
                             playerStroke.Player.PostedSmallBlindOutOfQueue = true;
