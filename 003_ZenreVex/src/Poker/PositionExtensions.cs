@@ -291,7 +291,7 @@ namespace ZenreVex.Poker
 		/// </summary>
 		public static double GetRakeApprox(double pot)
 		{
-			return GetRakeApprox(pot, 0);
+			return GetRakeApprox(pot, pot);
 		}
 	}
 	public static class PositionExtensions
