@@ -53,6 +53,7 @@ namespace ZenreVex.PopupHudEditor
         {
             base.OnInitialized(e);
             DragDropController.SetIsDropTarget(this, true);
+            ReloadData();
         }
     }
 }
