@@ -109,7 +109,7 @@ namespace ZenreVex.PopupHudEditor
                 // A popup is skipped when a nested popup on its selected page also holds the
                 // centre, so the deepest popup receives the item.
                 if(!popupBounds.Contains(previousPopupContainerCenter) || popupStatPageItem.SelectedStatPage == null || 
-                    popupStatPageItem.SelectedStatPage.StatPageItems.Where(x => x.Content is PopupViewModel).All(x => !x.Bounds.GetModel().Contains(previousPopupContainerCenter)) == false)
+                    popupStatPageItem.SelectedStatPage.StatPageItems.Where(x => x.Content is PopupViewModel).All(x => !x.GetVisibleBoundsRelativeToRoot().Contains(previousPopupContainerCenter)) == false)
                     continue;
 
                 (popUpStatPageItem.Content as PopupViewModel).SelectedStatPage.WantsReceiveItem = true;
