@@ -317,6 +317,7 @@ namespace ZenreVex.PopupHudEditor
             this.DragObserver = new StatPageItemDragObserver(this);
             this.DragObserver.OnDragStarted();
             this.PreviewDragBounds = Bounds.GetModel();
+            this.IsBoundsNan = false;
 
             // An auto-sized item has NaN width or height, which cannot be shifted, so the rendered
             // size stands in for the length of the drag.
