@@ -819,7 +819,8 @@ namespace ZenreVex.PopupHudEditor
 			var contentBuf = Content;
 			UndoRedoManager.Push(new UndoRedoOperation<StatsTableCellViewModel>(cell => cell.SetContent(contentBuf)), this);
 			Content = content;
-			content.Parent = this;
+			if (content != null)
+				content.Parent = this;
 		}
 
 		/// <summary>
