@@ -174,9 +174,9 @@ namespace ZenreVex.PopupHudEditor
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IEnumerable<StatsTableCellViewModel> GetCells(IntRect bounds)
 		{
-			// IntRect's Right and Bottom lie one past the last covered column and row, so 1 is
-			// subtracted from each.
-			return this.GetCells(bounds.X, bounds.Y, bounds.Right - 1, bounds.Bottom - 1);
+			// IntRect's Right and Bottom lie one past the last covered column and row, which
+			// matches the exclusive maximum the overload below expects.
+			return this.GetCells(bounds.X, bounds.Y, bounds.Right, bounds.Bottom);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
