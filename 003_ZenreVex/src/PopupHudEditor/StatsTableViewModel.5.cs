@@ -71,7 +71,7 @@ namespace ZenreVex.PopupHudEditor
         /// </summary>
         public double GetColumnActualWidth(int column)
         {
-            int columnSpan = int.MinValue;
+            int columnSpan = int.MaxValue;
             double result = 0;
 
             foreach (StatsTableCellViewModel cell in Cells.Where(c => c.Column == column))
@@ -109,7 +109,7 @@ namespace ZenreVex.PopupHudEditor
         /// </summary>
         public double GetRowActualHeight(int row)
         {
-            int rowSpan = int.MinValue;
+            int rowSpan = int.MaxValue;
             double result = 0;
 
             foreach (StatsTableCellViewModel cell in Cells.Where(c => c.Row == row))
