@@ -45,6 +45,7 @@ namespace ZenreVex.PopupHudEditor
             base.OnInitialized(e1);
 
             Unloaded += OnUnloaded;
+            Loaded += OnCellLoaded;
             Background = Brushes.Transparent;
             if (Vm.IsInEditMode)
                 ShowTextBox();
@@ -76,6 +77,9 @@ namespace ZenreVex.PopupHudEditor
                 && e.OldValue is TextCellContentViewModel && e.NewValue is TextCellContentViewModel)
             {
                 (e.OldValue as TextCellContentViewModel).PropertyChanged -= OnPropertyChanged;
+                if (Child is TextBox oldTb)
+                    oldTb.LostFocus -= OnLostFocus;
+                Child = null;
                 vm = e.NewValue as TextCellContentViewModel;
                 Initialize();
             }
@@ -100,6 +104,12 @@ namespace ZenreVex.PopupHudEditor
         private void OnUnloaded(object a, RoutedEventArgs b)
         {
             Vm.PropertyChanged -= OnPropertyChanged;
+        }
+
+        private void OnCellLoaded(object a, RoutedEventArgs b)
+        {
+            Vm.PropertyChanged -= OnPropertyChanged;
+            Vm.PropertyChanged += OnPropertyChanged;
         }
 
         private void ConfigureView(bool isInEditMode)
