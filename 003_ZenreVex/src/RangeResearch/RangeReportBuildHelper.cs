@@ -169,19 +169,19 @@ namespace ZenreVex.RangeResearch
                         catch (Exception e)
                         {
                             LogSessions.RangeResearch.LogExceptionUnique("in deserializing psd_map", e);
-                            // A row that fails to deserialize or is empty skips the remaining
+                            // A row that fails to deserialize skips the remaining
                             // steps, but its hands are already counted; if it was the last row,
                             // the player is never tested or yielded.
                             continue;
                         }
 
-                        if (psdMap == null || psdMap.Count == 0)
-                            continue;
-
-                        if (data.Psd == null)
-                            data.Psd = new PsdStatMap { Data = psdMap };
-                        else
-                            data.Psd.Add(psdMap);
+                        if (psdMap != null && psdMap.Count > 0)
+                        {
+                            if (data.Psd == null)
+                                data.Psd = new PsdStatMap { Data = psdMap };
+                            else
+                                data.Psd.Add(psdMap);
+                        }
 
                         // Example: total 500 with rows of 200 and 300: after the first row the
                         // player waits, after the second the merged map is tested.
@@ -194,7 +194,7 @@ namespace ZenreVex.RangeResearch
                         dict.Remove(key);
 
                         observer?.OnFindingPlayerProcessed();
-                        if (!report.Expression.TryEvaluate(data.Psd))
+                        if (data.Psd == null || !report.Expression.TryEvaluate(data.Psd))
                             continue;
 
                         observer?.OnPlayerFound();
