@@ -138,7 +138,15 @@ namespace ZenreVex.RangeResearch
             {
                 if (!this.IsLoading)
                 {
-                    await this.LoadAsync();
+                    try
+                    {
+                        await this.LoadAsync();
+                    }
+                    catch (Exception)
+                    {
+                        // A failed load leaves the report unloaded, so selecting it again retries.
+                        this.IsLoading = false;
+                    }
                 }
             }
         }
