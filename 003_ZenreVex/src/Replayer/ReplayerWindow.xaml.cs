@@ -60,10 +60,14 @@ namespace ZenreVex.Replayer
 
 		protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
 		{
-			if (!sizeInfo.WidthChanged)
+			if (aspectRatio == 0.0)
 			{
-				// Only a width drag leaves height fixed; e.g. width 816 with wOffset 8, ratio
-				// 1.333 and heightOffset 40 gives height 40 + 800/1.333 = 640.
+				return;
+			}
+			if (sizeInfo.WidthChanged)
+			{
+				// A width drag sets the height that keeps the ratio; e.g. width 816 with wOffset 8,
+				// ratio 1.333 and heightOffset 40 gives height 40 + 800/1.333 = 640.
 				base.Height = heightOffset + (sizeInfo.NewSize.Width - 2.0 * wOffset) / aspectRatio;
 				return;
 			}
