@@ -41,6 +41,11 @@ namespace ZenreVex
                     }
                 }
 
+                if (readTotal < length)
+                {
+                    throw new IOException("Connection closed before the update was fully received.");
+                }
+
                 observer.OnDownloadCompleted();
             }
         }
