@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
@@ -29,6 +30,9 @@ namespace MaterialDalronexDesign
         public static readonly DependencyProperty EllipsoidOpacityProperty;
 
         public static readonly DependencyProperty FollowMouseClickProperty;
+
+        private static readonly ConditionalWeakTable<DependencyObject, object> HandlersAttached =
+            new ConditionalWeakTable<DependencyObject, object>();
 
         public static bool GetEnabled(DependencyObject obj)
         {
@@ -113,10 +117,22 @@ namespace MaterialDalronexDesign
         private static void Enable(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             FrameworkElement el = d as FrameworkElement;
+            object attached;
+            if (!(bool) e.NewValue || HandlersAttached.TryGetValue(d, out attached))
+            {
+                return;
+            }
+
+            HandlersAttached.Add(d, new object());
             // The Preview events tunnel, so they run before controls such as Button mark the
             // bubbling mouse events handled. This lets the ink still appear on those controls.
             el.PreviewMouseLeftButtonDown += delegate(object s, MouseButtonEventArgs e1)
             {
+                if (!InkEffect.GetEnabled(d))
+                {
+                    return;
+                }
+
                 int _inkSize = InkEffect.GetInialInkSize(d);
                 double _animationscale = InkEffect.GetAnimationScale(d);
                 // A size of 0 means the ink is sized from the element. Dividing by AnimationScale
@@ -149,7 +165,13 @@ namespace MaterialDalronexDesign
                 }
 
                 // A new adorner is added on every press, built from the values just read.
-                AdornerLayer.GetAdornerLayer(el)
+                AdornerLayer layer = AdornerLayer.GetAdornerLayer(el);
+                if (layer == null)
+                {
+                    return;
+                }
+
+                layer
                     .Add(new InkAdorner(
                         el,
                         InkEffect.GetInkBrush(d),
@@ -180,8 +202,8 @@ namespace MaterialDalronexDesign
 
         /// <summary>
         /// Enable is the change callback for Enabled, so it attaches the press and release handlers
-        /// whenever Enabled changes. The other defaults are an InialInkSize of 0 (auto size), a
-        /// scale of 20, 200 ms, a ratio of 0.9, and following the click.
+        /// the first time Enabled becomes true. The other defaults are an InialInkSize of 0 (auto
+        /// size), a scale of 20, 200 ms, a ratio of 0.9, and following the click.
         /// </summary>
         static InkEffect()
         {
