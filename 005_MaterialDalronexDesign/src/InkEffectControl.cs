@@ -172,10 +172,13 @@ namespace MaterialDalronexDesign
                 // MouseEventsProviderName is not set. Some ways to find container.
                 else if (this.TemplatedParent == null)
                 {
-                    // Because hit testing is off on this control, these handlers only fire when no
-                    // provider or templated parent is used and events still route through it.
-                    this.PreviewMouseLeftButtonDown += OnMouseLeftButtonDown;
-                    this.PreviewMouseLeftButtonUp += OnMouseLeftButtonUp;
+                    // With no provider or templated parent, presses are taken from the parent,
+                    // through which the events of the content this overlay covers route.
+                    if (this.Parent is UIElement parent)
+                    {
+                        parent.PreviewMouseLeftButtonDown += OnMouseLeftButtonDown;
+                        parent.PreviewMouseLeftButtonUp += OnMouseLeftButtonUp;
+                    }
                 }
                 else if (this.TemplatedParent is UIElement)
                 {
