@@ -24,7 +24,8 @@ namespace MaterialDalronexDesign
 
             // The translate field is null until Show runs, so this only clears the child's
             // transform at initialization.
-            Child.RenderTransform = _translate;
+            if (Child != null)
+                Child.RenderTransform = _translate;
         }
 
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
