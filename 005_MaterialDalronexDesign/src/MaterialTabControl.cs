@@ -191,6 +191,9 @@ namespace MaterialDalronexDesign
                 // Recorded right away, not when the deferred callback runs, so a quick second
                 // change compares against this selection.
                 this.previousSelectedIndex = this.SelectedIndex;
+            } else {
+                base.OnSelectionChanged(e);
+                this.previousSelectedIndex = this.SelectedIndex;
             }
         }
         #endregion
@@ -205,7 +208,7 @@ namespace MaterialDalronexDesign
         #region Selection marker
         private void UpdateSelectionMarker()
         {
-            if (SelectedItem != null)
+            if (SelectedItem != null && this.selectionMarker != null)
             {
                 TabItem selectedTabItem = GetSelectedTabItem ();
                 if (selectedTabItem != null)
@@ -368,9 +371,13 @@ namespace MaterialDalronexDesign
 
         private AnimationTimeline AnimateTabCreation(TabItem tabItem, Action onCompletedAction = null)
         {
-            // When disabled, this returns null and onCompletedAction is never invoked.
+            // When disabled, this invokes onCompletedAction directly and returns null.
             if (!EnableTabCreationAnimation)
             {
+                if (onCompletedAction != null)
+                {
+                    onCompletedAction();
+                }
                 return null;
             }
 
