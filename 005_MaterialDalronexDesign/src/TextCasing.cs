@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using System.Globalization;
 namespace MaterialDalronexDesign{
 using System.Windows;
 using System.Windows.Controls;
@@ -37,11 +38,42 @@ static TextCasing()
 				var expression = e.GetBindingExpression(TextBlock.TextProperty);
 				var binding = new Binding();
 
-				// A bound Text keeps its path so it still follows its source. Otherwise the
-				// current text becomes a fixed source, and later local edits are lost.
-				if (expression != null) { binding.Path = expression.ParentBinding.Path; } else { binding.Source = e.Text; }
-				binding.Converter = new ToUpperConverter();
+				// A bound Text keeps its path, source and converter so it still follows its source.
+				// Otherwise the current text becomes a fixed source, and later local edits are lost.
+				if (expression != null) {
+					var parent = expression.ParentBinding;
+					binding.Path = parent.Path;
+					if (parent.ElementName != null) binding.ElementName = parent.ElementName;
+					else if (parent.RelativeSource != null) binding.RelativeSource = parent.RelativeSource;
+					else if (parent.Source != null) binding.Source = parent.Source;
+				} else { binding.Source = e.Text; }
+				binding.Converter = expression != null && expression.ParentBinding.Converter != null
+					? new ChainedConverter(expression.ParentBinding.Converter, expression.ParentBinding.ConverterParameter)
+					: (IValueConverter)new ToUpperConverter();
 				e.SetBinding(TextBlock.TextProperty, binding);
+			}
+		}
+
+		private class ChainedConverter : IValueConverter
+		{
+			private readonly IValueConverter first;
+			private readonly object firstParameter;
+			private readonly IValueConverter upper = new ToUpperConverter();
+
+			public ChainedConverter(IValueConverter first, object firstParameter)
+			{
+				this.first = first;
+				this.firstParameter = firstParameter;
+			}
+
+			public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+			{
+				return upper.Convert(first.Convert(value, targetType, firstParameter, culture), targetType, parameter, culture);
+			}
+
+			public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+			{
+				return first.ConvertBack(upper.ConvertBack(value, targetType, parameter, culture), targetType, firstParameter, culture);
 			}
 		}
 	}}
