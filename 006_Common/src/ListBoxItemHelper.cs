@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace Common
 {
@@ -9,8 +10,8 @@ namespace Common
    public class ListBoxItemHelper
    {
       /// <summary>
-      /// Attaching handlers happens on every change of this property, so setting it twice adds a
-      /// second GotFocus handler and the observer is called twice per focus.
+      /// A single GotFocus handler is attached while this property holds an observer, and it is
+      /// removed when the property is cleared.
       /// </summary>
       public static readonly DependencyProperty ItemFocusedObserverProperty =
          DependencyProperty.RegisterAttached(
@@ -55,9 +56,16 @@ namespace Common
       private static void handleItemFocusedObserver(DependencyObject d, DependencyPropertyChangedEventArgs e)
       {
          var el = (FrameworkElement)d;
-         // The observer is read at event time, so a later replacement is honoured; after it is set
-         // back to null the old handler still runs and calls a null observer.
-         el.GotFocus += (s, e1) => GetItemFocusedObserver(el).OnItemFocused(el.DataContext);
+         // The observer is read at event time, so a later replacement is honoured; the handler is
+         // removed when the observer is set back to null.
+         el.GotFocus -= onItemGotFocus;
+         if (e.NewValue != null) el.GotFocus += onItemGotFocus;
+      }
+
+      private static void onItemGotFocus(object sender, RoutedEventArgs e)
+      {
+         var el = (FrameworkElement)sender;
+         GetItemFocusedObserver(el)?.OnItemFocused(el.DataContext);
       }
 
       /// <summary>
@@ -69,7 +77,14 @@ namespace Common
          var el = (FrameworkElement)d;
          // Reports the item's DataContext, so the observer gets the bound data object, not the
          // visual element.
-         el.PreviewMouseLeftButtonDown += (s, e1) => GetMouseClickOnItemObserver(el).OnMouseClickOnItem(el.DataContext);
+         el.PreviewMouseLeftButtonDown -= onItemMouseDown;
+         if (e.NewValue != null) el.PreviewMouseLeftButtonDown += onItemMouseDown;
+      }
+
+      private static void onItemMouseDown(object sender, MouseButtonEventArgs e)
+      {
+         var el = (FrameworkElement)sender;
+         GetMouseClickOnItemObserver(el)?.OnMouseClickOnItem(el.DataContext);
       }
    }
 }
