@@ -10,7 +10,7 @@ namespace Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override T LoadObject<T>(string path) {
             // FileShare.ReadWrite lets the file be read while another process holds it open.
-            using (var fileStream = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite)) {
+            using (var fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
                 XmlSerializer serializer = new XmlSerializer(typeof(T));
                 object obj = serializer.Deserialize(fileStream);
                 return (T)obj;
