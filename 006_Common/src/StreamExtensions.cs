@@ -77,16 +77,18 @@ namespace Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static int ReadInt(this Stream stream)
         {
-            byte[] data = new byte[4];
-            stream.Read(data, 0, 4);
+            byte[] data = stream.ReadBytesByChunks(4, 4);
+            if (data.Length < 4)
+                throw new EndOfStreamException();
             return BitConverter.ToInt32(data, 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ushort ReadUshort(this Stream stream)
         {
-            byte[] data = new byte[2];
-            stream.Read(data, 0, 2);
+            byte[] data = stream.ReadBytesByChunks(2, 2);
+            if (data.Length < 2)
+                throw new EndOfStreamException();
             return BitConverter.ToUInt16(data, 0);
         }
     }
