@@ -578,9 +578,7 @@ namespace ZenreVex.FilterEditor
             set
             {
                 isEffStacksizeInBB = value;
-                // The raised name differs from the property name, so bindings to
-                // IsEffStacksizeInBB by name are not notified by this setter.
-                RaisePropertyChanged("IsEffStackOnFirstActionInBB");
+                RaisePropertyChanged("IsEffStacksizeInBB");
             }
         }
 
@@ -595,9 +593,7 @@ namespace ZenreVex.FilterEditor
             set
             {
                 isEffStacksizeInM = value;
-                // The raised name differs from the property name, so bindings to IsEffStacksizeInM
-                // by name are not notified by this setter.
-                RaisePropertyChanged("IsInitialEffStacksizeInM");
+                RaisePropertyChanged("IsEffStacksizeInM");
             }
         }
 
@@ -628,9 +624,7 @@ namespace ZenreVex.FilterEditor
             set
             {
                 isEffStacksizeAmongVpipedInBB = value;
-                // The raised name differs from the property name, so bindings to
-                // IsEffStacksizeAmongVpipedInBB by name are not notified.
-                RaisePropertyChanged("IsEffStackOnFirstActionAmongVpipedInBB");
+                RaisePropertyChanged("IsEffStacksizeAmongVpipedInBB");
             }
         }
 
@@ -645,9 +639,7 @@ namespace ZenreVex.FilterEditor
             set
             {
                 isEffStacksizeAmongVpipedInM = value;
-                // The raised name differs from the property name, so bindings to
-                // IsEffStacksizeAmongVpipedInM by name are not notified.
-                RaisePropertyChanged("IsEffStackOnFirstActionAmongVpipedInM");
+                RaisePropertyChanged("IsEffStacksizeAmongVpipedInM");
             }
         }
 
