@@ -30,6 +30,10 @@ namespace ZenreVex.Common
 					return amount / ConfigCurrencies.I.PountToUsdRatio;
 				case Currencies.PlayMoney:
 					return 0;
+				case Currencies.Points:
+					return 0;
+				case Currencies.Chips:
+					return 0;
 			}
 			throw new NotImplementedException();
 		}
