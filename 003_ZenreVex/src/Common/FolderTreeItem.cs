@@ -218,6 +218,7 @@ namespace ZenreVex.Common
 
 			// но, если мы вставляем папку внутрь этой же папки или здесь уже есть папка с таким именем, то вставлять не нужно
 			if (items.Any(x => x.ParentFolder == this || x == this ||
+			                   x is FolderTreeItem outer && outer.Contains(this) ||
 			                   x is FolderTreeItem folder && GetChildFolders().Any(y =>
 				                   string.Equals(y.FolderName, folder.FolderName, StringComparison.OrdinalIgnoreCase))))
 			{
