@@ -15,7 +15,7 @@ namespace ZenreVex
         public static int FourthVersionNumber;
 
         public static string CurrentVersion =>
-            FileVersionInfo.GetVersionInfo(Environment.CurrentDirectory + "\\calsalia.exe").ProductVersion;
+            FileVersionInfo.GetVersionInfo(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "calsalia.exe")).ProductVersion;
 
         public static CalsaLiaVersionInfo Version;
 
