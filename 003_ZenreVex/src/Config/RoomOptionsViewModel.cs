@@ -152,7 +152,7 @@ namespace ZenreVex.Config
 
             HeroName = model.HeroName;
 
-            SeatOptions = model.SeatOptions
+            SeatOptions = (model.SeatOptions ?? new List<PreferedSeatOption>())
                 .Select(x => new Config.PreferedSeatOptionViewModel(x)).ToObservableCollection();
 
             // A null custom shift means the room default applies, so the screen shows the default
