@@ -91,7 +91,8 @@ namespace ZenreVex.DataModel {
             if (data.BuyIns > 0){
                 Prizes += data.Prizes;
                 BuyIns += data.BuyIns;
-                Roi = (Roi * CompletedTournamentsCount + data.Roi * data.CompletedTournamentsCount) / (CompletedTournamentsCount + data.CompletedTournamentsCount);
+                if (CompletedTournamentsCount + data.CompletedTournamentsCount > 0)
+                    Roi = (Roi * CompletedTournamentsCount + data.Roi * data.CompletedTournamentsCount) / (CompletedTournamentsCount + data.CompletedTournamentsCount);
             }
             // Counts and hands are added even when the other side had no buy-ins.
             CompletedTournamentsCount += data.CompletedTournamentsCount;
