@@ -437,8 +437,9 @@ namespace ZenreVex.Hud
         {
             gameType.HudProfileId = profileId;
             // Saved so the change persists. The new profile applies to the current view through
-            // NotifyGameTypeChange.
-            ConfigGameTypes.I.RequiresProfilesDialog = true;
+            // NotifyGameTypeChange. The profiles dialog is no longer required once a profile is
+            // picked here.
+            ConfigGameTypes.I.RequiresProfilesDialog = false;
             ConfigGameTypes.I.Save();
             NotifyGameTypeChange(gameType, profileId);
         }
