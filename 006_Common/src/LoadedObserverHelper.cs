@@ -40,8 +40,8 @@ namespace Common
          }
          else
          {
-            // The observer is read when Loaded fires, so it must still be non-null then.
-            el.Loaded += (s, e1) => GetObserver(el).OnLoaded();
+            // The observer is read when Loaded fires; if it was cleared by then, nothing is called.
+            el.Loaded += (s, e1) => GetObserver(el)?.OnLoaded();
          }
       }
    }
