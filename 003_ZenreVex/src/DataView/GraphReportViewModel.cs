@@ -39,7 +39,10 @@ namespace ZenreVex.DataView
 
             IsUpdated = false;
             IsUpdating = true;
+            // The previous rebuild is cancelled so its result does not replace this one's.
+            CancellationTokenSource?.Cancel();
             CancellationTokenSource = new CancellationTokenSource();
+            CancellationToken token = CancellationTokenSource.Token;
             ReportFilter filter = ConfigReports.I.GetReportFilter(Type, IsTourney);
             // When the filter matches every hand, no helper is built and the per-hand filter test
             // is skipped.
@@ -64,6 +67,7 @@ namespace ZenreVex.DataView
 
             // Runs after the await, back on the calling context, so the bound property and flags
             // change where the view observes them.
+            if (token.IsCancellationRequested) return;
             WinGraph = t;
             IsUpdating = false;
             IsUpdated = true;
