@@ -89,9 +89,8 @@ namespace ZenreVex.ParseAndProcess
                         playerStroke.Player.PostedSmallBlind = true;
                     });
                 }
-                // The big blind is read only after the small blind, so the first "big" line after
-                // the small blind sets the BB amount.
-                if (!result.BBAmount.HasValue && result.SBAmount.HasValue)
+                // The first "big" line sets the BB amount, also when no small blind was posted.
+                if (!result.BBAmount.HasValue)
                 {
                     playerStroke.Reader.On("big", r =>
                     {
