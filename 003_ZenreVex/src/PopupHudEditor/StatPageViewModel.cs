@@ -945,8 +945,8 @@ namespace ZenreVex.PopupHudEditor
                 rangeEndCell.ParentTable.GetCells(
                         Math.Min(rangeStartCell.Column, rangeEndCell.Column),
                         Math.Min(rangeStartCell.Row, rangeEndCell.Row),
-                        Math.Max(rangeStartCell.Column, rangeEndCell.Column),
-                        Math.Max(rangeStartCell.Row, rangeEndCell.Row))
+                        Math.Max(rangeStartCell.Column, rangeEndCell.Column) + 1,
+                        Math.Max(rangeStartCell.Row, rangeEndCell.Row) + 1)
                     .ForEach(AddItemToSelected);
             }
 
