@@ -156,7 +156,10 @@ namespace ZenreVex.DataView
             // is about to be replaced.
             SelectedRow = null;
 
+            // The previous rebuild is cancelled so its result does not replace this one's.
+            CancellationTokenSource?.Cancel();
             CancellationTokenSource = new CancellationTokenSource();
+            var token = CancellationTokenSource.Token;
             TournamentsWinData summary = null;
             TournamentsPlacesData placesData = null;
             var winningsRows = await Task.Factory.StartNew(() =>
@@ -165,10 +168,11 @@ namespace ZenreVex.DataView
                 {
                     // The date range is read here, once per update. Changing it later has no
                     // effect until Update runs again.
-                    return GetRows(Psd.TournamentSummaries, CancellationTokenSource.Token, DateRangeDialog.GetModel(), tournamentSummaryGroupPolicy, out summary, out placesData);
+                    return GetRows(Psd.TournamentSummaries, token, DateRangeDialog.GetModel(), tournamentSummaryGroupPolicy, out summary, out placesData);
                 }
             });
 
+            if (token.IsCancellationRequested) return;
             // The rows and both summaries are replaced together, only after a full scan, so the
             // grid and the totals always describe the same data.
             if (winningsRows != null)

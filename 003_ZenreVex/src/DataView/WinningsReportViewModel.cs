@@ -69,6 +69,8 @@ namespace ZenreVex.DataView
 
             IsUpdated = false;
             IsUpdating = true;
+            // The previous rebuild is cancelled so its result does not replace this one's.
+            CancellationTokenSource?.Cancel();
             CancellationTokenSource = new CancellationTokenSource();
             var token = CancellationTokenSource.Token;
             var filter = ConfigReports.I.GetReportFilter(Type, IsTourney);
@@ -82,6 +84,7 @@ namespace ZenreVex.DataView
                     return GetRows(Psd.ReportData, token, dateRange, reportGroupPolicy, out total);
             });
 
+            if (token.IsCancellationRequested) return;
             if (rows != null)
             {
                 Rows.Clear();
