@@ -70,8 +70,17 @@ namespace Tests.Poker
             Assert.Equal(7, gutshotOut);
             Assert.Equal(2, DrawEvaluate_Holdem.GetStraightOuts(new List<int> { 9, 10, 11, 12 }, out _));
             Assert.Equal(1, DrawEvaluate_Holdem.GetStraightOuts(new List<int> { 11, 12, 13, 14 }, out var aceOut));
-            Assert.Equal(14, aceOut);
+            Assert.Equal(10, aceOut);
             Assert.Equal(0, DrawEvaluate_Holdem.GetStraightOuts(new List<int> { 5, 5, 8, 9 }, out _));
+        }
+
+        [Fact]
+        public void OneRankCompletingTwoFourCardRunsIsAGutshot()
+        {
+            // KQ on AJ9: only a ten makes a straight, whether with AKQJ or KQJ9.
+            var mask = HandValueEvaluator.GetHandValueMask("KhQd".GetCards(), new Board("AcJs9h"), Streets.Flop);
+
+            Assert.Equal(HandValues.Gutshot, mask & (HandValues.Gutshot | HandValues.OESD));
         }
 
         [Fact]
