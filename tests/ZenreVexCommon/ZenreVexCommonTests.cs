@@ -47,6 +47,7 @@ namespace Tests.ZenreVexCommon
             Assert.Equal(100, 110.0.DollarTo(Currencies.Euro), 6);
             Assert.Equal(88, 100.0.ConvertCurrencies(Currencies.Euro, Currencies.Pound), 6);
             Assert.Equal(0, 100.0.ConvertCurrencies(Currencies.Chips, Currencies.Dollar));
+            Assert.Equal(0, 100.0.ConvertCurrencies(Currencies.Dollar, Currencies.Points));
             Assert.Throws<System.InvalidOperationException>(() => "USD".ReadCurrency());
         }
     }
@@ -84,6 +85,22 @@ namespace Tests.ZenreVexCommon
             Assert.True(manager.HasRedoOperations);
             Add(manager, counter, 5);
             Assert.False(manager.HasRedoOperations);
+        }
+    }
+
+    public class FolderTreeTests
+    {
+        [Fact]
+        public void FolderIsNotMovedBeneathItself()
+        {
+            var root = new FolderTreeItem("Filters", null, new UndoRedoManager(), null);
+            var outer = new FolderTreeItem("outer", root, root.UndoRedoManager, null);
+            root.AddItem(outer);
+            var inner = new FolderTreeItem("inner", outer, root.UndoRedoManager, null);
+            outer.AddItem(inner);
+
+            Assert.False(inner.CanReceive(outer));
+            Assert.True(root.CanReceive(inner));
         }
     }
 
