@@ -61,6 +61,26 @@ namespace Tests.Model
         }
 
         [Fact]
+        public void RoomWithEveryPreferredSeatRemovedGivesNoSeatAfterReload()
+        {
+            var cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Directory.CreateTempSubdirectory("zv-model-").FullName;
+            try
+            {
+                var rooms = new ConfigRooms().Load();
+                rooms.RoomsOptions.Single(x => x.Room == Rooms.PokerStars).SeatOptions.Clear();
+                rooms.Save();
+
+                // An empty list is not written, so it loads back as null.
+                Assert.Equal(0, new ConfigRooms().Load().GetPreferedSeat(9, Rooms.PokerStars));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
+        }
+
+        [Fact]
         public void ActionsTabWritesBackStreetsRowsAndSizes()
         {
             var filter = new Filter();
