@@ -52,6 +52,18 @@ namespace Tests.Database
         }
 
         [Fact]
+        public void MergingStatDataWithoutCasesKeepsTheActionProfitMean()
+        {
+            var a = new StatData { Opportunities = 4 };
+
+            a.AddData(new StatData { Opportunities = 5 });
+            a.AddData(new StatData { Cases = 2, Opportunities = 2, ActionProfitAverage = 10 });
+
+            Assert.Equal(10, a.ActionProfitAverage, 4);
+            Assert.Equal(0, a.ActionProfitDispersion, 4);
+        }
+
+        [Fact]
         public void MergingTournamentDataWeightsRoiByTournamentsAndCountsFreerolls()
         {
             var a = new TournamentsWinData { HandsCount = 10 };
@@ -68,6 +80,27 @@ namespace Tests.Database
             Assert.Equal(1.0, a.Roi, 6);
             Assert.Equal((4, 15), (a.CompletedTournamentsCount, a.HandsCount));
             Assert.Equal(30, a.NetWon, 6);
+        }
+
+        [Fact]
+        public void AHandWithARebuyButNoFinishedTournamentLeavesTheMergedRoi()
+        {
+            // As the import folds each hand's summary into the player's, a rebuy hand after or
+            // before a finished tournament.
+            var finished = new TournamentsWinData();
+            finished.OnFinishedTournament(15, 10);
+            var rebuy = new TournamentsWinData();
+            rebuy.OnDidRebuy(10);
+            var after = new TournamentsWinData();
+            var before = new TournamentsWinData();
+
+            after.Add(finished);
+            after.Add(rebuy);
+            before.Add(rebuy);
+            before.Add(finished);
+
+            Assert.Equal((0.5, -5), (after.Roi, after.NetWon));
+            Assert.Equal(0.5, before.Roi, 6);
         }
 
         [Fact]
