@@ -109,6 +109,19 @@ namespace Tests.DataView
         }
 
         [Fact]
+        public void TournamentReportWithARebuysRangeStillAppliesTheHandFilter()
+        {
+            var psd = ImportAndBuild();
+            var filter = new ReportFilter { RebuysRange = new ZenreVex.Common.Range(0, 5) };
+            filter.ReportHandDataFilter.Room = Rooms.PartyPoker;
+            var helper = new ReportFilterHelper(filter, true, psd);
+
+            // As the tournament graph report filters its hands.
+            Assert.NotEmpty(psd.ReportData.TourneysDatas);
+            Assert.DoesNotContain(psd.ReportData.TourneysDatas, helper.ProcessReportHandData);
+        }
+
+        [Fact]
         public void PostflopDiagramCellHoldsTheHandsOfTheGroupTheyHit()
         {
             ActionInFilter Action(ActionTypes type, bool isPlayers) => new ActionInFilter { Type = type, IsPlayersAction = isPlayers };
