@@ -17,6 +17,19 @@ namespace Tests.Poker
         }
 
         [Fact]
+        public void AFreerollRebuyStaysOutOfTheMoneyResults()
+        {
+            var hh = ParserTests.StarsTournament.Replace("$193.52+$6.48 USD", "Freeroll ")
+                .Replace("SeatOnePlayer finished the tournament in 2nd place", "SeatOnePlayer re-buys and receives 1500 chips for $1.00");
+            var hand = Process(hh);
+            var rebuyer = hand.GetPlayer("SeatOnePlayer");
+
+            Assert.Equal(Currencies.Points, hand.TournamentInfo.Currency);
+            Assert.Equal(1.0, rebuyer.TournamentInfo.RebuyAmount);
+            Assert.Equal(0, ZenreVex.DataModel.PlayerWinningsSummary.FromPlayerInHand(rebuyer, hand).TournamentsWinData.BuyIns);
+        }
+
+        [Fact]
         public void ACapHandTakesTheCapGameType()
         {
             var hh = ParserTests.StarsCash.Replace("Hold'em No Limit", "Hold'em No Limit Cap ");
@@ -66,6 +79,63 @@ namespace Tests.Poker
             Assert.Equal((2, true), (busted.Place, busted.LeftTournament));
             Assert.Equal(0.35 * 6 * 193.52, busted.Prize, 2);
             Assert.Equal(1, hand.GetPlayer("SeatTwoPlayer").TournamentInfo.Place);
+        }
+
+        [Fact]
+        public void ABustThatLeavesTwoGivesTheNextButtonTheSmallBlind()
+        {
+            var hh = string.Join("\n", ParserTests.StarsTournament
+                .Replace("Seat 2: SeatTwoPlayer (672 in chips) ", "Seat 2: SeatTwoPlayer (672 in chips) \nSeat 6: SeatSixPlayer (500 in chips) ")
+                .Replace("SeatTwoPlayer: posts the ante 3", "SeatTwoPlayer: posts the ante 3\nSeatSixPlayer: posts the ante 3")
+                .Replace("*** HOLE CARDS ***", "*** HOLE CARDS ***\nSeatSixPlayer: folds ")
+                .Replace("900", "903")
+                .GetStrokes().Where(x => !x.Contains("tournament")));
+
+            var hand = Process(hh);
+
+            Assert.Equal((Positions.SB, Positions.BB), (hand.GetPlayer("SeatTwoPlayer").EstimatedPositionInNextHand, hand.GetPlayer("SeatSixPlayer").EstimatedPositionInNextHand));
+        }
+
+        [Fact]
+        public void ADeadSmallBlindCountsOnceInEachShowdownPlayersPot()
+        {
+            var hand = Process(@"PokerStars Hand #118257024299:  Hold'em No Limit ($1/$2 USD) - 2014/07/02 16:05:17 ET
+Table 'Williams II' 6-max Seat #1 is the button
+Seat 1: alice ($100 in chips) 
+Seat 2: bob ($100 in chips) 
+Seat 3: carol ($60 in chips) 
+Seat 4: dave ($100 in chips) 
+bob: posts small blind $1
+carol: posts big blind $2
+dave: posts small & big blinds $3
+*** HOLE CARDS ***
+dave: raises $97 to $99
+alice: folds 
+bob: folds 
+carol: calls $58 and is all-in
+Uncalled bet ($39) returned to dave
+*** FLOP *** [Jc 7d 4h]
+*** TURN *** [Jc 7d 4h] [2s]
+*** RIVER *** [Jc 7d 4h 2s] [9c]
+*** SHOW DOWN ***
+dave: shows [Ah Ad] (a pair of Aces)
+carol: shows [Kh Kd] (a pair of Kings)
+dave collected $122 from pot
+*** SUMMARY ***
+Total pot $122 | Rake $0 
+Board [Jc 7d 4h 2s 9c]
+Seat 3: carol (big blind) showed [Kh Kd] and lost with a pair of Kings
+Seat 4: dave showed [Ah Ad] and won ($122) with a pair of Aces");
+
+            Assert.Equal((122, 122), (hand.GetPlayer("carol").MaxPotToWin, hand.GetPlayer("dave").MaxPotToWin));
+        }
+
+        [Fact]
+        public void ABigBlindWithoutASmallBlindIsRead()
+        {
+            var hand = Process(string.Join("\n", ParserTests.StarsCash.GetStrokes().Where(x => !x.Contains("Grey Falcon"))));
+
+            Assert.Equal((2, Positions.BB), (hand.BBAmount, hand.GetPlayer("zestor311").Position));
         }
 
         [Fact]

@@ -87,6 +87,16 @@ Game ended at: 2015/01/01 12:01:00";
         }
 
         [Fact]
+        public void AWpnHandWithoutASmallBlindReadsItsBigBlind()
+        {
+            Assert.Equal(0.10, Parse(string.Join("\n", Wpn.GetStrokes().Where(x => !x.Contains("has small blind")))).BBAmount);
+
+            // The all-in sets the big blind, and a later post that is neither blind is only read.
+            var r = Parse(Wpn.Replace("Player alice has small blind (0.05)", "Player alice allin (0.05)").Replace("Player carol has big blind (0.10)", "Player carol posts (0.15)"));
+            Assert.Equal((0.05, false), (r.BBAmount.Value, r.PlayersParseData[1].PostedBigBlindOutOfQueue));
+        }
+
+        [Fact]
         public void A888FileWithGameNumberLinesGivesEachHand()
         {
             var file = System.IO.Path.GetTempFileName();
