@@ -118,6 +118,21 @@ namespace Tests.Database
         }
 
         [Fact]
+        public void ImportCancelledWithinAFileLeavesItsRestToTheNextImport()
+        {
+            var file = Path.Combine(folder, "stars.txt");
+            File.WriteAllText(file, string.Join("\r\n\r\n\r\n", Enumerable.Range(1, 2000).Select(n => StarsHand(5000 + n))));
+            var cts = new CancellationTokenSource();
+            var observer = new LightImportObserver();
+            System.Threading.Tasks.Task.Run(() => { SpinWait.SpinUntil(() => observer.ImportedCount > 0); cts.Cancel(); });
+
+            var first = ImportHelper.ImportLightFromFiles(new[] { file }, cts.Token, observer, DateTime.MinValue);
+            var second = ImportHelper.ImportLightFromFiles(new[] { file }, CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
+
+            Assert.Equal(2000, first + second);
+        }
+
+        [Fact]
         public void BuildStatsThenClearStatistics()
         {
             var file = Path.Combine(folder, "stars.txt");
