@@ -149,6 +149,30 @@ Seat 3: carol (big blind) folded before Flop";
         }
 
         [Fact]
+        public void PlayerWhoseLastRowHasNoDataForTheGameTypeIsStillTested()
+        {
+            var gameTypeId = ConfigGameTypes.I.FirstGameType.Id;
+            var psd = new PlayersStatisticsData { Player = "alice".ToNicknameRoom(Rooms.PokerStars) };
+            psd.GameTypeDatas[gameTypeId] = new GameTypeStatData { FiltersData = new System.Collections.Generic.Dictionary<ushort, StatData> { [3] = new StatData { Cases = 5, Opportunities = 10 } } };
+            // Two rows of 50 hands; only the first has stats for the report's game type.
+            foreach (var rowPsd in new[] { psd, new PlayersStatisticsData { Player = psd.Player } })
+                "insert into player_pdi(nickname, room_id, psd, pdi_map, winnings_summary, hands_count) values('alice', :room, :psd, :map, :ws, 50)".ExecuteNonQuery(
+                    new NpgsqlParameter("room", (object)(int)Rooms.PokerStars), new NpgsqlParameter("psd", ProtoHelper.SerializeToBytes(rowPsd)),
+                    new NpgsqlParameter("map", PsdStatMapHelper.GetMapBytes(rowPsd)),
+                    new NpgsqlParameter("ws", ProtoHelper.SerializeToBytes(new PlayerWinningsSummary { CashWinData = new PlayerStatisticsWinData { HandsCount = 50 } })));
+            var players = Workflow.Get<PlayersRepository>();
+            players.Load();
+            new RangeResearchModule().Init();
+            var report = new RangeReport { GameTypeOptionId = gameTypeId, Expression = new StatisticalExpression { Value = "3 > 10", FiltersIds = { 3 } } };
+            var observer = new RangeReportBuildObserver(players.PlayersCount);
+
+            var data = new RangeReportBuilder(observer).BuildReportAsync(report, CancellationToken.None).Result;
+
+            Assert.Equal("alice", Assert.Single(data.FoundPlayers).Nickname);
+            Assert.Equal(1, observer.PlayersProcessedWhileFinding);
+        }
+
+        [Fact]
         public void CancelledBuildFindsNoPlayer()
         {
             AddPlayer("alice", 30, 20);
