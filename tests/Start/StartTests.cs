@@ -254,5 +254,39 @@ namespace Tests.Start
                 File.Delete("update.zip");
             }
         }
+
+        [Fact(Timeout = 60000)]
+        public async Task UpdateHelper_FailsWhenTheServerClosesBeforeTheWholeFile()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ServersProvider.ServerInfo = new ServerInfo { ServerIp = "127.0.0.1", FileRequestPort = ((IPEndPoint)listener.LocalEndpoint).Port };
+            new LicenseModule().Initialize();
+            var serve = Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    stream.ReadPacket();
+                    // 5000 bytes announced, 3000 sent, then the connection closes.
+                    stream.Write(BitConverter.GetBytes(5000), 0, 4);
+                    stream.Write(new byte[3000], 0, 3000);
+                }
+            });
+
+            var progress = new Progress();
+            try
+            {
+                await Assert.ThrowsAsync<IOException>(() => UpdateHelper.DownloadUpdateAsync(progress));
+                await serve;
+                Assert.False(progress.Completed);
+            }
+            finally
+            {
+                listener.Stop();
+                ServersProvider.ServerInfo = null;
+                File.Delete("update.zip");
+            }
+        }
     }
 }
