@@ -218,6 +218,7 @@ namespace ZenreVex.Common
 
 			// но, если мы вставляем папку внутрь этой же папки или здесь уже есть папка с таким именем, то вставлять не нужно
 			if (items.Any(x => x.ParentFolder == this || x == this ||
+			                   x is FolderTreeItem outer && outer.Contains(this) ||
 			                   x is FolderTreeItem folder && GetChildFolders().Any(y =>
 				                   string.Equals(y.FolderName, folder.FolderName, StringComparison.OrdinalIgnoreCase))))
 			{
@@ -567,9 +568,9 @@ namespace ZenreVex.Common
 		{
 			if (item is FolderTreeItem)
 			{
-				// A folder is refused when it is this folder, is already a direct child, or shares
-				// a name with a child folder ignoring case.
-				return item != this && !Contains(item, false) &&
+				// A folder is refused when it is this folder, holds this folder, is already a direct
+				// child, or shares a name with a child folder ignoring case.
+				return item != this && !Contains(item, false) && !((FolderTreeItem) item).Contains(this) &&
 				       GetChildFolders().All(x =>
 					       !string.Equals(x.FolderName, ((FolderTreeItem) item).FolderName,
 						       StringComparison.OrdinalIgnoreCase));

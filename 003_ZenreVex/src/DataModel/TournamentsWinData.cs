@@ -70,14 +70,16 @@ namespace ZenreVex.DataModel {
         public void AddBounty(double bounty, double buyIn){
             if (buyIn > 0){
                 Prizes += bounty;
-                Roi = (Roi*CompletedTournamentsCount + bounty/buyIn)/(CompletedTournamentsCount);
+                if (CompletedTournamentsCount > 0)
+                    Roi = (Roi*CompletedTournamentsCount + bounty/buyIn)/(CompletedTournamentsCount);
             }
         }
 
         public void OnDidRebuy(double buyIn){
             if (buyIn > 0){
                 BuyIns += buyIn;
-                Roi = (Roi*CompletedTournamentsCount - 1)/(CompletedTournamentsCount);
+                if (CompletedTournamentsCount > 0)
+                    Roi = (Roi*CompletedTournamentsCount - 1)/(CompletedTournamentsCount);
             }
         }
 
@@ -89,7 +91,8 @@ namespace ZenreVex.DataModel {
             if (data.BuyIns > 0){
                 Prizes += data.Prizes;
                 BuyIns += data.BuyIns;
-                Roi = (Roi * CompletedTournamentsCount + data.Roi * data.CompletedTournamentsCount) / (CompletedTournamentsCount + data.CompletedTournamentsCount);
+                if (CompletedTournamentsCount + data.CompletedTournamentsCount > 0)
+                    Roi = (Roi * CompletedTournamentsCount + data.Roi * data.CompletedTournamentsCount) / (CompletedTournamentsCount + data.CompletedTournamentsCount);
             }
             // Counts and hands are added even when the other side had no buy-ins.
             CompletedTournamentsCount += data.CompletedTournamentsCount;
