@@ -212,168 +212,168 @@ namespace ZenreVex.Config
     /// This setter raises no PropertyChanged, so the list must be in place before the view binds to
     /// it. A later replacement is not picked up by bindings.
     /// </summary>
-    private List<double> oht;
+    private List<double> availableFontSizes;
 
     public List<double> AvailableFontSizes
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oht;
+        return this.availableFontSizes;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oht = value;
+        this.availableFontSizes = value;
       }
     }
 
     /// <summary>
     /// This list likewise raises no change notification, so it has to be set before binding.
     /// </summary>
-    private List<double> ohu;
+    private List<double> availableCardSizes;
 
     public List<double> AvailableCardSizes
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.ohu;
+        return this.availableCardSizes;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.ohu = value;
+        this.availableCardSizes = value;
       }
     }
 
-    private ColorPickerViewModel ohv;
+    private ColorPickerViewModel backgroundColor;
 
     public ColorPickerViewModel BackgroundColor
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.ohv;
+        return this.backgroundColor;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.ohv = value;
+        this.backgroundColor = value;
         this.RaisePropertyChanged("BackgroundColor");
       }
     }
 
-    private ColorPickerViewModel ohw;
+    private ColorPickerViewModel potColor;
 
     public ColorPickerViewModel PotColor
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.ohw;
+        return this.potColor;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.ohw = value;
+        this.potColor = value;
         this.RaisePropertyChanged("PotColor");
       }
     }
 
-    private ColorPickerViewModel ohx;
+    private ColorPickerViewModel infoColor;
 
     public ColorPickerViewModel InfoColor
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.ohx;
+        return this.infoColor;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.ohx = value;
+        this.infoColor = value;
         this.RaisePropertyChanged("InfoColor");
       }
     }
 
-    private ColorPickerViewModel ohy;
+    private ColorPickerViewModel groupColor;
 
     public ColorPickerViewModel GroupColor
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.ohy;
+        return this.groupColor;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.ohy = value;
+        this.groupColor = value;
         this.RaisePropertyChanged("GroupColor");
       }
     }
 
-    private ColorPickerViewModel ohz;
+    private ColorPickerViewModel heartsColor;
 
     public ColorPickerViewModel HeartsColor
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.ohz;
+        return this.heartsColor;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.ohz = value;
+        this.heartsColor = value;
         this.RaisePropertyChanged("HeartsColor");
       }
     }
 
-    private ColorPickerViewModel oia;
+    private ColorPickerViewModel spadesColor;
 
     public ColorPickerViewModel SpadesColor
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oia;
+        return this.spadesColor;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oia = value;
+        this.spadesColor = value;
         this.RaisePropertyChanged("SpadesColor");
       }
     }
 
-    private ColorPickerViewModel oib;
+    private ColorPickerViewModel diamondsColor;
 
     public ColorPickerViewModel DiamondsColor
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oib;
+        return this.diamondsColor;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oib = value;
+        this.diamondsColor = value;
         this.RaisePropertyChanged("DiamondsColor");
       }
     }
 
-    private ColorPickerViewModel oic;
+    private ColorPickerViewModel clubsColor;
 
     public ColorPickerViewModel ClubsColor
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oic;
+        return this.clubsColor;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oic = value;
+        this.clubsColor = value;
         this.RaisePropertyChanged("ClubsColor");
       }
     }
 
-    private Dictionary<Positions, ColorPickerViewModel> oid;
+    private Dictionary<Positions, ColorPickerViewModel> positionsColors;
 
     /// <summary>
     /// Replacing the dictionary notifies the view. Changing an entry in place does not, although
@@ -383,412 +383,412 @@ namespace ZenreVex.Config
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oid;
+        return this.positionsColors;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oid = value;
+        this.positionsColors = value;
         this.RaisePropertyChanged("PositionsColors");
       }
     }
 
-    private double oie;
+    private double actionFontSize;
 
     public double ActionFontSize
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oie;
+        return this.actionFontSize;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oie = value;
+        this.actionFontSize = value;
         this.RaisePropertyChanged("ActionFontSize");
       }
     }
 
-    private double oif;
+    private double herosActionFontSize;
 
     public double HerosActionFontSize
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oif;
+        return this.herosActionFontSize;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oif = value;
+        this.herosActionFontSize = value;
         this.RaisePropertyChanged("HerosActionFontSize");
       }
     }
 
-    private double oig;
+    private double potFontSize;
 
     public double PotFontSize
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oig;
+        return this.potFontSize;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oig = value;
+        this.potFontSize = value;
         this.RaisePropertyChanged("PotFontSize");
       }
     }
 
-    private double oih;
+    private double groupFontSize;
 
     public double GroupFontSize
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oih;
+        return this.groupFontSize;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oih = value;
+        this.groupFontSize = value;
         this.RaisePropertyChanged("GroupFontSize");
       }
     }
 
-    private double oii;
+    private double infoFontSize;
 
     public double InfoFontSize
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oii;
+        return this.infoFontSize;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oii = value;
+        this.infoFontSize = value;
         this.RaisePropertyChanged("InfoFontSize");
       }
     }
 
-    private double oij;
+    private double cardsSize;
 
     public double CardsSize
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oij;
+        return this.cardsSize;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oij = value;
+        this.cardsSize = value;
         this.RaisePropertyChanged("CardsSize");
       }
     }
 
-    private bool oik;
+    private bool isAmountInBB;
 
     public bool IsAmountInBB
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oik;
+        return this.isAmountInBB;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oik = value;
+        this.isAmountInBB = value;
         this.RaisePropertyChanged("IsAmountInBB");
       }
     }
 
-    private bool oil;
+    private bool isAmountInChips;
 
     public bool IsAmountInChips
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oil;
+        return this.isAmountInChips;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oil = value;
+        this.isAmountInChips = value;
         this.RaisePropertyChanged("IsAmountInChips");
       }
     }
 
-    private bool oim;
+    private bool doNotShowAmount;
 
     public bool DoNotShowAmount
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oim;
+        return this.doNotShowAmount;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oim = value;
+        this.doNotShowAmount = value;
         this.RaisePropertyChanged("DoNotShowAmount");
       }
     }
 
-    private bool oin;
+    private bool isAllActionsInARow;
 
     public bool IsAllActionsInARow
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oin;
+        return this.isAllActionsInARow;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oin = value;
+        this.isAllActionsInARow = value;
         this.RaisePropertyChanged("IsAllActionsInARow");
       }
     }
 
-    private bool oio;
+    private bool isActionsInRoundPerRow;
 
     public bool IsActionsInRoundPerRow
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oio;
+        return this.isActionsInRoundPerRow;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oio = value;
+        this.isActionsInRoundPerRow = value;
         this.RaisePropertyChanged("IsActionsInRoundPerRow");
       }
     }
 
-    private bool oip;
+    private bool isEveryActionInANewRow;
 
     public bool IsEveryActionInANewRow
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oip;
+        return this.isEveryActionInANewRow;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oip = value;
+        this.isEveryActionInANewRow = value;
         this.RaisePropertyChanged("IsEveryActionInANewRow");
       }
     }
 
-    private bool oiq;
+    private bool isHerosActionBold;
 
     public bool IsHerosActionBold
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oiq;
+        return this.isHerosActionBold;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oiq = value;
+        this.isHerosActionBold = value;
         this.RaisePropertyChanged("IsHerosActionBold");
       }
     }
 
-    private bool oir;
+    private bool isPotAboveBoardCards;
 
     public bool IsPotAboveBoardCards
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oir;
+        return this.isPotAboveBoardCards;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oir = value;
+        this.isPotAboveBoardCards = value;
         this.RaisePropertyChanged("IsPotAboveBoardCards");
       }
     }
 
-    private bool ois;
+    private bool isPotUnderBoardCards;
 
     public bool IsPotUnderBoardCards
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.ois;
+        return this.isPotUnderBoardCards;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.ois = value;
+        this.isPotUnderBoardCards = value;
         this.RaisePropertyChanged("IsPotUnderBoardCards");
       }
     }
 
-    private bool oit;
+    private bool isPotToTheRightOfBoardCards;
 
     public bool IsPotToTheRightOfBoardCards
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oit;
+        return this.isPotToTheRightOfBoardCards;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oit = value;
+        this.isPotToTheRightOfBoardCards = value;
         this.RaisePropertyChanged("IsPotToTheRightOfBoardCards");
       }
     }
 
-    private bool oiu;
+    private bool isPotInScopes;
 
     public bool IsPotInScopes
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oiu;
+        return this.isPotInScopes;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oiu = value;
+        this.isPotInScopes = value;
         this.RaisePropertyChanged("IsPotInScopes");
       }
     }
 
-    private bool oiv;
+    private bool isGroupdOnTheLeftOfCards;
 
     public bool IsGroupdOnTheLeftOfCards
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oiv;
+        return this.isGroupdOnTheLeftOfCards;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oiv = value;
+        this.isGroupdOnTheLeftOfCards = value;
         this.RaisePropertyChanged("IsGroupdOnTheLeftOfCards");
       }
     }
 
-    private bool oiw;
+    private bool isGroupAboveCards;
 
     public bool IsGroupAboveCards
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oiw;
+        return this.isGroupAboveCards;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oiw = value;
+        this.isGroupAboveCards = value;
         this.RaisePropertyChanged("IsGroupAboveCards");
       }
     }
 
-    private bool oix;
+    private bool isGroupBelowCards;
 
     public bool IsGroupBelowCards
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oix;
+        return this.isGroupBelowCards;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oix = value;
+        this.isGroupBelowCards = value;
         this.RaisePropertyChanged("IsGroupBelowCards");
       }
     }
 
-    private string oiy;
+    private string actionSeprator;
 
     public string ActionSeprator
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oiy;
+        return this.actionSeprator;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oiy = value;
+        this.actionSeprator = value;
         this.RaisePropertyChanged("ActionSeprator");
       }
     }
 
-    private ColorPickerViewModel oiz;
+    private ColorPickerViewModel cardsAbbreviationColor;
 
     public ColorPickerViewModel CardsAbbreviationColor
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oiz;
+        return this.cardsAbbreviationColor;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oiz = value;
+        this.cardsAbbreviationColor = value;
         this.RaisePropertyChanged("CardsAbbreviationColor");
       }
     }
 
-    private bool oja;
+    private bool showBlindsLevelBeforeCards;
 
     public bool ShowBlindsLevelBeforeCards
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.oja;
+        return this.showBlindsLevelBeforeCards;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.oja = value;
+        this.showBlindsLevelBeforeCards = value;
         this.RaisePropertyChanged("ShowBlindsLevelBeforeCards");
       }
     }
 
-    private bool ojb;
+    private bool showAnte;
 
     public bool ShowAnte
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.ojb;
+        return this.showAnte;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.ojb = value;
+        this.showAnte = value;
         this.RaisePropertyChanged("ShowAnte");
       }
     }
 
-    private HandView ojc;
+    private HandView hand;
 
     public HandView Hand
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.ojc;
+        return this.hand;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.ojc = value;
+        this.hand = value;
         this.RaisePropertyChanged("Hand");
       }
     }
@@ -905,7 +905,7 @@ Seat 6: SampleHero (button) showed [Tc 8c] and lost with a pair of Threes
         this.UpdatePreviewHand();
     }
 
-    private bool ojd;
+    private bool autoReplay;
 
     /// <summary>
     /// AutoReplay is saved and restored with the model like the other settings.
@@ -914,12 +914,12 @@ Seat 6: SampleHero (button) showed [Tc 8c] and lost with a pair of Threes
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get
       {
-        return this.ojd;
+        return this.autoReplay;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)] set
       {
-        this.ojd = value;
+        this.autoReplay = value;
         this.RaisePropertyChanged("AutoReplay");
       }
     }
