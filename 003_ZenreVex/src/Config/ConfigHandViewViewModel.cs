@@ -196,9 +196,9 @@ namespace ZenreVex.Config
     /// preview. A picker created with plain new would not refresh the preview.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private ColorPickerViewModel ColorPickerViewModel(string a)
+    private ColorPickerViewModel ColorPickerViewModel(string color)
     {
-      var colorPickerViewModel = new ColorPickerViewModel(a);
+      var colorPickerViewModel = new ColorPickerViewModel(color);
       // The handler is attached to each new picker. Pickers replaced by a later SetModel keep
       // their subscription to this instance.
       colorPickerViewModel.SelectedColorChanged +=
