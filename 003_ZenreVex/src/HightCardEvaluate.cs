@@ -7,20 +7,20 @@ using ZenreVex.Poker;
 
 namespace ZenreVex { 
     public class HightCardEvaluate : IHightCardEvaluate {
-        private readonly PokerHand _db;
+        private readonly PokerHand _handBest;
 
-        private readonly PokerHand _hb;
+        private readonly PokerHand _handBoard;
 
-        private readonly List<Card> _hc;
+        private readonly List<Card> _heroCards;
 
         private const int OptionsCount = 10;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public HightCardEvaluate(List<Card> heroCards, PokerHand pokerHand, PokerHand boardHand)
         {
-            _db = pokerHand;
-            _hb = boardHand;
-            _hc = heroCards;
+            _handBest = pokerHand;
+            _handBoard = boardHand;
+            _heroCards = heroCards;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -29,36 +29,36 @@ namespace ZenreVex {
             var res = new HighCardEvalRes();
 
             //Checks whether this is a high card - the hand is not built on the board and no hero card makes a pair or better.
-            var cardsInHand = _hc.Intersect(_db.Cards).ToList();
+            var cardsInHand = _heroCards.Intersect(_handBest.Cards).ToList();
             // With no hero card in the best five, every flag stays at its default false.
             if (cardsInHand.Count == 0)
                 return res; //hero has no cards in hand so this card is on the board
 
             // A straight or better that uses a hero card is not a high card, unless the board
             // itself already holds quads or a full house.
-            if ((_db.Type.MoreOrEqualThen(PokerHands.Straight)) && _hb.Type != PokerHands.Quads && _hb.Type != PokerHands.FullHouse && cardsInHand.Count > 0)
+            if ((_handBest.Type.MoreOrEqualThen(PokerHands.Straight)) && _handBoard.Type != PokerHands.Quads && _handBoard.Type != PokerHands.FullHouse && cardsInHand.Count > 0)
                 return res;
 
-            if (_hb.Type == PokerHands.Quads && (_hb.SecondCardNmb == 14 || (_hb.TopCardNmb == 14 && _hb.SecondCardNmb == 13)))
+            if (_handBoard.Type == PokerHands.Quads && (_handBoard.SecondCardNmb == 14 || (_handBoard.TopCardNmb == 14 && _handBoard.SecondCardNmb == 13)))
                 return res; //with such a board the hero's cards do not matter
 
             // On a full-house board the hero is not high card once the best hand becomes quads or
             // a hero card matches its top rank, e.g. board AAAKK with hero A4s.
-            if (_hb.Type == PokerHands.FullHouse && (_db.Type == PokerHands.Quads || cardsInHand.Any(a => a.Rank == _db.TopCardNmb)))
+            if (_handBoard.Type == PokerHands.FullHouse && (_handBest.Type == PokerHands.Quads || cardsInHand.Any(a => a.Rank == _handBest.TopCardNmb)))
                 return res; //AAAKK vs A4s
 
-            if (_db.Type == PokerHands.ThreeOfAKind && cardsInHand.ContainsCardNumber(_db.TopCardNmb))
+            if (_handBest.Type == PokerHands.ThreeOfAKind && cardsInHand.ContainsCardNumber(_handBest.TopCardNmb))
                 return res; //777 on board and call with 7 hand
 
             // A hero card matching the rank of the pair, trips or either two-pair rank means the
             // hero improved, so it is not a high card.
-            if (_db.Type == PokerHands.Pair)
-                if (cardsInHand.ContainsCardNumber(_db.TopCardNmb))
+            if (_handBest.Type == PokerHands.Pair)
+                if (cardsInHand.ContainsCardNumber(_handBest.TopCardNmb))
                     return res;
 
-            if (_db.Type == PokerHands.TwoPairs)
+            if (_handBest.Type == PokerHands.TwoPairs)
             {
-                if (cardsInHand.ContainsCardNumber(_db.TopCardNmb) || cardsInHand.ContainsCardNumber(_db.SecondCardNmb))
+                if (cardsInHand.ContainsCardNumber(_handBest.TopCardNmb) || cardsInHand.ContainsCardNumber(_handBest.SecondCardNmb))
                     return res;
             }
 
@@ -67,15 +67,15 @@ namespace ZenreVex {
 
             // Overcards are measured against the highest board card; HighCard is the hero's
             // highest card among those used in the best five.
-            var boardMaxRank = _hb.Cards.Max(c => c.Rank);
+            var boardMaxRank = _handBoard.Cards.Max(c => c.Rank);
             res.HighCard = cardsInHand.WithMaxValue(c => c.Rank);
 
             //Counts how many of the hero's cards are higher than every board card.
-            if (_hc[0].Rank > boardMaxRank && _hc[1].Rank > boardMaxRank)
+            if (_heroCards[0].Rank > boardMaxRank && _heroCards[1].Rank > boardMaxRank)
             {
                 res.TwoOvercards = true;
             }
-            else if (_hc.Max(c => c.Rank) > boardMaxRank)
+            else if (_heroCards.Max(c => c.Rank) > boardMaxRank)
             {
                 res.OneOvercards = true;
             }
