@@ -12,13 +12,13 @@ namespace ZenreVex.Import
 	/// </summary>
 	public class SaveHandLightServiceCopyIn : global::Common.PgCopyIn<HandLightParseResult>
 	{
-		private readonly int importNmbStr;
+		private readonly int importNmb;
 		static private readonly string zeroStr = '\x09'.ToString();
 
 		public SaveHandLightServiceCopyIn(int importNmb)
 			: base("COPY handhistory (date_played, room_id, gamenumber, hh, last_import_nmb) FROM STDIN (FORMAT BINARY)")
 		{
-			importNmbStr = importNmb;
+			this.importNmb = importNmb;
 		}
 		
 		protected override void WriteIntoStream(HandLightParseResult hand, Npgsql.NpgsqlBinaryImporter writer)
@@ -29,7 +29,7 @@ namespace ZenreVex.Import
 			writer.Write(hand.GameNumber, NpgsqlDbType.Bigint);
 			// Line breaks are changed to \n, and tab and NUL characters are removed from the text.
 			writer.Write(hand.HH.ToString().Replace("\r\n","\n").Remove(zeroStr).Remove("\0"), NpgsqlDbType.Text);
-			writer.Write(importNmbStr, NpgsqlDbType.Integer);
+			writer.Write(importNmb, NpgsqlDbType.Integer);
 		}
 
 	}
