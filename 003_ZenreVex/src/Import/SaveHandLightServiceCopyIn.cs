@@ -13,7 +13,7 @@ namespace ZenreVex.Import
 	public class SaveHandLightServiceCopyIn : global::Common.PgCopyIn<HandLightParseResult>
 	{
 		private readonly int importNmb;
-		static private readonly string zeroStr = '\x09'.ToString();
+		static private readonly string tabStr = '\x09'.ToString();
 
 		public SaveHandLightServiceCopyIn(int importNmb)
 			: base("COPY handhistory (date_played, room_id, gamenumber, hh, last_import_nmb) FROM STDIN (FORMAT BINARY)")
@@ -28,7 +28,7 @@ namespace ZenreVex.Import
 			writer.Write((short)hand.Room, NpgsqlDbType.Smallint);
 			writer.Write(hand.GameNumber, NpgsqlDbType.Bigint);
 			// Line breaks are changed to \n, and tab and NUL characters are removed from the text.
-			writer.Write(hand.HH.ToString().Replace("\r\n","\n").Remove(zeroStr).Remove("\0"), NpgsqlDbType.Text);
+			writer.Write(hand.HH.ToString().Replace("\r\n","\n").Remove(tabStr).Remove("\0"), NpgsqlDbType.Text);
 			writer.Write(importNmb, NpgsqlDbType.Integer);
 		}
 
