@@ -28,7 +28,7 @@ namespace ZenreVex.PopupHudEditor
         /// Every descendant of the dragged item, gathered at drag start so a popup nested inside
         /// the item can never be picked as its own target.
         /// </summary>
-        private List<object> id;
+        private List<object> itemChildren;
         private StatPageViewModel parentPage;
         private List<StatPageItemViewModel> popUpStatPageItems;
         private StatPageItemViewModel parentPopupItem;
@@ -94,7 +94,7 @@ namespace ZenreVex.PopupHudEditor
             // wins.
             this.popUpStatPageItems.Reverse();
             
-            this.id = this.item.GetAllChildren().ToList<object>();
+            this.itemChildren = this.item.GetAllChildren().ToList<object>();
         }
 
         public void OnDragDelta()
@@ -102,7 +102,7 @@ namespace ZenreVex.PopupHudEditor
             var previousPopupContainerBounds = this.item.GetBoundsRelativeToRoot();
             var previousPopupContainerCenter = previousPopupContainerBounds.Center();
             this.nextPopupContainer = null;
-            foreach (var popUpStatPageItem in popUpStatPageItems.Where(x => x != this.item && x != parentPopupItem && !id.Contains(x)))
+            foreach (var popUpStatPageItem in popUpStatPageItems.Where(x => x != this.item && x != parentPopupItem && !itemChildren.Contains(x)))
             {
                 var popupBounds = popUpStatPageItem.GetVisibleBoundsRelativeToRoot();
                 var popupStatPageItem = (popUpStatPageItem.Content as PopupViewModel);
