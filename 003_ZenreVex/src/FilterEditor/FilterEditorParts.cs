@@ -74,13 +74,13 @@ namespace ZenreVex.FilterEditor
     /// <summary>One OR-alternative of a street: a sequence of actions.</summary>
     public class ActionRowViewModel : ViewModelBase<ActionRow>, ISelectable
     {
-        private readonly UndoRedoManager dbm;
+        private readonly UndoRedoManager undoRedoManager;
         private bool isSelected;
         private bool isFirstInList;
 
-        public ActionRowViewModel(ActionRow model, UndoRedoManager dbm, object parent) : base(model, false, parent)
+        public ActionRowViewModel(ActionRow model, UndoRedoManager undoRedoManager, object parent) : base(model, false, parent)
         {
-            this.dbm = dbm;
+            this.undoRedoManager = undoRedoManager;
             AddActionCommand = new RelayCommand<FilterActionTypes>(AddNewAction);
             RemoveActionCommand = new RelayCommand<ActionInFilterViewModel>(RemoveAction);
             SetModel(model);
@@ -138,10 +138,10 @@ namespace ZenreVex.FilterEditor
 
         public void InsertAction(int index, ActionInFilterViewModel action, bool pushUndo = true)
         {
-            using (new UndoTransaction(dbm, "InsertAction"))
+            using (new UndoTransaction(undoRedoManager, "InsertAction"))
             {
                 if (pushUndo)
-                    dbm.Push(new UndoRedoOperation<ActionRowViewModel>(x => x.RemoveAction(action)), this, "");
+                    undoRedoManager.Push(new UndoRedoOperation<ActionRowViewModel>(x => x.RemoveAction(action)), this, "");
                 Actions.Insert(index, action);
                 Workflow.EventAggregator.GetEvent<ActionAdded>().Publish(action);
                 OnItemsChanged();
@@ -152,9 +152,9 @@ namespace ZenreVex.FilterEditor
         {
             int index = Actions.IndexOf(action);
             if (index < 0) return;
-            using (new UndoTransaction(dbm, "RemoveAction"))
+            using (new UndoTransaction(undoRedoManager, "RemoveAction"))
             {
-                dbm.Push(new UndoRedoOperation<ActionRowViewModel>(x => x.InsertAction(index, action)), this, "");
+                undoRedoManager.Push(new UndoRedoOperation<ActionRowViewModel>(x => x.InsertAction(index, action)), this, "");
                 action.IsSelected = false;
                 Actions.RemoveAt(index);
                 Workflow.EventAggregator.GetEvent<ActionRemoved>().Publish(action);

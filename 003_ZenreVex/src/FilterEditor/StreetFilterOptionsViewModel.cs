@@ -10,7 +10,7 @@ namespace ZenreVex.FilterEditor
 {
     public class StreetFilterOptionsViewModel : ViewModelBase<StreetFilterOptions>
     {
-        readonly UndoRedoManager dbm;
+        readonly UndoRedoManager undoRedoManager;
 
         Streets _street;
         bool _isPreflopStreet = false;
@@ -19,9 +19,9 @@ namespace ZenreVex.FilterEditor
 
         RelayCommand<ActionRowViewModel> _removeActionRowCommand;
 
-        public StreetFilterOptionsViewModel(StreetFilterOptions model, Streets street, UndoRedoManager dbm) : base(model, false)
+        public StreetFilterOptionsViewModel(StreetFilterOptions model, Streets street, UndoRedoManager undoRedoManager) : base(model, false)
         {
-            this.dbm = dbm;
+            this.undoRedoManager = undoRedoManager;
             Street = street;
             IsPreflopStreet = street == Streets.Preflop;
             RemoveActionRowCommand = new RelayCommand<ActionRowViewModel>(RemoveActionRow);
@@ -36,7 +36,7 @@ namespace ZenreVex.FilterEditor
             // Default rows are skipped because the trailing empty row is added separately below.
             model.ActionRows
                 .Where(x => !x.IsDefault())
-                .ForEach(x => AddActionRow(new ActionRowViewModel(x, dbm, this), false));
+                .ForEach(x => AddActionRow(new ActionRowViewModel(x, undoRedoManager, this), false));
 
             //always add the empty action row for the user to add more items.
             AddEmptyActionRow(false);
@@ -96,7 +96,7 @@ namespace ZenreVex.FilterEditor
 
         public void AddEmptyActionRow(bool pushUndo = true)
         {
-            AddActionRow(new ActionRowViewModel(new ActionRow(), dbm, this), pushUndo);
+            AddActionRow(new ActionRowViewModel(new ActionRow(), undoRedoManager, this), pushUndo);
         }
 
         public void AddActionRow(ActionRowViewModel action, bool pushUndo = true)
@@ -106,11 +106,11 @@ namespace ZenreVex.FilterEditor
 
         public void InsertActionRow(int index, ActionRowViewModel action, bool pushUndo = true)
         {
-            using (var transaction = new UndoTransaction(dbm, "InsertActionRow"))
+            using (var transaction = new UndoTransaction(undoRedoManager, "InsertActionRow"))
             {
                 // Undo of an insert is a removal of the same row object.
                 if (pushUndo)
-                    dbm.Push(new UndoRedoOperation<StreetFilterOptionsViewModel>(x => x.RemoveActionRow(action)), this, "");
+                    undoRedoManager.Push(new UndoRedoOperation<StreetFilterOptionsViewModel>(x => x.RemoveActionRow(action)), this, "");
 
                 ActionRows.Insert(index, action);
             }
@@ -118,7 +118,7 @@ namespace ZenreVex.FilterEditor
 
         public void RemoveActionRow(ActionRowViewModel action)
         {
-            using (var transaction = new UndoTransaction(dbm, "RemoveActoinRow"))
+            using (var transaction = new UndoTransaction(undoRedoManager, "RemoveActoinRow"))
             {
                 int index = ActionRows.IndexOf(action);
                 if (index == -1)
@@ -126,7 +126,7 @@ namespace ZenreVex.FilterEditor
 
                 // Captures the index before removal so undo reinserts the row at its old position,
                 // not at the end.
-                dbm.Push(new UndoRedoOperation<StreetFilterOptionsViewModel>(x => x.InsertActionRow(index, action)), this, "");
+                undoRedoManager.Push(new UndoRedoOperation<StreetFilterOptionsViewModel>(x => x.InsertActionRow(index, action)), this, "");
                 action.IsSelected = false;
                 ActionRows.Remove(action);
 
@@ -167,7 +167,7 @@ namespace ZenreVex.FilterEditor
             //for last action add new one.
             if (!lastActionRow.IsActionsEmpty)
             {
-                AddActionRow(new ActionRowViewModel(new ActionRow(), dbm, this), false);
+                AddActionRow(new ActionRowViewModel(new ActionRow(), undoRedoManager, this), false);
             }
         }
 
