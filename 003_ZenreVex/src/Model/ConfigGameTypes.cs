@@ -19,11 +19,11 @@ namespace ZenreVex.Model
     [ProtoContract]
     public class ConfigGameTypes : SingleFileObject<ConfigGameTypes>, IHasDefault<ConfigGameTypes>
     {
-        private static ConfigGameTypes igs;
+        private static ConfigGameTypes _i;
         /// <summary>
         /// Loads lazily on first use and then keeps that instance.
         /// </summary>
-        public static ConfigGameTypes I => igs ?? (igs = new ConfigGameTypes().Load());
+        public static ConfigGameTypes I => _i ?? (_i = new ConfigGameTypes().Load());
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public GameTypeOption GetGameType(int gameTypeOptionId)
