@@ -22,13 +22,13 @@ namespace ZenreVex.Hud
                     return tableTitlePac;
 
                 case Rooms.IPoker:
-                    return ttipok;
+                    return tableTitleIPoker;
 
                 case Rooms.Winamax:
-                    return ttdwnmx;
+                    return tableTitleWinamax;
 
                 case Rooms.WinningPokerNetwork:
-                    return tthWpn;
+                    return tableTitleWpn;
 
                 // PokerStars gets a new helper on every call, unlike the other rooms, which share
                 // one instance built in the static constructor.
@@ -36,7 +36,7 @@ namespace ZenreVex.Hud
                     return new RemoteTitleHelperPSSingle();
                     
                 case Rooms.Microgaming:
-                    return tthMpn;
+                    return tableTitleMpn;
                     
                 default:
                     throw new NotSupportedException();
@@ -44,10 +44,10 @@ namespace ZenreVex.Hud
         }
 
         private static readonly TableTitleDataHelperPAC tableTitlePac;
-        private static readonly TableTitleParserIPoker ttipok;
-        private static readonly TableTitleDataParserWinamax ttdwnmx;
-        private static readonly TableTitleDataHelperWPN tthWpn;
-        private static readonly TableTitleDataHelperMPN tthMpn;
+        private static readonly TableTitleParserIPoker tableTitleIPoker;
+        private static readonly TableTitleDataParserWinamax tableTitleWinamax;
+        private static readonly TableTitleDataHelperWPN tableTitleWpn;
+        private static readonly TableTitleDataHelperMPN tableTitleMpn;
 
         /// <summary>
         /// The shared helpers are built once, before the first call, so each room's instance is
@@ -57,11 +57,11 @@ namespace ZenreVex.Hud
         {
             tableTitlePac = new TableTitleDataHelperPAC();
 
-            ttipok = new TableTitleParserIPoker();
+            tableTitleIPoker = new TableTitleParserIPoker();
 
-            ttdwnmx = new TableTitleDataParserWinamax();
-            tthWpn = new TableTitleDataHelperWPN();
-            tthMpn = new TableTitleDataHelperMPN();
+            tableTitleWinamax = new TableTitleDataParserWinamax();
+            tableTitleWpn = new TableTitleDataHelperWPN();
+            tableTitleMpn = new TableTitleDataHelperMPN();
         }
     }
 }
