@@ -321,8 +321,8 @@ namespace ZenreVex.Hud
             if (tableHwnd == TableHwnd)
             {
                 Log.LogVerbose($"Table {tableHwnd} resized");
-                // Goes through SetHudViewSizeWCH so that the resize flag is passed as true.
-                DispatcherHelper.InvokeIfNotSTA(SetHudViewSizeWCH, DispatcherPriority.Normal);
+                // Goes through SetHudViewSizeForResizedTable so that the resize flag is passed as true.
+                DispatcherHelper.InvokeIfNotSTA(SetHudViewSizeForResizedTable, DispatcherPriority.Normal);
             }
         }
 
@@ -365,7 +365,7 @@ namespace ZenreVex.Hud
         #endregion Dispose
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SetHudViewSizeWCH() => SetHudViewSize(true);
+        private void SetHudViewSizeForResizedTable() => SetHudViewSize(true);
 
     }
 
