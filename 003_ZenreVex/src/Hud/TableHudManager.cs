@@ -34,7 +34,7 @@ namespace ZenreVex.Hud
         private readonly TableDynamicHandsFlow _dynamicHandsFlow;
         private bool _isOutOfStakes;
         private HudViewLogical _hudViewLogical;
-        private TableHudViewManager _thVieMgr;
+        private TableHudViewManager _tableHudViewManager;
         private bool _wasDisposed;
         private HudData _prevHudData;
         /// <summary>
@@ -284,13 +284,13 @@ namespace ZenreVex.Hud
             _hudViewLogical = new HudViewLogical(hudData, hudSize,
                    ConfigHudGeneral.I.EnableHudScaling ? HudScaleHelper.BaseTableSize : area.Value.Size, this);
 
-            _thVieMgr = new TableHudViewManager();
+            _tableHudViewManager = new TableHudViewManager();
 
             // Stored so a later profile or game-type switch can rebuild data for the same hand.
             _prevHudData = hudData;
             // Blocks the calling thread until the view is built on the dispatcher, so IsHudCreated
             // becomes true only after the view exists.
-            DispatcherHelper.Invoke(() => _thVieMgr.Create(_hudViewLogical, hudData, Log), System.Windows.Threading.DispatcherPriority.Normal).Wait();
+            DispatcherHelper.Invoke(() => _tableHudViewManager.Create(_hudViewLogical, hudData, Log), System.Windows.Threading.DispatcherPriority.Normal).Wait();
 
             IsHudCreated = true;
             Log.LeaveMethod($@"TableHudManager.CreateHud {hudData.Hand.DynamicMessage?.IndexString}");
@@ -318,7 +318,7 @@ namespace ZenreVex.Hud
                 ConfigHudGeneral.I.EnableHudScaling ? HudScaleHelper.BaseTableSize : area.Value.Size, this);
 
             _prevHudData = hudData;
-            DispatcherHelper.Invoke(() => _thVieMgr.OnNewHandReceived(_hudViewLogical, hudData, () => CanShowHud(hudData)), System.Windows.Threading.DispatcherPriority.Normal).Wait();
+            DispatcherHelper.Invoke(() => _tableHudViewManager.OnNewHandReceived(_hudViewLogical, hudData, () => CanShowHud(hudData)), System.Windows.Threading.DispatcherPriority.Normal).Wait();
         }
 
         /// <summary>
@@ -334,7 +334,7 @@ namespace ZenreVex.Hud
             _hudViewLogical.Update(hudData);
 
             _prevHudData = hudData;
-            DispatcherHelper.Invoke(() => _thVieMgr.OnHandUpdate(() => CanShowHud(hudData)), System.Windows.Threading.DispatcherPriority.Normal).Wait();
+            DispatcherHelper.Invoke(() => _tableHudViewManager.OnHandUpdate(() => CanShowHud(hudData)), System.Windows.Threading.DispatcherPriority.Normal).Wait();
         }
 
         /// <summary>
@@ -500,7 +500,7 @@ namespace ZenreVex.Hud
 
                 // The view is disposed on the dispatcher thread when called from another thread,
                 // and the call waits for it to finish.
-                var result = DispatcherHelper.InvokeIfNotSTA(() => _thVieMgr?.Dispose(), System.Windows.Threading.DispatcherPriority.Normal);
+                var result = DispatcherHelper.InvokeIfNotSTA(() => _tableHudViewManager?.Dispose(), System.Windows.Threading.DispatcherPriority.Normal);
                 result?.Wait();
             }
         }
