@@ -39,8 +39,8 @@ namespace ZenreVex.DataView
 
 		private Grid AddPostflopActions(List<FilterGroup> postflopGroups, PostflopDiagramDataProxy dataProxy, Grid grid, int startRow = 0)
 		{
-			int num = startRow;
-			int num2 = startRow;
+			int strongRow = startRow;
+			int weakRow = startRow;
 			// Strong groups fill column 0 and weak groups column 2, each with its own row counter,
 			// so both lists start at startRow and may end at different rows.
 			foreach (FilterGroup note in postflopGroups.Where((FilterGroup x) => !x.IsWeak))
@@ -50,15 +50,15 @@ namespace ZenreVex.DataView
 				// a null cell proxy is skipped the same way.
 				if (cellDataProxy != null && cellDataProxy.ListHitedHandsIds.Count != 0)
 				{
-					AddActionProfitDetail(note.Abbreviation, cellDataProxy.ActionProfitAverage, grid, 0, num++);
+					AddActionProfitDetail(note.Abbreviation, cellDataProxy.ActionProfitAverage, grid, 0, strongRow++);
 				}
 			}
 			foreach (FilterGroup note in postflopGroups.Where((FilterGroup x) => x.IsWeak))
 			{
-				PostflopDiagramCellDataProxy cellDataProxy2 = dataProxy.GetCellDataProxy(note.Id);
-				if (cellDataProxy2 != null && cellDataProxy2.ListHitedHandsIds.Count != 0)
+				PostflopDiagramCellDataProxy weakCellDataProxy = dataProxy.GetCellDataProxy(note.Id);
+				if (weakCellDataProxy != null && weakCellDataProxy.ListHitedHandsIds.Count != 0)
 				{
-					AddActionProfitDetail(note.Abbreviation, cellDataProxy2.ActionProfitAverage, grid, 2, num2++);
+					AddActionProfitDetail(note.Abbreviation, weakCellDataProxy.ActionProfitAverage, grid, 2, weakRow++);
 				}
 			}
 			return grid;
@@ -79,34 +79,34 @@ namespace ZenreVex.DataView
 			this.AddChild(GetHeaderTextBlock("Bet Sizing")).WithMargin(0.0, 16.0, 0.0, 0.0);
 			Grid grid = new Grid().AddColumns(5);
 			this.AddChild(grid).WithMargin(0.0, 8.0, 0.0, 0.0);
-			int num = 0;
+			int betSizingRow = 0;
 			for (int i = 0; i < betSizingOptions.Count; i++)
 			{
 				BetSizingOption betSizingOption = betSizingOptions[i];
 				StatValue statValue = Data.StatData.BetSizingDataSet.GetStatValue(betSizingOption.IdShort);
-				// Options with zero cases are skipped without taking a row, so num counts only the
-				// rows actually added and can be smaller than i.
+				// Options with zero cases are skipped without taking a row, so betSizingRow counts only
+				// the rows actually added and can be smaller than i.
 				if (statValue.Cases == 0)
 				{
 					continue;
 				}
-				// The row is added before its cells so the Grid already has the row index num when
-				// children are placed in it.
+				// The row is added before its cells so the Grid already has the row index betSizingRow
+				// when children are placed in it.
 				grid.AddRows(1);
-				grid.AddChild(TitleTextBlock(betSizingOption.Description), 0, num).AlignLeftCenter();
-				TextBlock val = grid.AddChild(StatTextBlock(statValue.ValueString, (long)statValue.Opps), 1, num).AlignLeftCenter().WithMargin(8.0, 0.0, 0.0, 0.0);
+				grid.AddChild(TitleTextBlock(betSizingOption.Description), 0, betSizingRow).AlignLeftCenter();
+				TextBlock valueTextBlock = grid.AddChild(StatTextBlock(statValue.ValueString, (long)statValue.Opps), 1, betSizingRow).AlignLeftCenter().WithMargin(8.0, 0.0, 0.0, 0.0);
 				// The diagram proxy is filtered to hands whose bet sizing matches this option's
 				// short id; the lambda captures betSizingOption, which is declared inside the
 				// loop, so each row keeps its own option.
 				PostflopDiagramDataProxy postlopDiagramDataProxy = Data.StatData.GetPostlopDiagramDataProxy(Filter, (PostflopCellHandData x) => x.BetSizingId == betSizingOption.IdShort, !Context.IsRangeResearchReport);
 				StatisticsViewContext context = Context;
 				NicknameRoom player = Data.Player;
-				val.WithPostflopDigramOnHover(postlopDiagramDataProxy, context, player.Nickname, Context.NoteGroups, maxBigBlind);
+				valueTextBlock.WithPostflopDigramOnHover(postlopDiagramDataProxy, context, player.Nickname, Context.NoteGroups, maxBigBlind);
 				// The diagram cell in column 2 appears only when no restrictions are applied; the
 				// stat and next-action columns are shown either way.
 				if (!Context.IsRestrictionsApllied)
 				{
-					grid.AddChild(GetPostflopDiagramCellView(isBoardsRow: false, betSizingOption.IdShort), 2, num, 0.0, 1, 1).WithMargin(16.0, 0.0, 0.0, 0.0);
+					grid.AddChild(GetPostflopDiagramCellView(isBoardsRow: false, betSizingOption.IdShort), 2, betSizingRow, 0.0, 1, 1).WithMargin(16.0, 0.0, 0.0, 0.0);
 				}
 				NextHerosActionsStatData nexHerosAction = Data.StatData.BetSizingDataSet.GetNexHerosAction(betSizingOption.IdShort);
 				// Both next-action cells are skipped when there is no data or no opportunities,
@@ -115,12 +115,12 @@ namespace ZenreVex.DataView
 				{
 					// FCR shows fold/call/raise as one slash-separated string; its sample size is
 					// taken from the fold value's opportunities.
-					grid.AddChild(StatTextBlock("→ FCR", $"{nexHerosAction.HeroFoldsValue.ValueString}/{nexHerosAction.HeroCallsValue.ValueString}/{nexHerosAction.HeroRaisesValue.ValueString}", nexHerosAction.HeroFoldsValue.Opps), 3, num, 0.0, 1, 1).WithMargin(8.0, 0.0, 0.0, 0.0);
+					grid.AddChild(StatTextBlock("→ FCR", $"{nexHerosAction.HeroFoldsValue.ValueString}/{nexHerosAction.HeroCallsValue.ValueString}/{nexHerosAction.HeroRaisesValue.ValueString}", nexHerosAction.HeroFoldsValue.Opps), 3, betSizingRow, 0.0, 1, 1).WithMargin(8.0, 0.0, 0.0, 0.0);
 					// BX shows bet/check; its sample size is taken from the check value's
 					// opportunities.
-					grid.AddChild(StatTextBlock("BX", $"{nexHerosAction.HeroBetsValue.ValueString}/{nexHerosAction.HeroChecksValue.ValueString}", nexHerosAction.HeroChecksValue.Opps), 4, num, 0.0, 1, 1).WithMargin(16.0, 0.0, 0.0, 0.0);
+					grid.AddChild(StatTextBlock("BX", $"{nexHerosAction.HeroBetsValue.ValueString}/{nexHerosAction.HeroChecksValue.ValueString}", nexHerosAction.HeroChecksValue.Opps), 4, betSizingRow, 0.0, 1, 1).WithMargin(16.0, 0.0, 0.0, 0.0);
 				}
-				num++;
+				betSizingRow++;
 			}
 		}
 
@@ -138,7 +138,7 @@ namespace ZenreVex.DataView
 			this.AddChild(GetHeaderTextBlock("Boards")).WithMargin(0.0, 16.0, 0.0, 0.0);
 			Grid grid = new Grid().AddColumns(5);
 			this.AddChild(grid).WithMargin(0.0, 8.0, 0.0, 0.0);
-			int num = 0;
+			int boardGroupRow = 0;
 			for (int i = 0; i < boardGroupIds.Count; i++)
 			{
 				// Ids that resolve to no FilterGroup are skipped and take no row.
@@ -153,19 +153,19 @@ namespace ZenreVex.DataView
 					if (statValue.Value.HasValue && statValue.Cases != 0)
 					{
 						grid.AddRows(1);
-						grid.AddChild(TitleTextBlock(entity.Abbreviation), 0, num).AlignLeftCenter();
-						grid.AddChild(StatTextBlock(statValue.ValueString, (long)statValue.Opps), 1, num).AlignLeftCenter().WithMargin(8.0, 0.0, 0.0, 0.0)
+						grid.AddChild(TitleTextBlock(entity.Abbreviation), 0, boardGroupRow).AlignLeftCenter();
+						grid.AddChild(StatTextBlock(statValue.ValueString, (long)statValue.Opps), 1, boardGroupRow).AlignLeftCenter().WithMargin(8.0, 0.0, 0.0, 0.0)
 							.WithPostflopDigramOnHover(Data.StatData.GetPostlopDiagramDataProxy(Filter, (PostflopCellHandData x) => x.BoardGroupId == entity.ShortId, !Context.IsRangeResearchReport), Context, Data.Nickname, Context.NoteGroups, maxBigBlind);
 						// Passes 0 as the bet sizing id and the board group short id as the third
 						// argument, while isBoardsRow stays false.
-						grid.AddChild(GetPostflopDiagramCellView(isBoardsRow: false, 0, entity.ShortId), 2, num, 0.0, 1, 1).WithMargin(16.0, 0.0, 0.0, 0.0);
+						grid.AddChild(GetPostflopDiagramCellView(isBoardsRow: false, 0, entity.ShortId), 2, boardGroupRow, 0.0, 1, 1).WithMargin(16.0, 0.0, 0.0, 0.0);
 						NextHerosActionsStatData nextHerosActionsStatData = boardGroupStatData.NextHerosActionsStatData;
 						if (nextHerosActionsStatData != null && nextHerosActionsStatData.HasOpps)
 						{
-							grid.AddChild(StatTextBlock("→ FCR", $"{nextHerosActionsStatData.HeroFoldsValue.ValueString}/{nextHerosActionsStatData.HeroCallsValue.ValueString}/{nextHerosActionsStatData.HeroRaisesValue.ValueString}", nextHerosActionsStatData.HeroFoldsValue.Opps), 3, num, 0.0, 1, 1).WithMargin(8.0, 0.0, 0.0, 0.0);
-							grid.AddChild(StatTextBlock("BX", $"{nextHerosActionsStatData.HeroBetsValue.ValueString}/{nextHerosActionsStatData.HeroChecksValue.ValueString}", nextHerosActionsStatData.HeroChecksValue.Opps), 4, num, 0.0, 1, 1).WithMargin(16.0, 0.0, 0.0, 0.0);
+							grid.AddChild(StatTextBlock("→ FCR", $"{nextHerosActionsStatData.HeroFoldsValue.ValueString}/{nextHerosActionsStatData.HeroCallsValue.ValueString}/{nextHerosActionsStatData.HeroRaisesValue.ValueString}", nextHerosActionsStatData.HeroFoldsValue.Opps), 3, boardGroupRow, 0.0, 1, 1).WithMargin(8.0, 0.0, 0.0, 0.0);
+							grid.AddChild(StatTextBlock("BX", $"{nextHerosActionsStatData.HeroBetsValue.ValueString}/{nextHerosActionsStatData.HeroChecksValue.ValueString}", nextHerosActionsStatData.HeroChecksValue.Opps), 4, boardGroupRow, 0.0, 1, 1).WithMargin(16.0, 0.0, 0.0, 0.0);
 						}
-						num++;
+						boardGroupRow++;
 					}
 				}
 			}
