@@ -94,7 +94,7 @@ namespace ZenreVex.DataView
 				// when children are placed in it.
 				grid.AddRows(1);
 				grid.AddChild(TitleTextBlock(betSizingOption.Description), 0, betSizingRow).AlignLeftCenter();
-				TextBlock valueTextBlock = grid.AddChild(StatTextBlock(statValue.ValueString, (long)statValue.Opps), 1, betSizingRow).AlignLeftCenter().WithMargin(8.0, 0.0, 0.0, 0.0);
+				TextBlock valueTextBlock = grid.AddChild(StatTextBlock(statValue.ValueString, statValue.Opps), 1, betSizingRow).AlignLeftCenter().WithMargin(8.0, 0.0, 0.0, 0.0);
 				// The diagram proxy is filtered to hands whose bet sizing matches this option's
 				// short id; the lambda captures betSizingOption, which is declared inside the
 				// loop, so each row keeps its own option.
@@ -154,7 +154,7 @@ namespace ZenreVex.DataView
 					{
 						grid.AddRows(1);
 						grid.AddChild(TitleTextBlock(entity.Abbreviation), 0, boardGroupRow).AlignLeftCenter();
-						grid.AddChild(StatTextBlock(statValue.ValueString, (long)statValue.Opps), 1, boardGroupRow).AlignLeftCenter().WithMargin(8.0, 0.0, 0.0, 0.0)
+						grid.AddChild(StatTextBlock(statValue.ValueString, statValue.Opps), 1, boardGroupRow).AlignLeftCenter().WithMargin(8.0, 0.0, 0.0, 0.0)
 							.WithPostflopDigramOnHover(Data.StatData.GetPostlopDiagramDataProxy(Filter, (PostflopCellHandData x) => x.BoardGroupId == entity.ShortId, !Context.IsRangeResearchReport), Context, Data.Nickname, Context.NoteGroups, maxBigBlind);
 						// Passes 0 as the bet sizing id and the board group short id as the third
 						// argument, while isBoardsRow stays false.
