@@ -337,16 +337,16 @@ namespace ZenreVex.FilterEditor
             {
                 // Only a real change publishes an event, so setting the same value again notifies
                 // bindings but does not send a duplicate selected or unselected message.
-                bool flag = isSelected != value;
+                bool changed = isSelected != value;
                 isSelected = value;
                 RaisePropertyChanged("IsSelected");
-                if (flag && value)
+                if (changed && value)
                 {
                     // The whole view model is published so subscribers get this condition itself
                     // and can tell which condition in the filter was selected.
                     EventAggregator.GetEvent<ActionInFilterSelected>().Publish(this);
                 }
-                if (flag && !value)
+                if (changed && !value)
                 {
                     EventAggregator.GetEvent<ActionInFilterUnselected>().Publish(this);
                 }
@@ -1012,10 +1012,10 @@ namespace ZenreVex.FilterEditor
             {
                 return;
             }
-            bool flag = base.GetModel().IsDefault();
-            if (flag != IsDefault)
+            bool modelIsDefault = base.GetModel().IsDefault();
+            if (modelIsDefault != IsDefault)
             {
-                IsDefault = flag;
+                IsDefault = modelIsDefault;
             }
         }
     }
