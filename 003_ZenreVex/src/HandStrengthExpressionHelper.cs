@@ -18,7 +18,7 @@ namespace ZenreVex
         return true;
       if (expression.Length == 5)
         return false;
-      bool flag;
+      bool result;
       // Formulas longer than 25 characters go to a separate cache, so each dictionary has its own
       // lock.
       if (expression.Length > 25)
@@ -36,7 +36,7 @@ namespace ZenreVex
             cache = Convert.ToBoolean(new Expression(expression.ToLower(), ExpressionOptions.NoCache).Evaluate());
             LongCache.Add(expression, cache);
           }
-          flag = cache;
+          result = cache;
         }
       }
       else
@@ -50,10 +50,10 @@ namespace ZenreVex
             cache = Convert.ToBoolean(new Expression(expression.ToLower(), ExpressionOptions.NoCache).Evaluate());
             ShortCache.Add(expression, cache);
           }
-          flag = cache;
+          result = cache;
         }
       }
-      return flag;
+      return result;
     }
   }
 }
