@@ -135,13 +135,13 @@ namespace ZenreVex.DataModel
             // Money values are converted into the main currency, but the BB values below use the
             // hand's own amounts, because a ratio of two amounts in the same currency needs no
             // conversion.
-            double num = player.AmountWonInHand.ConvertCurrencies(hand.Currency, ConfigCurrencies.I.MainCurrency);
+            double netWonInMainCurrency = player.AmountWonInHand.ConvertCurrencies(hand.Currency, ConfigCurrencies.I.MainCurrency);
             
             return new PlayerStatisticsWinData
             {
                 HandsCount = 1,
-                NetWon = num,
-                AllinEv = (num - player.AllInEvDiff.ConvertCurrencies(hand.Currency, ConfigCurrencies.I.MainCurrency)),
+                NetWon = netWonInMainCurrency,
+                AllinEv = (netWonInMainCurrency - player.AllInEvDiff.ConvertCurrencies(hand.Currency, ConfigCurrencies.I.MainCurrency)),
                 NetWonFromHero = player.AmountWonFromHero.ConvertCurrencies(hand.Currency, ConfigCurrencies.I.MainCurrency),
                 NetWonInBB = (player.AmountWonInHand / hand.BBAmount),
                 AllinEvInBB = ((player.AmountWonInHand - player.AllInEvDiff) / hand.BBAmount)
