@@ -12,8 +12,7 @@ namespace Common
             // FileShare.ReadWrite lets the file be read while another process holds it open.
             using (var fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
                 XmlSerializer serializer = new XmlSerializer(typeof(T));
-                object obj = serializer.Deserialize(fileStream);
-                return (T)obj;
+                return (T)serializer.Deserialize(fileStream);
             }
         }
 

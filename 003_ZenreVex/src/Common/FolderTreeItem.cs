@@ -553,8 +553,7 @@ namespace ZenreVex.Common
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ITreeItem GetTreeItem(Func<ITreeItem, bool> predicate)
 		{
-			var x = GetAllChildren().FirstOrDefault(predicate);
-			return x;
+			return GetAllChildren().FirstOrDefault(predicate);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

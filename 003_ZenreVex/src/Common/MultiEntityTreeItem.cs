@@ -244,8 +244,7 @@ namespace ZenreVex.Common
             // this item's own undo manager, not the undoRedoManager argument; the observer
             // argument is not used. Because the constructor sets ParentFolder, the shared entity's
             // PathDirectory moves to parentFolder.
-            var result = new MultiEntityTreeItem<T>(Entity, parentFolder, UndoRedoManager);
-            return result;
+            return new MultiEntityTreeItem<T>(Entity, parentFolder, UndoRedoManager);
         }
 
         /// <summary>

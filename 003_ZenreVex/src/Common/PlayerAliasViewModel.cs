@@ -138,10 +138,8 @@ namespace ZenreVex.Common
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string ToString()
 		{
-			object obj = Name;
-			object obj2 = PlayersCount;
 			// For example, name "Reg" with 3 players gives "Reg (3)".
-			return string.Format("{0} ({1})", obj, obj2);
+			return string.Format("{0} ({1})", Name, PlayersCount);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -76,9 +76,7 @@ namespace ZenreVex.Common
 		/// </summary>
 		public bool Overlaps(Range other, double tolarance = 0.0)
 		{
-			double num = Left - tolarance;
-			double num2 = Right + tolarance;
-			return num <= other.Left && num2 >= other.Right;
+			return Left - tolarance <= other.Left && Right + tolarance >= other.Right;
 		}
 
 		public bool IsOverlappedBy(Range other, double tolerance = 0.0)

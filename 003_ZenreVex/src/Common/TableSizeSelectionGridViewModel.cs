@@ -83,8 +83,7 @@ namespace ZenreVex.Common
         {
             int width = this.Cells.Where(x => x.IsSelected).Max(x => x.Column) + 1;
             int height = this.Cells.Where(x => x.IsSelected).Max(x => x.Row) + 1;
-            var currentTableSizeSelection = new TableSize(width, height);
-            return currentTableSizeSelection;
+            return new TableSize(width, height);
         }
         
 

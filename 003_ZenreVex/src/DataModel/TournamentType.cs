@@ -69,23 +69,20 @@ namespace ZenreVex.DataModel
             string text;
             if (BuyIn.HasValue)
             {
-                string text2;
                 if (Currency == Currencies.Points)
                 {
                     // Points put the unit after the amount and never show the rake.
-                    text2 = BuyIn.Value.Rounded(2) + Currency.ToAbbreviation();
+                    text = BuyIn.Value.Rounded(2) + Currency.ToAbbreviation();
                 }
                 else
                 {
-                    text2 = Currency.ToAbbreviation() + BuyIn.Value.Rounded(2);
+                    text = Currency.ToAbbreviation() + BuyIn.Value.Rounded(2);
 
                     if (Rake.HasValue && Rake.Value > 0.0)
                     {
-                        text2 = text2 + "+" + Currency.ToAbbreviation() + Rake.Value.Rounded(2);
+                        text = text + "+" + Currency.ToAbbreviation() + Rake.Value.Rounded(2);
                     }
                 }
-
-                text = text2;
             }
             else
             {

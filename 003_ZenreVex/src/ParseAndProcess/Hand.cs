@@ -1831,8 +1831,7 @@ namespace ZenreVex.ParseAndProcess
 		public static Hand FromHandHistoryUnprocessed(StringBuilder hh, List<string> strokes = null, bool isPartial = false, Rooms? room = null)
 		{
 			HandParseResult parseResult = ParseHelper.Parse(hh, strokes ?? hh.GetStrokes(), room: room);
-			Hand hand = new Hand(parseResult, false, isPartial);
-			return hand;
+			return new Hand(parseResult, false, isPartial);
 		}
 		public static Hand FromHandHistory(
 			StringBuilder hh,
