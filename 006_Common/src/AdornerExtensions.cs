@@ -32,9 +32,7 @@ namespace Common
     
     public static void AddAdorner(this UIElement el, Adorner adorner)
     {
-      AdornerLayer layer = default(AdornerLayer);
-      
-      layer = AdornerLayer.GetAdornerLayer(el);
+      AdornerLayer layer = AdornerLayer.GetAdornerLayer(el);
       if(layer != null)
         layer.Add(adorner);
     }

@@ -32,7 +32,7 @@ namespace Common
          {
             // Any exception while running pg_ctl status counts as not running, so a missing
             // pg_ctl.exe also reports false.
-            var result = Execute("pg_ctl", $@"status  -D ""{dataDirectory}""");
+            Execute("pg_ctl", $@"status  -D ""{dataDirectory}""");
             log?.LogMessage($"Server is active on {dataDirectory}");
             log?.LeaveMethod(nameof(IsServerActive));
 
@@ -90,7 +90,7 @@ namespace Common
       {
          // The cluster is created with the superuser postgres, UTF8 encoding and the C locale.
          // GetDatabaseCluster later connects as postgres.
-         string result = Execute("pg_ctl", $@"initdb -D ""{dataDirectory}""  -o "" --username=postgres --encoding=UTF8 --locale=C""");
+         Execute("pg_ctl", $@"initdb -D ""{dataDirectory}""  -o "" --username=postgres --encoding=UTF8 --locale=C""");
       }
 
       public static async Task StartServerAsync(string dataDirectory, int port, string logFileName)
@@ -103,7 +103,7 @@ namespace Common
          // The -w flag makes pg_ctl wait until the server accepts connections. The -o values are
          // passed to the server: the port, 512MB shared buffers, and 32MB each for temp_buffers
          // and work_mem. logFileName is not used in the command.
-         string result = Execute("pg_ctl", $@"start -w  -D ""{dataDirectory}"" -m fast -o ""-B 512MB -p {port} -c temp_buffers=32MB -c work_mem=32MB""");
+         Execute("pg_ctl", $@"start -w  -D ""{dataDirectory}"" -m fast -o ""-B 512MB -p {port} -c temp_buffers=32MB -c work_mem=32MB""");
       }
 
       public static async Task StopServerAsync(string dataDirectory, Session log = null)
@@ -117,7 +117,7 @@ namespace Common
          {
             log?.LogMessage($"Stopping bundled server running at \"{dataDirectory}\"...");
             // The -w flag waits for shutdown, and -t 10 limits that wait to ten seconds.
-            var result = Execute("pg_ctl", $@"stop -w -t 10 -D ""{dataDirectory}""");
+            Execute("pg_ctl", $@"stop -w -t 10 -D ""{dataDirectory}""");
          }
          catch (Exception ex)
          {
@@ -125,7 +125,7 @@ namespace Common
             // attempt reaches the caller.
             log?.LogException("in " + nameof(StopServer), ex);
             log?.LogMessage("Stopping server in fast mode...");
-            var result = Execute("pg_ctl", $@"stop -w -D ""{dataDirectory}"" -m fast");
+            Execute("pg_ctl", $@"stop -w -D ""{dataDirectory}"" -m fast");
          }
       }
 

@@ -135,8 +135,6 @@ namespace ZenreVex.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static MultiEntityRootFolder<T> LoadTree<T>(MultiEntityRootFolder<T> tree) where T : MultiEntity, new()
         {
-            var ser = new SaveLoadObjectProto();
-
             var addedEntitiesDuringLoad = new HashSet<int>();
 
             // A missing root directory is created, so that a first run loads an empty tree instead
@@ -188,7 +186,6 @@ namespace ZenreVex.Common
 
             var files = LockedObjectHelper.GetMultiEntityFiles<T>(dirAbsolutePath, SearchOption.TopDirectoryOnly);
 
-            var ser = new SaveLoadObjectProto();
             foreach (var file in files)
             {
                 var entity = LockedObjectHelper.DecryptAndLoad<T>(file);
