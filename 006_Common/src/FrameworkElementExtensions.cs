@@ -121,7 +121,7 @@ namespace Common {
                 (parent as FrameworkElement).ApplyTemplate();
             }
             for (int i = 0, count = VisualTreeHelper.GetChildrenCount(parent); i < count; i++) {
-                result = (DependencyObject)FindChild<T>(VisualTreeHelper.GetChild(parent, i));
+                result = FindChild<T>(VisualTreeHelper.GetChild(parent, i));
                 if (result != null) break;
             }
             return result as T;

@@ -472,7 +472,7 @@ namespace ZenreVex.DataModel
 			// The cast goes through Byte, so a table size above 255 would wrap. Sizes outside 2 to
 			// 10 do not fit the 3-bit field at all.
 			rhd.TableSize = (Byte)hand.TableSize;
-			rhd.Room = (Rooms)hand.Room;
+			rhd.Room = hand.Room;
 			rhd.Position = player.Position;
 			rhd.InitialStackSize = hand.IsTourney ? (Int32)player.InitialStacksize : (Int32)((player.InitialStacksize * 100).Rounded(0));
 			rhd.IsZoom = hand.IsZoom;

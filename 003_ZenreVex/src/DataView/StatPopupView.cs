@@ -140,7 +140,7 @@ namespace ZenreVex.DataView
                         .WithInlines(
                             new Run(" " + actionProfitAverage.ToString(CultureInfo.InvariantCulture))
                                 .WithFontOptions(actionProfitAverage >= 0 ? AmountWonPositiveFontOptions : AmountWonNegativeFontOptions),
-                            new Run($" (±{Math.Round((double)Data.StatData.ActionProfitDispersion)})")
+                            new Run($" (±{Math.Round(Data.StatData.ActionProfitDispersion)})")
                                 .WithFontOptions(StatValueFontOptions)),
                     2, row);
 

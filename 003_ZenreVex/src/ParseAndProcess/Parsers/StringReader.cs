@@ -404,7 +404,7 @@ namespace ZenreVex.ParseAndProcess.Parsers
             // forward targets are accepted, and the character at index is not included.
             if (this.HasNext && (index > this.Index))
             {
-                string res = this.Stroke.Substring((int) this.Index, (int) index - this.Index);
+                string res = this.Stroke.Substring(this.Index, index - this.Index);
                 this.Index = index;
                 return res;
             }
