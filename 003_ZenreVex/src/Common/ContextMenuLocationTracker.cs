@@ -20,7 +20,7 @@ namespace ZenreVex.Common
 
         public static void SetEnable(DependencyObject obj, bool value)
         {
-            obj.SetValue(EnableProperty, (object)value);
+            obj.SetValue(EnableProperty, value);
         }
 
         public static Point GetOpenLocationPoint(DependencyObject obj)
@@ -30,7 +30,7 @@ namespace ZenreVex.Common
 
         public static void SetOpenLocationPoint(DependencyObject obj, Point value)
         {
-            obj.SetValue(OpenLocationPointProperty, (object)value);
+            obj.SetValue(OpenLocationPointProperty, value);
         }
 
         private static void OnEnableChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -52,7 +52,7 @@ namespace ZenreVex.DataView
 
         public static object GetParentDrawnElement(DependencyObject obj)
         {
-            return (object)obj.GetValue(ParentDrawnElementProperty);
+            return obj.GetValue(ParentDrawnElementProperty);
         }
 
         public static void SetParentDrawnElement(this DependencyObject obj, object value)
