@@ -84,8 +84,8 @@ namespace ZenreVex.Common
 
         static ContextMenuLocationTracker()
         {
-            EnableProperty = DependencyProperty.RegisterAttached("Enable", typeof(bool), typeof(ContextMenuLocationTracker), new PropertyMetadata((object)false, new PropertyChangedCallback(OnEnableChanged)));
-            OpenLocationPointProperty = DependencyProperty.RegisterAttached("OpenLocationPoint", typeof(Point), typeof(ContextMenuLocationTracker), new PropertyMetadata((object)new Point()));
+            EnableProperty = DependencyProperty.RegisterAttached("Enable", typeof(bool), typeof(ContextMenuLocationTracker), new PropertyMetadata(false, new PropertyChangedCallback(OnEnableChanged)));
+            OpenLocationPointProperty = DependencyProperty.RegisterAttached("OpenLocationPoint", typeof(Point), typeof(ContextMenuLocationTracker), new PropertyMetadata(new Point()));
         }
     }
 }

@@ -285,14 +285,14 @@ namespace ZenreVex.Common
         {
             // Declares an ObservableCollection as default, and that single instance is shared by
             // every grid that never sets the property.
-            BindableColumnsProperty = DependencyProperty.RegisterAttached("BindableColumns", typeof(ObservableCollection<DataGridColumn>), typeof(DataGridHelper), new UIPropertyMetadata((object)new ObservableCollection<DataGridColumn>(), new PropertyChangedCallback(OnBindableColumnsChanged)));
+            BindableColumnsProperty = DependencyProperty.RegisterAttached("BindableColumns", typeof(ObservableCollection<DataGridColumn>), typeof(DataGridHelper), new UIPropertyMetadata(new ObservableCollection<DataGridColumn>(), new PropertyChangedCallback(OnBindableColumnsChanged)));
             CustomSorterProperty = DependencyProperty.RegisterAttached("CustomSorter", typeof(ICustomSorter), typeof(DataGridHelper));
-            AllowCustomSortProperty = DependencyProperty.RegisterAttached("AllowCustomSort", typeof(bool), typeof(DataGridHelper), new UIPropertyMetadata((object)false, new PropertyChangedCallback(OnAllowCustomSortChanged)));
-            ColumnIdProperty = DependencyProperty.RegisterAttached("ColumnId", typeof(string), typeof(DataGridHelper), new PropertyMetadata((PropertyChangedCallback)null));
-            SortingColumnIdProperty = DependencyProperty.RegisterAttached("SortingColumnId", typeof(string), typeof(DataGridHelper), new FrameworkPropertyMetadata((object)null, new PropertyChangedCallback(OnSortingColumnIdChanged)));
-            SubscribedOnItemsChangedProperty = DependencyProperty.RegisterAttached("SubscribedOnItemsChanged", typeof(bool), typeof(DataGridHelper), new PropertyMetadata((object)false));
+            AllowCustomSortProperty = DependencyProperty.RegisterAttached("AllowCustomSort", typeof(bool), typeof(DataGridHelper), new UIPropertyMetadata(false, new PropertyChangedCallback(OnAllowCustomSortChanged)));
+            ColumnIdProperty = DependencyProperty.RegisterAttached("ColumnId", typeof(string), typeof(DataGridHelper), new PropertyMetadata(null));
+            SortingColumnIdProperty = DependencyProperty.RegisterAttached("SortingColumnId", typeof(string), typeof(DataGridHelper), new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnSortingColumnIdChanged)));
+            SubscribedOnItemsChangedProperty = DependencyProperty.RegisterAttached("SubscribedOnItemsChanged", typeof(bool), typeof(DataGridHelper), new PropertyMetadata(false));
             // Defaults true, so sorting in the view happens unless a grid opts out.
-            ToSortInUIThreadProperty = DependencyProperty.RegisterAttached("ToSortInUIThread", typeof(bool), typeof(DataGridHelper), new PropertyMetadata((object)true));
+            ToSortInUIThreadProperty = DependencyProperty.RegisterAttached("ToSortInUIThread", typeof(bool), typeof(DataGridHelper), new PropertyMetadata(true));
         }
     }
 }

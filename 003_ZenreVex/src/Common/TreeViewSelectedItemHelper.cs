@@ -14,7 +14,7 @@ namespace ZenreVex.Common
 
         static TreeViewSelectedItemHelper()
         {
-            SelectedItemProperty = DependencyProperty.RegisterAttached("SelectedItem", typeof(object), typeof(TreeViewSelectedItemHelper), new PropertyMetadata((object)null, new PropertyChangedCallback(OnSelectedItemChanged)));
+            SelectedItemProperty = DependencyProperty.RegisterAttached("SelectedItem", typeof(object), typeof(TreeViewSelectedItemHelper), new PropertyMetadata(null, new PropertyChangedCallback(OnSelectedItemChanged)));
             EnableProperty = DependencyProperty.RegisterAttached("Enable", typeof(bool), typeof(TreeViewSelectedItemHelper), new PropertyMetadata(false, new PropertyChangedCallback(OnEnableChanged)));
         }
 

@@ -39,7 +39,7 @@ namespace ZenreVex.DataView
     }
 
     public static readonly DependencyProperty CardProperty =
-      DependencyProperty.Register("Card", typeof(Card), typeof(CardView), new PropertyMetadata((PropertyChangedCallback)null));
+      DependencyProperty.Register("Card", typeof(Card), typeof(CardView), new PropertyMetadata(null));
     
     public static readonly DependencyProperty CardWidthProperty =
       DependencyProperty.Register(

@@ -18,7 +18,7 @@ namespace ZenreVex.DataView.HandList
         private Func<IEnumerable<Hand>> _getSourceHands;
 
         public static readonly DependencyProperty HeronameProperty =
-                            DependencyProperty.Register(nameof(Heroname), typeof(string), typeof(HandsMenu), new PropertyMetadata((PropertyChangedCallback)null));
+                            DependencyProperty.Register(nameof(Heroname), typeof(string), typeof(HandsMenu), new PropertyMetadata(null));
 
         public static readonly DependencyProperty MaxPopupHeightProperty =
                             DependencyProperty.Register(nameof(MaxPopupHeight), typeof(double), typeof(HandsMenu), new PropertyMetadata(Double.PositiveInfinity));
