@@ -171,7 +171,7 @@ namespace ZenreVex.Common
             b.Column.SortDirection = new ListSortDirection?(listSortDirection);
             // Assigning CustomSort makes the view re-sort with the comparer; the sorter's
             // direction must be set before this.
-            listCollectionView.CustomSort = (IComparer)customSorter;
+            listCollectionView.CustomSort = customSorter;
         }
 
         public static string GetColumnId(DependencyObject obj)

@@ -36,7 +36,7 @@ namespace ZenreVex.Common
 		{
 			// Picks EntityTemplate as soon as any drag data is a list of zero or one items;
 			// otherwise MultiSelectionTemplate is used.
-			return ((IEnumerable<object>)value.Cast<IMultipleDragSource>().GetDragDatas()).Any(o => o is IList && o.Cast<IList>().Count <= 1) ? EntityTemplate : MultiSelectionTemplate;
+			return value.Cast<IMultipleDragSource>().GetDragDatas().Any(o => o is IList && o.Cast<IList>().Count <= 1) ? EntityTemplate : MultiSelectionTemplate;
 		}
 
 		#endregion

@@ -193,7 +193,7 @@ namespace ZenreVex.Database
             {
                 return new RelayCommand<PlayerInListViewModel>(async (player) =>
                 {
-                    ((Session)LogSessions.UserActions).LogMessage("User opens main popup from players' list \"{0}\", {1}", player.Nickname, player.Room);
+                    LogSessions.UserActions.LogMessage("User opens main popup from players' list \"{0}\", {1}", player.Nickname, player.Room);
 
                     // The statistics are read on a background task so that the cache lookup does
                     // not block the UI thread.
@@ -266,7 +266,7 @@ namespace ZenreVex.Database
             SearchBox.SearchTextChanged += OnSearchedTextChanged;
             SearchBox.SearchCompleted += OnSearchCompleted;
 
-            ((Session)LogSessions.Main).EnterMethod("PlayerListViewModel.PlayerListViewModel");
+            LogSessions.Main.EnterMethod("PlayerListViewModel.PlayerListViewModel");
 
             CashFilter = new PlayersCashFilterViewModel();
             CashFilter.CashFilterChanged += OnCashFilterChanged;
@@ -285,7 +285,7 @@ namespace ZenreVex.Database
 
             IsRefreshRequired = false;
 
-            ((Session)LogSessions.Main).LeaveMethod("PlayerListViewModel.PlayerListViewModel");
+            LogSessions.Main.LeaveMethod("PlayerListViewModel.PlayerListViewModel");
         }
 
         /// <summary>
@@ -309,7 +309,7 @@ namespace ZenreVex.Database
         /// <param name="filter">New filter</param>
         private void OnCashFilterChanged(PlayersCashFilter filter)
         {
-            ((Session)LogSessions.Main).EnterMethod("PlayerListViewModel.OnCashFilterChanged");
+            LogSessions.Main.EnterMethod("PlayerListViewModel.OnCashFilterChanged");
 
             ConfigPlayersList.I.PlayersCashFilter = filter;
             ConfigPlayersList.I.Save();
@@ -321,7 +321,7 @@ namespace ZenreVex.Database
                 UpdatePlayersListPanel((!filter.IsDefault()) ? (Func<PlayerInListViewModel, bool>)(x => x.HitsFilter(filter)) : null);
             }
 
-            ((Session)LogSessions.Main).LeaveMethod("PlayerListViewModel.OnCashFilterChanged");
+            LogSessions.Main.LeaveMethod("PlayerListViewModel.OnCashFilterChanged");
         }
 
         /// <summary>
@@ -330,7 +330,7 @@ namespace ZenreVex.Database
         /// <param name="filter">New filter</param>
         private void OnTournamentsFilterChanged(PlayersTournametnsFilter filter)
         {
-            ((Session)LogSessions.Main).EnterMethod("PlayerListViewModel.OnTournamentsFilterChanged");
+            LogSessions.Main.EnterMethod("PlayerListViewModel.OnTournamentsFilterChanged");
 
             ConfigPlayersList.I.PlayersTournamentsFilter = filter;
             ConfigPlayersList.I.Save();
@@ -342,7 +342,7 @@ namespace ZenreVex.Database
                 UpdatePlayersListPanel((filter.IsDefault()) ? null : (Func<PlayerInListViewModel, bool>)(x => x.HitsFilter(filter)));
             }
 
-            ((Session)LogSessions.Main).LeaveMethod("PlayerListViewModel.OnTournamentsFilterChanged");
+            LogSessions.Main.LeaveMethod("PlayerListViewModel.OnTournamentsFilterChanged");
         }
 
         /// <summary>
@@ -350,13 +350,13 @@ namespace ZenreVex.Database
         /// </summary>
         private async void UpdatePlayersListPanel(Func<PlayerInListViewModel, bool> filterFunc, bool toSort = false)
         {
-            ((Session)LogSessions.Main).EnterMethod("PlayerListViewModel.UpdateAllPlayers");
-            ((Session)LogSessions.Main).LogStackTrace("StackTrace", new StackTrace());
+            LogSessions.Main.EnterMethod("PlayerListViewModel.UpdateAllPlayers");
+            LogSessions.Main.LogStackTrace("StackTrace", new StackTrace());
             // Any rebuild requested while RefreshView is resetting is ignored before the semaphore
             // is taken, so a reset never queues a rebuild.
             if (_isProcessingStatiscsCleared)
             {
-                ((Session)LogSessions.Main).LeaveMethod("PlayerListViewModel.UpdateAllPlayers");
+                LogSessions.Main.LeaveMethod("PlayerListViewModel.UpdateAllPlayers");
                 return;
             }
             // Serializes list rebuilds: a second call waits here until the running rebuild
@@ -421,12 +421,12 @@ namespace ZenreVex.Database
                     // filtered list has items.
                     if (_playersRepository.GetPlayersCount() > 0)
                     {
-                        ((Session)LogSessions.Main).LogMessage("Setting FilteredPlayersView. Count = " + FilteredPlayers.Count);
+                        LogSessions.Main.LogMessage("Setting FilteredPlayersView. Count = " + FilteredPlayers.Count);
                         FilteredPlayersView = new ListCollectionView(FilteredPlayers);
                     }
                     else
                     {
-                        ((Session)LogSessions.Main).LogMessage("Setting FilteredPlayerView. Count = 0, because _playersRepository.GetPlayersCount() == 0 and FilteredPlayers.Count = " + FilteredPlayers.Count);
+                        LogSessions.Main.LogMessage("Setting FilteredPlayerView. Count = 0, because _playersRepository.GetPlayersCount() == 0 and FilteredPlayers.Count = " + FilteredPlayers.Count);
                         FilteredPlayersView = new ListCollectionView(new List<PlayerInListViewModel>());
                     }
 
@@ -446,7 +446,7 @@ namespace ZenreVex.Database
             }
 
             _filteringSemaphore.Release();
-            ((Session)LogSessions.Main).LeaveMethod("PlayerListViewModel.UpdateAllPlayers");
+            LogSessions.Main.LeaveMethod("PlayerListViewModel.UpdateAllPlayers");
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace ZenreVex.Hud
             {
                 try
                 {
-                    ((Gurock.SmartInspect.Session)LogSessions.Hud).LogString("PP Dynamic", msg);
+                    LogSessions.Hud.LogString("PP Dynamic", msg);
 
                     if (msg.Contains("Dealt to "))
                     {

@@ -38,7 +38,7 @@ namespace ZenreVex.Import
                     // one game fails here.
                     if (msg.SideSoftware != SideSoftware.PacificCaption)
                     {
-                        ((Dictionary<long, IntPtr>)handles).Add(msg.GameNumber, msg.TableHwnd);
+                        handles.Add(msg.GameNumber, msg.TableHwnd);
                     }
                 }
             }
@@ -50,7 +50,7 @@ namespace ZenreVex.Import
             {
                 // The fallback search runs inside the lock, so concurrent lookups and
                 // registrations wait for it.
-                return ((Dictionary<long, IntPtr>)handles).TryGetValue(hand.GameNumber, out var handle) == true ? handle : new FindTableHelper().FindTable(hand);
+                return handles.TryGetValue(hand.GameNumber, out var handle) == true ? handle : new FindTableHelper().FindTable(hand);
             }
         }
 

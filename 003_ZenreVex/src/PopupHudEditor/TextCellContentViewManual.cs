@@ -195,7 +195,7 @@ namespace ZenreVex.PopupHudEditor
                 // the text as usual.
                 if (e.Key.IsArrow() && tb.CaretIndex == tb.Text.Length)
                 {
-                    UIElement element = (tb as FrameworkElement).FindParentsWithDataContext<IKeyboardScope>()
+                    UIElement element = tb.FindParentsWithDataContext<IKeyboardScope>()
                                                                             .FirstOrDefault(x => x.Focusable);
 
                     if (element != null)
@@ -219,7 +219,7 @@ namespace ZenreVex.PopupHudEditor
 
                 if (e.Key == Key.Escape || e.Key == Key.Return)
                 {
-                    UIElement element = (tb as FrameworkElement).FindParentsWithDataContext<IKeyboardScope>()
+                    UIElement element = tb.FindParentsWithDataContext<IKeyboardScope>()
                         .FirstOrDefault(x => x.Focusable);
 
                     // Moving focus to the keyboard scope fires LostFocus, which ends edit mode;

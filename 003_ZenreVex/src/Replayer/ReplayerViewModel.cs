@@ -107,12 +107,12 @@ namespace ZenreVex.Replayer
 					string.IsNullOrWhiteSpace(value.Hand.TableName) ? null : " - " + value.Hand.TableName,
 					value.Hand.DatePlayed);
 				RaisePropertyChanged("CurrentHand");
-				((Session)LogSessions.Replayer).LogMessage("CurrentHand changed. CurrentHand=\n" + ((CurrentHand != null && CurrentHand.Hand != null) ? CurrentHand.Hand.HH : null));
+				LogSessions.Replayer.LogMessage("CurrentHand changed. CurrentHand=\n" + ((CurrentHand != null && CurrentHand.Hand != null) ? CurrentHand.Hand.HH : null));
 				// The field was already stored above, so a null hand is logged after the change
 				// but before any rollback.
 				if (currentHand == null)
 				{
-					((Session)LogSessions.Replayer).LogError("CurrentHand becomes null");
+					LogSessions.Replayer.LogError("CurrentHand becomes null");
 				}
 			}
 		}
@@ -257,7 +257,7 @@ namespace ZenreVex.Replayer
 				ConfigPopupHudEditor.I.Save();
 				return;
 			}
-			((Session)LogSessions.Replayer).LogMessage("Switching to CUSTOM HH \n" + HH);
+			LogSessions.Replayer.LogMessage("Switching to CUSTOM HH \n" + HH);
 			// An unparsable history leaves the current list, hand and stored preview untouched.
 			ZenreVex.ParseAndProcess.Hand hand = ZenreVex.ParseAndProcess.Hand.FromHandHistory(HH, null, null, null, false);
 			if (hand == null)
@@ -274,7 +274,7 @@ namespace ZenreVex.Replayer
 
 		private void ShowPreviousHand()
 		{
-			((Session)LogSessions.UserActions).LogMessage("Replayer: Show previous hand");
+			LogSessions.UserActions.LogMessage("Replayer: Show previous hand");
 			// Runs only when CanShowPreviousHand allowed it, so the index stays at 0 or above.
 			CurrentHandIndex--;
 			CurrentHand = new ReplayerHandViewModel(Hands[CurrentHandIndex], PreferedNickname);
@@ -282,7 +282,7 @@ namespace ZenreVex.Replayer
 
 		private void ShowNextHand()
 		{
-			((Session)LogSessions.UserActions).LogMessage("Replayer: Show next hand");
+			LogSessions.UserActions.LogMessage("Replayer: Show next hand");
 			// Guarded by CanSwitchHand, so the index never passes Hands.Count - 1.
 			CurrentHandIndex++;
 			CurrentHand = new ReplayerHandViewModel(Hands[CurrentHandIndex], PreferedNickname);
@@ -294,7 +294,7 @@ namespace ZenreVex.Replayer
 			{
 				return;
 			}
-			((Session)LogSessions.UserActions).LogMessage("Replayer: Switch profile. profile.RootDir = " + profile.RootDir);
+			LogSessions.UserActions.LogMessage("Replayer: Switch profile. profile.RootDir = " + profile.RootDir);
 			CurrentReplayerProfile = profile;
 			// The profile is remembered per poker room of the current hand, which must be non-null
 			// here.
