@@ -183,7 +183,7 @@ namespace MaterialDalronexDesign
                     // as the marker update, is deferred until the slide-out completes. The content
                     // host therefore swaps content while it is invisible.
                     base.OnSelectionChanged(e);
-                    this.AnimateTranslateX(this.SelectedContentHost, 2 * shiftX, 0.0, null, 150, EasingMode.EaseOut);
+                    this.AnimateTranslateX(this.SelectedContentHost, 2 * shiftX, 0.0, null, DefaultSlideDurationMs, EasingMode.EaseOut);
                     this.SelectedContentHost.AnimateOpacity(150, 0.0, 1.0, new ExponentialEase {
                         EasingMode = EasingMode.EaseOut
                     }, FillBehavior.HoldEnd);
