@@ -108,8 +108,11 @@ namespace ZenreVex.Common
 				DetachHandlers(el);
 			else if (el.IsLoaded)
 				AttachHandlers(el);
-			el.Loaded += (s, e1) => AttachHandlers(el);
+			el.Loaded -= OnElementLoaded;
+			el.Loaded += OnElementLoaded;
 		}
+
+		private static void OnElementLoaded(object sender, RoutedEventArgs e) => AttachHandlers((FrameworkElement)sender);
 
 		private static void AttachHandlers(FrameworkElement el)
 		{
