@@ -34,7 +34,7 @@ namespace Common
             var el = (UIElement)a;
             // Cast to UIElement is enough here because MouseLeave is declared there, unlike the
             // FrameworkElement casts in the other helpers.
-            el.MouseLeave += (s, e1) => GetMouseLeaveObserver(el).OnMouseLeave();
+            el.MouseLeave += (s, e1) => GetMouseLeaveObserver(el)?.OnMouseLeave();
          }
       }
    }

@@ -118,7 +118,7 @@ namespace ZenreVex.Common
             // The observer is read again at close time, so a value replaced after loading is the
             // one notified. If no Popup is above the element, FindParent's result is used as is.
             if (GetParentPopupClosedObserver(el) != null)
-                el.FindParent<Popup>().Closed += (s, e1) => GetParentPopupClosedObserver(el).OnParentPopupClosed();
+                el.FindParent<Popup>().Closed += (s, e1) => GetParentPopupClosedObserver(el)?.OnParentPopupClosed();
         }
 
         /// <summary>
