@@ -317,7 +317,16 @@ namespace ZenreVex.RangeResearch
 		private async void OpenReport()
 		{
 			IsOpeningReport = true;
-			var reportResult = await Task.Factory.StartNew(LoadReportData);
+			RangeReportResultData reportResult = null;
+			try
+			{
+				reportResult = await Task.Factory.StartNew(LoadReportData);
+			}
+			catch (Exception)
+			{
+				// A failed load is reported as data that can't be loaded, and the report can be
+				// opened again.
+			}
 
 			if (reportResult == null)
 			{
