@@ -41,6 +41,7 @@ namespace ZenreVex.FilterEditor {
 		private bool _isSearchingHands;
 		private string _progressDetails;
 		private bool _allHandsChecked;
+		private bool _isParentWindowClosing;
 
 		#endregion
 
@@ -152,9 +153,9 @@ namespace ZenreVex.FilterEditor {
 				// resumes with the next chunk.
 				if (CasesCount % HandsCountChunk != 0) {
 					DispatcherHelper.Invoke(() => {
-						// Checked again on the UI thread because the search may have been
-						// cancelled before the queued add runs.
-						if (CancellationTokenSource == null || CancellationTokenSource.IsCancellationRequested) {
+						// Checked again on the UI thread because the window may have closed
+						// before the queued add runs; a chunk's end keeps the matches it counted.
+						if (_isParentWindowClosing) {
 							return;
 						}
 
@@ -187,6 +188,7 @@ namespace ZenreVex.FilterEditor {
 		/// </summary>
 		public void OnParentWindowClosing() {
 			_progressUpdateTimer.Stop();
+			_isParentWindowClosing = true;
 			// The null check covers closing before any search has started.
 			CancellationTokenSource?.Cancel();
 		}
