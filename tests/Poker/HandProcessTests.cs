@@ -133,9 +133,11 @@ Seat 4: dave showed [Ah Ad] and won ($122) with a pair of Aces");
         [Fact]
         public void ABigBlindWithoutASmallBlindIsRead()
         {
-            var hand = Process(string.Join("\n", ParserTests.StarsCash.GetStrokes().Where(x => !x.Contains("Grey Falcon"))));
+            // A returning player's blinds posted after the big blind are out of queue, not the small blind.
+            var hand = Process(string.Join("\n", ParserTests.StarsCash.GetStrokes().Where(x => !x.Contains("Grey Falcon")))
+                .Replace("zestor311: posts big blind €2", "zestor311: posts big blind €2\nmaybe?Tilt?: posts small & big blinds €3"));
 
-            Assert.Equal((2, Positions.BB), (hand.BBAmount, hand.GetPlayer("zestor311").Position));
+            Assert.Equal((2, Positions.BB, 0, true), (hand.BBAmount, hand.GetPlayer("zestor311").Position, hand.SBAmount, hand.GetPlayer("maybe?Tilt?").PostedSmallBlindOutOfQueue));
         }
 
         [Fact]

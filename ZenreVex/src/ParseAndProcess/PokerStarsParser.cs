@@ -132,10 +132,11 @@ namespace ZenreVex.ParseAndProcess
 				{
 					ps.Reader.Skip(6);
 
-					// Only the first ante, small blind and big blind set the hand amounts.
+					// Only the first ante, small blind and big blind set the hand amounts; a small
+					// blind counts only before the big blind.
 					if (result.Ante == null && ps.Reader.Next("the ante"))
 						result.Ante = ps.Reader.Skip(9).ReadDouble();
-					else if (result.SBAmount == null && ps.Reader.Next("small"))
+					else if (result.SBAmount == null && result.BBAmount == null && ps.Reader.Next("small"))
 					{
 						result.SBAmount = ps.Reader.Skip(12).ReadDouble();
 						ps.Player.PostedSmallBlind = true;
