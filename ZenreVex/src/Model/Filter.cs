@@ -191,7 +191,6 @@ namespace ZenreVex.Model
             BetSizing = filter.BetSizing;
             BuildSecondDiagram = filter.BuildSecondDiagram;
             IsStreetsOR = filter.IsStreetsOR;
-            IsAutoDescriptionHidden = filter.IsAutoDescriptionHidden;
 		}
 
 	    public string GetHandOptionsDescription()
