@@ -27,7 +27,6 @@ namespace ZenreVex.Hud
     /// </summary>
     public class DynamicMessageParser
     {
-        private char seatStr = (char)29;
         private const char UnitSeparator = (char)31;
         private const char RecordSeparator = (char)30;
         private const char GroupSeparator = (char)29;
@@ -40,7 +39,7 @@ namespace ZenreVex.Hud
 
         public static IDynamicMessageData Parse(string msg, SideSoftware sideSoftware)
         {
-            var list = msg.Split((char)31).ToList(); // UNIT_SEPARATOR char
+            var list = msg.Split(UnitSeparator).ToList();
 
          
 
@@ -63,7 +62,7 @@ namespace ZenreVex.Hud
                     if (sideSoftware.IsCaption())
                         res.Heroname = list[7];
 
-                    foreach (var s in list[sideSoftware.IsCaption()? 8 : 7].Split(new []{(char)30}).Where(x => !string.IsNullOrEmpty(x)))
+                    foreach (var s in list[sideSoftware.IsCaption()? 8 : 7].Split(RecordSeparator).Where(x => !string.IsNullOrEmpty(x)))
                     {
                         var player = ParseSeatEventStr(s, sideSoftware);
                         if (player == null)
@@ -164,7 +163,7 @@ namespace ZenreVex.Hud
         /// </summary>
         static PlayerMessageData ParseSeatEventStr(string stroke, SideSoftware sideSoftware)
         {
-            List<string> list = stroke.Split((char) 29).ToList(); // GROUP_SEPARATOR char
+            List<string> list = stroke.Split(GroupSeparator).ToList();
 
             var res = new PlayerMessageData
             {
