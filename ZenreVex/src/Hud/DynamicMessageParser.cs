@@ -46,7 +46,7 @@ namespace ZenreVex.Hud
             switch (GetMessageType(list[0]))
             {
                 case DynamicMessageTypes.StartHand:
-                    StartHandMessageData res = new StartHandMessageData
+                    StartHandMessageData startHand = new StartHandMessageData
                     {
                         Type = DynamicMessageTypes.StartHand,
                         GameNumber = Convert.ToInt64(list[1]),
@@ -60,7 +60,7 @@ namespace ZenreVex.Hud
                     // Only caption tools send a hero name, which shifts the player list from field
                     // 7 to field 8.
                     if (sideSoftware.IsCaption())
-                        res.Heroname = list[7];
+                        startHand.Heroname = list[7];
 
                     foreach (var s in list[sideSoftware.IsCaption()? 8 : 7].Split(RecordSeparator).Where(x => !string.IsNullOrEmpty(x)))
                     {
@@ -68,20 +68,20 @@ namespace ZenreVex.Hud
                         if (player == null)
                             continue;
 
-                        res.Players.Add(player);
+                        startHand.Players.Add(player);
                     }
 
                     // For caption tools, the ante is added back to every stack, e.g. 99.5 plus a
                     // 0.5 ante gives 100.
-                    if (sideSoftware.IsCaption() && res.Ante > 0)
-                        res.Players.ForEach(x => x.InitialStacksize += res.Ante);
+                    if (sideSoftware.IsCaption() && startHand.Ante > 0)
+                        startHand.Players.ForEach(x => x.InitialStacksize += startHand.Ante);
 
                     // Dictionary.Add throws if the same game number is started twice.
-                    GameSessions.Add(res.GameNumber, res.TableHwnd);
-                    return res;
+                    GameSessions.Add(startHand.GameNumber, startHand.TableHwnd);
+                    return startHand;
                     
                 case DynamicMessageTypes.Action:
-                    ActionMessageData res1 = new ActionMessageData
+                    ActionMessageData action = new ActionMessageData
                     {
                         Type = DynamicMessageTypes.Action,
                         GameNumber = Convert.ToInt64(list[1]),
@@ -90,21 +90,21 @@ namespace ZenreVex.Hud
                         OriginalMessage = msg
                     };
 
-                    if(string.IsNullOrWhiteSpace(res1.Nickname))
+                    if(string.IsNullOrWhiteSpace(action.Nickname))
                         throw new InvalidDataException($"Can't read nickname from dynamic action message = '{msg}'");
 
                     // Default handle when no StartHand for this game was seen.
-                    res1.TableHwnd = GameSessions.GetValue(res1.GameNumber);
+                    action.TableHwnd = GameSessions.GetValue(action.GameNumber);
 
                     // Reads field 4 only for actions that carry a size, so fold and check messages
                     // may omit it.
-                    if (res1.ActionType != ActionTypes.Fold && res1.ActionType != ActionTypes.Check)
-                        res1.BetAmount = string.IsNullOrWhiteSpace(list[4]) ? 0 : (sideSoftware.IsCaption() ? (list[4].ToInt() / 100.0) : Convert.ToDouble(list[4], CultureInfo.InvariantCulture));
+                    if (action.ActionType != ActionTypes.Fold && action.ActionType != ActionTypes.Check)
+                        action.BetAmount = string.IsNullOrWhiteSpace(list[4]) ? 0 : (sideSoftware.IsCaption() ? (list[4].ToInt() / 100.0) : Convert.ToDouble(list[4], CultureInfo.InvariantCulture));
                     
-                    return res1;
+                    return action;
                     
                 case DynamicMessageTypes.Deal:
-                    DealMessageData res2 = new DealMessageData
+                    DealMessageData deal = new DealMessageData
                     {
                         Type = DynamicMessageTypes.Deal,
                         GameNumber = Convert.ToInt64(list[1]),
@@ -112,7 +112,7 @@ namespace ZenreVex.Hud
                         OriginalMessage = msg
                     };
 
-                    res2.TableHwnd = GameSessions.GetValue(res2.GameNumber);
+                    deal.TableHwnd = GameSessions.GetValue(deal.GameNumber);
 
                     string cards = null;
                     // The cards may be split across several trailing fields; they are joined
@@ -123,23 +123,23 @@ namespace ZenreVex.Hud
                     }
                     // These tools send no real cards, so fixed cards are used for each street.
                     if (sideSoftware == SideSoftware.PacificCaption || sideSoftware == SideSoftware.FullTiltCaption)
-                        cards = res2.Street == Streets.Flop ? "AsAdAh" : res2.Street == Streets.Turn ? "Ac" : "2c";
+                        cards = deal.Street == Streets.Flop ? "AsAdAh" : deal.Street == Streets.Turn ? "Ac" : "2c";
                     if (sideSoftware == SideSoftware.WPNTools && cards != null)
                         cards = cards.Replace("10", "T");
 
                     if (cards == null)
-                        return res2;
+                        return deal;
                     // After the flop, exactly one two-character card is expected; anything else
                     // yields a record with no cards.
-                    if (cards.Length != 2 && res2.Street != Streets.Flop)
-                        return res2;
+                    if (cards.Length != 2 && deal.Street != Streets.Flop)
+                        return deal;
 
                     var cardsList = cards.Trim().Remove("\0").GetCards();
                     if (!(cardsList?.Count > 0))
-                        return res2;
+                        return deal;
 
-                    res2.NewBoardCards.AddRange(cardsList);
-                    return res2;
+                    deal.NewBoardCards.AddRange(cardsList);
+                    return deal;
 
                 default:
                     throw new ArgumentOutOfRangeException(nameof(msg));
