@@ -7,18 +7,18 @@ namespace Common
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SaveObject(int id, string Name, string fileextension, string dir, object obj, ISaveLoadObjectService ISaveLoad) {
-            string filenameCorrect = GetPath(dir, Name, id, fileextension);
+            string newPath = GetPath(dir, Name, id, fileextension);
             // Finds any existing file in dir tagged "[id]" with this extension, so a renamed
             // object's old file is found by id.
-            string correctFilename = FileHelper.FindFileName(AddSquareBrackets(id), fileextension, dir);
+            string oldPath = FileHelper.FindFileName(AddSquareBrackets(id), fileextension, dir);
             // Deletes the old file only when its path differs from the new one; an unchanged name
             // is just overwritten.
-            if (correctFilename != null && filenameCorrect != correctFilename) {
-                File.Delete(correctFilename);
+            if (oldPath != null && newPath != oldPath) {
+                File.Delete(oldPath);
             }
 
             DirectoryHelper.CreateIfNotExists(dir);            
-            ISaveLoad.SaveObject(filenameCorrect, obj);
+            ISaveLoad.SaveObject(newPath, obj);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -29,8 +29,8 @@ namespace Common
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static string AddSquareBrackets(int a) {
-            return string.Format("[{0}]", a);
+        static string AddSquareBrackets(int id) {
+            return string.Format("[{0}]", id);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
