@@ -35,16 +35,16 @@ namespace Common
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string FindFileName(string str1, string fileextension, string dir) {
+        public static string FindFileName(string namePart, string fileextension, string dir) {
             if (!Directory.Exists(dir))
                 return null;
             var files = Directory.GetFiles(dir);
             for (var j = 0 ; j < files.Length ; j++) {
-                var str = files[j];
-                // Takes the first file in directory order whose full path contains str1 and ends
+                var file = files[j];
+                // Takes the first file in directory order whose full path contains namePart and ends
                 // with the extension, so several matches give no fixed winner.
-                if (str.Contains(str1) && str.EndsWith(fileextension)) {
-                    return str;
+                if (file.Contains(namePart) && file.EndsWith(fileextension)) {
+                    return file;
                 }
             }
             return null;
