@@ -146,13 +146,13 @@ namespace Common
                 // temporary copy is tried.
                 if (!loadAction(path))
                     loadAction(path + ".tmp");
-            } catch (Exception ex) {
+            } catch (Exception) {
                 try {
                     // Any exception from the main file also falls back to "path.tmp"; a failure
                     // there is ignored, so the caller gets no signal.
                     loadAction(path + ".tmp");
                 }
-                catch (Exception ex1) { }
+                catch (Exception) { }
             }
         }
 
