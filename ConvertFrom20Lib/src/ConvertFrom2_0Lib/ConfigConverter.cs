@@ -25,13 +25,13 @@ namespace ConvertFrom2_0Lib
 				}
 				else
 				{
-					ISaveLoadObjectService iLoadObjectService2 = iLoadObjectService;
+					ISaveLoadObjectService loadService = iLoadObjectService;
 					if (iLoadObjectService == null)
 					{
 						// XML is the reader used when no service is given.
-						iLoadObjectService2 = new SaveLoadObjectXML();
+						loadService = new SaveLoadObjectXML();
 					}
-					TOld oldConfig = iLoadObjectService2.LoadObject<TOld>(Environment.CurrentDirectory + relativePath);
+					TOld oldConfig = loadService.LoadObject<TOld>(Environment.CurrentDirectory + relativePath);
 					TNew newConfig = oldConfig.Convert();
 					// The new config is saved before the old file is deleted, so a failed save
 					// leaves the old file where it was.
