@@ -58,15 +58,15 @@ FROM( VALUES
 ");
 			// Tracks whether a row was already written, so rows after the first get a leading
 			// comma.
-			var c = false;
+			var rowWritten = false;
 			foreach (var player in _updatePlayers)
 			{
-				if (c)
+				if (rowWritten)
 					sb.Append(",\n(");
 				else
 				{
 					sb.Append("\n(");
-					c = true;
+					rowWritten = true;
 				}
 
 				sb.Append((int)player.Room);
