@@ -125,17 +125,17 @@ namespace ZenreVex.Database
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void AddGamenumbers(Rooms room, IEnumerable<long> en)
+		private void AddGamenumbers(Rooms room, IEnumerable<long> gameNumbers)
 		{
 			try
 			{
-				var hn = _cash[room];
+				var roomGameNumbers = _cash[room];
 
-				if (en != null)
-					foreach (var num in en)
+				if (gameNumbers != null)
+					foreach (var gameNumber in gameNumbers)
 					{
-						if (!hn.Contains(num))
-							hn.Add(num);
+						if (!roomGameNumbers.Contains(gameNumber))
+							roomGameNumbers.Add(gameNumber);
 					}
 			}
 			catch (Exception e)
