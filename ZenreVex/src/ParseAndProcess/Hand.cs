@@ -1510,12 +1510,12 @@ namespace ZenreVex.ParseAndProcess
 
 			for (int i = 1; i < Players.Count; i++)
 			{
-				int z = buttonIndex + i;
-				if (z >= Players.Count)
-					z -= Players.Count;
+				int seatIndex = buttonIndex + i;
+				if (seatIndex >= Players.Count)
+					seatIndex -= Players.Count;
 
-				if (Players[z].StacksizeOnHandsEnd > 0)
-					return Players[z];
+				if (Players[seatIndex].StacksizeOnHandsEnd > 0)
+					return Players[seatIndex];
 			}
 
 			throw new InvalidOperationException("Can't find next button");
