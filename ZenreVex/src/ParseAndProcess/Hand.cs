@@ -1429,9 +1429,7 @@ namespace ZenreVex.ParseAndProcess
 			if (playerActions == null)
 				return null;
 
-			var actionInHand = playerActions.LastOrDefault();
-
-			return actionInHand;
+			return playerActions.LastOrDefault();
 		}
 
 		private double GetAmountToCall(string nickname, Dictionary<string, CurrentActionData> curData)
