@@ -51,8 +51,8 @@ namespace ZenreVex.DataModel
             result.IsMTT = info.IsMtt ?? false;
             // Stores the buy-in without the rake, so 11 total with 1 rake becomes 10; it stays
             // null unless both parts are known.
-            result.BuyIn = ((info.BuyIn == null || info.Rake == null) ? null : new double?(info.BuyIn.GetValueOrDefault() - info.Rake.GetValueOrDefault()));
-            result.Rake = ((info.Rake == null) ? null : new double?(info.Rake.GetValueOrDefault()));
+            result.BuyIn = info.BuyIn - info.Rake;
+            result.Rake = info.Rake;
             result.Currency = info.Currency;
             result.HasBounty = info.HasBounty;
             result.IsDoubleOrNothing = info.IsDoubleOrNothing;
