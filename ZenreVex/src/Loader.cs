@@ -170,7 +170,7 @@ namespace ZenreVex
 			// The bundled server is started only when no instance is active on its data directory.
 			if (!PgBundledServerHelper.IsServerActive(ConfigDbServer.I.DataDirectory, LogSessions.Database))
 			{
-				PgBundledServerHelper.StartServer(ConfigDbServer.I.DataDirectory, ConfigDbServer.I.BundledServerConnection.Port, (string)null);
+				PgBundledServerHelper.StartServer(ConfigDbServer.I.DataDirectory, ConfigDbServer.I.BundledServerConnection.Port, null);
 			}
 
 			ConnectionProvider.IConnectionProvider = ConfigDbServer.I;
