@@ -514,8 +514,7 @@ namespace MaterialDalronexDesign
         private void WmGetMinMaxInfo(IntPtr hwnd, IntPtr lParam)
         {
             MinMaxInfo minMaxInfo = (MinMaxInfo)Marshal.PtrToStructure(lParam, typeof(MinMaxInfo));
-            int flags = MonitorDefaultToNearest;
-            IntPtr monitor = MonitorFromWindow(hwnd, (uint)flags);
+            IntPtr monitor = MonitorFromWindow(hwnd, MonitorDefaultToNearest);
             // With no monitor found, the original structure is written back unchanged.
             if (monitor != IntPtr.Zero)
             {
