@@ -19,7 +19,7 @@ namespace Tests.Common
 
     public class PersistenceTests : IDisposable
     {
-        readonly string dir = Directory.CreateTempSubdirectory("h1-common-").FullName;
+        readonly string dir = Directory.CreateTempSubdirectory("common-").FullName;
 
         public void Dispose() => Directory.Delete(dir, true);
 
@@ -76,7 +76,7 @@ namespace Tests.Common
 
     public class FileHelperTests : IDisposable
     {
-        readonly string dir = Directory.CreateTempSubdirectory("h1-files-").FullName;
+        readonly string dir = Directory.CreateTempSubdirectory("files-").FullName;
 
         public void Dispose() => Directory.Delete(dir, true);
 

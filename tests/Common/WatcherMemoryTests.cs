@@ -12,7 +12,7 @@ namespace Tests.Common
         [Fact]
         public void QueuesOnlyWatchedExtensionsAndHandsThemOnOnce()
         {
-            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "h15watch" + Guid.NewGuid())).FullName;
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "watcher-" + Guid.NewGuid())).FullName;
             try
             {
                 var received = new List<string>();
