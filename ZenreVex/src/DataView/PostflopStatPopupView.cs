@@ -43,22 +43,22 @@ namespace ZenreVex.DataView
 			int weakRow = startRow;
 			// Strong groups fill column 0 and weak groups column 2, each with its own row counter,
 			// so both lists start at startRow and may end at different rows.
-			foreach (FilterGroup note in postflopGroups.Where((FilterGroup x) => !x.IsWeak))
+			foreach (FilterGroup group in postflopGroups.Where((FilterGroup x) => !x.IsWeak))
 			{
-				PostflopDiagramCellDataProxy cellDataProxy = dataProxy.GetCellDataProxy(note.Id);
+				PostflopDiagramCellDataProxy cellDataProxy = dataProxy.GetCellDataProxy(group.Id);
 				// A group with no hit hands gets no row at all, so rows stay packed with no gaps;
 				// a null cell proxy is skipped the same way.
 				if (cellDataProxy != null && cellDataProxy.ListHitedHandsIds.Count != 0)
 				{
-					AddActionProfitDetail(note.Abbreviation, cellDataProxy.ActionProfitAverage, grid, 0, strongRow++);
+					AddActionProfitDetail(group.Abbreviation, cellDataProxy.ActionProfitAverage, grid, 0, strongRow++);
 				}
 			}
-			foreach (FilterGroup note in postflopGroups.Where((FilterGroup x) => x.IsWeak))
+			foreach (FilterGroup group in postflopGroups.Where((FilterGroup x) => x.IsWeak))
 			{
-				PostflopDiagramCellDataProxy weakCellDataProxy = dataProxy.GetCellDataProxy(note.Id);
+				PostflopDiagramCellDataProxy weakCellDataProxy = dataProxy.GetCellDataProxy(group.Id);
 				if (weakCellDataProxy != null && weakCellDataProxy.ListHitedHandsIds.Count != 0)
 				{
-					AddActionProfitDetail(note.Abbreviation, weakCellDataProxy.ActionProfitAverage, grid, 2, weakRow++);
+					AddActionProfitDetail(group.Abbreviation, weakCellDataProxy.ActionProfitAverage, grid, 2, weakRow++);
 				}
 			}
 			return grid;
