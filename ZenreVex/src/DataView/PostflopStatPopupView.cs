@@ -99,9 +99,7 @@ namespace ZenreVex.DataView
 				// short id; the lambda captures betSizingOption, which is declared inside the
 				// loop, so each row keeps its own option.
 				PostflopDiagramDataProxy postlopDiagramDataProxy = Data.StatData.GetPostlopDiagramDataProxy(Filter, (PostflopCellHandData x) => x.BetSizingId == betSizingOption.IdShort, !Context.IsRangeResearchReport);
-				StatisticsViewContext context = Context;
-				NicknameRoom player = Data.Player;
-				valueTextBlock.WithPostflopDigramOnHover(postlopDiagramDataProxy, context, player.Nickname, Context.NoteGroups, maxBigBlind);
+				valueTextBlock.WithPostflopDigramOnHover(postlopDiagramDataProxy, Context, Data.Player.Nickname, Context.NoteGroups, maxBigBlind);
 				// The diagram cell in column 2 appears only when no restrictions are applied; the
 				// stat and next-action columns are shown either way.
 				if (!Context.IsRestrictionsApllied)
@@ -172,21 +170,13 @@ namespace ZenreVex.DataView
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private FrameworkElement GetPostflopDiagramCellView(bool isBoardsRow = false, int betSizingShortId = 0, int boardGroupId = 0)
+		private FrameworkElement GetPostflopDiagramCellView(bool isBoardsRow = false, int betSizingShortId = 0, int boardGroupShortId = 0)
 		{
-			bool isBoardsRow2 = isBoardsRow;
-			int betSizingShortId2 = betSizingShortId;
-			int boardGroupShortId = boardGroupId;
 			PostflopDiagramCellContent content = new PostflopDiagramCellContent
 			{
 				FilterId = FilterId
 			};
-			StatisticsViewData data = Data;
-			StatisticsViewContext context = Context;
-			bool isBoardsRow3 = isBoardsRow2;
-			int betSizingShortId3 = betSizingShortId2;
-			int boardGroupShortId2 = boardGroupShortId;
-			PostflopDiagramViewLogical postflopDiagramViewLogical = new PostflopDiagramViewLogical(content, data, context, isBoardsRow3, betSizingShortId3, boardGroupShortId2);
+			PostflopDiagramViewLogical postflopDiagramViewLogical = new PostflopDiagramViewLogical(content, Data, Context, isBoardsRow, betSizingShortId, boardGroupShortId);
 			FrameworkElement rootView = postflopDiagramViewLogical.GetRootView();
 			// The diagram cell is given a fixed 300 by 20 size so it fits into a single grid row.
 			rootView.Width = 300.0;
