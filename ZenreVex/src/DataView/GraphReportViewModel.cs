@@ -51,7 +51,7 @@ namespace ZenreVex.DataView
             // Captured on the calling thread so the background task reads a fixed date range.
             ReportDateRange dateRange = DateRangeDialog.GetModel();
 
-            WinGraphReportViewModel t = await Task.Factory.StartNew(() =>
+            WinGraphReportViewModel results = await Task.Factory.StartNew(() =>
             {
                 PlayersStatisticsData psd = Psd;
                 // Locks the statistics object so the hand lists are not read while other code
@@ -68,7 +68,7 @@ namespace ZenreVex.DataView
             // Runs after the await, back on the calling context, so the bound property and flags
             // change where the view observes them.
             if (token.IsCancellationRequested) return;
-            WinGraph = t;
+            WinGraph = results;
             IsUpdating = false;
             IsUpdated = true;
         }
