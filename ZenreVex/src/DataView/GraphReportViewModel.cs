@@ -53,10 +53,9 @@ namespace ZenreVex.DataView
 
             WinGraphReportViewModel results = await Task.Factory.StartNew(() =>
             {
-                PlayersStatisticsData psd = Psd;
                 // Locks the statistics object so the hand lists are not read while other code
                 // holding the same lock changes them.
-                lock (psd)
+                lock (Psd)
                 {
                     List<ReportHandData> data = (IsTourney ? Psd.ReportData.TourneysDatas : Psd.ReportData.CashDatas).Where(x => ((isFilterHitsAllHands || reportFilterHelper.ProcessReportHandData(x)) && dateRange.Hits(x.Date))).ToList();
                     WinGraphReportViewModel winGraph = new WinGraphReportViewModel(data);
