@@ -57,8 +57,8 @@ namespace ZenreVex.DataView
             // lambda only captures plain values.
             ReportFilter reportFilter = ConfigReports.I.GetReportFilter(Type, IsTourney);
             bool isFilterHitsAllHands = reportFilter.HitsAllTournaments();
-            ReportDateRange dataRange = DateRangeDialog.GetModel();
-            bool isAllTime = dataRange.AllTime;
+            ReportDateRange dateRange = DateRangeDialog.GetModel();
+            bool isAllTime = dateRange.AllTime;
 
             TournamentsWinGraphReportViewModel results = await Task.Factory.StartNew(() =>
             {
@@ -69,18 +69,18 @@ namespace ZenreVex.DataView
                 lock (Psd)
                     if (!isFilterHitsAllHands)
                         sessionData = 
-                            Psd.TournamentSummaries.GetAllSummaries().Where(x => (isAllTime || dataRange.Intersects(x.DateStart, x.DateEnd)) 
+                            Psd.TournamentSummaries.GetAllSummaries().Where(x => (isAllTime || dateRange.Intersects(x.DateStart, x.DateEnd)) 
                             && reportFilter.HitsTournament(x, tir.Get(x.TournamentId))).ToList();
                     else if (!isAllTime)
                         sessionData = 
-                            Psd.TournamentSummaries.GetAllSummaries().Where(x => dataRange.Intersects(x.DateStart, x.DateEnd)).ToList();
+                            Psd.TournamentSummaries.GetAllSummaries().Where(x => dateRange.Intersects(x.DateStart, x.DateEnd)).ToList();
                     else
                         sessionData = Psd.TournamentSummaries.GetAllSummaries();
 
-                var obj = new TournamentsWinGraphReportViewModel(sessionData, currency);
-                obj.Load();
+                var winGraph = new TournamentsWinGraphReportViewModel(sessionData, currency);
+                winGraph.Load();
 
-                return obj;
+                return winGraph;
             });
 
             // Runs back on the UI thread after the await, so the property change notification is
