@@ -101,30 +101,30 @@ namespace ZenreVex.PopupHudEditor
         /// Slides the element in from 60 px to the left and fades it from 0 to 1, both starting
         /// after beginMS. Returns the fade so the caller can hook its completion.
         /// </summary>
-        private DoubleAnimation ApplyAnimation(UIElement element, int y, int beginMS)
+        private DoubleAnimation ApplyAnimation(UIElement element, int durationMs, int beginMS)
         {
             var tMove = new TranslateTransform();
             element.RenderTransform = tMove;
 
-            DoubleAnimation anim1 = new DoubleAnimation(0-60, 0, TimeSpan.FromMilliseconds(y));            
+            DoubleAnimation slideIn = new DoubleAnimation(0-60, 0, TimeSpan.FromMilliseconds(durationMs));            
 
-            anim1.BeginTime = TimeSpan.FromMilliseconds(beginMS);
-            anim1.EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut };
-            tMove.BeginAnimation(TranslateTransform.XProperty, anim1);
+            slideIn.BeginTime = TimeSpan.FromMilliseconds(beginMS);
+            slideIn.EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut };
+            tMove.BeginAnimation(TranslateTransform.XProperty, slideIn);
 
             // With FillBehavior.Stop the animated value is dropped at the end, so Completed writes
             // the local value itself: 1 if the popup is still open, otherwise 0.
-            DoubleAnimation anim2 = new DoubleAnimation(0, 1, TimeSpan.FromMilliseconds(y), FillBehavior.Stop);
-            anim2.Completed += (s, e) =>
+            DoubleAnimation fadeIn = new DoubleAnimation(0, 1, TimeSpan.FromMilliseconds(durationMs), FillBehavior.Stop);
+            fadeIn.Completed += (s, e) =>
                 {                    
                     element.Opacity = Popup.IsOpen ? 1 : 0;                    
                 };
 
-            anim2.BeginTime = TimeSpan.FromMilliseconds(beginMS);
-            anim1.EasingFunction = new ExponentialEase {EasingMode = EasingMode.EaseOut};
-            element.BeginAnimation(OpacityProperty, anim2);
+            fadeIn.BeginTime = TimeSpan.FromMilliseconds(beginMS);
+            slideIn.EasingFunction = new ExponentialEase {EasingMode = EasingMode.EaseOut};
+            element.BeginAnimation(OpacityProperty, fadeIn);
 
-            return anim2;
+            return fadeIn;
         }
 
         private void AddButton_Click(object sender, RoutedEventArgs e)
