@@ -119,8 +119,8 @@ namespace ZenreVex.FilterEditor
 						this.AnimateIn(this.AddButton9, POPUPANIMATIONTIME, ACTIONANIMATIONTIME + 400);
 						// The tenth button starts last and all durations match, so its completion
 						// marks the end of the sequence.
-						var a = this.AnimateIn(this.AddButton10, POPUPANIMATIONTIME, ACTIONANIMATIONTIME + 450);
-						a.Completed += delegate (object ss, EventArgs ee)
+						var lastAnimation = this.AnimateIn(this.AddButton10, POPUPANIMATIONTIME, ACTIONANIMATIONTIME + 450);
+						lastAnimation.Completed += delegate (object ss, EventArgs ee)
 						{
 							this.openWasClosed = false;
 						};
@@ -137,28 +137,28 @@ namespace ZenreVex.FilterEditor
 		/// Fades the element in and lifts it 20 pixels. The delay applies to both animations, and
 		/// the returned animation is the opacity one.
 		/// </summary>
-		private DoubleAnimation AnimateIn(UIElement el, int animationTime2, int delay)
+		private DoubleAnimation AnimateIn(UIElement el, int animationTime, int delay)
 		{
-			EventHandler avcComl = delegate (object s, EventArgs e)
+			EventHandler onFadeInCompleted = delegate (object s, EventArgs e)
 			{
 				// The opacity animation uses FillBehavior.Stop, so the final value is set here to
 				// match the popup state.
 				el.Opacity = Popup.IsOpen ? 1 : 0;
 			};
 			TranslateTransform tMove = new TranslateTransform();
-			DoubleAnimation anim = new DoubleAnimation(0, -20.0,
-				TimeSpan.FromMilliseconds(animationTime2));
-			anim.BeginTime = TimeSpan.FromMilliseconds(delay);
-			anim.EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut };
-			tMove.BeginAnimation(TranslateTransform.YProperty, anim);
-			DoubleAnimation animy = new DoubleAnimation(0, 1,
-				TimeSpan.FromMilliseconds(animationTime2), FillBehavior.Stop);
-			animy.Completed += avcComl;
-			animy.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(delay));
-			anim.EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut };
+			DoubleAnimation lift = new DoubleAnimation(0, -20.0,
+				TimeSpan.FromMilliseconds(animationTime));
+			lift.BeginTime = TimeSpan.FromMilliseconds(delay);
+			lift.EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut };
+			tMove.BeginAnimation(TranslateTransform.YProperty, lift);
+			DoubleAnimation fadeIn = new DoubleAnimation(0, 1,
+				TimeSpan.FromMilliseconds(animationTime), FillBehavior.Stop);
+			fadeIn.Completed += onFadeInCompleted;
+			fadeIn.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(delay));
+			lift.EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut };
 			el.RenderTransform = tMove;
-			el.BeginAnimation(UIElement.OpacityProperty, animy);
-			return animy;
+			el.BeginAnimation(UIElement.OpacityProperty, fadeIn);
+			return fadeIn;
 		}
 
 		private void AddButton_Click(object sender, RoutedEventArgs e)
