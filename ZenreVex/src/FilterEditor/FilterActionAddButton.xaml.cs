@@ -154,7 +154,7 @@ namespace ZenreVex.FilterEditor
 			DoubleAnimation fadeIn = new DoubleAnimation(0, 1,
 				TimeSpan.FromMilliseconds(animationTime), FillBehavior.Stop);
 			fadeIn.Completed += onFadeInCompleted;
-			fadeIn.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(delay));
+			fadeIn.BeginTime = TimeSpan.FromMilliseconds(delay);
 			lift.EasingFunction = new ExponentialEase { EasingMode = EasingMode.EaseOut };
 			el.RenderTransform = tMove;
 			el.BeginAnimation(UIElement.OpacityProperty, fadeIn);
