@@ -52,13 +52,13 @@ namespace ZenreVex.Replayer
                     // The flop deals three cards at once. Card n starts 0.75 card widths per index
                     // to the left. With a width of 40, the offsets are 0, -30 and -60, so the
                     // cards fan out from the first slot.
-                    for (var num = 0; num < 3; num++)
+                    for (var cardIndex = 0; cardIndex < 3; cardIndex++)
                     {
-                        var uiElement = BoardCardsItemsControl.ItemContainerGenerator.ContainerFromIndex(num).Cast<UIElement>();
+                        var uiElement = BoardCardsItemsControl.ItemContainerGenerator.ContainerFromIndex(cardIndex).Cast<UIElement>();
                         // Hidden until the translate animation fades it in. The call passes 1 as a
                         // target value, so a card stays invisible if the animation never runs.
                         uiElement.Opacity = 0;
-                        uiElement.AnimateTranslate(-ViewModel.BoardCardWidth * 0.75 * num, 0, 0, 0, EasingMode.EaseOut, EasingMode.EaseOut, 1, null, 200, true, 0, 0);
+                        uiElement.AnimateTranslate(-ViewModel.BoardCardWidth * 0.75 * cardIndex, 0, 0, 0, EasingMode.EaseOut, EasingMode.EaseOut, 1, null, 200, true, 0, 0);
                     }
                 }
                 else
@@ -83,10 +83,10 @@ namespace ZenreVex.Replayer
         {
             if (street == Streets.Flop)
             {
-                for (var num = 0; num < 3; num++)
+                for (var cardIndex = 0; cardIndex < 3; cardIndex++)
                 {
-                    var uiElement = BoardCardsItemsControl.ItemContainerGenerator.ContainerFromIndex(num).Cast<UIElement>();
-                    uiElement.AnimateTranslate(0, 0, -ViewModel.BoardCardWidth * 0.75 * num, 0, EasingMode.EaseOut, EasingMode.EaseOut, 0, delegate ()
+                    var uiElement = BoardCardsItemsControl.ItemContainerGenerator.ContainerFromIndex(cardIndex).Cast<UIElement>();
+                    uiElement.AnimateTranslate(0, 0, -ViewModel.BoardCardWidth * 0.75 * cardIndex, 0, EasingMode.EaseOut, EasingMode.EaseOut, 0, delegate ()
                     {
                          // Each of the three flop cards clears the whole board in its completion
                          // callback, so BoardCards is set to null up to three times.
