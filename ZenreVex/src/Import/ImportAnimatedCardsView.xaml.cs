@@ -183,13 +183,13 @@ namespace ZenreVex.Import
         public void OnBuildStatsAfterNonFirstLightImport()
         {
             // This adds a new card on top of whatever is already in RootGrid without clearing it.
-            var t = GetTransform(3);
+            var cardHTransform = GetTransform(3);
 
-            AnimateYDouble(0, t, EasingMode.EaseInOut, duration, () =>
+            AnimateYDouble(0, cardHTransform, EasingMode.EaseInOut, duration, () =>
             {
-                AnimateYDouble(-80, t, EasingMode.EaseInOut, duration / 2, null);
+                AnimateYDouble(-80, cardHTransform, EasingMode.EaseInOut, duration / 2, null);
 
-                AnimateXDouble(-25, t, EasingMode.EaseInOut, duration / 2, null);
+                AnimateXDouble(-25, cardHTransform, EasingMode.EaseInOut, duration / 2, null);
             });
 
             // Index 2 refers to whatever child currently sits there. It is the new card's shadow
