@@ -21,21 +21,21 @@ namespace ZenreVex.DataView
             Rect adornedElementRect = new Rect(AdornedElement.RenderSize);
             double width = adornedElementRect.Width / 13;
 
-            string _cards = "AKQJT98765432";
+            string ranks = "AKQJT98765432";
             for (int i = 0; i < 13; i++)
             {
-                FormattedText formattedText = GetFormattedText(_cards.Substring(i, 1));
+                FormattedText formattedText = GetFormattedText(ranks.Substring(i, 1));
                 // Index 0 is skipped, so labels are drawn only for ranks K down to 2.
                 if (i != 0)
                 {
                     // The row label sits one cell-width left of the chart, indented a quarter
                     // cell, at the top of row i.
-                    Point _start = new Point(width / 4 - width, adornedElementRect.Height / 13 * i);
+                    Point rowLabelOrigin = new Point(width / 4 - width, adornedElementRect.Height / 13 * i);
                     // The column label sits just above the chart: its own text height plus one
                     // pixel above y = 0.
-                    Point _start2 = new Point((width * i) + (width / 4), 0 - formattedText.Height - 1);
-                    drawingContext.DrawText(formattedText, _start2);
-                    drawingContext.DrawText(formattedText, _start);
+                    Point columnLabelOrigin = new Point((width * i) + (width / 4), 0 - formattedText.Height - 1);
+                    drawingContext.DrawText(formattedText, columnLabelOrigin);
+                    drawingContext.DrawText(formattedText, rowLabelOrigin);
                 }
             }
                 
