@@ -143,24 +143,24 @@ namespace ZenreVex
 	    [MethodImpl(MethodImplOptions.NoInlining)]
 		private DrawEvaluationResult GetStraightOptions(List<int> values)
 		{
-			var result1 = new DrawEvaluationResult();
+			var result = new DrawEvaluationResult();
 			var st = GetStraightOuts(values, out var gtOut);
 			if (st == 2)
 			{
-				result1.StraightDraw = true;
-				result1.Gutshot = false;
+				result.StraightDraw = true;
+				result.Gutshot = false;
 			}
 
 			if (st == 1)
 			{
-				result1.Gutshot = true;
-				result1.GutshotOut = gtOut;
+				result.Gutshot = true;
+				result.GutshotOut = gtOut;
 			}
 
 			// With an ace, the ranks are checked again with the ace as 1, so wheel draws such as
 			// A-2-3-4 are found.
 			if (!values.Contains(14))
-				return result1;
+				return result;
 
 			// Туз как младшая карта
 			var gutShoutCards = values.ToList();
@@ -174,11 +174,11 @@ namespace ZenreVex
 
 			if (lowAceResult.Gutshot)
 			{
-				result1.Gutshot = true;
-				result1.GutshotOut = gtOut;
+				result.Gutshot = true;
+				result.GutshotOut = gtOut;
 			}
 
-			return result1;
+			return result;
 		}
 
 	    [MethodImpl(MethodImplOptions.NoInlining)]
