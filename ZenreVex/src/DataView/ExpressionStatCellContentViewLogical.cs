@@ -98,11 +98,11 @@ namespace ZenreVex.DataView
                 // A dependency id of 0 means no dependency stat is configured.
                 if (!viewContext.IsRestrictionsApllied && cellContent.ColorRangesDependancyId != 0)
                 {
-                    var stat2 = viewData.GameTypeStatData?.GetStatData(cellContent.ColorRangesDependancyId);
-                    if (stat2 == null)
+                    var dependencyStatData = viewData.GameTypeStatData?.GetStatData(cellContent.ColorRangesDependancyId);
+                    if (dependencyStatData == null)
                         statDataDouble = null;
                     else
-                        statDataDouble = stat2.StatValueDouble();
+                        statDataDouble = dependencyStatData.StatValueDouble();
                 }
                 else
                     statDataDouble = Convert.ToDouble(dt ?? 0, CultureInfo.InvariantCulture);
