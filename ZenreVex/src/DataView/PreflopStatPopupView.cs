@@ -78,9 +78,9 @@ namespace ZenreVex.DataView
 
             for (int i = 0; i < betSizingsOptions.Count; i++)
             {
-                BetSizingOption wb = betSizingsOptions[i];
+                BetSizingOption betSizingOption = betSizingsOptions[i];
 
-                StatValue stat = Data.StatData.BetSizingDataSet.GetStatValue(wb.IdShort);
+                StatValue stat = Data.StatData.BetSizingDataSet.GetStatValue(betSizingOption.IdShort);
 
                 // Options with no cases are skipped and no row is added for them.
                 if (stat.Cases == 0)
@@ -89,16 +89,16 @@ namespace ZenreVex.DataView
                 // The row is added only here, after the skip, so the grid holds no empty rows.
                 betSizingGrid.AddRows(1);
                 betSizingGrid
-                    .AddChild(TitleTextBlock(wb.Description), row: rowBettingOption, column: columnBettingOptionDesc)
+                    .AddChild(TitleTextBlock(betSizingOption.Description), row: rowBettingOption, column: columnBettingOptionDesc)
                     .AlignLeftCenter();
 
                 betSizingGrid
                     .AddChild(StatTextBlock(stat.ValueString, stat.Opps), row: rowBettingOption, column: columnBettingOptionValue)
                     .AlignLeftCenter()
                     .WithMargin(left: 8)
-                    .WithPreflopDiagramOnHover(new PreflopDiagramOptions(FilterId), Data, Context, false, wb.IdShort);
+                    .WithPreflopDiagramOnHover(new PreflopDiagramOptions(FilterId), Data, Context, false, betSizingOption.IdShort);
 
-                NextHerosActionsStatData actions = Data.StatData.BetSizingDataSet.GetNexHerosAction(wb.IdShort);
+                NextHerosActionsStatData actions = Data.StatData.BetSizingDataSet.GetNexHerosAction(betSizingOption.IdShort);
 
                 if (actions != null)
                 {
