@@ -132,7 +132,7 @@ namespace ZenreVex.Common
 				private double[] GetMaxWidths()
 				{
 						// Indexed in visible child order, the same order ArrangeHorizontal counts
-						// with d. Its length comes from the last measure.
+						// with visibleIndex. Its length comes from the last measure.
 						double[] widths = new double[_visibleItemCountForLayout];
 						int i = 0;
 
@@ -325,7 +325,7 @@ namespace ZenreVex.Common
 								}
 						}
 
-						int d = 0;
+						int visibleIndex = 0;
 						int row = 0;
 
 						foreach (UIElement element in InternalChildren)
@@ -338,8 +338,8 @@ namespace ZenreVex.Common
 								// are guarded by shouldCalculateRows and a single row never
 								// stretches.
 								bool force = shouldCalculateRows &&
-										(row < rowEnds.Length && rowEnds[row] == d || d == _visibleItemCountForLayout - 1);
-								Size firstArrange = new Size(maxWidths[d], _maxItemHeight);
+										(row < rowEnds.Length && rowEnds[row] == visibleIndex || visibleIndex == _visibleItemCountForLayout - 1);
+								Size firstArrange = new Size(maxWidths[visibleIndex], _maxItemHeight);
 
 								if (force)
 								{
@@ -367,7 +367,7 @@ namespace ZenreVex.Common
 										row++;
 								}
 
-								d++;
+								visibleIndex++;
 						}
 				}
 
