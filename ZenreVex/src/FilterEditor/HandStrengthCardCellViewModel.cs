@@ -267,27 +267,27 @@ namespace ZenreVex.FilterEditor
 		public void SetLeftScopesCount(int count)
 		{
 			HandStrengthCardCellViewModel that = this;
-			int countBuf = LeftScopesCount;
+			int oldCount = LeftScopesCount;
 			// Captures the previous count before the change; undoing calls this setter again,
 			// which pushes its own operation for redo.
-			undoRedoManager.Push(new UndoRedoOperation<HandStrengthCardCellViewModel>(x => { that.SetLeftScopesCount(countBuf); }), this, "");
+			undoRedoManager.Push(new UndoRedoOperation<HandStrengthCardCellViewModel>(x => { that.SetLeftScopesCount(oldCount); }), this, "");
 			LeftScopesCount = count;
 		}
 
 		public void SetRightScopesCount(int count)
 		{
 			HandStrengthCardCellViewModel that = this;
-			int countBuf = RightScopesCount;
-			undoRedoManager.Push(new UndoRedoOperation<HandStrengthCardCellViewModel>(x => { that.SetRightScopesCount(countBuf); }), this, "");
+			int oldCount = RightScopesCount;
+			undoRedoManager.Push(new UndoRedoOperation<HandStrengthCardCellViewModel>(x => { that.SetRightScopesCount(oldCount); }), this, "");
 			RightScopesCount = count;
 		}
 
 		public void SetStartsWithNot(bool value)
 		{
-			bool buf = StartsWithNot;
+			bool oldValue = StartsWithNot;
 			// Same pattern as the scope counts, but the undo lambda calls the argument passed to
 			// it instead of a captured reference.
-			undoRedoManager.Push(new UndoRedoOperation<HandStrengthCardCellViewModel>(x => { x.SetStartsWithNot(buf); }), this, "");
+			undoRedoManager.Push(new UndoRedoOperation<HandStrengthCardCellViewModel>(x => { x.SetStartsWithNot(oldValue); }), this, "");
 			StartsWithNot = value;
 		}
 

@@ -745,15 +745,15 @@ namespace ZenreVex.PopupHudEditor
 		/// </summary>
 		public void SetColumnSpan(int columnSpan)
 		{
-			var buf = this.columnSpan;
-			UndoRedoManager.Push(new UndoRedoOperation<StatsTableCellViewModel>(cell => cell.SetColumnSpan(buf)), this);
+			var oldColumnSpan = this.columnSpan;
+			UndoRedoManager.Push(new UndoRedoOperation<StatsTableCellViewModel>(cell => cell.SetColumnSpan(oldColumnSpan)), this);
 			ColumnSpan = columnSpan;
 		}
 
 		public void SetRownSpan(int rowSpan)
 		{
-			var buf = this.rowSpan;
-			UndoRedoManager.Push(new UndoRedoOperation<StatsTableCellViewModel>(cell => cell.SetRownSpan(buf)), this);
+			var oldRowSpan = this.rowSpan;
+			UndoRedoManager.Push(new UndoRedoOperation<StatsTableCellViewModel>(cell => cell.SetRownSpan(oldRowSpan)), this);
 			RowSpan = rowSpan;
 		}
 

@@ -251,10 +251,10 @@ namespace ZenreVex.PopupHudEditor
 		public void SetColumnsCount(int count)
 		{
 			// The current value is captured before the change so that undo restores it.
-			var buf = this.columnsCount;
+			var oldColumnsCount = this.columnsCount;
 			this.UndoRedoManager.Push(new UndoRedoOperation<StatsTableViewModel>(state =>
 			{
-				state.ColumnsCount = buf;
+				state.ColumnsCount = oldColumnsCount;
 			}), this);
 			this.ColumnsCount = count;
 		}
@@ -262,10 +262,10 @@ namespace ZenreVex.PopupHudEditor
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetRowsCount(int count)
 		{
-			var buf = this.rowsCount;
+			var oldRowsCount = this.rowsCount;
 			this.UndoRedoManager.Push(new UndoRedoOperation<StatsTableViewModel>(state =>
 			{
-				state.RowsCount = buf;
+				state.RowsCount = oldRowsCount;
 			}), this);
 			this.RowsCount = count;
 		}
