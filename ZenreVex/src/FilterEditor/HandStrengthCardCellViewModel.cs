@@ -266,19 +266,17 @@ namespace ZenreVex.FilterEditor
 
 		public void SetLeftScopesCount(int count)
 		{
-			HandStrengthCardCellViewModel that = this;
 			int oldCount = LeftScopesCount;
 			// Captures the previous count before the change; undoing calls this setter again,
 			// which pushes its own operation for redo.
-			undoRedoManager.Push(new UndoRedoOperation<HandStrengthCardCellViewModel>(x => { that.SetLeftScopesCount(oldCount); }), this, "");
+			undoRedoManager.Push(new UndoRedoOperation<HandStrengthCardCellViewModel>(x => { SetLeftScopesCount(oldCount); }), this, "");
 			LeftScopesCount = count;
 		}
 
 		public void SetRightScopesCount(int count)
 		{
-			HandStrengthCardCellViewModel that = this;
 			int oldCount = RightScopesCount;
-			undoRedoManager.Push(new UndoRedoOperation<HandStrengthCardCellViewModel>(x => { that.SetRightScopesCount(oldCount); }), this, "");
+			undoRedoManager.Push(new UndoRedoOperation<HandStrengthCardCellViewModel>(x => { SetRightScopesCount(oldCount); }), this, "");
 			RightScopesCount = count;
 		}
 
