@@ -21,10 +21,10 @@ namespace ZenreVex.Hud
 			double b = 0.68;
 			// Eccentricity of an ellipse with semi-axes 1 and 0.68, about 0.733.
 			var d = Math.Sqrt(1 - Math.Pow(b / a, 2));
-			var a1 = 90 - GetPlayerAngle(seatNmb, tableSize);
-			var cos = Math.Cos(6.28 * a1 / 360);
-			var sin = Math.Sin(6.28 * a1 / 360);
-			// Polar radius of the ellipse at angle a1, measured from its centre.
+			var angle = 90 - GetPlayerAngle(seatNmb, tableSize);
+			var cos = Math.Cos(6.28 * angle / 360);
+			var sin = Math.Sin(6.28 * angle / 360);
+			// Polar radius of the ellipse at that angle, measured from its centre.
 			var r = b / Math.Sqrt(1 - Math.Pow(d, 2) * Math.Pow(cos, 2));
 			point.X = ((r * cos + a) / 2) * 0.9;
 			point.Y = (1 - (r * sin + b) / 2 * a / b) * 0.8;
