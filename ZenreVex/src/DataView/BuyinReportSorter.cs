@@ -19,9 +19,7 @@ namespace ZenreVex.DataView
 
             // Rows without a total sort as if their buy-in were zero; the direction flips the sign
             // rather than swapping operands.
-            var cmpResult = (amountX ?? 0).CompareTo(amountY ?? 0) * (SortDirection == ListSortDirection.Ascending ? 1 : -1);
-            
-            return cmpResult;
+            return (amountX ?? 0).CompareTo(amountY ?? 0) * (SortDirection == ListSortDirection.Ascending ? 1 : -1);
         }
 
         #endregion

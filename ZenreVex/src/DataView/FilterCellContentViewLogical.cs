@@ -331,9 +331,7 @@ namespace ZenreVex.DataView
 			// "null".
 			string defaultString = StatValueString + " " + (ShowVsHeroStatValue ? StatValueStringVsHero + "h" : null);
 
-			string result = (SubstituteByVsHero ? StatValueStringVsHero + "h" : defaultString) + "[" + ( filter != null ? filter.Name : "null" ) + "]";
-			
-			return result;
+			return (SubstituteByVsHero ? StatValueStringVsHero + "h" : defaultString) + "[" + ( filter != null ? filter.Name : "null" ) + "]";
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
