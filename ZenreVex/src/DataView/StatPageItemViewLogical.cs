@@ -189,9 +189,7 @@ namespace ZenreVex.DataView
 			if (!HudManager.IsPopupsDisabled)
 			{
 				// show statistics popup
-				string nickname = Player.Nickname;
-				Rooms room = Player.Room;
-				StatisticsPopupService.ShowMainPopup(nickname, room, Data.GameTypeOption,
+				StatisticsPopupService.ShowMainPopup(Player.Nickname, Player.Room, Data.GameTypeOption,
 				 new StatisticsViewContext { IsRestrictionsApllied = _context.IsRestrictionsApllied});
 			}
 
