@@ -43,22 +43,22 @@ namespace ZenreVex.DataView
 			int weakRow = startRow;
 			// Strong groups fill column 0 and weak groups column 2, each with its own row counter,
 			// so both lists start at startRow and may end at different rows.
-			foreach (FilterGroup note in postflopGroups.Where((FilterGroup x) => !x.IsWeak))
+			foreach (FilterGroup group in postflopGroups.Where((FilterGroup x) => !x.IsWeak))
 			{
-				PostflopDiagramCellDataProxy cellDataProxy = dataProxy.GetCellDataProxy(note.Id);
+				PostflopDiagramCellDataProxy cellDataProxy = dataProxy.GetCellDataProxy(group.Id);
 				// A group with no hit hands gets no row at all, so rows stay packed with no gaps;
 				// a null cell proxy is skipped the same way.
 				if (cellDataProxy != null && cellDataProxy.ListHitedHandsIds.Count != 0)
 				{
-					AddActionProfitDetail(note.Abbreviation, cellDataProxy.ActionProfitAverage, grid, 0, strongRow++);
+					AddActionProfitDetail(group.Abbreviation, cellDataProxy.ActionProfitAverage, grid, 0, strongRow++);
 				}
 			}
-			foreach (FilterGroup note in postflopGroups.Where((FilterGroup x) => x.IsWeak))
+			foreach (FilterGroup group in postflopGroups.Where((FilterGroup x) => x.IsWeak))
 			{
-				PostflopDiagramCellDataProxy weakCellDataProxy = dataProxy.GetCellDataProxy(note.Id);
+				PostflopDiagramCellDataProxy weakCellDataProxy = dataProxy.GetCellDataProxy(group.Id);
 				if (weakCellDataProxy != null && weakCellDataProxy.ListHitedHandsIds.Count != 0)
 				{
-					AddActionProfitDetail(note.Abbreviation, weakCellDataProxy.ActionProfitAverage, grid, 2, weakRow++);
+					AddActionProfitDetail(group.Abbreviation, weakCellDataProxy.ActionProfitAverage, grid, 2, weakRow++);
 				}
 			}
 			return grid;
@@ -99,9 +99,7 @@ namespace ZenreVex.DataView
 				// short id; the lambda captures betSizingOption, which is declared inside the
 				// loop, so each row keeps its own option.
 				PostflopDiagramDataProxy postlopDiagramDataProxy = Data.StatData.GetPostlopDiagramDataProxy(Filter, (PostflopCellHandData x) => x.BetSizingId == betSizingOption.IdShort, !Context.IsRangeResearchReport);
-				StatisticsViewContext context = Context;
-				NicknameRoom player = Data.Player;
-				valueTextBlock.WithPostflopDigramOnHover(postlopDiagramDataProxy, context, player.Nickname, Context.NoteGroups, maxBigBlind);
+				valueTextBlock.WithPostflopDigramOnHover(postlopDiagramDataProxy, Context, Data.Player.Nickname, Context.NoteGroups, maxBigBlind);
 				// The diagram cell in column 2 appears only when no restrictions are applied; the
 				// stat and next-action columns are shown either way.
 				if (!Context.IsRestrictionsApllied)
@@ -172,21 +170,13 @@ namespace ZenreVex.DataView
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private FrameworkElement GetPostflopDiagramCellView(bool isBoardsRow = false, int betSizingShortId = 0, int boardGroupId = 0)
+		private FrameworkElement GetPostflopDiagramCellView(bool isBoardsRow = false, int betSizingShortId = 0, int boardGroupShortId = 0)
 		{
-			bool isBoardsRow2 = isBoardsRow;
-			int betSizingShortId2 = betSizingShortId;
-			int boardGroupShortId = boardGroupId;
 			PostflopDiagramCellContent content = new PostflopDiagramCellContent
 			{
 				FilterId = FilterId
 			};
-			StatisticsViewData data = Data;
-			StatisticsViewContext context = Context;
-			bool isBoardsRow3 = isBoardsRow2;
-			int betSizingShortId3 = betSizingShortId2;
-			int boardGroupShortId2 = boardGroupShortId;
-			PostflopDiagramViewLogical postflopDiagramViewLogical = new PostflopDiagramViewLogical(content, data, context, isBoardsRow3, betSizingShortId3, boardGroupShortId2);
+			PostflopDiagramViewLogical postflopDiagramViewLogical = new PostflopDiagramViewLogical(content, Data, Context, isBoardsRow, betSizingShortId, boardGroupShortId);
 			FrameworkElement rootView = postflopDiagramViewLogical.GetRootView();
 			// The diagram cell is given a fixed 300 by 20 size so it fits into a single grid row.
 			rootView.Width = 300.0;
