@@ -27,13 +27,13 @@ namespace Common
       // ##################################################################################################
 
 
-      private static void handleObserver(DependencyObject b, DependencyPropertyChangedEventArgs c)
+      private static void handleObserver(DependencyObject d, DependencyPropertyChangedEventArgs e)
       {
          // Clearing the observer does nothing; a handler added earlier stays attached.
-         if (c.NewValue == null)
+         if (e.NewValue == null)
             return;
 
-         var el = (FrameworkElement)b;
+         var el = (FrameworkElement)d;
          if (el.IsLoaded)
          {
             GetObserver(el).OnLoaded();

@@ -27,11 +27,11 @@ namespace Common
       // ##################################################################################################
 
 
-      private static void handleMouseLeaveObserver(DependencyObject a, DependencyPropertyChangedEventArgs d)
+      private static void handleMouseLeaveObserver(DependencyObject d, DependencyPropertyChangedEventArgs e)
       {
-         if (d.NewValue != null && d.OldValue == null)
+         if (e.NewValue != null && e.OldValue == null)
          {
-            var el = (UIElement)a;
+            var el = (UIElement)d;
             // Cast to UIElement is enough here because MouseLeave is declared there, unlike the
             // FrameworkElement casts in the other helpers.
             el.MouseLeave += (s, e1) => GetMouseLeaveObserver(el)?.OnMouseLeave();
