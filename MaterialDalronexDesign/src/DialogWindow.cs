@@ -123,24 +123,24 @@ public class DialogWindow : Window
 		/// not shown with ShowDialog.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void NoClicked(object a, RoutedEventArgs b)
+		private void NoClicked(object sender, RoutedEventArgs e)
         {
 			// No and Cancel both give false, so the caller cannot tell them apart. Yes and OK both
 			// give true.
 			DialogResult = false;
         }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void CancelClicked(object a, RoutedEventArgs b)
+		private void CancelClicked(object sender, RoutedEventArgs e)
 		{
 			DialogResult = false;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void YesClicked(object a, RoutedEventArgs b)
+		private void YesClicked(object sender, RoutedEventArgs e)
 		{
 			DialogResult = true;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void OkClicked(object a, RoutedEventArgs b)
+		private void OkClicked(object sender, RoutedEventArgs e)
         {
 			DialogResult = true;
         }

@@ -29,9 +29,9 @@ public class ImageIcon : Button
 		/// Source changes. A null Source still gives an ImageBrush, with no image.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static void SourceChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+		private static void SourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-            a.SetValue(OpacityBrushProperty,new ImageBrush((ImageSource)a.GetValue(SourceProperty)));
+            d.SetValue(OpacityBrushProperty,new ImageBrush((ImageSource)d.GetValue(SourceProperty)));
 		}
 		public Brush OpacityBrush
 		{

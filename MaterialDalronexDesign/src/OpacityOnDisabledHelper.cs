@@ -28,9 +28,9 @@ static OpacityOnDisabledHelper()
 		/// element. True restores opacity 1 and enables it.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static void IsEnabledChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+		private static void IsEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			((UIElement)a).Opacity = ((bool)b.NewValue) ? 1 : 0.3;
-			((UIElement)a).IsEnabled = (bool)b.NewValue;
+			((UIElement)d).Opacity = ((bool)e.NewValue) ? 1 : 0.3;
+			((UIElement)d).IsEnabled = (bool)e.NewValue;
 		}
 	}}

@@ -29,13 +29,13 @@ static TextCasing()
 		/// nothing here runs on false.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static void UppercaseChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+		private static void UppercaseChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			var e = a as TextBlock;
-			if (e == null) return;
+			var textBlock = d as TextBlock;
+			if (textBlock == null) return;
 
-			if ((bool)b.NewValue) {
-				var expression = e.GetBindingExpression(TextBlock.TextProperty);
+			if ((bool)e.NewValue) {
+				var expression = textBlock.GetBindingExpression(TextBlock.TextProperty);
 				var binding = new Binding();
 
 				// A bound Text keeps its path, source and converter so it still follows its source.
@@ -46,11 +46,11 @@ static TextCasing()
 					if (parent.ElementName != null) binding.ElementName = parent.ElementName;
 					else if (parent.RelativeSource != null) binding.RelativeSource = parent.RelativeSource;
 					else if (parent.Source != null) binding.Source = parent.Source;
-				} else { binding.Source = e.Text; }
+				} else { binding.Source = textBlock.Text; }
 				binding.Converter = expression != null && expression.ParentBinding.Converter != null
 					? new ChainedConverter(expression.ParentBinding.Converter, expression.ParentBinding.ConverterParameter)
 					: (IValueConverter)new ToUpperConverter();
-				e.SetBinding(TextBlock.TextProperty, binding);
+				textBlock.SetBinding(TextBlock.TextProperty, binding);
 			}
 		}
 
