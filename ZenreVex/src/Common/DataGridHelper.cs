@@ -29,10 +29,10 @@ namespace ZenreVex.Common
         /// Mirrors an observable column list into the grid's Columns, since DataGrid.Columns itself
         /// cannot be bound.
         /// </summary>
-        private static void OnBindableColumnsChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnBindableColumnsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            DataGrid dataGrid = a as DataGrid;
-            ObservableCollection<DataGridColumn> observableCollection = b.NewValue as ObservableCollection<DataGridColumn>;
+            DataGrid dataGrid = d as DataGrid;
+            ObservableCollection<DataGridColumn> observableCollection = e.NewValue as ObservableCollection<DataGridColumn>;
             // Clearing first drops columns from any earlier list; a null list leaves the grid with
             // none.
             dataGrid.Columns.Clear();
@@ -45,45 +45,45 @@ namespace ZenreVex.Common
                 dataGrid.Columns.Add(column);
             }
             // The grid follows the list's later changes.
-            observableCollection.CollectionChanged += (sender, e) =>
+            observableCollection.CollectionChanged += (sender, args) =>
             {
                 // A Reset normally carries no NewItems, so after Clear the grid usually stays
                 // empty until items are added again.
-                if (e.Action == NotifyCollectionChangedAction.Reset)
+                if (args.Action == NotifyCollectionChangedAction.Reset)
                 {
                     dataGrid.Columns.Clear();
-                    if (e.NewItems != null)
+                    if (args.NewItems != null)
                     {
-                        foreach (DataGridColumn column in e.NewItems)
+                        foreach (DataGridColumn column in args.NewItems)
                         {
                             dataGrid.Columns.Add(column);
                         }
                     }
                 }
-                else if (e.Action == NotifyCollectionChangedAction.Add)
+                else if (args.Action == NotifyCollectionChangedAction.Add)
                 {
                     // Appends at the end of the grid whatever index the list used, so an insert in
                     // the middle puts the grid out of order.
-                    foreach (DataGridColumn column in e.NewItems)
+                    foreach (DataGridColumn column in args.NewItems)
                     {
                         dataGrid.Columns.Add(column);
                     }
                 }
-                else if (e.Action == NotifyCollectionChangedAction.Move)
+                else if (args.Action == NotifyCollectionChangedAction.Move)
                 {
-                    dataGrid.Columns.Move(e.OldStartingIndex, e.NewStartingIndex);
+                    dataGrid.Columns.Move(args.OldStartingIndex, args.NewStartingIndex);
                 }
-                else if (e.Action == NotifyCollectionChangedAction.Remove)
+                else if (args.Action == NotifyCollectionChangedAction.Remove)
                 {
-                    foreach (DataGridColumn column in e.OldItems)
+                    foreach (DataGridColumn column in args.OldItems)
                     {
                         dataGrid.Columns.Remove(column);
                     }
                 }
-                else if (e.Action == NotifyCollectionChangedAction.Replace)
+                else if (args.Action == NotifyCollectionChangedAction.Replace)
                 {
                     // Only the first replaced item is applied, at the list index of the change.
-                    dataGrid.Columns[e.NewStartingIndex] = e.NewItems[0] as DataGridColumn;
+                    dataGrid.Columns[args.NewStartingIndex] = args.NewItems[0] as DataGridColumn;
                 }
             };
         }
@@ -118,15 +118,15 @@ namespace ZenreVex.Common
             grid.SetValue(AllowCustomSortProperty, value);
         }
 
-        private static void OnAllowCustomSortChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnAllowCustomSortChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            DataGrid dataGrid = a as DataGrid;
+            DataGrid dataGrid = d as DataGrid;
             if (dataGrid == null)
             {
                 return;
             }
-            bool oldValue = (bool)b.OldValue;
-            bool newValue = (bool)b.NewValue;
+            bool oldValue = (bool)e.OldValue;
+            bool newValue = (bool)e.NewValue;
             // Subscribes only on a false-to-true change; every other change unsubscribes, which
             // does nothing if no handler was attached.
             if (!oldValue && newValue)
@@ -141,9 +141,9 @@ namespace ZenreVex.Common
         /// Takes over a header click for a column that has a custom sorter and leaves other columns
         /// to the grid's default sort.
         /// </summary>
-        private static void OnDataGridSorting(object a, DataGridSortingEventArgs b)
+        private static void OnDataGridSorting(object sender, DataGridSortingEventArgs e)
         {
-            DataGrid dataGrid = a as DataGrid;
+            DataGrid dataGrid = sender as DataGrid;
             if (dataGrid == null || !GetAllowCustomSort(dataGrid))
             {
                 return;
@@ -155,20 +155,20 @@ namespace ZenreVex.Common
                 // plain list wrapped in a view.
                 throw new Exception("The DataGrid's ItemsSource property must be of type, ListCollectionView");
             }
-            ICustomSorter customSorter = GetCustomSorter(b.Column);
+            ICustomSorter customSorter = GetCustomSorter(e.Column);
             if (customSorter == null)
             {
                 return;
             }
             // Marking handled stops the grid applying its own SortDescriptions on top of the
             // custom comparer.
-            b.Handled = true;
-            ListSortDirection? sortDirection = b.Column.SortDirection;
+            e.Handled = true;
+            ListSortDirection? sortDirection = e.Column.SortDirection;
             // Unsorted or descending becomes ascending, ascending becomes descending, so the first
             // click always sorts ascending.
             ListSortDirection listSortDirection = sortDirection != ListSortDirection.Ascending ? ListSortDirection.Ascending : ListSortDirection.Descending;
             customSorter.SortDirection = listSortDirection;
-            b.Column.SortDirection = new ListSortDirection?(listSortDirection);
+            e.Column.SortDirection = new ListSortDirection?(listSortDirection);
             // Assigning CustomSort makes the view re-sort with the comparer; the sorter's
             // direction must be set before this.
             listCollectionView.CustomSort = customSorter;
@@ -218,9 +218,9 @@ namespace ZenreVex.Common
         /// The first SortingColumnId set on a grid hooks ItemsSource changes once so the chosen
         /// sort is reapplied to new items.
         /// </summary>
-        private static void OnSortingColumnIdChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnSortingColumnIdChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            DataGrid dataGrid = (DataGrid)a;
+            DataGrid dataGrid = (DataGrid)d;
             if (!GetSubscribedOnItemsChanged(dataGrid))
             {
                 DependencyPropertyDescriptor dependencyPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(DataGrid));
@@ -233,9 +233,9 @@ namespace ZenreVex.Common
             }
             // Reference comparison of the boxed strings, so equal text held in separate string
             // objects still reapplies.
-            if (b.OldValue != b.NewValue)
+            if (e.OldValue != e.NewValue)
             {
-                ApplySortingColumn(dataGrid, (string)b.NewValue);
+                ApplySortingColumn(dataGrid, (string)e.NewValue);
             }
         }
 
@@ -243,9 +243,9 @@ namespace ZenreVex.Common
         /// A new ItemsSource brings a fresh view without the grid's sort, so the named column's
         /// sort is set again.
         /// </summary>
-        private static void OnItemsSourceChanged(object a, EventArgs b)
+        private static void OnItemsSourceChanged(object sender, EventArgs e)
         {
-            DataGrid dataGrid = (DataGrid)a;
+            DataGrid dataGrid = (DataGrid)sender;
             if (GetSortingColumnId(dataGrid) == null)
             {
                 return;
@@ -257,20 +257,20 @@ namespace ZenreVex.Common
         /// Sorts descending by the column whose ColumnId matches and clears the arrow on all
         /// others; with no match, or a null Id, nothing is sorted.
         /// </summary>
-        private static void ApplySortingColumn(DataGrid a, string b)
+        private static void ApplySortingColumn(DataGrid dataGrid, string columnId)
         {
             // Cleared first so only one sort key remains even when the Id changes from one column
             // to another.
-            a.Items.SortDescriptions.Clear();
-            foreach (DataGridColumn current in a.Columns)
+            dataGrid.Items.SortDescriptions.Clear();
+            foreach (DataGridColumn current in dataGrid.Columns)
             {
-                if (GetColumnId(current) == b)
+                if (GetColumnId(current) == columnId)
                 {
                     // With ToSortInUIThread false only the arrow is shown and the items are left
                     // as they are, so the ordering must come from the source.
-                    if (GetToSortInUIThread(a))
+                    if (GetToSortInUIThread(dataGrid))
                     {
-                        a.Items.SortDescriptions.Add(new SortDescription(current.SortMemberPath, ListSortDirection.Descending));
+                        dataGrid.Items.SortDescriptions.Add(new SortDescription(current.SortMemberPath, ListSortDirection.Descending));
                     }
                     current.SortDirection = new ListSortDirection?(ListSortDirection.Descending);
                 }
