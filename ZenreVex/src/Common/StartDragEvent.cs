@@ -101,10 +101,10 @@ namespace ZenreVex.Common
 		/// ignored; each Loaded, or enabling a loaded element, replaces the handlers, and none are
 		/// attached while disabled.
 		/// </summary>
-		private static void EnableProperyChange(DependencyObject a, DependencyPropertyChangedEventArgs b)
+		private static void EnableProperyChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			var el = a as FrameworkElement;
-			if (!(bool)b.NewValue)
+			var el = d as FrameworkElement;
+			if (!(bool)e.NewValue)
 				DetachHandlers(el);
 			else if (el.IsLoaded)
 				AttachHandlers(el);
@@ -153,30 +153,29 @@ namespace ZenreVex.Common
 		/// A drag starts only after a preview button-down set the flag and the pointer moved beyond
 		/// the system minimum drag distance on either axis.
 		/// </summary>
-		private static bool StartDragValidation(object a, MouseEventArgs b)
+		private static bool StartDragValidation(object sender, MouseEventArgs e)
 		{
-			var sender = a;
 			// Positions are taken relative to the window (GetPosition(null)), so start and current
 			// points share one coordinate space.
-			var currentPosition = b.GetPosition(null);
+			var currentPosition = e.GetPosition(null);
 			var moveDistance = startPosition - currentPosition;
 
 			if (((GetDragByRightMouse((DependencyObject)sender)
-						&& b.RightButton == MouseButtonState.Pressed
+						&& e.RightButton == MouseButtonState.Pressed
 						&& rightButtonClicked)
-				|| (b.LeftButton == MouseButtonState.Pressed
+				|| (e.LeftButton == MouseButtonState.Pressed
 					&& leftButtonClicked))
 				&& (System.Math.Abs(moveDistance.X) > SystemParameters.MinimumHorizontalDragDistance || System.Math.Abs(moveDistance.Y) > SystemParameters.MinimumVerticalDragDistance))
 			{
 				// A blocked element under the pointer cancels the drag even when the pointer is
 				// over the sender itself.
-				if (GetIsBlocked((DependencyObject)b.OriginalSource))
+				if (GetIsBlocked((DependencyObject)e.OriginalSource))
 					return false;
-				if (b.OriginalSource != sender && b.OriginalSource is UIElement)
+				if (e.OriginalSource != sender && e.OriginalSource is UIElement)
 				{
 					// Walks up from the element under the pointer to the first blocked ancestor or
 					// the sender; reaching the sender, or neither, allows the drag.
-					var chain = b.OriginalSource.Cast<UIElement>().FindParent(x => GetIsBlocked(x) || Equals(x, sender));
+					var chain = e.OriginalSource.Cast<UIElement>().FindParent(x => GetIsBlocked(x) || Equals(x, sender));
 					if (chain == null || Equals(chain, sender))
 						return true;
 					return GetIsBlocked(chain) == false;
@@ -190,61 +189,61 @@ namespace ZenreVex.Common
 			return true;
 		}
 
-		private static void DragStartPreview(object a, MouseButtonEventArgs b)
+		private static void DragStartPreview(object sender, MouseButtonEventArgs e)
 		{
 			// The preview handler sets the flag because the bubbling button-down may be handled
 			// before it reaches this element.
-			startPosition = b.GetPosition(null);
+			startPosition = e.GetPosition(null);
 			leftButtonClicked = true;
 		}
 
-		private static void DragStart(object a, MouseButtonEventArgs b)
+		private static void DragStart(object sender, MouseButtonEventArgs e)
 		{
-			startPosition = b.GetPosition(null);
+			startPosition = e.GetPosition(null);
 		}
 
 		/// <summary>
 		/// Both the preview and bubbling moves can raise events on the same movement; validation
 		/// does not clear the flags, so events repeat on every move until the button is released.
 		/// </summary>
-		private static void EmitPreviewDragInitiated(object a, MouseEventArgs b)
+		private static void EmitPreviewDragInitiated(object sender, MouseEventArgs e)
 		{
-			if (StartDragValidation(a, b))
+			if (StartDragValidation(sender, e))
 			{
-				a.Cast<UIElement>().RaiseEvent(new RoutedEventArgs(PreviewDragInitiatedEvent, a));
+				sender.Cast<UIElement>().RaiseEvent(new RoutedEventArgs(PreviewDragInitiatedEvent, sender));
 			}
 		}
 
-		private static void EmitDragInitiated(object a, MouseEventArgs b)
+		private static void EmitDragInitiated(object sender, MouseEventArgs e)
 		{
-			if (StartDragValidation(a, b))
+			if (StartDragValidation(sender, e))
 			{
-				a.Cast<UIElement>().RaiseEvent(new RoutedEventArgs(DragInitiatedEvent, a));
+				sender.Cast<UIElement>().RaiseEvent(new RoutedEventArgs(DragInitiatedEvent, sender));
 			}
 		}
 
 		/// <summary>
 		/// Cleared on button-up so a later move without the button pressed does not start a drag.
 		/// </summary>
-		private static void ClearLeftMouseButtonClickFlagHandler(object a, MouseButtonEventArgs b)
+		private static void ClearLeftMouseButtonClickFlagHandler(object sender, MouseButtonEventArgs e)
 		{
 			leftButtonClicked = false;
 		}
 
-		private static void ClearRightMouseButtonClickFlagHandler(object a, MouseButtonEventArgs b)
+		private static void ClearRightMouseButtonClickFlagHandler(object sender, MouseButtonEventArgs e)
 		{
 			rightButtonClicked = false;
 		}
 
-		private static void DragStartPreviewByRightMouse(object a, MouseButtonEventArgs b)
+		private static void DragStartPreviewByRightMouse(object sender, MouseButtonEventArgs e)
 		{
-			startPosition = b.GetPosition(null);
+			startPosition = e.GetPosition(null);
 			rightButtonClicked = true;
 		}
 
-		private static void DragStartByRightMouse(object a, MouseButtonEventArgs b)
+		private static void DragStartByRightMouse(object sender, MouseButtonEventArgs e)
 		{
-			startPosition = b.GetPosition(null);
+			startPosition = e.GetPosition(null);
 		}
 
 		#endregion
