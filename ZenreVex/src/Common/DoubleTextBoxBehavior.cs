@@ -39,41 +39,41 @@ namespace ZenreVex.Common
 			obj.SetValue(ValueProperty, value);
 		}
 
-		private static void OnEnableChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+		private static void OnEnableChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			if((bool)b.NewValue)
+			if((bool)e.NewValue)
 			{
-				var tb = (TextBox)a;
+				var tb = (TextBox)d;
 				// The initial text is formatted with the invariant culture and no infinity symbol,
 				// so double.MaxValue shows as digits here.
 				tb.Text = GetValue(tb).ToString(CultureInfo.InvariantCulture);
 				tb.TextChanged += delegate(object s, TextChangedEventArgs e1)
 				{
-					double? d = DoubleToStringInfinityConverter.TryParse(tb.Text);
+					double? parsed = DoubleToStringInfinityConverter.TryParse(tb.Text);
 					// Text ending in "." or "," is treated as still being typed. For example, "1."
 					// keeps the previous value until a digit follows. Values almost equal to the
 					// current one are not written back.
-					if(d != null && !tb.Text.Trim().EndsWith(".") && !tb.Text.Trim().EndsWith(",") && !d.IsAlmostEqual(GetValue(tb)))
+					if(parsed != null && !tb.Text.Trim().EndsWith(".") && !tb.Text.Trim().EndsWith(",") && !parsed.IsAlmostEqual(GetValue(tb)))
 					{
 						// Suppresses OnValueChanged so the text being typed is not reformatted
 						// underneath the user.
 						isUpdatingFromText = true;
-						SetValue(tb, (double)d);
+						SetValue(tb, (double)parsed);
 						isUpdatingFromText = false;
 					}
 				};
 			}
 		}
 
-		private static void OnValueChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+		private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			if(!isUpdatingFromText)
 			{
-				var tb = (TextBox)a;
-				double d = (double)b.NewValue;
+				var tb = (TextBox)d;
+				double value = (double)e.NewValue;
 				// Values at or almost at ±double.MaxValue display like infinity. For example, 1.5
 				// gives "1.5", and double.MaxValue gives "∞".
-				tb.Text = double.IsPositiveInfinity(d) || d.IsAlmostEqual(double.MaxValue) ? "∞" : double.IsNegativeInfinity(d) || d.IsAlmostEqual(double.MinValue) ? "-∞" : d.ToString(CultureInfo.InvariantCulture);
+				tb.Text = double.IsPositiveInfinity(value) || value.IsAlmostEqual(double.MaxValue) ? "∞" : double.IsNegativeInfinity(value) || value.IsAlmostEqual(double.MinValue) ? "-∞" : value.ToString(CultureInfo.InvariantCulture);
 			}
 		}
 	}
