@@ -53,52 +53,52 @@ namespace ZenreVex.Common
             obj.SetValue(GroupProperty, value);
         }
 
-        private static void OnEnabledChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var c = a as FrameworkElement;
-            if ((bool)b.NewValue) c.PreviewMouseLeftButtonDown += OnPreviewMouseLeftButtonDown;
+            var element = d as FrameworkElement;
+            if ((bool)e.NewValue) element.PreviewMouseLeftButtonDown += OnPreviewMouseLeftButtonDown;
         }
 
         /// <summary>
         /// Plain click: the clicked element becomes the only selected one in its group. Ctrl-click:
         /// toggles the clicked element and leaves the rest of the group alone.
         /// </summary>
-        private static void OnPreviewMouseLeftButtonDown(object a, MouseButtonEventArgs b)
+        private static void OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var c = a as FrameworkElement;
-            if (c == null) return;
+            var element = sender as FrameworkElement;
+            if (element == null) return;
             
             // This is an exact comparison, so Ctrl+Shift or Ctrl+Alt counts as a plain click and
             // replaces the selection.
             if (Keyboard.Modifiers != ModifierKeys.Control)
             {
-                DeselectGroup(GetGroup(c));
-                Select(c);
+                DeselectGroup(GetGroup(element));
+                Select(element);
             }
-            else if (GetIsSelected(c))
-                Deselect(c);
+            else if (GetIsSelected(element))
+                Deselect(element);
             else
-                Select(c);
+                Select(element);
         }
 
-        private static void Select(FrameworkElement a)
+        private static void Select(FrameworkElement element)
         {
-            SetIsSelected(a, true);
-            selectedElements.AddOrAddToList(GetGroup(a), a);
+            SetIsSelected(element, true);
+            selectedElements.AddOrAddToList(GetGroup(element), element);
         }
 
         /// <summary>
         /// IsSelected is cleared only when the element is in its group's list. If it was marked
         /// selected any other way, it keeps the flag.
         /// </summary>
-        private static void Deselect(FrameworkElement a)
+        private static void Deselect(FrameworkElement element)
         {
-            var b = GetGroup(a);
-            var c = selectedElements.GetValue(b);
-            if (c != null && c.Contains(a))
+            var group = GetGroup(element);
+            var groupElements = selectedElements.GetValue(group);
+            if (groupElements != null && groupElements.Contains(element))
             {
-                SetIsSelected(a, false);
-                c.Remove(a);
+                SetIsSelected(element, false);
+                groupElements.Remove(element);
             }
         }
         
@@ -106,13 +106,13 @@ namespace ZenreVex.Common
         /// An unknown group is ignored. Otherwise every listed element is unmarked and the list is
         /// emptied but kept for reuse.
         /// </summary>
-        private static void DeselectGroup(string a)
+        private static void DeselectGroup(string group)
         {
-            var b = selectedElements.GetValue(a);
-            if (b == null) return;
+            var groupElements = selectedElements.GetValue(group);
+            if (groupElements == null) return;
             
-            b.ForEach(x => SetIsSelected(x, false));
-            b.Clear();
+            groupElements.ForEach(x => SetIsSelected(x, false));
+            groupElements.Clear();
         }
     }
 }
