@@ -106,14 +106,14 @@ namespace ZenreVex.Common
 
         private RotateTransform _rotateTransform;
 
-        private static void OnIsCollapsedChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnIsCollapsedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            CollapsableHeaderedPanel c = a as CollapsableHeaderedPanel;
+            CollapsableHeaderedPanel panel = d as CollapsableHeaderedPanel;
             // Changes made before Loaded are not animated; OnLoaded applies the initial state
             // directly instead, since the template parts and their sizes are not ready earlier.
-            if (c.IsLoaded)
+            if (panel.IsLoaded)
             {
-                c.AnimateCollapsing((Boolean)b.NewValue);
+                panel.AnimateCollapsing((Boolean)e.NewValue);
             }
         }
 

@@ -50,13 +50,13 @@ namespace ZenreVex.Common
             obj.SetValue(PinOnRightClickProperty, value);
         }
         
-        private static void OnPinOnRightClickChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnPinOnRightClickChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var c = (Window)a;
-            if ((bool)b.NewValue)
-                c.PreviewMouseRightButtonDown += OnMouseButtonDown;
+            var window = (Window)d;
+            if ((bool)e.NewValue)
+                window.PreviewMouseRightButtonDown += OnMouseButtonDown;
             else
-                c.PreviewMouseRightButtonDown -= OnMouseButtonDown;
+                window.PreviewMouseRightButtonDown -= OnMouseButtonDown;
         }
 
         public static bool GetPinOnLeftClick(DependencyObject obj)
@@ -70,34 +70,34 @@ namespace ZenreVex.Common
             obj?.SetValue(PinOnLeftClickProperty, value);
         }
         
-        private static void OnPinOnLeftClickChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnPinOnLeftClickChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var c = (Window)a;
-            if ((bool)b.NewValue)
-                c.PreviewMouseLeftButtonDown += OnMouseButtonDown;
+            var window = (Window)d;
+            if ((bool)e.NewValue)
+                window.PreviewMouseLeftButtonDown += OnMouseButtonDown;
             else
-                c.PreviewMouseLeftButtonDown -= OnMouseButtonDown;
+                window.PreviewMouseLeftButtonDown -= OnMouseButtonDown;
         }
 
         /// <summary>
         /// Shared by the left and right click subscriptions. Because it is a preview handler, it
         /// runs before the window's own controls see the click.
         /// </summary>
-        private static void OnMouseButtonDown(object a, MouseButtonEventArgs b)
+        private static void OnMouseButtonDown(object sender, MouseButtonEventArgs e)
         {
             // A pinned window is never unpinned here. IsPinned stays true until set explicitly.
-            if (GetIsPinable((Window)a))
-                SetIsPinned((Window)a, true);
+            if (GetIsPinable((Window)sender))
+                SetIsPinned((Window)sender, true);
         }
 
         /// <summary>
         /// Raised through MovingHelper after the window has been moved. A moved pinable window
         /// stays open on CloseIfNotPinned.
         /// </summary>
-        private static void OnMoved(object a, MovingHelper.MovedEventArgs b)
+        private static void OnMoved(object sender, MovingHelper.MovedEventArgs e)
         {
-            if (GetIsPinable((Window)a))
-                SetIsPinned((Window)a, true);
+            if (GetIsPinable((Window)sender))
+                SetIsPinned((Window)sender, true);
         }
 
         /// <summary>
