@@ -29,12 +29,12 @@ namespace ZenreVex.Common
             // IsEnabled change, and setting Enable to false leaves the handler attached.
             if ((bool)e.NewValue)
             {
-                (d as UIElement).IsEnabledChanged += delegate (object a, DependencyPropertyChangedEventArgs b)
+                (d as UIElement).IsEnabledChanged += delegate (object sender, DependencyPropertyChangedEventArgs args)
                 {
-                    if ((bool)b.NewValue)
-                        a.Cast<UIElement>().AnimateOpacity(1.0d, 300, new ExponentialEase { EasingMode = EasingMode.EaseInOut });
+                    if ((bool)args.NewValue)
+                        sender.Cast<UIElement>().AnimateOpacity(1.0d, 300, new ExponentialEase { EasingMode = EasingMode.EaseInOut });
                     else
-                        a.Cast<UIElement>().AnimateOpacity(0.3d, 300, new ExponentialEase { EasingMode = EasingMode.EaseInOut });
+                        sender.Cast<UIElement>().AnimateOpacity(0.3d, 300, new ExponentialEase { EasingMode = EasingMode.EaseInOut });
                 };
             }
         }

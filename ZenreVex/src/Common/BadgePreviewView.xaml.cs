@@ -39,17 +39,17 @@ namespace ZenreVex.Common
         /// <summary>
         /// Any change to the badge, its font options or its border rebuilds the whole preview.
         /// </summary>
-        private void OnBadgeViewModelOnPropertyChanged(object a, PropertyChangedEventArgs b)
+        private void OnBadgeViewModelOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             CreateView();
         }
 
-        private void FontSettingsChanged(object a, PropertyChangedEventArgs b)
+        private void FontSettingsChanged(object sender, PropertyChangedEventArgs e)
         {
             CreateView();
         }
 
-        private void ControlPreviewChanged(object a, PropertyChangedEventArgs b)
+        private void ControlPreviewChanged(object sender, PropertyChangedEventArgs e)
         {
             CreateView();
         }

@@ -85,28 +85,28 @@ namespace ZenreVex.PopupHudEditor
             }
         }
 
-        private void OnPropertyChanged(object a, PropertyChangedEventArgs b)
+        private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (b.PropertyName == nameof(TextCellContentViewModel.IsInEditMode))
+            if (e.PropertyName == nameof(TextCellContentViewModel.IsInEditMode))
             {
                 ConfigureView(Vm.IsInEditMode);
             }
-            else if (b.PropertyName == nameof(TextCellContentViewModel.HorizontalAlignment))
+            else if (e.PropertyName == nameof(TextCellContentViewModel.HorizontalAlignment))
             {
                 HorizontalAlignment = Vm.HorizontalAlignment;
             }
-            else if(b.PropertyName == nameof(TextCellContentViewModel.VerticalAlignment))
+            else if(e.PropertyName == nameof(TextCellContentViewModel.VerticalAlignment))
             {
                 VerticalAlignment = Vm.VerticalAlignment;
             }
         }
 
-        private void OnUnloaded(object a, RoutedEventArgs b)
+        private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             Vm.PropertyChanged -= OnPropertyChanged;
         }
 
-        private void OnCellLoaded(object a, RoutedEventArgs b)
+        private void OnCellLoaded(object sender, RoutedEventArgs e)
         {
             Vm.PropertyChanged -= OnPropertyChanged;
             Vm.PropertyChanged += OnPropertyChanged;
