@@ -131,10 +131,10 @@ namespace ZenreVex.Common
             // does nothing if no handler was attached.
             if (!oldValue && newValue)
             {
-                dataGrid.Sorting += new DataGridSortingEventHandler(OnDataGridSorting);
+                dataGrid.Sorting += OnDataGridSorting;
                 return;
             }
-            dataGrid.Sorting -= new DataGridSortingEventHandler(OnDataGridSorting);
+            dataGrid.Sorting -= OnDataGridSorting;
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace ZenreVex.Common
             // click always sorts ascending.
             ListSortDirection listSortDirection = sortDirection != ListSortDirection.Ascending ? ListSortDirection.Ascending : ListSortDirection.Descending;
             customSorter.SortDirection = listSortDirection;
-            e.Column.SortDirection = new ListSortDirection?(listSortDirection);
+            e.Column.SortDirection = listSortDirection;
             // Assigning CustomSort makes the view re-sort with the comparer; the sorter's
             // direction must be set before this.
             listCollectionView.CustomSort = customSorter;
@@ -226,7 +226,7 @@ namespace ZenreVex.Common
                 DependencyPropertyDescriptor dependencyPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(DataGrid));
                 if (dependencyPropertyDescriptor != null)
                 {
-                    dependencyPropertyDescriptor.AddValueChanged(dataGrid, new EventHandler(OnItemsSourceChanged));
+                    dependencyPropertyDescriptor.AddValueChanged(dataGrid, OnItemsSourceChanged);
                 }
                 // This flag keeps later Id changes from adding the ItemsSource handler again.
                 SetSubscribedOnItemsChanged(dataGrid, true);
@@ -272,7 +272,7 @@ namespace ZenreVex.Common
                     {
                         dataGrid.Items.SortDescriptions.Add(new SortDescription(current.SortMemberPath, ListSortDirection.Descending));
                     }
-                    current.SortDirection = new ListSortDirection?(ListSortDirection.Descending);
+                    current.SortDirection = ListSortDirection.Descending;
                 }
                 else
                 {
@@ -285,11 +285,11 @@ namespace ZenreVex.Common
         {
             // Declares an ObservableCollection as default, and that single instance is shared by
             // every grid that never sets the property.
-            BindableColumnsProperty = DependencyProperty.RegisterAttached("BindableColumns", typeof(ObservableCollection<DataGridColumn>), typeof(DataGridHelper), new UIPropertyMetadata(new ObservableCollection<DataGridColumn>(), new PropertyChangedCallback(OnBindableColumnsChanged)));
+            BindableColumnsProperty = DependencyProperty.RegisterAttached("BindableColumns", typeof(ObservableCollection<DataGridColumn>), typeof(DataGridHelper), new UIPropertyMetadata(new ObservableCollection<DataGridColumn>(), OnBindableColumnsChanged));
             CustomSorterProperty = DependencyProperty.RegisterAttached("CustomSorter", typeof(ICustomSorter), typeof(DataGridHelper));
-            AllowCustomSortProperty = DependencyProperty.RegisterAttached("AllowCustomSort", typeof(bool), typeof(DataGridHelper), new UIPropertyMetadata(false, new PropertyChangedCallback(OnAllowCustomSortChanged)));
+            AllowCustomSortProperty = DependencyProperty.RegisterAttached("AllowCustomSort", typeof(bool), typeof(DataGridHelper), new UIPropertyMetadata(false, OnAllowCustomSortChanged));
             ColumnIdProperty = DependencyProperty.RegisterAttached("ColumnId", typeof(string), typeof(DataGridHelper), new PropertyMetadata(null));
-            SortingColumnIdProperty = DependencyProperty.RegisterAttached("SortingColumnId", typeof(string), typeof(DataGridHelper), new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnSortingColumnIdChanged)));
+            SortingColumnIdProperty = DependencyProperty.RegisterAttached("SortingColumnId", typeof(string), typeof(DataGridHelper), new FrameworkPropertyMetadata(null, OnSortingColumnIdChanged));
             SubscribedOnItemsChangedProperty = DependencyProperty.RegisterAttached("SubscribedOnItemsChanged", typeof(bool), typeof(DataGridHelper), new PropertyMetadata(false));
             // Defaults true, so sorting in the view happens unless a grid opts out.
             ToSortInUIThreadProperty = DependencyProperty.RegisterAttached("ToSortInUIThread", typeof(bool), typeof(DataGridHelper), new PropertyMetadata(true));
