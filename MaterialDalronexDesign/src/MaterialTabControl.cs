@@ -308,7 +308,7 @@ namespace MaterialDalronexDesign
                         selectionMarker.Margin = new Thickness(curBounds.Left, 0.0, 0.0, 0.0);
                     };
                     DoubleAnimation doubleAnimation = new DoubleAnimation {
-                        To = new double?(curBounds.Width),
+                        To = curBounds.Width,
                         Duration = TimeSpan.FromMilliseconds((double)SelectionSwitchAnimDurationMs),
                         EasingFunction = new ExponentialEase {
                             EasingMode = EasingMode.EaseInOut
@@ -317,7 +317,7 @@ namespace MaterialDalronexDesign
                     // An auto (NaN) Width cannot serve as an animation start value, so the
                     // animation is given an explicit start of 0.
                     if (double.IsNaN(this.selectionMarker.Width)) {
-                        doubleAnimation.From = new double?(0.0);
+                        doubleAnimation.From = 0.0;
                     }
                     this.selectionMarker.BeginAnimation(FrameworkElement.MarginProperty, animation);
                     if (!double.IsNaN(curBounds.Width) && !double.IsNaN(this.selectionMarker.Width)) {
@@ -344,7 +344,7 @@ namespace MaterialDalronexDesign
                     };
                     DoubleAnimation doubleAnimation = new DoubleAnimation
                     {
-                        To = new double?(curBounds.Height),
+                        To = curBounds.Height,
                         Duration = TimeSpan.FromMilliseconds((double)SelectionSwitchAnimDurationMs),
                         EasingFunction = new ExponentialEase
                         {
@@ -353,7 +353,7 @@ namespace MaterialDalronexDesign
                     };
                     if (double.IsNaN(selectionMarker.Height))
                     {
-                        doubleAnimation.From = new double?(0.0);
+                        doubleAnimation.From = 0.0;
                     }
 
                     selectionMarker.BeginAnimation(FrameworkElement.MarginProperty, animation);
