@@ -47,8 +47,7 @@ namespace ZenreVex.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void OnEnableChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            var d = obj;
-            var treeView = (TreeView)d;
+            var treeView = (TreeView)obj;
 
             // The handler is added on every change of Enable, including to false, so each change
             // adds another subscription.
@@ -56,7 +55,7 @@ namespace ZenreVex.Common
             {
                 // Writing only when the value differs keeps the back-write from re-entering
                 // OnSelectedItemChanged for the same item.
-                if (GetSelectedItem(d) != treeView.SelectedItem)
+                if (GetSelectedItem(obj) != treeView.SelectedItem)
                     SetSelectedItem(treeView, treeView.SelectedItem);
             };
         }

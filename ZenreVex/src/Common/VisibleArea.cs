@@ -46,21 +46,20 @@ namespace ZenreVex.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void OnIsTrackingEnabledChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            var d = obj;
             // Turning tracking off does not remove the handler, and each true value adds one more.
             if ((bool)args.NewValue)
             {
                 // On any other element the flag has no effect.
-                if (d is ScrollViewer)
+                if (obj is ScrollViewer)
                 {
-                    var sw = d as ScrollViewer;
+                    var sw = obj as ScrollViewer;
 
                     sw.ScrollChanged += (s, e1) =>
                     {
                         // Offset plus half the viewport: offset 100 and width 400 give x = 300.
                         // The point updates only on scroll events, so it stays at (0,0) until the
                         // first scroll.
-                        SetCenterPoint(d, new Point(sw.HorizontalOffset + sw.ViewportWidth / 2, sw.VerticalOffset + sw.ViewportHeight / 2));
+                        SetCenterPoint(obj, new Point(sw.HorizontalOffset + sw.ViewportWidth / 2, sw.VerticalOffset + sw.ViewportHeight / 2));
                     };
                 }
             }

@@ -15,18 +15,16 @@ namespace ZenreVex.Hud
         /// <summary>Get heroname provider for specified room</summary>
         public static IHeronameProvider GetHeronameProvider(Rooms room)
         {
-            var dict = dictInstance;
-
             var lockWasTaken = false;
 
             try
             {
-                System.Threading.Monitor.Enter(dict, ref lockWasTaken);
+                System.Threading.Monitor.Enter(dictInstance, ref lockWasTaken);
 
                 IHeronameProvider heroNameProvider;
                 // Only the first call for a room builds a provider. Later calls return that same
                 // instance, so any state it holds is shared across tables of that room.
-                if (!dict.TryGetValue(room, out heroNameProvider))
+                if (!dictInstance.TryGetValue(room, out heroNameProvider))
                 {
                     // PokerStars gets its own provider; every other room, including unlisted ones,
                     // falls back to the hand-history based provider.
@@ -35,7 +33,7 @@ namespace ZenreVex.Hud
                     else
                         heroNameProvider = new HeroNameProviderByHh(room);
 
-                    dict.Add(room, heroNameProvider);
+                    dictInstance.Add(room, heroNameProvider);
                 }
 
                 return heroNameProvider;
@@ -43,7 +41,7 @@ namespace ZenreVex.Hud
             finally
             {
                 if (lockWasTaken)
-                    System.Threading.Monitor.Exit(dict);
+                    System.Threading.Monitor.Exit(dictInstance);
             }
         }
     }
