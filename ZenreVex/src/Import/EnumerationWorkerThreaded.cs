@@ -36,8 +36,7 @@ namespace ZenreVex.Import
             {
                 Thread.Sleep(100);
                 Task task = Task.Factory.StartNew(WorkerThread);
-                // A fast task may finish before it is added, so removal in OnTaskCompleted also
-                // takes this lock.
+                // Removal in OnTaskCompleted, which runs as each task ends, also takes this lock.
                 lock (_tasks)
                 {
                     _tasks.Add(task);
