@@ -160,8 +160,9 @@ namespace ZenreVex.PopupHudEditor
             if (!(wasColumnIntersectionFound && wasRowIntersectionFound))
                 yield break;
 
-            // This overload takes its bounds as column, row, column, row, unlike GetCellsInside.
-            foreach (StatsTableCellViewModel cell in GetCells(minColumn, minRow, maxColumn, maxRow))
+            // This overload takes its bounds as column, row, column, row, unlike GetCellsInside,
+            // with the maximum one past the last column and row.
+            foreach (StatsTableCellViewModel cell in GetCells(minColumn, minRow, maxColumn + 1, maxRow + 1))
                 yield return cell;
         }
     }
