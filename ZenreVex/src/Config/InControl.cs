@@ -326,7 +326,7 @@ namespace ZenreVex.Config
             var option = SeatOptions.FirstOrDefault(x => x.TableSize == tableSize);
             if (option == null)
                 option = SeatOptions.WithMinValue(x => Math.Abs(x.TableSize - tableSize));
-            return option?.PreferedSeat ?? 0;
+            return option.PreferedSeat;
         }
     }
 
