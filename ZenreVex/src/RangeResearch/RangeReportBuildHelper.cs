@@ -169,9 +169,9 @@ namespace ZenreVex.RangeResearch
                         catch (Exception e)
                         {
                             LogSessions.RangeResearch.LogExceptionUnique("in deserializing psd_map", e);
-                            // A row that fails to deserialize skips the remaining
-                            // steps, but its hands are already counted; if it was the last row,
-                            // the player is never tested or yielded.
+                            // A row that fails to deserialize skips the remaining steps, but its
+                            // hands are already counted; if it was the last row, the player is
+                            // never tested or yielded.
                             continue;
                         }
 
