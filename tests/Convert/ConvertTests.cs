@@ -49,11 +49,14 @@ namespace Tests.Convert
             // The converter reads Environment.CurrentDirectory + "\\Notes": one folder of that name on Linux.
             var oldFile = Path.Combine(Directory.CreateDirectory(d + "\\Notes").FullName, "bob.h2nnote");
             new SaveLoadObjectXML().SaveObject(oldFile, new PlayerNotes { Player = player, Notes = new System.Collections.Generic.List<Note> { new Note { Id = Guid.NewGuid(), NoteBoxData = new NoteBoxData { DocumentsXaml = "fish" } } } });
+            var unreadable = Path.Combine(d + "\\Notes", "cut.h2nnote");
+            File.WriteAllText(unreadable, "<PlayerNotes><Player>");
 
             NotesConverter.ConvertAllNotes();
 
             Assert.Equal("fish", new PlayerNotesSaveLoad().LoadItem(player).Notes.Single().NoteBoxData.DocumentsXaml);
             Assert.False(File.Exists(oldFile));
+            Assert.True(File.Exists(unreadable));
         }
 
         [Fact]

@@ -24,13 +24,12 @@ namespace ConvertFrom2_0Lib
 					string fileName = array[i];
 					// The old notes are read straight into the new PlayerNotes type.
 					ZenreVex.DataModel.PlayerNotes playerNotes = new SaveLoadObjectXML().TryLoadObject<ZenreVex.DataModel.PlayerNotes>(fileName);
+					// A file that fails to load is kept, so its notes can be read again later.
 					if (playerNotes != null)
 					{
 						new PlayerNotesSaveLoad().SaveNotes(playerNotes);
+						File.Delete(fileName);
 					}
-					// Each file is deleted even when it fails to load, so notes that cannot be
-					// read are lost rather than retried.
-					File.Delete(fileName);
 				}
 			}
 		}
