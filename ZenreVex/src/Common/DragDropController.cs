@@ -152,13 +152,15 @@ namespace ZenreVex.Common
 
         private static void element_DragOver(object sender, DragEventArgs e)
         {
-            // The preview is positioned in window coordinates, the same space as startPoint, so
-            // the two can be subtracted.
-            UpdateDragAdornerLocation(e.GetPosition(sourceWindow));
-
             var target = sender as FrameworkElement;
+            // Only drags started by this controller set dragInfo, so a drag from another program
+            // moves no preview.
             if (dragInfo != null)
             {
+                // The preview is positioned in window coordinates, the same space as startPoint, so
+                // the two can be subtracted.
+                UpdateDragAdornerLocation(e.GetPosition(sourceWindow));
+
                 // Data items that depend on the target are told about it before CanDrop, so the
                 // check can see the target they were told about.
                 dragInfo.GetDatasDependantOnDropTarget().ForEach(x => x.OnDragOver(target));
