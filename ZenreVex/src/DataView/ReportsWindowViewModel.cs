@@ -242,7 +242,8 @@ namespace ZenreVex.DataView
 				}
 			}
 
-			if (!newReport.IsUpdated)
+			// No report is shown when the list's row is deselected, so there is none to load.
+			if (newReport != null && !newReport.IsUpdated)
 			{
 				newReport.Update();
 			}
