@@ -27,6 +27,18 @@ namespace Tests.Database
         }
 
         [Fact]
+        public void MergingPlayersIntoAnEmptyTotalLeavesEachPlayersOwnWinnings()
+        {
+            PlayerHandsData Player(int hands) => new PlayerHandsData { WinningsSummary = new PlayerWinningsSummary { CashWinData = { HandsCount = hands } } };
+            var first = Player(3);
+
+            var total = new PlayerHandsData().Add(first).Add(Player(4));
+
+            Assert.Equal(7, total.HandsCount);
+            Assert.Equal(3, first.HandsCount);
+        }
+
+        [Fact]
         public void TournamentRoiIsTheMeanOfTheTournamentsRois()
         {
             var data = new TournamentsWinData();

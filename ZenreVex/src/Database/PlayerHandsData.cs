@@ -24,10 +24,10 @@ namespace ZenreVex.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PlayerHandsData Add(PlayerHandsData data)
         {
-            // When this object has no summary yet it takes the other's summary object itself, so
-            // later merges also change that object.
+            // When this object has no summary yet it takes a copy of the other's, so later merges
+            // leave the other's own totals as they are.
             if (WinningsSummary == null)
-                WinningsSummary = data.WinningsSummary;
+                WinningsSummary = data.WinningsSummary.CloneByProto();
             else
             {
                 // The other summary must not be null once this one is set.
