@@ -62,6 +62,16 @@ namespace Tests.Database
         }
 
         [Fact]
+        public void TheMostActivePlayersAreThoseOfTheTimeOfAsking()
+        {
+            var mostActive = Workflow.Get<PlayersRepository>().GetMostActivePlayers(3);
+
+            new AutoImportHelper().ImportNewHands(new[] { StarsHand(9101) });
+
+            Assert.Empty(mostActive);
+        }
+
+        [Fact]
         public void RegOrFishFollowsTheHandsAdded()
         {
             var rule = FishRegOption.Default;

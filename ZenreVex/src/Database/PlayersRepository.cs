@@ -132,9 +132,10 @@ namespace ZenreVex.Database
 			lock (_lockObj)
 			{
 				// This sorts the shared list in place by descending hand count, so it changes the
-				// order that GetAllPlayers and GetMostActivePlayer later see.
+				// order that GetAllPlayers and GetMostActivePlayer later see. The result is copied
+				// inside the lock, so a player added later can't change it while it is read.
 				Players.SortBy(x => -x.HandsCount);
-				return Players.Take(count);
+				return Players.Take(count).ToList();
 			}
 		}
 
