@@ -1,13 +1,13 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using NCalc;
 
 namespace ZenreVex
 {
   public class HandStrengthExpressionHelper
   {
-    public static Dictionary<string, bool> ShortCache = new Dictionary<string, bool>();
-    public static Dictionary<string, bool> LongCache = new Dictionary<string, bool>();
+    public static ConcurrentDictionary<string, bool> ShortCache = new ConcurrentDictionary<string, bool>();
+    public static ConcurrentDictionary<string, bool> LongCache = new ConcurrentDictionary<string, bool>();
 
     public static bool Evaluate(string expression)
     {
@@ -24,7 +24,7 @@ namespace ZenreVex
       if (expression.Length > 25)
       {
         // Double-checked lookup: the lock is only taken on a miss, and the key is checked again
-        // inside it.
+        // inside it. The caches are concurrent, so a read may run while another thread adds.
         if (LongCache.TryGetValue(expression, out cache))
           return cache;
         lock (LongCache)
@@ -34,7 +34,7 @@ namespace ZenreVex
             // The cache is keyed on the original text but evaluated lowercased, so case variants
             // get separate entries.
             cache = Convert.ToBoolean(new Expression(expression.ToLower(), ExpressionOptions.NoCache).Evaluate());
-            LongCache.Add(expression, cache);
+            LongCache.TryAdd(expression, cache);
           }
           result = cache;
         }
@@ -48,7 +48,7 @@ namespace ZenreVex
           if (!ShortCache.TryGetValue(expression, out cache))
           {
             cache = Convert.ToBoolean(new Expression(expression.ToLower(), ExpressionOptions.NoCache).Evaluate());
-            ShortCache.Add(expression, cache);
+            ShortCache.TryAdd(expression, cache);
           }
           result = cache;
         }
