@@ -22,7 +22,10 @@ namespace ZenreVex.Model
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void SetModel(TemplatedFont model)
 		{
-			Name = model.Name;
+			// The model and name are stored before the options, whose change is the first to save,
+			// so that save writes the model back as it came.
+			base.SetModel(model);
+			_name = model.Name;
 			// Assigning through the property also subscribes to the new options' changes, so
 			// option edits save too.
 			FontOptions = new FontOptionsViewModel(model.FontOptions);
