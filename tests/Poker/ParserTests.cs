@@ -220,9 +220,10 @@ Seat 2: SeatTwoPlayer (big blind) showed [Jc 7c] and won (900) with two pair, Ja
 
             Assert.Equal(118257024210L, r.GameNumber);
             var raiser = r.PlayersParseData.Single(x => x.Nickname == "maybe?Tilt?");
-            Assert.True(raiser.DidPfr && raiser.DidVpip);
+            // The first raiser could have limped instead; the caller behind the raise could not.
+            Assert.True(raiser.DidPfr && raiser.DidVpip && raiser.HadLimpOpp);
             var caller = r.PlayersParseData.Single(x => x.Nickname == "jjrunner");
-            Assert.True(caller.DidVpip && !caller.DidLimp && !caller.DidPfr);
+            Assert.True(caller.DidVpip && !caller.DidLimp && !caller.DidPfr && !caller.HadLimpOpp);
             Assert.False(r.PlayersParseData.Single(x => x.Nickname == "quibly").DidVpip);
         }
 

@@ -49,9 +49,8 @@ namespace ZenreVex.ParseAndProcess
 							break;
 
 						case ActionTypes.Raise:
-							// Set before the entry is built, so a raiser's HadLimpOpp is always
-							// false.
-							wasRaised = true;
+							// Set after the entry is built, so the first raiser had the chance to
+							// limp and later raisers did not.
 							if (!dict.ContainsKey(action.Nickname))
 								dict.Add(action.Nickname, new PlayerLightParseData
 								{
@@ -63,6 +62,7 @@ namespace ZenreVex.ParseAndProcess
 								});
 							else
 								dict[action.Nickname].DidPfr = true;
+							wasRaised = true;
 							break;
 
 						case ActionTypes.Check:
