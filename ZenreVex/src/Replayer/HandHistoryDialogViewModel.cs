@@ -47,11 +47,11 @@ namespace ZenreVex.Replayer
         private void Ok()
         {
             Hand hand = null;
-            // Blank or whitespace-only input still closes the dialog as a success, but with a null
-            // result, so callers must treat null as "nothing to replay".
+            // Blank or whitespace-only input still closes the dialog as a success, but with an
+            // empty result, which callers tell from the null of a cancel.
             if (string.IsNullOrWhiteSpace(HandHistory))
             {
-                DialogResult = null;
+                DialogResult = string.Empty;
                 DialogSuccess();
                 return;
             }

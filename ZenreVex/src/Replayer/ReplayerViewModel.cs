@@ -249,8 +249,10 @@ namespace ZenreVex.Replayer
 				HandHistory = ConfigPopupHudEditor.I.PreviewedHandHistory
 			};
 			string HH = new DialogService().ShowDialog<string>(handHistoryDialogViewModel, new OkCancelDialogView(new HandHistoryDialogView()), null);
-			// A cancelled or blank dialog result is still written back, which replaces the stored
-			// preview history with it.
+			// A cancelled dialog gives null and keeps the stored preview history; a blank one is
+			// written back, which clears it.
+			if (HH == null)
+				return;
 			if (string.IsNullOrWhiteSpace(HH))
 			{
 				ConfigPopupHudEditor.I.PreviewedHandHistory = HH;
