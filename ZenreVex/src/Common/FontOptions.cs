@@ -27,11 +27,21 @@ namespace ZenreVex.Common
         #region Статические функции
 
         /// <summary>
+        /// Each element's handler of its current options. The options hold it weakly, so they
+        /// keep no element alive, and the element keeps it.
+        /// </summary>
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<DependencyObject, System.EventHandler<System.ComponentModel.PropertyChangedEventArgs>> Handlers =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<DependencyObject, System.EventHandler<System.ComponentModel.PropertyChangedEventArgs>>();
+
+        /// <summary>
         /// Applies the new font options to the TextBlock or TextBox and again on each of their
-        /// changes.
+        /// changes; the options set before stop restyling it.
         /// </summary>
         private static void ValueSetCallback(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
+            if (e.OldValue is FontOptionsViewModel oldOptions && Handlers.TryGetValue(sender, out var oldHandler))
+                System.ComponentModel.PropertyChangedEventManager.RemoveHandler(oldOptions, oldHandler, string.Empty);
+
             var fontOptions = e.NewValue as FontOptionsViewModel;
             if (fontOptions is null)
                 return;
@@ -40,14 +50,18 @@ namespace ZenreVex.Common
             if (!(textBlock is null))
             {
                 SetFontOptions(fontOptions, textBlock);
-                fontOptions.PropertyChanged += (s, e1) => SetFontOptions(fontOptions, textBlock);
+                System.EventHandler<System.ComponentModel.PropertyChangedEventArgs> handler = (s, e1) => SetFontOptions(fontOptions, textBlock);
+                Handlers.AddOrUpdate(sender, handler);
+                System.ComponentModel.PropertyChangedEventManager.AddHandler(fontOptions, handler, string.Empty);
             }
 
             var textBox = sender as TextBox;
             if (!(textBox is null))
             {
                 textBox.SetFontOptions(fontOptions);
-                fontOptions.PropertyChanged += (s, e1) => textBox.SetFontOptions(fontOptions);
+                System.EventHandler<System.ComponentModel.PropertyChangedEventArgs> handler = (s, e1) => textBox.SetFontOptions(fontOptions);
+                Handlers.AddOrUpdate(sender, handler);
+                System.ComponentModel.PropertyChangedEventManager.AddHandler(fontOptions, handler, string.Empty);
             }
         }
 
