@@ -131,7 +131,9 @@ namespace ClientServerCommon
             {
                 result = Request(packet);
             }
-            catch (Exception) { }
+            // Only a connection that is lost, times out or closes without an answer is retried; any
+            // other failure, such as an answer that can't be decrypted, reaches the caller.
+            catch (Exception ex) when (ex is IOException || ex is System.Net.Sockets.SocketException || ex is InvalidOperationException) { }
 
             if (result != null)
                 return result;
