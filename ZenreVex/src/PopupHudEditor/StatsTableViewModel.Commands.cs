@@ -75,17 +75,20 @@ namespace ZenreVex.PopupHudEditor
                 // Pasting comes before clearing the source so that, when cutting within one table,
                 // the copied content is read before the original cells are emptied. Both steps
                 // share one undo transaction, so a single undo reverts the move.
+                // Cut cells are stored with coordinates relative to the cut block, so the block's
+                // origin in the source table is added back to find the source cells there. They
+                // are found before pasting, as the paste may insert rows that move them or put
+                // pasted cells where they stood.
+                var sourceCells = cutData.Cells.Select(cell => cutData.ParentTable.GetCell(cell.Column + cutData.InitialColumnInParentTable, cell.Row + cutData.InitialRowInParentTable)).ToList();
                 PasteCells(cutData.Cells);
                 if (cutData.ToCut)
                 {
                     var cellsToClear = new System.Collections.Generic.List<StatsTableCellViewModel>();
-                    foreach (var cell in cutData.Cells)
+                    foreach (var cellInThisTable in sourceCells)
                     {
-                        // Cut cells are stored with coordinates relative to the cut block, so the
-                        // block's origin in the source table is added back to find the cell to
-                        // clear there. Cells that no longer exist in that table are skipped.
-                        StatsTableCellViewModel cellInThisTable = cutData.ParentTable.GetCell(cell.Column + cutData.InitialColumnInParentTable, cell.Row + cutData.InitialRowInParentTable);
-                        if (cellInThisTable == null)
+                        // Source cells that were not found, or that the paste replaced, are no
+                        // longer in the table and are skipped, so pasted cells are never cleared.
+                        if (cellInThisTable == null || !cellInThisTable.IsVisible)
                             continue;
 
                         cellsToClear.Add(cellInThisTable);
