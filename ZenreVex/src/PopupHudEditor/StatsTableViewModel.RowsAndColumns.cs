@@ -193,9 +193,9 @@ namespace ZenreVex.PopupHudEditor
                 var cellsToRemove = Cells.Where(c => indexes.Contains(c.Column)).ToList();
                 cellsToRemove.ForEach(RemoveCell);
 
-                // Indexes are sorted ascending, and each shift below uses its original index.
-                // After the first shift, later columns have already moved one place left.
-                indexes.SortBy(i => i);
+                // Indexes are sorted descending, so each span decrement and shift below can use its
+                // original index, as only columns right of it have been taken out before it.
+                indexes.SortByDesc(i => i);
                 var wideCells = GetWideCells();
 
                 foreach (var index in indexes)
