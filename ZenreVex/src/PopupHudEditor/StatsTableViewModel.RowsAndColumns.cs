@@ -279,7 +279,8 @@ namespace ZenreVex.PopupHudEditor
 
                 cellsToRemove.ForEach(RemoveCell);
 
-                indexes.SortBy(i => i);
+                // Sorted descending for the same reason as in DeleteColumns.
+                indexes.SortByDesc(i => i);
                 var wideCells = GetWideCells();
 
                 foreach (var index in indexes)
