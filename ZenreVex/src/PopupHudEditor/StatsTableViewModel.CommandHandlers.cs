@@ -352,8 +352,8 @@ namespace ZenreVex.PopupHudEditor
 
         private void cellActualSizesChanged(StatsTableCellViewModel cell)
         {
-            ActualHeight += cell.ActualHeight;
-            ActualWidth += cell.ActualWidth;
+            ActualHeight = GetRowsActualHeight(0, RowsCount);
+            ActualWidth = GetColumnsActualWidth(0, ColumnsCount);
         }
 
         private void HandleAlignmentDialog_AlignmentChanged(object sender, EventArgs e)
