@@ -299,12 +299,13 @@ namespace ZenreVex.PopupHudEditor
         {
             var args = new { startColumn, dx, startRow, dy };
 
-            // Records the inverse shift (negated dx and dy, same start) before moving anything, so
-            // undo moves the same cells back. Undo entries run last-pushed-first, so this reverse
-            // shift runs after the reverse of any later steps in the same transaction.
+            // Records the inverse shift (negated dx and dy, start moved by dx and dy, where the
+            // first shifted cells end up) before moving anything, so undo moves the same cells
+            // back. Undo entries run last-pushed-first, so this reverse shift runs after the
+            // reverse of any later steps in the same transaction.
             UndoRedoManager.Push<StatsTableViewModel>((_this, param) =>
             {
-                _this.DispatchAction(() => _this.ShiftCells(args.startColumn, args.startRow, -args.dx, -args.dy));
+                _this.DispatchAction(() => _this.ShiftCells(args.startColumn + args.dx, args.startRow + args.dy, -args.dx, -args.dy));
                 _this.OnModified();
             }, this, "");
 
