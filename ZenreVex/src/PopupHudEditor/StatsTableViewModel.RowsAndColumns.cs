@@ -193,9 +193,9 @@ namespace ZenreVex.PopupHudEditor
                 var cellsToRemove = Cells.Where(c => indexes.Contains(c.Column)).ToList();
                 cellsToRemove.ForEach(RemoveCell);
 
-                // Indexes are sorted ascending, and each shift below uses its original index.
-                // After the first shift, later columns have already moved one place left.
-                indexes.SortBy(i => i);
+                // Indexes are sorted descending, so each span decrement and shift below can use its
+                // original index, as only columns right of it have been taken out before it.
+                indexes.SortByDesc(i => i);
                 var wideCells = GetWideCells();
 
                 foreach (var index in indexes)
@@ -279,7 +279,8 @@ namespace ZenreVex.PopupHudEditor
 
                 cellsToRemove.ForEach(RemoveCell);
 
-                indexes.SortBy(i => i);
+                // Sorted descending for the same reason as in DeleteColumns.
+                indexes.SortByDesc(i => i);
                 var wideCells = GetWideCells();
 
                 foreach (var index in indexes)
@@ -298,12 +299,13 @@ namespace ZenreVex.PopupHudEditor
         {
             var args = new { startColumn, dx, startRow, dy };
 
-            // Records the inverse shift (negated dx and dy, same start) before moving anything, so
-            // undo moves the same cells back. Undo entries run last-pushed-first, so this reverse
-            // shift runs after the reverse of any later steps in the same transaction.
+            // Records the inverse shift (negated dx and dy, start moved by dx and dy, where the
+            // first shifted cells end up) before moving anything, so undo moves the same cells
+            // back. Undo entries run last-pushed-first, so this reverse shift runs after the
+            // reverse of any later steps in the same transaction.
             UndoRedoManager.Push<StatsTableViewModel>((_this, param) =>
             {
-                _this.DispatchAction(() => _this.ShiftCells(args.startColumn, args.startRow, -args.dx, -args.dy));
+                _this.DispatchAction(() => _this.ShiftCells(args.startColumn + args.dx, args.startRow + args.dy, -args.dx, -args.dy));
                 _this.OnModified();
             }, this, "");
 
