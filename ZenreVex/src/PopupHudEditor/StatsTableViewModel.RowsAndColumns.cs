@@ -165,7 +165,7 @@ namespace ZenreVex.PopupHudEditor
                 // decrement wide cells
                 GetWideCells()
                     .Where(c => c.Column <= index && c.Column + c.ColumnSpan > index).ToList()
-                        .ForEach(c => c.ColumnSpan -= 1);
+                        .ForEach(c => c.SetColumnSpan(c.ColumnSpan - 1));
 
                 // Pushed before the removals so that on undo it runs after the removed cells have
                 // been reinserted.
@@ -202,7 +202,7 @@ namespace ZenreVex.PopupHudEditor
                 {
                     // decrement wide cells
                     wideCells.Where(c => c.Column <= index && c.Column + c.ColumnSpan > index).ToList()
-                        .ForEach(c => c.ColumnSpan -= 1);
+                        .ForEach(c => c.SetColumnSpan(c.ColumnSpan - 1));
                 }
 
                 indexes.ForEach(i => ShiftCells(i + 1, 0, -1, 0));
@@ -254,7 +254,7 @@ namespace ZenreVex.PopupHudEditor
                 // decrement wide cells
                 GetWideCells()
                     .Where(c => c.Row <= index && c.Row + c.RowSpan > index).ToList()
-                        .ForEach(c => c.RowSpan -= 1);
+                        .ForEach(c => c.SetRownSpan(c.RowSpan - 1));
 
                 UndoRedoManager.Push<StatsTableViewModel>(
                     (_this, param) => _this.DispatchAction(() => { _this.UncheckRemovedCells(); }),
@@ -287,7 +287,7 @@ namespace ZenreVex.PopupHudEditor
                 {
                     // decrement wide cells
                     wideCells.Where(c => c.Row <= index && c.Row + c.RowSpan > index).ToList()
-                        .ForEach(c => c.RowSpan -= 1);
+                        .ForEach(c => c.SetRownSpan(c.RowSpan - 1));
                 }
 
                 indexes.ForEach(i => ShiftCells(0, i + 1, 0, -1));
