@@ -94,9 +94,11 @@ namespace ZenreVex.PopupHudEditor
                         cellsToClear.Add(cellInThisTable);
                     }
 
-                    // Source cells are cleared and unmerged before their content is set to null.
-                    cutData.ParentTable.ClearCells(cellsToClear);
+                    // Source cells are unmerged and then cleared before their content is set to null.
+                    // Unmerging first takes a merged cell out of the table only once, so undo can
+                    // put it back.
                     cutData.ParentTable.UnmergeCells(cellsToClear);
+                    cutData.ParentTable.ClearCells(cellsToClear);
                     // Content with templatable font options is detached from its template before
                     // the cell content is dropped.
                     cellsToClear.Select(viewModel => viewModel.Content).OfType<IHasTemplatableFontOptionsViewModel>().ForEach(viewModel => viewModel.RemoveTemplate());
