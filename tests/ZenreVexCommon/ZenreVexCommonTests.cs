@@ -5,6 +5,7 @@ using ZenreVex.Common;
 using ZenreVex.Common.SearchDialog;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Config;
+using ZenreVex.Model;
 using ZenreVex.Poker;
 using Xunit;
 using Range = ZenreVex.Common.Range;
@@ -101,6 +102,27 @@ namespace Tests.ZenreVexCommon
 
             Assert.False(inner.CanReceive(outer));
             Assert.True(root.CanReceive(inner));
+        }
+
+        [Fact]
+        public void RenamingAFolderRenamesItInTheOtherTreesThatHoldIt()
+        {
+            var sync = new TreesSyncManager<Filter>();
+            MultiEntityRootFolder<Filter> Tree(params string[] folders)
+            {
+                var tree = new MultiEntityRootFolder<Filter>("Filters", new UndoRedoManager(), sync);
+                sync.Add(tree);
+                foreach (var name in folders) tree.AddItem(new FolderTreeItem(name, tree, tree.UndoRedoManager, sync));
+                return tree;
+            }
+            var renamed = Tree("old").GetChildFolders().Single();
+            Tree("other");
+            var holding = Tree("old");
+
+            renamed.IsInEditMode = true;
+            renamed.FolderName = "new";
+
+            Assert.Equal("new", holding.GetChildFolders().Single().FolderName);
         }
     }
 

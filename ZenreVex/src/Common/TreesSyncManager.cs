@@ -188,9 +188,11 @@ namespace ZenreVex.Common
             var parentFolderPath = folder.ParentFolder.GetFullPath();
             foreach (var tree in Trees.NotEqual(rootFolder))
             {
-                // The old name is matched ignoring case; First throws if a tree lacks the folder.
-                var rootFolderForRename = tree.FindFolder(parentFolderPath).GetChildFolders().First(x => string.Equals(x.FolderName, previousFolderName, StringComparison.OrdinalIgnoreCase));
-                rootFolderForRename.FolderName = folder.FolderName;
+                // The old name is matched ignoring case; trees lacking the parent folder or the
+                // folder are left unchanged.
+                var rootFolderForRename = tree.FindFolder(parentFolderPath)?.GetChildFolders().FirstOrDefault(x => string.Equals(x.FolderName, previousFolderName, StringComparison.OrdinalIgnoreCase));
+                if (rootFolderForRename != null)
+                    rootFolderForRename.FolderName = folder.FolderName;
             }
         }
     }
