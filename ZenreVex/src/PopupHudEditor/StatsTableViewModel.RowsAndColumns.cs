@@ -356,6 +356,9 @@ namespace ZenreVex.PopupHudEditor
                 {
                     _this.Cells.Insert(index, args.cell);
 
+                    args.cell.Selected += OnCellSelectChanged;
+                    args.cell.Unselected += OnCellSelectChanged;
+
                     args.cell.GotFocus += OnGotFocus;
                     args.cell.LostFocus += OnLostFocus;
 
