@@ -100,6 +100,20 @@ namespace Tests.Database
         }
 
         [Fact]
+        public void AFailedFlushKeepsItsHandsForTheNextFlush()
+        {
+            var saver = new SaveHandLightService();
+            saver.AddHandToCache(new HandLightParseResult(Rooms.PokerStars, new StringBuilder("hand")) { GameNumber = 42 });
+            "alter table handhistory rename to handhistory_away".ExecuteNonQuery();
+            saver.FlushCache();
+            "alter table handhistory_away rename to handhistory".ExecuteNonQuery();
+            saver.FlushCache();
+
+            Assert.Equal(1, db.Count("handhistory"));
+            Assert.Equal(1, "select value from key_value where key = 'hh_count'".ExecuteInt());
+        }
+
+        [Fact]
         public void ImportSkipsDuplicatesAndMalformedHandsAndMarksTheFile()
         {
             var file = Path.Combine(folder, "stars.txt");

@@ -80,17 +80,15 @@ namespace ZenreVex.Import
 
 				var query = "INSERT INTO handhistory (room_id, gamenumber, hh, date_played" + (ImportNmbStr != null ? ",last_import_nmb" : null) + ") VALUES" +
 					cache.ToString().CutLastChar();
-				// The cache is cleared before the query runs, so rows from a failed query are lost
-				// and only logged.
-				cache.Clear();
                 
 				using var connection = ConnectionProvider.GetOpened();
 				using var command = new Npgsql.NpgsqlCommand(
 					query + string.Format(";\nUPDATE key_value SET value = value + {0} where key = 'hh_count'", CacheSize), connection);
 				command.ExecuteNonQuery();
 
-				// When an exception is raised, CacheSize is not reset and keeps counting rows that
-				// were dropped.
+				// The cache and its count are cleared only after the query ran, so the hands of a
+				// failed query are logged and kept for the next flush.
+				cache.Clear();
 				CacheSize = 0;
 			}
 			catch (Exception ex)
